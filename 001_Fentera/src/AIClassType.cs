@@ -1,0 +1,9 @@
+/// <summary>
+/// Values are implicit, so reordering renumbers every later entry.
+/// </summary>
+public enum AIClassType
+{
+	Basic,
+	Advanced,
+	Elite
+}

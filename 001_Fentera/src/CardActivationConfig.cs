@@ -1,0 +1,7 @@
+using System;
+/// <summary>
+/// An empty, serializable config class.
+/// </summary>
+[Serializable]
+public class CardActivationConfig {
+}

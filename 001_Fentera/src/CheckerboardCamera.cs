@@ -1,0 +1,7 @@
+using Fentera.Data;
+using UnityEngine;
+
+public class CheckerboardCamera : MonoBehaviour
+{
+    public int checkerboardDebugView = 0;
+}

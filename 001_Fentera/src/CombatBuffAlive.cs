@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps the effect on until the target dies.
+/// </summary>
+public class CombatBuffAlive : CombatBuff
+{
+	private Destroyable m_destroyable;
+
+	public CombatBuffAlive(CombatEffectBuffAlive a_effect, Controller a_targetController)
+		:base(a_effect, a_targetController)
+	{
+		m_destroyable = a_targetController.GetComponent<Destroyable>();
+	}
+
+	protected new CombatEffectBuffAlive Effect
+	{
+		get { return base.Effect as CombatEffectBuffAlive; }
+	}
+
+	protected override void OnActivate()
+	{
+		ApplyEffects();
+	}
+
+	protected override void OnDeactivate()
+	{
+		RevertEffects();
+	}
+
+	protected override void OnUpdate()
+	{
+		// Assumes the target has a Destroyable; the constructor does not check for one.
+		if (m_destroyable.IsDead)
+		{
+			Deactivate();
+		}
+	}
+}

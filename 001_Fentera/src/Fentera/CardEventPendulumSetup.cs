@@ -1,0 +1,6 @@
+namespace Fentera
+{
+    public class CardEventPendulumSetup : CardEvent, IMinigameEvent
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Fentera
+{
+    public class CardEventWheelComplete : CardEvent, IMinigameEvent
+    {
+    }
+}

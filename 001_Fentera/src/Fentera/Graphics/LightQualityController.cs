@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Fentera.Graphics
+{
+	/// <summary>
+	/// Empty component.
+	/// </summary>
+	public class LightQualityController : MonoBehaviour
+	{
+		private void Awake()
+		{
+		}
+	}
+}

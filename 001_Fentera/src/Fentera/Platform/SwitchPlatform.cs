@@ -1,0 +1,6 @@
+namespace Fentera.Platform
+{
+    public class SwitchPlatform : DefaultPlatform
+    {
+    }
+}

@@ -1,0 +1,4 @@
+public class FloatStatModification : StatModification<float>
+{
+
+}

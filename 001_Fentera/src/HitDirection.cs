@@ -1,0 +1,9 @@
+/// <summary>
+/// Forward is 0 and the default.
+/// </summary>
+public enum HitDirection
+{
+	Forward,
+	Left,
+	Right
+}

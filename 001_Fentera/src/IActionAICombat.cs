@@ -1,0 +1,4 @@
+public interface IActionAICombat
+{
+	bool IsPolite { get; }
+}

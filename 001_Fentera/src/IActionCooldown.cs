@@ -1,0 +1,4 @@
+public interface IActionCooldown
+{
+	bool IsCoolingDown { get; }
+}

@@ -1,0 +1,4 @@
+public interface IActionFindTarget
+{
+	Targetable FindTarget();
+}

@@ -1,0 +1,4 @@
+public interface IActionMove
+{
+	bool Moving { get; }
+}

@@ -1,0 +1,4 @@
+public interface IActionProne
+{
+	bool IsProne { get; }
+}

@@ -1,0 +1,4 @@
+public interface IActionResult
+{
+	bool Result { get; }
+}

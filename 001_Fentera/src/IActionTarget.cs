@@ -1,0 +1,4 @@
+public interface IActionTarget
+{
+	Targetable Target { get; }
+}

@@ -1,0 +1,4 @@
+public interface ICardProcessorOwner
+{
+	CardProcessor CardProcessor { get; }
+}

@@ -1,0 +1,4 @@
+public interface ICardQuery
+{
+	Card GetCardById(string a_cardId);
+}

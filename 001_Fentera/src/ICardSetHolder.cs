@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Counterpart of ICardHolder for card sets.
+/// </summary>
+public interface ICardSetHolder
+{
+	IEnumerable<CardSet> GetCardSets();
+}

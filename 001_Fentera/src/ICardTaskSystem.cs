@@ -1,0 +1,4 @@
+public interface ICardTaskSystem
+{
+	Card Card { get; }
+}

@@ -1,0 +1,4 @@
+public interface IGlobalSingleton
+{
+	bool HasInstance { get; }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Yields Keyword enum values as a sequence.
+/// </summary>
+public interface IKeywordOwner
+{
+	IEnumerable<Keyword> Keywords { get; }
+}

@@ -1,0 +1,4 @@
+public interface IMaintainable
+{
+	bool RunMaintenance();
+}

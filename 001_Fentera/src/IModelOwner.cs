@@ -1,0 +1,4 @@
+public interface IModelOwner
+{
+	Model Model { get; }
+}

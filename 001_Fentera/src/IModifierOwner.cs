@@ -1,0 +1,4 @@
+public interface IModifierOwner
+{
+	ModifierRef Modifier { get; }
+}

@@ -1,0 +1,4 @@
+public interface IPreloadScene
+{
+	Scene TargetScene { get; }
+}

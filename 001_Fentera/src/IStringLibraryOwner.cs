@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IStringLibraryOwner
+{
+	StringLibrary StringLibrary { get; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// On a MonoBehaviour, Unity also calls this method as its Start message.
+/// </summary>
+public interface ITransitionStart
+{
+	void Start();
+}

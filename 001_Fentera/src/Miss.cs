@@ -1,0 +1,7 @@
+/// <summary>
+/// Wraps a single CombatEffectHit.
+/// </summary>
+public struct Miss
+{
+	public CombatEffectHit Effect;
+}

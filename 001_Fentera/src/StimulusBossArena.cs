@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker with no data. Conditions match it by type alone.
+/// </summary>
+public class StimulusBossArena : Stimulus
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UIDeckBuilderCompanionSlot : MonoBehaviour
+{
+    [SerializeField]
+    CardContainer m_container;
+}
