@@ -1,0 +1,40 @@
+// Stand-in for InControl's InputControlType: the named controls of a gamepad.
+namespace InControl
+{
+    public enum InputControlType
+    {
+        None = 0,
+        LeftStickUp,
+        LeftStickDown,
+        LeftStickLeft,
+        LeftStickRight,
+        LeftStickButton,
+        RightStickUp,
+        RightStickDown,
+        RightStickLeft,
+        RightStickRight,
+        RightStickButton,
+        DPadUp,
+        DPadDown,
+        DPadLeft,
+        DPadRight,
+        LeftTrigger,
+        RightTrigger,
+        LeftBumper,
+        RightBumper,
+        Action1,
+        Action2,
+        Action3,
+        Action4,
+        Back,
+        Start,
+        Select,
+        System,
+        Options,
+        Pause,
+        Menu,
+        Share,
+        Home,
+        View,
+    }
+}

@@ -1,0 +1,105 @@
+// Stand-in for the engine's UnityEngine.Animator: parameters, layer weights and settings kept as state; no state machine runs, so no transition happens and there is no root motion.
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum AnimatorCullingMode
+    {
+        AlwaysAnimate = 0,
+        CullUpdateTransforms = 1,
+        CullCompletely = 2
+    }
+
+    public class Animator : Behaviour
+    {
+        private const string k_baseLayer = "Base Layer";
+        private static uint[] s_crcTable;
+
+        private readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
+        private readonly Dictionary<int, int> m_integers = new Dictionary<int, int>();
+        private readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
+        private readonly HashSet<int> m_triggers = new HashSet<int>();
+        private readonly Dictionary<int, float> m_layerWeights = new Dictionary<int, float>();
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public float speed { get; set; } = 1f;
+        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        public Quaternion deltaRotation { get { return Quaternion.identity; } }
+        public int layerCount { get { return runtimeAnimatorController == null ? 0 : 1; } }
+
+        public static int StringToHash(string a_name)
+        {
+            if (s_crcTable == null)
+            {
+                uint[] l_table = new uint[256];
+                for (uint i = 0; i < 256; ++i)
+                {
+                    uint l_value = i;
+                    for (int j = 0; j < 8; ++j)
+                    {
+                        l_value = (l_value & 1) != 0 ? 0xEDB88320u ^ (l_value >> 1) : l_value >> 1;
+                    }
+                    l_table[i] = l_value;
+                }
+                s_crcTable = l_table;
+            }
+            uint l_crc = 0xFFFFFFFFu;
+            foreach (byte l_byte in Encoding.UTF8.GetBytes(a_name ?? string.Empty))
+            {
+                l_crc = s_crcTable[(l_crc ^ l_byte) & 0xFF] ^ (l_crc >> 8);
+            }
+            return unchecked((int)~l_crc);
+        }
+
+        public void SetFloat(string a_name, float a_value) { SetFloat(StringToHash(a_name), a_value); }
+        public void SetFloat(int a_id, float a_value) { m_floats[a_id] = a_value; }
+        public float GetFloat(string a_name) { return GetFloat(StringToHash(a_name)); }
+        public float GetFloat(int a_id) { float l_value; m_floats.TryGetValue(a_id, out l_value); return l_value; }
+        public void SetInteger(string a_name, int a_value) { SetInteger(StringToHash(a_name), a_value); }
+        public void SetInteger(int a_id, int a_value) { m_integers[a_id] = a_value; }
+        public int GetInteger(string a_name) { return GetInteger(StringToHash(a_name)); }
+        public int GetInteger(int a_id) { int l_value; m_integers.TryGetValue(a_id, out l_value); return l_value; }
+        public void SetBool(string a_name, bool a_value) { SetBool(StringToHash(a_name), a_value); }
+        public void SetBool(int a_id, bool a_value) { m_bools[a_id] = a_value; }
+        public void SetTrigger(string a_name) { SetTrigger(StringToHash(a_name)); }
+        public void SetTrigger(int a_id) { m_triggers.Add(a_id); }
+        public void ResetTrigger(string a_name) { ResetTrigger(StringToHash(a_name)); }
+        public void ResetTrigger(int a_id) { m_triggers.Remove(a_id); }
+
+        public int GetLayerIndex(string a_layerName)
+        {
+            return layerCount > 0 && a_layerName == k_baseLayer ? 0 : -1;
+        }
+
+        public void SetLayerWeight(int a_layerIndex, float a_weight)
+        {
+            m_layerWeights[a_layerIndex] = a_weight;
+        }
+
+        public bool IsInTransition(int a_layerIndex)
+        {
+            return false;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int a_layerIndex)
+        {
+            return default(AnimatorStateInfo);
+        }
+
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int a_layerIndex)
+        {
+            return default(AnimatorStateInfo);
+        }
+
+        public void Rebind()
+        {
+            m_floats.Clear();
+            m_integers.Clear();
+            m_bools.Clear();
+            m_triggers.Clear();
+            m_layerWeights.Clear();
+        }
+    }
+}

@@ -1,0 +1,84 @@
+// Stand-in for the engine's UnityEngine.Debug: each message is one line on Console.Out and raises Application.logMessageReceived.
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error = 0,
+        Assert = 1,
+        Warning = 2,
+        Log = 3,
+        Exception = 4
+    }
+
+    public static class Debug
+    {
+        private static readonly object s_lock = new object();
+
+        public static bool isDebugBuild
+        {
+            get { return false; }
+        }
+
+        public static void Log(object a_message)
+        {
+            Write(LogType.Log, a_message, string.Empty);
+        }
+
+        public static void Log(object a_message, Object a_context)
+        {
+            Write(LogType.Log, a_message, string.Empty);
+        }
+
+        public static void LogWarning(object a_message)
+        {
+            Write(LogType.Warning, a_message, string.Empty);
+        }
+
+        public static void LogWarning(object a_message, Object a_context)
+        {
+            Write(LogType.Warning, a_message, string.Empty);
+        }
+
+        public static void LogError(object a_message)
+        {
+            Write(LogType.Error, a_message, string.Empty);
+        }
+
+        public static void LogError(object a_message, Object a_context)
+        {
+            Write(LogType.Error, a_message, string.Empty);
+        }
+
+        public static void LogException(Exception a_exception)
+        {
+            Write(LogType.Exception, a_exception.GetType().Name + ": " + a_exception.Message, a_exception.StackTrace ?? string.Empty);
+        }
+
+        public static void LogException(Exception a_exception, Object a_context)
+        {
+            LogException(a_exception);
+        }
+
+        public static void LogFormat(string a_format, params object[] a_args)
+        {
+            Write(LogType.Log, string.Format(a_format, a_args), string.Empty);
+        }
+
+        public static void LogErrorFormat(string a_format, params object[] a_args)
+        {
+            Write(LogType.Error, string.Format(a_format, a_args), string.Empty);
+        }
+
+        private static void Write(LogType a_type, object a_message, string a_stackTrace)
+        {
+            string text = a_message == null ? "Null" : a_message.ToString();
+            lock (s_lock)
+            {
+                Console.Out.WriteLine("[" + a_type + "] " + text);
+            }
+            Application.RaiseLog(text, a_stackTrace, a_type);
+        }
+    }
+}
