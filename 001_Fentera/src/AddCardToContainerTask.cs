@@ -3,7 +3,6 @@ using NodeCanvas.Framework;
 using NodeCanvas.Framework.Internal;
 using NodeCanvas.BehaviourTrees;
 using ParadoxNotion.Design;
-using Fentera.Options;
 
 [Name("Add Card To Container")]
 [Category("Card")]

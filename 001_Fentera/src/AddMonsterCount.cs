@@ -1,12 +1,9 @@
 using UnityEngine;
-using Game;
 using NodeCanvas.Framework;
 using NodeCanvas.Framework.Internal;
 using NodeCanvas.BehaviourTrees;
 using ParadoxNotion.Design;
-using Fentera.Options;
 using Fentera;
-using Fentera.Localization;
 
 [Category("Card/Monster")]
 public class AddMonsterCount : ActionTaskCard

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Fentera;
 using Fentera.Data;
-using Fentera.Localization;
 using InControl;
 
 using System.Collections.Generic;

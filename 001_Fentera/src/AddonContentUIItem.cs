@@ -1,7 +1,6 @@
 using UnityEngine;
 using Fentera;
 using Fentera.Data;
-using Fentera.Localization;
 
 /// <summary>
 /// One entry in the addon browser, backed either by an addon set or by a content feed entry.

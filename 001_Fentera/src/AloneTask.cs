@@ -6,7 +6,6 @@ using Fentera;
 using NodeCanvas.Framework;
 using NodeCanvas.BehaviourTrees;
 using ParadoxNotion.Design;
-using Game;
 
 [System.Serializable]
 [Name("Alone")]

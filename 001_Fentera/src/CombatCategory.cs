@@ -8,5 +8,9 @@ public enum CombatCategory
 	Ranged = 4,
 	Ability = 8,
 	Artifact = 0x10,
-	Parry = 0x20
+	Parry = 0x20,
+	AirMelee = 0x40,
+	Melee = LightMelee | HeavyMelee,
+	All = LightMelee | HeavyMelee | Ranged | Ability | Artifact | Parry | AirMelee,
+	Unknown = 0
 }

@@ -281,7 +281,7 @@ public class ContentFeed : MonoBehaviour
             AddonSet addon = AssetManager.Instance.AddonSets.GetById( data.ID );
             if (addon != null &&
                 !addon.IsUnlocked &&
-                addon.AddonSetType == AddonSetType.Free &&
+                addon.AddonSetType == AddonSet.AddonType.Free &&
                 AddonManager.Instance.ActivateFreeAddon( addon ))
             {
                 data.State = ContentFeedData.ContentState.Claimed;

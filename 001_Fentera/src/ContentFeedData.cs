@@ -62,7 +62,7 @@ public class ContentFeedData : ScriptableObject
         }
         else
         {
-            data.State = a_set.AddonSetType == AddonSetType.Free ? ContentState.Free : ContentState.Available;
+            data.State = a_set.AddonSetType == AddonSet.AddonType.Free ? ContentState.Free : ContentState.Available;
         }
         data.ID = a_set.Id;
         // The image is loaded from its asset bundle at creation time.

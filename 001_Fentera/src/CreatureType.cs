@@ -19,5 +19,7 @@ public enum CreatureType
 	Mage = 0x400,
 	Necromancer = 0x800,
 	Wraith = 0x1000,
-	Companion = 0x2000
+	Companion = 0x2000,
+	NONE = 0,
+	Invalid = -1
 }

@@ -39,7 +39,7 @@ public static class DebugMenu_Addons
     {
 
         // Only free add-ons are toggled; selecting any other type does nothing.
-        if (a_addon.AddonSetType == EAddonSetType.Free)
+        if (a_addon.AddonSetType == AddonSet.AddonType.Free)
         {
             if (a_addon.IsUnlocked)
             {

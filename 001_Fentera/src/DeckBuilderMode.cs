@@ -1,5 +1,4 @@
 using Fentera;
-using Fentera.Utils;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

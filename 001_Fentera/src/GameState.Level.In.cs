@@ -1210,7 +1210,7 @@ public class GameState_Level_In : GameState, ITransition, IUISelectionObject, IS
 		yield return new WaitForSeconds(1f);
 
         MenuStack dialogueStack = menuManager.GetStack(MenuManager.StackPriority.Dialogue);
-        if (controllerDialoguePrefab != null && (controllerDialoguePrefab.UIPrefab as UIDynamicControllerDialogue).ShouldShow)
+        if (controllerDialoguePrefab != null && (controllerDialoguePrefab.UIPrefab as UIControllerDialogue).ShouldShow)
         {
             yield return new WaitForSeconds(0.4f);
 

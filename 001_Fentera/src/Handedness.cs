@@ -5,5 +5,7 @@ public enum Handedness
 {
 	OneHanded = 1,
 	TwoHanded = 2,
-	DualWielding = 4
+	DualWielding = 4,
+	Shield = 8,
+	Default = 0
 }

@@ -226,7 +226,7 @@ public class Map : MonoBehaviour
             MapSlotData slotData = a_data.SlotData[i];
 
             // A slot with no allowed categories gets no slot object at all.
-            if (slotData.AllowedCategories == MapLayoutSlot.Category.None)
+            if (slotData.AllowedCategories == 0)
                 continue;
 
             MapLayoutSlot slot = mapLayout.CreateSlot(slotData, i);

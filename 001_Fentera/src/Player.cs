@@ -4,7 +4,6 @@ using System;
 using Fentera;
 using Fentera.Cameras;
 using Fentera.Data;
-using Fentera.Util;
 using System.Linq;
 using Fentera.UI3D;
 using Fentera.Debugging;

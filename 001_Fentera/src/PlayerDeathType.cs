@@ -7,5 +7,7 @@ public enum PlayerDeathType
 	Combat,
 	Wounds,
 	Starvation,
-	Forfeit
+	Forfeit,
+	NONE = None,
+	NotDead = None
 }

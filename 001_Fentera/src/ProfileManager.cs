@@ -703,7 +703,7 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
     /// <returns> The slot index. </returns>
     private int GetSlotIndex(MapLayout a_mapLayout, MapLayoutSlot a_slot)
     {
-        return MapLayoutData.GetIndex(a_mapLayout.OrderMethod, a_mapLayout.GridWidth, a_mapLayout.GridWidth, (int)a_slot.GridPosition.x, (int)a_slot.GridPosition.y);
+        return MapLayoutData.GetIndex(a_mapLayout.OrderMethod, a_mapLayout.GridWidth, a_mapLayout.GridHeight, (int)a_slot.GridPosition.x, (int)a_slot.GridPosition.y);
     }
     /// <summary>
     /// Save global blackboard data.

@@ -1,4 +1,3 @@
-using Fentera.Asset;
 using NodeCanvas.Framework;
 using System.Collections.Generic;
 using System.Linq;

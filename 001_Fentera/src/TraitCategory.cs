@@ -1,4 +1,3 @@
-using Fentera.Asset;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

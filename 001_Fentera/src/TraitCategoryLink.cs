@@ -11,7 +11,7 @@ public class TraitCategoryLink : AssetLink<TraitCategory>
 		get { return typeof(TraitCategory); }
 	}
 
-	public override Fentera.Asset.IAssetQuery<TraitCategory> AssetLibrary
+	public override IAssetQuery<TraitCategory> AssetLibrary
 	{
 		get { return AssetManager.Instance.TraitCategories; }
 	}

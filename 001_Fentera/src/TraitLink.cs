@@ -1,4 +1,3 @@
-using Fentera.Asset;
 using System;
 
 /// <summary>

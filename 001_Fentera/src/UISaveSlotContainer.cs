@@ -376,7 +376,7 @@ public class UISaveSlotContainer : MonoBehaviour
         // Assigning through Data redraws the slot, and the following clears and UpdateVisual then
         // refresh the labels a second time.
         Data = ProfileUtils.ClearDataInSlot(ProfileManager.Instance.ProfileCollection, m_Data.SlotIndex);
-        ProfileManager.Instance.SaveAsync(onUAVChanged: false);
+        ProfileManager.Instance.SaveAsync(false);
         SlotNameDisplay = string.Empty;
         PercentDisplay = string.Empty;
         SlotDateDisplay = string.Empty;
@@ -397,7 +397,7 @@ public class UISaveSlotContainer : MonoBehaviour
     public void ModSlot()
     {
         Data = ProfileUtils.ModDataInSlot(ProfileManager.Instance.ProfileCollection, m_Data.SlotIndex);
-        ProfileManager.Instance.SaveAsync(onUAVChanged: false);
+        ProfileManager.Instance.SaveAsync(false);
         UpdateVisual();
     }
 #endregion

@@ -392,7 +392,7 @@ public sealed partial class DorvaLor : global::ProtoBuf.Meta.TypeModel {
     /// Slot numbers here must match GetKeyImpl and the cases in Deserialize one for one. A key with
     /// no case, including -1, falls out of the switch and writes nothing to dest.
     /// </summary>
-    protected internal override void Serialize(int key, object value, global::ProtoBuf.ProtoWriter dest) {
+    protected override void Serialize(int key, object value, global::ProtoBuf.ProtoWriter dest) {
         switch (key) {
             case 0:
                 Write((global::Fentera.Data.AdventureCardData)value, dest);
@@ -590,7 +590,7 @@ public sealed partial class DorvaLor : global::ProtoBuf.Meta.TypeModel {
     /// is always a new box, because the reader builds a new pair rather than changing the one
     /// passed in. A key with no case returns null.
     /// </summary>
-    protected internal override object Deserialize(int key, object value, global::ProtoBuf.ProtoReader source) {
+    protected override object Deserialize(int key, object value, global::ProtoBuf.ProtoReader source) {
         switch (key) {
             case 0:
                 return Read((global::Fentera.Data.AdventureCardData)value, source);

@@ -25,7 +25,6 @@ namespace InControl
         public string Name { get; private set; }
         public PlayerActionSet Owner { get; private set; }
         public dynamic StringLink { get; set; }
-        public BindingSourceType LastInputType { get; private set; }
 
         public ReadOnlyCollection<BindingSource> Bindings
         {
@@ -119,7 +118,6 @@ namespace InControl
         internal void Update(InputDevice a_device, bool a_enabled)
         {
             float value = 0.0f;
-            BindingSourceType type = BindingSourceType.None;
             if (a_enabled)
             {
                 foreach (BindingSource binding in m_bindings)
@@ -128,15 +126,10 @@ namespace InControl
                     if (Math.Abs(bindingValue) > Math.Abs(value))
                     {
                         value = bindingValue;
-                        type = binding.BindingSourceType;
                     }
                 }
             }
             CommitWithValue(value);
-            if (type != BindingSourceType.None)
-            {
-                LastInputType = type;
-            }
         }
 
         internal void DetectBinding(InputDevice a_device, BindingListenOptions a_options)

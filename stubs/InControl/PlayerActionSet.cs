@@ -23,7 +23,6 @@ namespace InControl
         public InputDevice Device { get; set; }
         public bool Enabled { get; set; }
         public BindingListenOptions ListenOptions { get; set; }
-        public BindingSourceType LastInputType { get; private set; }
 
         public ReadOnlyCollection<PlayerAction> Actions
         {
@@ -42,13 +41,6 @@ namespace InControl
             return new PlayerAction(a_name, this);
         }
 
-        public PlayerAction CreatePlayerAction(string a_name, object a_stringLink)
-        {
-            var action = new PlayerAction(a_name, this);
-            action.StringLink = a_stringLink;
-            return action;
-        }
-
         public PlayerTwoAxisAction CreateTwoAxisPlayerAction(PlayerAction a_negativeX, PlayerAction a_positiveX, PlayerAction a_negativeY, PlayerAction a_positiveY)
         {
             var action = new PlayerTwoAxisAction(a_negativeX, a_positiveX, a_negativeY, a_positiveY);
@@ -56,7 +48,7 @@ namespace InControl
             return action;
         }
 
-        public PlayerAction GetPlayerActionByName(string a_name)
+        private PlayerAction GetPlayerActionByName(string a_name)
         {
             return m_actions.Find(a => a.Name == a_name);
         }
@@ -148,10 +140,6 @@ namespace InControl
             foreach (PlayerAction action in m_actions)
             {
                 action.Update(device, enabled);
-                if (action.IsPressed)
-                {
-                    LastInputType = action.LastInputType;
-                }
             }
             foreach (PlayerTwoAxisAction action in m_twoAxisActions)
             {

@@ -264,12 +264,6 @@ namespace UnityEngine
             }
         }
 
-        public CommandBuffer[] GetCommandBuffers(CameraEvent a_event)
-        {
-            List<CommandBuffer> buffers;
-            return m_commandBuffers.TryGetValue(a_event, out buffers) ? buffers.ToArray() : new CommandBuffer[0];
-        }
-
         private float HalfHeightAt(float a_distance)
         {
             return orthographic ? orthographicSize : a_distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);

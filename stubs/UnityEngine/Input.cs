@@ -11,14 +11,11 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_lastFrame = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
         private static Vector3 s_mousePosition;
         private static Vector3 s_lastMousePosition;
         private static Vector3 s_mouseDelta;
 
         public static Vector3 mousePosition { get { return s_mousePosition; } }
-        public static bool anyKey { get { return s_held.Count > 0; } }
-        public static bool anyKeyDown { get { return s_down.Count > 0; } }
 
         public static void SetKey(KeyCode a_key, bool a_down)
         {
@@ -40,19 +37,11 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             s_down.Clear();
-            s_up.Clear();
             foreach (KeyCode l_key in s_held)
             {
                 if (!s_lastFrame.Contains(l_key))
                 {
                     s_down.Add(l_key);
-                }
-            }
-            foreach (KeyCode l_key in s_lastFrame)
-            {
-                if (!s_held.Contains(l_key))
-                {
-                    s_up.Add(l_key);
                 }
             }
             s_lastFrame.Clear();
@@ -63,10 +52,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode a_key) { return s_held.Contains(a_key); }
         public static bool GetKeyDown(KeyCode a_key) { return s_down.Contains(a_key); }
-        public static bool GetKeyUp(KeyCode a_key) { return s_up.Contains(a_key); }
         public static bool GetMouseButton(int a_button) { return GetKey(KeyCode.Mouse0 + a_button); }
-        public static bool GetMouseButtonDown(int a_button) { return GetKeyDown(KeyCode.Mouse0 + a_button); }
-        public static bool GetMouseButtonUp(int a_button) { return GetKeyUp(KeyCode.Mouse0 + a_button); }
 
         public static float GetAxis(string a_axisName)
         {

@@ -33,15 +33,6 @@ namespace UnityEngine
             return names;
         }
 
-        // Host hook: names a layer, as the project's tag manager does.
-        public static void SetLayerName(int a_layer, string a_name)
-        {
-            lock (s_names)
-            {
-                s_names[a_layer] = a_name;
-            }
-        }
-
         public static string LayerToName(int a_layer)
         {
             if (a_layer < 0 || a_layer >= 32)

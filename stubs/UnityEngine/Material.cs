@@ -151,16 +151,6 @@ namespace UnityEngine
             m_keywords.Remove(a_keyword);
         }
 
-        public bool IsKeywordEnabled(string a_keyword)
-        {
-            return m_keywords.Contains(a_keyword);
-        }
-
-        public void SetOverrideTag(string a_tag, string a_value)
-        {
-            m_tags[a_tag] = a_value;
-        }
-
         public string GetTag(string a_tag, bool a_searchFallbacks, string a_defaultValue)
         {
             string value;

@@ -75,15 +75,6 @@ namespace UnityEngine
             m_propertyBlock = a_properties;
         }
 
-        public void GetPropertyBlock(MaterialPropertyBlock a_dest)
-        {
-            a_dest.Clear();
-            if (m_propertyBlock != null)
-            {
-                a_dest.CopyFrom(m_propertyBlock);
-            }
-        }
-
         private void InstanceMaterials()
         {
             if (m_instanced)

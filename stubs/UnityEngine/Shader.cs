@@ -42,19 +42,9 @@ namespace UnityEngine
             s_globals.Set(PropertyToID(a_name), a_value);
         }
 
-        public static float GetGlobalFloat(string a_name)
-        {
-            return s_globals.Get<float>(PropertyToID(a_name));
-        }
-
         public static void SetGlobalInt(string a_name, int a_value)
         {
             s_globals.Set(PropertyToID(a_name), (float)a_value);
-        }
-
-        public static int GetGlobalInt(string a_name)
-        {
-            return (int)s_globals.Get<float>(PropertyToID(a_name));
         }
 
         public static void SetGlobalColor(string a_name, Color a_value)
@@ -62,19 +52,9 @@ namespace UnityEngine
             s_globals.Set(PropertyToID(a_name), a_value);
         }
 
-        public static Color GetGlobalColor(string a_name)
-        {
-            return s_globals.Get<Color>(PropertyToID(a_name));
-        }
-
         public static void SetGlobalTexture(string a_name, Texture a_value)
         {
             s_globals.Set(PropertyToID(a_name), a_value);
-        }
-
-        public static Texture GetGlobalTexture(string a_name)
-        {
-            return s_globals.Get<Texture>(PropertyToID(a_name));
         }
 
         public static void EnableKeyword(string a_keyword)
@@ -85,11 +65,6 @@ namespace UnityEngine
         public static void DisableKeyword(string a_keyword)
         {
             s_keywords.Remove(a_keyword);
-        }
-
-        public static bool IsKeywordEnabled(string a_keyword)
-        {
-            return s_keywords.Contains(a_keyword);
         }
     }
 }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using FenteraAnalyticsDataModel;
 
-namespace Analytics.Tools
-{
 	/// <summary>
 	/// Adds nothing to ValueTypeAgent&lt;int&gt;; it only gives the int case a concrete,
 	/// non-generic type.
@@ -10,4 +8,3 @@ namespace Analytics.Tools
 	public class IntAgent : ValueTypeAgent<int>
 	{
 	}
-}

@@ -91,7 +91,7 @@ namespace Fentera.UI
 
                     // Layout rects hold real sizes only during Repaint, so heights are summed
                     // there alone.
-                    if (Event.current.type == EventType.Repaint)
+                    if (UnityEngine.Event.current.type == EventType.Repaint)
                     {
                         scrollViewContentHeight += GUILayoutUtility.GetLastRect().height;
                         if (CurrentlySelectedControlIndex == i + ToolbarControls.Count)
@@ -110,7 +110,7 @@ namespace Fentera.UI
 
                 GUILayout.EndScrollView();
 
-                if (Event.current.type == EventType.Repaint)
+                if (UnityEngine.Event.current.type == EventType.Repaint)
                 {
                     // Remembers the viewport height for the next frame's centring, so the first
                     // centring uses 0.

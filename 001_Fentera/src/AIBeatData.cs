@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// Beat settings of the AIManager.
+/// </summary>
+[Serializable]
+public class AIBeatData
+{
+}

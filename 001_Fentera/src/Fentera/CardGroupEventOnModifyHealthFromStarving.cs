@@ -1,0 +1,6 @@
+namespace Fentera
+{
+    public class CardGroupEventOnModifyHealthFromStarving : CardEvent
+    {
+    }
+}

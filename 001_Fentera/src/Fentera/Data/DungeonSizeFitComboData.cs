@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Fentera.Data
+{
+    [Serializable]
+    public class DungeonSizeFitComboData
+    {
+    }
+}

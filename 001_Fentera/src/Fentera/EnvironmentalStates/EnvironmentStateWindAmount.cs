@@ -1,0 +1,10 @@
+namespace Fentera.EnvironmentalStates
+{
+    public enum EnvironmentStateWindAmount
+    {
+        None,
+        Low,
+        Medium,
+        High,
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Root of the settings screens' UI.
+/// </summary>
+public class SettingsUI : MonoBehaviour
+{
+}
