@@ -112,7 +112,7 @@ public class AICourtTrigger : MonoBehaviour
 
 	private Transform StartFX( Transform a_prefab )
 	{
-		return a_prefab.Instantiate<Transform>( transform, true );
+		return ObjectUtils.Instantiate<Transform>( a_prefab, transform, true );
 	}
 
 	/// <summary>
@@ -126,7 +126,7 @@ public class AICourtTrigger : MonoBehaviour
 			{
 				a_fx.transform.parent = null;
 
-				a_fx.Stop();
+				EffectUtils.Stop( a_fx );
 
 				MeshRenderer[] renderers = a_fx.GetComponentsInChildren<MeshRenderer>( true );
 

@@ -7,7 +7,6 @@ using UnityEngine.AI;
 using UnityEngine.Audio;
 using UnityEngine.Events;
 using Fentera;
-using Fentera.Input;
 
 //
 // Base Melee Action

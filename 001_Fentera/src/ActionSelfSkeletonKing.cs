@@ -1,6 +1,5 @@
 using Fentera;
 using Fentera.Cameras;
-using Fentera.Effects;
 using System.Linq;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Fentera;
 using Fentera.Cameras;
-using Fentera.Conditions;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

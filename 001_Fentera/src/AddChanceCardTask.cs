@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Fentera;
-using Keywords;
 using ParadoxNotion.Design;
 using NodeCanvas.BehaviourTrees;
 using NodeCanvas.Framework;

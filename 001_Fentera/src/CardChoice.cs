@@ -97,6 +97,7 @@ public class CardChoice : MonoBehaviour
 		UISelectableGroup group = SelectableGroup;
 		group.TitleContextText = a_data.text;
 		group.TitleContextParams = a_data.textArgs;
+		group.ContextStringLibrary = a_data.contextStringLibrary;
 		group.SelectContextText = a_data.continueAction != null ? a_data.continueText : null;
 		group.CancelContextText = a_data.cancelAction != null ? a_data.cancelText : null;
 		group.CancelAction = a_data.cancelAction;
@@ -168,6 +169,7 @@ public class CardChoice : MonoBehaviour
 		UISelectableGroup group = SelectableGroup;
 		group.TitleContextText = null;
 		group.TitleContextParams = null;
+		group.ContextStringLibrary = null;
 		group.SelectContextText = null;
 		group.CancelContextText = null;
 		group.CancelAction = null;

@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using UnityEngine.Serialization;
 using Debug = UnityEngine.Debug;
-using Fentera.DecisionMaking;
 
 /// <summary>
 /// Owns the ordered card list for one pile and drives card motion, visibility, selection wiring and

@@ -97,7 +97,7 @@ public class CardContainerLayout : MonoBehaviour
     }
 
     /// <summary>
-    /// Null for layouts without a stand-in model.
+    /// Null for layouts without a pile model.
     /// </summary>
     public PileModel LayoutModel
     {
@@ -113,9 +113,17 @@ public class CardContainerLayout : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// With an index offset, the position moves by that many card spacings.
+    /// </summary>
     public Vector3 GetPosition(Card a_card, List<Card> a_cards, int a_index)
     {
-        return CalculatePosition(a_card, a_cards, a_index);
+        Vector3 position = CalculatePosition(a_card, a_cards, a_index);
+        if (m_indexOffset != null)
+        {
+            position += m_cardSpacing * m_indexOffset.Offset;
+        }
+        return position;
     }
 
     public Quaternion GetRotation(Card a_card, List<Card> a_cards, int a_index)

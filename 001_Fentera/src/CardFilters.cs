@@ -178,7 +178,7 @@ public class CompanionCardTypeFilter : EditorFilter {
   }
 
   public override string ToString() {
-    return m_companionType == CompanionType.NONE ? "Unassigned" : m_companionType.ToString();
+    return m_companionType == CompanionType.None ? "Unassigned" : m_companionType.ToString();
   }
 }
 

@@ -197,8 +197,8 @@ public class CardManager : MonoBehaviour, IGlobalSingleton, ICardProcessorOwner
     public CardMark DealerCardMark { get { return m_dealerCardMark; } }
 
     /// <summary>
-    /// How many tokens the game's cards can give: every card and challenge reward token with
-    /// rewards.
+    /// How many regular tokens the game's cards can give: every card whose own token has rewards.
+    /// Challenge reward tokens and addon tokens are not counted. Never less than one, as it divides.
     /// </summary>
     public int TotalTokens
     {
@@ -208,11 +208,6 @@ public class CardManager : MonoBehaviour, IGlobalSingleton, ICardProcessorOwner
             foreach (Card card in AssetManager.Instance.Cards.Assets)
             {
                 if (card.TokenOwner != null && card.TokenOwner.AnyRewards)
-                {
-                    total++;
-                }
-                ChallengeCard challengeCard = card as ChallengeCard;
-                if (challengeCard != null && challengeCard.ChallengeRewardToken != null && challengeCard.ChallengeRewardToken.AnyRewards)
                 {
                     total++;
                 }

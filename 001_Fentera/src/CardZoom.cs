@@ -142,6 +142,7 @@ public class CardZoom : MonoBehaviour
         selectable.CancelContextText = a_data.CancelAction != null ? a_data.CancelText : null;
         selectable.OnSelectEvent += OnSelected;
         selectable.OnCancelEvent += OnCancelled;
+        m_card.OnReleased += OnCardReleased;
 
         if (m_titleLabel != null)
         {
@@ -187,6 +188,17 @@ public class CardZoom : MonoBehaviour
         if (m_data.OnZoomArrived != null)
         {
             m_data.OnZoomArrived(m_data);
+        }
+    }
+
+    /// <summary>
+    /// A caller that moves the card out of the zoom itself, e.g. from OnZoomArrived, ends the zoom.
+    /// </summary>
+    private void OnCardReleased(Card a_card, CardContainer a_container)
+    {
+        if (a_card == m_card && a_container == m_container)
+        {
+            Release();
         }
     }
 
@@ -252,6 +264,7 @@ public class CardZoom : MonoBehaviour
             UISelectable selectable = card.Selectable;
             selectable.OnSelectEvent -= OnSelected;
             selectable.OnCancelEvent -= OnCancelled;
+            card.OnReleased -= OnCardReleased;
             selectable.TitleContextText = null;
             selectable.SelectContextText = null;
             selectable.CancelContextText = null;

@@ -1,7 +1,4 @@
-using Cyletra.Travellr.Dungeon;
 using Fentera;
-using Fentera.Boards;
-using Fentera.Network;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using System;

@@ -1,4 +1,3 @@
-using Fentera.Raid;
 using ParadoxNotion.Design;
 using UnityEngine;
 

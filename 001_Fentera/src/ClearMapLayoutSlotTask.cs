@@ -1,4 +1,3 @@
-using Cyletra.Travellr.Dungeon;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using UnityEngine;

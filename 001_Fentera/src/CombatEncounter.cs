@@ -378,6 +378,26 @@ public class CombatEncounter : MonoBehaviour
 		Fail(a_context);
 	}
 
+	/// <summary>
+	/// Runs the level out actions, one after the other.
+	/// </summary>
+	public IEnumerator LevelOut()
+	{
+		LevelOutAction[] actions = m_onLevelOutActions.ToArray();
+		for (int i = 0; i < actions.Length; ++i)
+		{
+			IEnumerator routine = actions[i]();
+			if (routine != null)
+			{
+				yield return StartCoroutine(routine);
+			}
+		}
+	}
+
+	#endregion
+
+	#region Private Functions
+
 	private void Complete(CompleteContext a_context)
 	{
 		if (m_finished)
@@ -409,26 +429,6 @@ public class CombatEncounter : MonoBehaviour
 			OnFailed(this);
 		}
 	}
-
-	/// <summary>
-	/// Runs the level out actions, one after the other.
-	/// </summary>
-	public IEnumerator LevelOut()
-	{
-		LevelOutAction[] actions = m_onLevelOutActions.ToArray();
-		for (int i = 0; i < actions.Length; ++i)
-		{
-			IEnumerator routine = actions[i]();
-			if (routine != null)
-			{
-				yield return StartCoroutine(routine);
-			}
-		}
-	}
-
-	#endregion
-
-	#region Private Functions
 
 	private CompleteContext FillContext(CompleteContext a_context, bool a_success)
 	{

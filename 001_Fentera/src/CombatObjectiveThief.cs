@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System;
 using System.Collections;
 using UnityEngine;
+using Action = System.Action;
 
 [ParadoxNotion.Design.Name("Thief")]
 [System.Serializable]

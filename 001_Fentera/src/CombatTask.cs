@@ -7,6 +7,7 @@ using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using Fentera;
 using Fentera.EnvironmentalStates;
+using Action = System.Action;
 
 
 [Name("Combat")]

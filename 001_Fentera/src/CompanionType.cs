@@ -6,6 +6,7 @@ using System;
 [Flags]
 public enum CompanionType
 {
+	None = 0,
 	Ariadne = 1,
 	Estrella = 2,
 	Malaclypse = 4,

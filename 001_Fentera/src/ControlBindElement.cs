@@ -82,9 +82,9 @@ public class ControlBindElement : MonoBehaviour
             // row is no longer invalid.
             for ( int i = 0; i < m_bindingFields.Length; i++ )
             {
-                BindingField field = m_bindingFields[i];
-                field.Button.defaultColor = m_invalid ? m_invalidColour : field.DefaultColour;
-                field.Button.UpdateColor( true );
+                BindingField bindingField = m_bindingFields[i];
+                bindingField.Button.defaultColor = m_invalid ? m_invalidColour : bindingField.DefaultColour;
+                bindingField.Button.UpdateColor( true );
             }
         }
     }

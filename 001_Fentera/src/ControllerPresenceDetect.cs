@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Fentera;
-using Fentera.Tracking;
 using InControl;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fentera.Data.UI;
 
 public class Credits : MonoBehaviour
 {

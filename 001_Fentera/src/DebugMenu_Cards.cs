@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Fentera;
 using Fentera.Data;
-using Fentera.Extensions;
 using UnityEngine;
 
 /// <summary>

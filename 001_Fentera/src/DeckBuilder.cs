@@ -4,6 +4,7 @@ using Fentera.Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Action = System.Action;
 
 public class DeckBuilder : MonoBehaviour
 {

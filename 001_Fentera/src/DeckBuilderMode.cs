@@ -552,7 +552,7 @@ public abstract class DeckBuilderMode : MonoBehaviour
     /// An explicit selectable wins; otherwise the index is clamped into range, e.g. 7 on a 3-card
     /// list hovers card 2. An empty list falls back to the default group.
     /// </summary>
-    protected void SetSelection(List<Card> a_cards, int a_index, UISelectableGroup a_defaultSelection, UISelectable a_selectable)
+    protected void SetSelection(List<Card> a_cards, int a_index, UISelectableGroup a_defaultSelection, UISelectable a_selectable = null)
     {
         if (a_cards.Count > 0)
         {

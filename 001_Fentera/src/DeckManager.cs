@@ -354,8 +354,29 @@ public class DeckManager : MonoBehaviour, IGlobalSingleton
         }
     }
 
+    /// <summary>
+    /// The stat and companion hands slide in or out; the other hand containers are shown or hidden
+    /// with their effect.
+    /// </summary>
     private void SetPlayerHandVisible(bool a_visible, bool a_instant, bool a_triggerEffect)
     {
+        HideableHand[] hands = { m_statHand, m_playerCompanionHand };
+        for (int i = 0; i < hands.Length; i++)
+        {
+            if (hands[i] == null)
+            {
+                continue;
+            }
+            if (a_visible)
+            {
+                hands[i].ShowHand(a_instant);
+            }
+            else
+            {
+                hands[i].HideHand(a_instant);
+            }
+        }
+
         for (int i = 0; i < m_playerHandContainers.Count; i++)
         {
             CardContainer container = m_playerHandContainers[i];

@@ -1,4 +1,4 @@
-using Challenge;
+using static Challenge;
 using UnityEngine;
 using UnityEngine.Serialization;
 

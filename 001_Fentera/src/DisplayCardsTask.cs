@@ -1,5 +1,4 @@
 using Fentera.Data;
-using Fentera.Battle;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Fentera.Battle;
 using Fentera.Data;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;

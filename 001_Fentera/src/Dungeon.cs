@@ -469,8 +469,8 @@ public class Dungeon : MonoBehaviour, ICardHolder
 		Map map = Map.Instance;
 		if (map != null && map.MapLayout != null && !m_ended)
 		{
+			// With no container given, each card goes to its own discard deck.
 			MapDiscard.DiscardData discardData = new MapDiscard.DiscardData();
-			discardData.Container = DeckManager.Instance != null ? DeckManager.Instance.EncounterDiscardDeck : null;
 			map.DiscardMapLayout(discardData, () => EndLevel_Handlers(a_callback));
 		}
 		else

@@ -1,3 +1,4 @@
+using Fentera.Decals;
 using UnityEngine;
 
 /// <summary>

@@ -10,7 +10,7 @@ using UnityEngine;
 /// destroys its own GameObject when it completes.
 /// </summary>
 [Serializable]
-public class Encounter : GraphOwner<EncounterTree>, ISerializationCallbackReceiver, IStringLibraryOwner, ICardProcessorOwner, IKeywordOwner, IStringLibraryProxy, ICardHolderProxy, ICardTaskSystem
+public class Encounter : GraphOwner<EncounterTree>, ISerializationCallbackReceiver, IStringLibraryOwner, ICardProcessorOwner, IKeywordOwner, IStringLibraryProxy, ICardHolderProxy, ITaskHolderProxy, ICardTaskSystem
 {
     public class PrefabLoad
     {
@@ -572,6 +572,65 @@ public class Encounter : GraphOwner<EncounterTree>, ISerializationCallbackReceiv
         }
     }
     #endregion
+
+    #region ITaskHolderProxy
+    /// <summary>
+    /// Every task of the graph as one holder, then the holders that nested encounter nodes expose.
+    /// </summary>
+    public IEnumerable<ITaskHolder> GetTaskHolders()
+    {
+        if (graph == null)
+        {
+            yield break;
+        }
+
+        yield return new GraphTaskHolder(graph);
+
+        foreach (Node node in graph.allNodes)
+        {
+            ITaskHolderProxy taskHolderProxy = node as ITaskHolderProxy;
+            if (taskHolderProxy != null)
+            {
+                foreach (ITaskHolder taskHolder in taskHolderProxy.GetTaskHolders())
+                {
+                    yield return taskHolder;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Holds the tasks of a graph's nodes, those of action nodes included.
+    /// </summary>
+    private class GraphTaskHolder : ITaskHolder
+    {
+        private readonly Graph m_graph;
+
+        public GraphTaskHolder(Graph a_graph)
+        {
+            m_graph = a_graph;
+        }
+
+        public IEnumerable<Task> Tasks
+        {
+            get { return m_graph.Tasks; }
+        }
+    }
+    #endregion
+
+    /// <summary>
+    /// The cards of every card holder the encounter exposes.
+    /// </summary>
+    public IEnumerable<Card> GetCards()
+    {
+        foreach (ICardHolder cardHolder in GetCardHolders())
+        {
+            foreach (Card card in cardHolder.GetCards())
+            {
+                yield return card;
+            }
+        }
+    }
 
     #region ICardHolderProxy
     public IEnumerable<ICardHolder> GetCardHolders()

@@ -9,6 +9,7 @@ using Fentera;
 using Fentera.Data;
 
 using NodeCanvas.Framework;
+using Action = System.Action;
 
 /// <summary>
 /// An encounter card: when activated it flies to the encounter container, is revealed, waits for

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -20,15 +21,19 @@ public class Equipment : MonoBehaviour
     [SerializeField]
     private Model m_modelPrefab;
 
+    /// <summary>
+    /// The controller's attach nodes a model is put on, one model each (two for a pair of
+    /// weapons); with none, one model sits on the equipment itself.
+    /// </summary>
     [SerializeField]
-    private string m_attachNode;
+    private string[] m_attachNodes = new string[0];
 
     [SerializeField]
     private EffectSet m_effectSet;
 
     private EquipmentCard m_card;
     private EquipmentRef m_ref;
-    private Model m_model;
+    private List<Model> m_models = new List<Model>();
     private Controller m_controller;
 
     public EquipmentCard Card
@@ -48,11 +53,19 @@ public class Equipment : MonoBehaviour
     }
 
     /// <summary>
-    /// The model created on Start; null before then or without a model prefab.
+    /// The first model created on Start; null before then or without a model prefab.
     /// </summary>
     public Model Model
     {
-        get { return m_model; }
+        get { return m_models.Count > 0 ? m_models[0] : null; }
+    }
+
+    /// <summary>
+    /// Every model created on Start, in the order of the attach nodes.
+    /// </summary>
+    public List<Model> AllModels
+    {
+        get { return m_models; }
     }
 
     public EffectSet EffectSet
@@ -100,25 +113,29 @@ public class Equipment : MonoBehaviour
             return;
         }
 
-        Transform parent = transform;
         Controller controller = Controller;
-        if (controller != null && controller.Model != null && !string.IsNullOrEmpty(m_attachNode))
+        if (m_attachNodes.Length == 0 || controller == null || controller.Model == null)
         {
-            Transform node = controller.Model.FindAttachNode(m_attachNode);
-            if (node != null)
-            {
-                parent = node;
-            }
+            m_models.Add(Model.Create(m_modelPrefab, transform, controller));
+            return;
         }
-        m_model = Model.Create(m_modelPrefab, parent, controller);
+
+        for (int i = 0; i < m_attachNodes.Length; i++)
+        {
+            Transform node = controller.Model.FindAttachNode(m_attachNodes[i]);
+            m_models.Add(Model.Create(m_modelPrefab, node != null ? node : transform, controller));
+        }
     }
 
     protected virtual void OnDestroy()
     {
-        if (m_model != null)
+        for (int i = 0; i < m_models.Count; i++)
         {
-            Destroy(m_model.gameObject);
-            m_model = null;
+            if (m_models[i] != null)
+            {
+                Destroy(m_models[i].gameObject);
+            }
         }
+        m_models.Clear();
     }
 }

@@ -23,7 +23,7 @@ public class ExistingBugReportManager
 
     const string k_baseDownloadURL = @"https://docs.google.com/spreadsheets/d/SPREADSHEET_ID/pub?output=tsv";
 
-    public List<Fentera.BugReporter.BugReport> Issues = new List<Fentera.BugReporter.BugReport>();
+    public List<BugReport> Issues = new List<BugReport>();
 
     public IEnumerator GetLatestExistingBugs()
     {
@@ -48,7 +48,7 @@ public class ExistingBugReportManager
         catch (Exception e)
         {
             Debug.LogException(e);
-            Issues = new List<Fentera.BugReporter.BugReport>();
+            Issues = new List<BugReport>();
         }
     }
 
@@ -57,9 +57,9 @@ public class ExistingBugReportManager
     /// Each row after the header holds the title, link and fixed-in version, separated by tabs.
     /// Missing trailing columns are left unset.
     /// </summary>
-    private List<Fentera.BugReporter.BugReport> GetBugReportsFromTSV( string[] a_tsvText )
+    private List<BugReport> GetBugReportsFromTSV( string[] a_tsvText )
     {
-        List<Fentera.BugReporter.BugReport> bugReports = new List<Fentera.BugReporter.BugReport>();
+        List<BugReport> bugReports = new List<BugReport>();
 
         // first line is header and doesnt need to be parsed
         if( a_tsvText.Length <= 1 )
@@ -74,7 +74,7 @@ public class ExistingBugReportManager
                 continue;
             }
 
-            Fentera.BugReporter.BugReport bugReport = new Fentera.BugReporter.BugReport();
+            BugReport bugReport = new BugReport();
             if( row.Length >= 1 )
             {
                 bugReport.Title = row[0];
@@ -109,7 +109,7 @@ public class ExistingBugReportManager
         return BuildStampManager.Instance.Stamp.SvnRevision;
     }
 
-    private bool IsIssueValidForCurrentBuild( Fentera.BugReporter.BugReport a_issue )
+    private bool IsIssueValidForCurrentBuild( BugReport a_issue )
     {
         if( a_issue.FixedInVersion == -1 )
         {

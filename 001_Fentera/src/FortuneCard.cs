@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
 using UnityEngine;
 using System;
 using Fentera.Data;
@@ -72,7 +71,7 @@ public class FortuneCard : Card, IPurchasable
 
     public override CardType CardType
     {
-        get { return (Type == FortuneType.Gain ? CardType.Gain : CardType.Drain); }
+        get { return (Type == FortuneType.Gain ? CardType.Gain : CardType.Pain); }
     }
 
     public FortuneType Type

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Fentera;
-using Fentera.Actions;
-using Fentera.Associations;
 using Fentera.Cameras;
 using Fentera.Data;
 using Fentera.EnvironmentalStates;
@@ -13,6 +11,7 @@ using Fentera.PostProcess;
 using InControl;
 using Tacticsoft;
 using UnityStandardAssets.ImageEffects;
+using Action = System.Action;
 
 public class GameState_Level_In : GameState, ITransition, IUISelectionObject, ISpawnDelay
 {

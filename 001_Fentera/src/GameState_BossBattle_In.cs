@@ -92,7 +92,7 @@ public class GameState_BossBattle_In : GameState, ITransition, IUISelectionObjec
 		// Fade out
 		playerCamera.CameraFadeComponent.FadeToColor(Color.black, 0.0f);
 
-		m_cardTable3DUICamera.GetComponent<Fentera.PostProcess.CameraFade>().ClearFade();
+		m_cardTable3DUICamera.GetComponent<CameraFade>().ClearFade();
 		m_cardTable3DUICamera.gameObject.SetActive(false);
 
 		//I`m locking the selectable group independent of the camera set-up which prevents selection being lost during camera blending.
@@ -206,7 +206,7 @@ public class GameState_BossBattle_In : GameState, ITransition, IUISelectionObjec
 		// The wait uses a literal 1.0 second, so changing fadeTime alone would not change how long
 		// this waits.
 		float fadeEndTime = Time.time + 1.0f;
-		m_cardTable3DUICamera.GetComponent<Fentera.PostProcess.CameraFade>().FadeToColor(Color.black, fadeTime);
+		m_cardTable3DUICamera.GetComponent<CameraFade>().FadeToColor(Color.black, fadeTime);
 		while (Time.time < fadeEndTime)
 		{
 			yield return null;

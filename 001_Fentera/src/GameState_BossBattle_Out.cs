@@ -131,7 +131,7 @@ public class GameState_BossBattle_Out : GameState, ITransition
 			cards[i].ClearScratchData();
 		}
 
-		m_cardTable3DUICamera.GetComponent<Fentera.PostProcess.CameraFade>().FadeToColor(Color.black, 0.0f);
+		m_cardTable3DUICamera.GetComponent<CameraFade>().FadeToColor(Color.black, 0.0f);
 		if (m_failMenu != null)
         {
 			float fadeTime = 1.0f;
@@ -241,7 +241,7 @@ public class GameState_BossBattle_Out : GameState, ITransition
 		UI3D.Instance.UICamera.enabled = true;
 
 		yield return null;
-		m_cardTable3DUICamera.GetComponent<Fentera.PostProcess.CameraFade>().FadeOut(1.0f);
+		m_cardTable3DUICamera.GetComponent<CameraFade>().FadeOut(1.0f);
 
 		// A loss keeps the fail screen up for an extra 3 seconds before it is hidden.
 		if (m_deathType != PlayerDeathType.None)

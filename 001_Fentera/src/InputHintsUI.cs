@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Fentera;
 using InControl;
 using UnityEngine;
+using InputManager = Fentera.InputManager;
 
 
 public class InputHintsUI : MonoBehaviour

@@ -1,11 +1,11 @@
 using Fentera;
 using Fentera.Data;
-using Fentera.Spice;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Action = System.Action;
 
 /// <summary>
 /// Owns the dungeon map. It builds slot layouts from layout data, deals cards onto them, moves the

@@ -251,7 +251,7 @@ public class Mod : MonoBehaviour, IStringLibraryOwner, IAsset, AssetManager.IAss
                     Conflict = true;
                 }
                 break;
-            case AssetManager.AssetLoadWarningType.Unkeyed:
+            case AssetManager.AssetLoadWarningType.Error:
                 Debug.LogError("Asset added to library without a key : " + (a_asset as UnityEngine.Object), a_asset as UnityEngine.Object);
                 Error = true;
                 break;

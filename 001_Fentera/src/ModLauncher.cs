@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Fentera.JSON;
 using UnityEngine;
 
 public class ModLauncher : MonoBehaviour

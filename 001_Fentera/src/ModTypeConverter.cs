@@ -1,8 +1,5 @@
 using System;
 using System.Reflection;
-using Fentera.Achievements;
-using Fentera.Animations;
-using Fentera.Challenges;
 
 public static class ModTypeConverter
 {

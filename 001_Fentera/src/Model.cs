@@ -163,17 +163,13 @@ public class Model : MonoBehaviour
 
 	#region Public Functions
 
-	public void Init(IModelOwner a_owner)
+	/// <summary>
+	/// Sets the model up for a_owner (none for models on cards and panels); a_slot is the inventory
+	/// slot an equipment model is worn in.
+	/// </summary>
+	public void Init(IModelOwner a_owner = null, InventorySlot a_slot = null)
 	{
 		InitInternal(a_owner);
-	}
-
-	/// <summary>
-	/// Initialises a model that belongs to no controller, e.g. on a card or a panel.
-	/// </summary>
-	public void Init(Race a_race, InventorySlot a_slot)
-	{
-		InitInternal(null);
 	}
 
 	public Transform FindAttachNode(string a_name)

@@ -5,6 +5,7 @@ using Fentera;
 using Fentera.Annotations;
 using NodeCanvas.Framework;
 using UnityEngine;
+using Action = System.Action;
 
 public class Pendulum : AnimatedProp {
     [SerializeField]

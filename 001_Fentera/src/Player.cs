@@ -5,9 +5,8 @@ using Fentera;
 using Fentera.Cameras;
 using Fentera.Data;
 using System.Linq;
-using Fentera.UI3D;
-using Fentera.Debugging;
 using NodeCanvas.Framework;
+using Action = System.Action;
 
 /// <summary>
 /// Responsible for tracking player stats such as health and food,

@@ -1,5 +1,4 @@
 using System;
-using Fentera.Actors;
 using UnityEngine;
 
 

@@ -14,6 +14,7 @@ public class PlayerCombat : MonoBehaviour
 	public delegate void AttackDelegate(PlayerCombatAttack a_attack, Targetable a_target);
 	public delegate void CounterDelegate(PlayerCombatCounter a_counter);
 	public delegate void ReflectDelegate(PlayerCombatReflect a_reflect);
+	public delegate void ProneDelegate(PlayerCombatProne a_prone);
 
 	#endregion Types
 
@@ -71,6 +72,7 @@ public class PlayerCombat : MonoBehaviour
 	private AttackDelegate m_onBlockBashEvent;
 	private CounterDelegate m_onCounterUsedEvent;
 	private ReflectDelegate m_onReflectUsedEvent;
+	private ProneDelegate m_onProneUsedEvent;
 
 	#endregion
 
@@ -124,6 +126,12 @@ public class PlayerCombat : MonoBehaviour
 	{
 		get { return m_onReflectUsedEvent; }
 		set { m_onReflectUsedEvent = value; }
+	}
+
+	public ProneDelegate OnProneUsedEvent
+	{
+		get { return m_onProneUsedEvent; }
+		set { m_onProneUsedEvent = value; }
 	}
 
 	#endregion
@@ -274,6 +282,14 @@ public class PlayerCombat : MonoBehaviour
 		if (m_onReflectUsedEvent != null)
 		{
 			m_onReflectUsedEvent(a_reflect);
+		}
+	}
+
+	public void OnProneUsed(PlayerCombatProne a_prone)
+	{
+		if (m_onProneUsedEvent != null)
+		{
+			m_onProneUsedEvent(a_prone);
 		}
 	}
 

@@ -2,9 +2,6 @@ using JetBrains.Annotations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Fentera.AI;
-using Fentera.Attack;
-using Fentera.Level;
 using Fentera.UI;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fentera.Actors;
 
 /// <summary>
 /// Player health bar prefab.

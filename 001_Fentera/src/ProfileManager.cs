@@ -10,6 +10,7 @@ using System.Linq;
 using UnityEngine;
 
 using Fentera.Platform.Common;
+using Action = System.Action;
 
 /// <summary>
 /// Wrapper of profile data information
@@ -396,7 +397,7 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
     public void SetCurrentGamePresence()
     {
         // Only set the status string if there's an active challenge running
-        if (Challenge.Instance != null && Challenge.Instance.Status == Challenge.ChallengeStatus.Challenge)
+        if (Challenge.Instance != null && Challenge.Instance.Status == Challenge.StatusType.InProgress)
         {
             ChallengeCard currentChallengeCard = Challenge.Instance.ChallengeCard;
             StringLibrary stringLibrary = currentChallengeCard.StringLibrary;
@@ -849,7 +850,7 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
     /// <param name="a_inventoryCardData"> Object containing inventory data. </param>
     private void LoadInventory(List<CardData> a_inventoryCardData)
     {
-        List<Fentera.Card> inventoryCards = DeckManager.Instance.InventoryContainer.Load(a_inventoryCardData);
+        List<Card> inventoryCards = DeckManager.Instance.InventoryContainer.Load(a_inventoryCardData);
         for (int i = 0; i < inventoryCards.Count; ++i)
         {
             // The "as" cast gives null for any card that is not an EquipmentCard, and that null is
@@ -861,7 +862,7 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
 
     private void LoadReserve(PlayerData a_playerData, List<CardData> a_reserveCardData)
     {
-        List<Fentera.Card> reserveCards = DeckManager.Instance.ReserveDeck.Load(a_reserveCardData);
+        List<Card> reserveCards = DeckManager.Instance.ReserveDeck.Load(a_reserveCardData);
         for (int i = 0; i < reserveCards.Count; ++i)
         {
             EquipmentCard card = reserveCards[i] as EquipmentCard;
@@ -889,7 +890,7 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
     /// <param name="a_modifierCardData"> Object containing modifier data. </param>
     private void LoadModifiers(List<CardData> a_modifierCardData)
     {
-        List<Fentera.Card> modifierCards = DeckManager.Instance.InventoryContainer.Load(a_modifierCardData);
+        List<Card> modifierCards = DeckManager.Instance.InventoryContainer.Load(a_modifierCardData);
         for (int i = 0; i < modifierCards.Count; ++i)
         {
             ModifierCard card = modifierCards[i] as ModifierCard;
@@ -903,7 +904,7 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
     /// <param name="a_utilityCardData"> Object containing utility data. </param>
     private void LoadUtilities(List<CardData> a_utilityCardData)
     {
-        List<Fentera.Card> utilityCards = DeckManager.Instance.InventoryContainer.Load(a_utilityCardData);
+        List<Card> utilityCards = DeckManager.Instance.InventoryContainer.Load(a_utilityCardData);
         for (int i = 0; i < utilityCards.Count; ++i)
         {
             UtilityCard card = utilityCards[i] as UtilityCard;
@@ -917,7 +918,7 @@ public class ProfileManager : MonoBehaviour, IGlobalSingleton
     /// <param name="a_trialCardData"> Object containing utility data. </param>
     private void LoadTrials(List<CardData> a_trialCardData)
     {
-        List<Fentera.Card> trialCards = DeckManager.Instance.PlayerTrialDeck.Load(a_trialCardData);
+        List<Card> trialCards = DeckManager.Instance.PlayerTrialDeck.Load(a_trialCardData);
         for (int i = 0; i < trialCards.Count; ++i)
         {
             TrialCard card = trialCards[i] as TrialCard;

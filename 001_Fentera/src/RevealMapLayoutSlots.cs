@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using Fentera;
 using NodeCanvas.Framework;
+using Action = System.Action;
 
 /// <summary>
 /// Reveals the top encounter cards of the given map slots; with a camera move it also waits for a

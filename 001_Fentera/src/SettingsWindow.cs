@@ -5,6 +5,7 @@ using Fentera.Quality;
 using Fentera.Settings;
 using Fentera.UI;
 using UnityEngine;
+using Action = System.Action;
 
 [DebugWindowAttribute("Settings")]
 public class SettingsWindow : IDebugWindow

@@ -1,6 +1,7 @@
 using Fentera;
 using InControl;
 using UnityEngine;
+using InputManager = Fentera.InputManager;
 
 /// <summary>
 /// Simple MonoBehaviour for toggling the action of object depending on what device

@@ -2,12 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Fentera.Multiplayer;
 using Fentera;
 using Fentera.Data;
 using NodeCanvas.Framework;
 using ParadoxNotion.Serialization;
 using ParadoxNotion;
+using Action = System.Action;
 
 /// <summary>
 /// A token on a map slot that runs its action task when applied, can move and turn between slots,

@@ -1,5 +1,6 @@
 /// <summary>
-/// All is 7, exactly Neutral, Enemy and Player combined; a new team bit needs All updated.
+/// All is 15, exactly Neutral, Enemy, Player and Environment combined; a new team bit needs All
+/// updated.
 /// </summary>
 public enum TeamType
 {
@@ -7,5 +8,6 @@ public enum TeamType
 	Neutral = 1,
 	Enemy = 2,
 	Player = 4,
-	All = 7
+	Environment = 8,
+	All = 15
 }

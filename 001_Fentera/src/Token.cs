@@ -2,9 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Fentera.Effects;
-using Fentera.Navigation;
-using Fentera.InnerSanctum;
 
 /// <summary>
 /// A collectible built at runtime. Activating it plays its effects, shows its card rewards and then
@@ -193,7 +190,7 @@ public class Token : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		base.Selectable.OnHoverEvent += OnHovered;
+		Selectable.OnHoverEvent += OnHovered;
 	}
 
 	public void Init(TokenOwner a_owner, TokenAppearance a_appearance, AnimatedProp a_animatedProp)

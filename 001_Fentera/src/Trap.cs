@@ -13,6 +13,11 @@ public class Trap : MonoBehaviour
 
     [SerializeField]
     private TrapPhase[] m_trapPhases;
+
+    /// <summary>
+    /// Trap components on this object or below it, added by each one in its Awake.
+    /// </summary>
+    public List<Fentera.Traps.TrapComponentBase> Components { get; } = new List<Fentera.Traps.TrapComponentBase>();
 	
 	private IEnumerator Start()
 	{

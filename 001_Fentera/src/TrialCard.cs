@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Fentera;
 using Fentera.Data;
 using UnityEngine;
+using Action = System.Action;
 
 /// <summary>
 /// Card that equips as a player trial and runs the trial's start and resolve encounters. It saves

@@ -1,4 +1,3 @@
-using Fentera.Props;
 using UnityEngine;
 
 /// <summary>

@@ -2,6 +2,7 @@ using System;
 using Fentera;
 using InControl;
 using UnityEngine;
+using InputManager = Fentera.InputManager;
 
 /// <summary>
 /// One section button. The owning menu listens to OnSelected and decides the selection.

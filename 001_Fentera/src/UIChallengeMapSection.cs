@@ -1,6 +1,7 @@
 using System;
 using Fentera;
 using UnityEngine;
+using Action = System.Action;
 
 /// <summary>
 /// A section backed by one named challenge set, and the base for other section kinds.

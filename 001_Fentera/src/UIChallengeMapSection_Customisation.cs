@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Fentera;
 using UnityEngine;
+using Action = System.Action;
 
 /// <summary>
 /// Section showing one customisation tab instead of a challenge set. It always reports one

@@ -7,8 +7,6 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using NodeCanvas.Framework;
-using Fentera.Appearance;
-using Fentera.PolygonWars.Appearance;
 
 /// <summary>
 /// Singleton holding UI effects, prompt binding tables, strings and the shared blackboard.

@@ -266,19 +266,19 @@ public class UISelectable : MonoBehaviour, IUISelectionObject
 
     public IStringLibraryReader TitleContextText
     {
-        get { return m_titleContextText ?? LinkOrNull(m_titleContextLink); }
+        get { return m_titleContextText; }
         set { m_titleContextText = value; }
     }
 
     public IStringLibraryReader SelectContextText
     {
-        get { return m_selectContextText ?? LinkOrNull(m_selectContextLink); }
+        get { return m_selectContextText; }
         set { m_selectContextText = value; }
     }
 
     public IStringLibraryReader CancelContextText
     {
-        get { return m_cancelContextText ?? LinkOrNull(m_cancelContextLink); }
+        get { return m_cancelContextText; }
         set { m_cancelContextText = value; }
     }
 
@@ -447,6 +447,11 @@ public class UISelectable : MonoBehaviour, IUISelectionObject
         }
     }
 
+    private void Awake()
+    {
+        TakeSerializedContextTexts();
+    }
+
     private void Update()
     {
         if (m_isPressed && PressHoldAction != null && RealTime.time >= m_nextPressHoldTime)
@@ -469,14 +474,18 @@ public class UISelectable : MonoBehaviour, IUISelectionObject
         m_isPressed = false;
     }
 
+    /// <summary>
+    /// The selection lets go of this first, without unhover events, so no handler runs on an object
+    /// that is going away; then it leaves its group.
+    /// </summary>
     private void OnDestroy()
     {
+        UISelection.OnSelectableDestroyed(this);
+
         if (m_group != null)
         {
             m_group.Remove(this);
         }
-
-        UISelection.OnSelectableDestroyed(this);
     }
 
     #region Mouse
@@ -568,6 +577,16 @@ public class UISelectable : MonoBehaviour, IUISelectionObject
     }
 
     #endregion
+
+    /// <summary>
+    /// The serialized texts are the starting values; callers may replace or clear them.
+    /// </summary>
+    private void TakeSerializedContextTexts()
+    {
+        m_titleContextText = LinkOrNull(m_titleContextLink);
+        m_selectContextText = LinkOrNull(m_selectContextLink);
+        m_cancelContextText = LinkOrNull(m_cancelContextLink);
+    }
 
     private static IStringLibraryReader LinkOrNull(StringLink a_link)
     {

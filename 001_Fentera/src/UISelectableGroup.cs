@@ -147,19 +147,19 @@ public class UISelectableGroup : MonoBehaviour, IUISelectionObject
 
     public IStringLibraryReader TitleContextText
     {
-        get { return m_titleContextText ?? LinkOrNull(m_titleContextLink); }
+        get { return m_titleContextText; }
         set { m_titleContextText = value; }
     }
 
     public IStringLibraryReader SelectContextText
     {
-        get { return m_selectContextText ?? LinkOrNull(m_selectContextLink); }
+        get { return m_selectContextText; }
         set { m_selectContextText = value; }
     }
 
     public IStringLibraryReader CancelContextText
     {
-        get { return m_cancelContextText ?? LinkOrNull(m_cancelContextLink); }
+        get { return m_cancelContextText; }
         set { m_cancelContextText = value; }
     }
 
@@ -178,13 +178,36 @@ public class UISelectableGroup : MonoBehaviour, IUISelectionObject
                 return m_contextStringLibrary;
             }
 
-            return m_parent != null ? m_parent.ContextStringLibrary : null;
+            UISelectableGroup parent = Parent;
+            return parent != null ? parent.ContextStringLibrary : null;
         }
+        set { m_contextStringLibrary = value; }
     }
 
+    /// <summary>
+    /// The group this one was added to with AddChild, else the nearest group above it in the
+    /// hierarchy.
+    /// </summary>
     internal UISelectableGroup Parent
     {
-        get { return m_parent; }
+        get
+        {
+            if (m_parent != null)
+            {
+                return m_parent;
+            }
+
+            for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+            {
+                UISelectableGroup group = parent.GetComponent<UISelectableGroup>();
+                if (group != null)
+                {
+                    return group;
+                }
+            }
+
+            return null;
+        }
     }
 
     internal List<UISelectable> Selectables
@@ -192,9 +215,28 @@ public class UISelectableGroup : MonoBehaviour, IUISelectionObject
         get { return m_selectables; }
     }
 
+    /// <summary>
+    /// The groups directly below this one: those added with AddChild and those whose nearest group
+    /// in the hierarchy is this one.
+    /// </summary>
     internal List<UISelectableGroup> Children
     {
-        get { return m_children; }
+        get
+        {
+            List<UISelectableGroup> children = new List<UISelectableGroup>(m_children);
+
+            UISelectableGroup[] below = GetComponentsInChildren<UISelectableGroup>(true);
+            for (int i = 0; i < below.Length; i++)
+            {
+                UISelectableGroup group = below[i];
+                if (group != this && !children.Contains(group) && group.Parent == this)
+                {
+                    children.Add(group);
+                }
+            }
+
+            return children;
+        }
     }
 
     internal bool HasLinks
@@ -228,6 +270,8 @@ public class UISelectableGroup : MonoBehaviour, IUISelectionObject
 
     private void Awake()
     {
+        TakeSerializedContextTexts();
+
         // Selectables placed in the group beforehand know their group from the start.
         for (int i = 0; i < m_selectables.Count; i++)
         {
@@ -398,7 +442,7 @@ public class UISelectableGroup : MonoBehaviour, IUISelectionObject
     /// </summary>
     internal bool IsWithin(UISelectableGroup a_group)
     {
-        for (UISelectableGroup group = this; group != null; group = group.m_parent)
+        for (UISelectableGroup group = this; group != null; group = group.Parent)
         {
             if (group == a_group)
             {
@@ -447,9 +491,10 @@ public class UISelectableGroup : MonoBehaviour, IUISelectionObject
             }
         }
 
-        for (int i = 0; i < m_children.Count; i++)
+        List<UISelectableGroup> children = Children;
+        for (int i = 0; i < children.Count; i++)
         {
-            UISelectableGroup child = m_children[i];
+            UISelectableGroup child = children[i];
             if (child != null && child.CanBeSelected)
             {
                 UISelectable selectable = child.GetStartSelectable();
@@ -516,6 +561,16 @@ public class UISelectableGroup : MonoBehaviour, IUISelectionObject
         {
             OnNavigateEvent(a_inputButton);
         }
+    }
+
+    /// <summary>
+    /// The serialized texts are the starting values; callers may replace or clear them.
+    /// </summary>
+    private void TakeSerializedContextTexts()
+    {
+        m_titleContextText = LinkOrNull(m_titleContextLink);
+        m_selectContextText = LinkOrNull(m_selectContextLink);
+        m_cancelContextText = LinkOrNull(m_cancelContextLink);
     }
 
     private static IStringLibraryReader LinkOrNull(StringLink a_link)

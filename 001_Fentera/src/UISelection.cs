@@ -399,7 +399,7 @@ public class UISelection
             {
                 if (linked.CanHover)
                 {
-                    Move(selection, a_from, linked);
+                    Move(a_from, linked);
                     return;
                 }
 
@@ -415,7 +415,7 @@ public class UISelection
             UISelectable nearest = FindNearest(a_from, a_from.Group, direction);
             if (nearest != null)
             {
-                Move(selection, a_from, nearest);
+                Move(a_from, nearest);
                 return;
             }
         }
@@ -431,7 +431,7 @@ public class UISelection
                     if (target != null)
                     {
                         selection.SetGroup(linkedGroup);
-                        Move(selection, a_from, target);
+                        Move(a_from, target);
                         return;
                     }
                 }
@@ -441,7 +441,7 @@ public class UISelection
         }
     }
 
-    private static void Move(UISelection a_selection, UISelectable a_from, UISelectable a_to)
+    private static void Move(UISelectable a_from, UISelectable a_to)
     {
         if (!TryHover(a_to))
         {
@@ -647,7 +647,7 @@ public class UISelection
 
     internal static void OnSelectableDestroyed(UISelectable a_selectable)
     {
-        foreach (UISelection selection in UISelectionManager.Selections)
+        foreach (UISelection selection in new List<UISelection>(UISelectionManager.Selections))
         {
             if (ReferenceEquals(selection.m_lockedObject, a_selectable))
             {
@@ -667,7 +667,7 @@ public class UISelection
 
     internal static void OnGroupDestroyed(UISelectableGroup a_group)
     {
-        foreach (UISelection selection in UISelectionManager.Selections)
+        foreach (UISelection selection in new List<UISelection>(UISelectionManager.Selections))
         {
             if (ReferenceEquals(selection.m_lockedGroup, a_group))
             {

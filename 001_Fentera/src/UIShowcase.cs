@@ -5,6 +5,7 @@ using UnityEngine;
 using Fentera;
 using CreatureExtensions;
 using InControl;
+using Action = System.Action;
 
 /// <summary>
 /// Shows one showcaseable on the left or right panel, reveals the continue prompt after a delay,

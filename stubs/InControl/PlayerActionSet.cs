@@ -41,6 +41,13 @@ namespace InControl
             return new PlayerAction(a_name, this);
         }
 
+        public PlayerAction CreatePlayerAction(string a_name, object a_stringLink)
+        {
+            var action = new PlayerAction(a_name, this);
+            action.StringLink = a_stringLink;
+            return action;
+        }
+
         public PlayerTwoAxisAction CreateTwoAxisPlayerAction(PlayerAction a_negativeX, PlayerAction a_positiveX, PlayerAction a_negativeY, PlayerAction a_positiveY)
         {
             var action = new PlayerTwoAxisAction(a_negativeX, a_positiveX, a_negativeY, a_positiveY);

@@ -18,7 +18,9 @@ namespace Fentera
 		public enum Category
 		{
 			UpperBody	= 1,
-			LowerBody	= 2
+			LowerBody	= 2,
+			Melee		= UpperBody | LowerBody,
+			ActionMask	= UpperBody | LowerBody
 		}
 
 		public struct TriggeredEffect

@@ -7,14 +7,14 @@ namespace Fentera
     /// </summary>
     public class DynamicDebugMethod
     {
-        public DynamicDebugMethod(Action a_action, string a_name, string a_description = "")
+        public DynamicDebugMethod(System.Action a_action, string a_name, string a_description = "")
         {
             Action = a_action;
             Name = a_name;
             Description = a_description;
         }
 
-        public Action Action { get; private set; }
+        public System.Action Action { get; private set; }
         public string Name { get; private set; }
         public string Description { get; private set; }
     }

@@ -9,7 +9,6 @@ using Amazon;
 using Amazon.Runtime;
 using Amazon.S3;
 using Amazon.S3.Model;
-using Fentera.Config;
 using UnityEngine;
 
 namespace Fentera.BugReporter
@@ -86,8 +85,8 @@ namespace Fentera.BugReporter
             get { return m_currentUploadCount == 0; }
         }
 
-        public Action OnReportFailed { get; set; }
-        public Action OnReportSucceeded { get; set; }
+        public System.Action OnReportFailed { get; set; }
+        public System.Action OnReportSucceeded { get; set; }
 
         /// <summary>
         /// Call this before SubmitBug. It starts the revision poll and attaches the AWS SDK's Unity

@@ -268,6 +268,21 @@ namespace Fentera.Decals
         }
 
         /// <summary>
+        /// True while the decal is registered and its culling sphere is in view of the camera.
+        /// </summary>
+        public bool IsVisible
+        {
+            get
+            {
+                if (!m_initialized || !DecalManager.DoesInstanceExist)
+                    return false;
+
+                HeapPriorityQueue<Decal> visibleDecals;
+                return DecalManager.Instance.VisibleDecals.TryGetValue(CachedBufferRequirements, out visibleDecals) && visibleDecals.Contains(this);
+            }
+        }
+
+        /// <summary>
         /// These are maintained by HeapPriorityQueue. While the decal is queued, Priority may
         /// change only through UpdatePriority.
         /// </summary>

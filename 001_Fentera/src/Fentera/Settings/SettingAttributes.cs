@@ -3,6 +3,8 @@ using Fentera.Quality;
 
 namespace Fentera.Settings
 {
+	using Platform = Fentera.Quality.Platform;
+
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Field, AllowMultiple = true)]
 	public class SettingConsoleOnlyAttribute : Attribute
 	{

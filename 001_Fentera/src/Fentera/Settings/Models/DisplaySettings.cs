@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Fentera.UI;
-using Fentera.Console;
 using Fentera.Graphics;
 using System.Diagnostics;
 

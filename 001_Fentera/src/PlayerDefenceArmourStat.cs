@@ -1,0 +1,6 @@
+/// <summary>
+/// Defence from the player's armour.
+/// </summary>
+public class PlayerDefenceArmourStat : PlayerDefenceStat
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Defence from the player's helm.
+/// </summary>
+public class PlayerDefenceHelmStat : PlayerDefenceStat
+{
+}

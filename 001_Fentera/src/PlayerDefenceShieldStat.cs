@@ -1,0 +1,6 @@
+/// <summary>
+/// Defence from the player's shield.
+/// </summary>
+public class PlayerDefenceShieldStat : PlayerDefenceStat
+{
+}
