@@ -1,11 +1,76 @@
-// The engine's part of the first scene: the objects that the scene file would hold, made with the game's own components.
+// The engine's part of the first scene: the objects that the scene file would hold, made with the game's own components,
+// and the [SerializeField] references between them that the scene would set.
+using System;
+using System.Reflection;
+using Fentera;
+using Fentera.Platform;
+using Fentera.Settings;
 using UnityEngine;
 
 public static class FirstScene
 {
+    /// <summary>
+    /// Makes the scene's objects, wakes them, and enters GameState_Start through Game.
+    /// </summary>
     public static void Create()
     {
-        var game = new GameObject("Game");
-        game.AddComponent<SteamManager>();
+        var root = new GameObject("Game");
+        root.SetActive(false);
+
+        // The platform first: the profile manager asks for it when it wakes.
+        root.AddComponent<SteamManager>();
+        root.AddComponent<SteamPlatform>();
+
+        root.AddComponent<AssetBundleManager>();
+        root.AddComponent<AssetManager>();
+        root.AddComponent<SettingsManager>();
+        root.AddComponent<GlobalStrings>();
+        root.AddComponent<UIStrings>();
+        root.AddComponent<Fentera.InputManager>();
+        root.AddComponent<LanguageManager>();
+        root.AddComponent<Fentera.EventManager>();
+        root.AddComponent<MenuManager>();
+        root.AddComponent<DebugManager>();
+
+        root.AddComponent<ProfileManager>();
+        root.AddComponent<ChallengeManager>();
+        root.AddComponent<EquipmentStats>();
+        root.AddComponent<TokenManager>();
+        root.AddComponent<ShardManager>();
+        root.AddComponent<AddonManager>();
+        root.AddComponent<CardManager>();
+        root.AddComponent<DeckManager>();
+        root.AddComponent<Voice>();
+
+        var player = new GameObject("Player");
+        player.transform.SetParent(root.transform, false);
+        Player playerComponent = player.AddComponent<Player>();
+        Set(playerComponent, "m_health", player.AddComponent<PlayerHealthStat>());
+        Set(playerComponent, "m_maxHealth", player.AddComponent<PlayerMaxHealthStat>());
+        Set(playerComponent, "m_food", player.AddComponent<PlayerFoodStat>());
+        Set(playerComponent, "m_gold", player.AddComponent<PlayerGoldStat>());
+        Set(playerComponent, "m_fame", player.AddComponent<PlayerFameStat>());
+        Set(playerComponent, "m_customisation", player.AddComponent<PlayerCustomisation>());
+
+        // Every game state sits on the Game object, where Game finds them.
+        var states = new GameObject("GameStates");
+        states.transform.SetParent(root.transform, false);
+        foreach (Type type in typeof(GameState).Assembly.GetTypes())
+        {
+            if (type.IsSubclassOf(typeof(GameState)) && !type.IsAbstract)
+            {
+                states.AddComponent(type);
+            }
+        }
+        root.AddComponent<Game>();
+
+        root.SetActive(true);
+        Game.Instance.SetActiveGameState<GameState_Start>();
+    }
+
+    private static void Set(object a_target, string a_field, object a_value)
+    {
+        FieldInfo field = a_target.GetType().GetField(a_field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        field.SetValue(a_target, a_value);
     }
 }

@@ -182,7 +182,7 @@ public abstract class AISpawner : MonoBehaviour
     Actor newActor = newAI.GetComponent<Actor>();
     if(newActor != null)
     {
-      newActor.PostStimulus(new StimulusSpawn());
+      newActor.PostStimulus(new StimulusSpawn(null));
     }
 
     Targetable newTargetable = newAI.GetComponent<Targetable>();

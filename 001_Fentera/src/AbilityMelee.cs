@@ -8,7 +8,7 @@ public class AbilityMelee : Ability
 	[SerializeField]
 	private PlayerCombatAttack m_attack;
 	[SerializeField]
-	private string m_hitId = "ability";
+	private int m_hitId;
 
 	public PlayerCombatAttack Attack
 	{
@@ -18,7 +18,7 @@ public class AbilityMelee : Ability
 	/// <summary>
 	/// The id of the hit the attack deals; the melee action sets it for each hit.
 	/// </summary>
-	public string HitId
+	public int HitId
 	{
 		get { return m_hitId; }
 		set { m_hitId = value; }

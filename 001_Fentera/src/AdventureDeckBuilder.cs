@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using PFW.UI.Layout;
 
 using Object = UnityEngine.Object;
 

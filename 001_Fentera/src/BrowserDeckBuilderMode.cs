@@ -214,6 +214,6 @@ public abstract class BrowserDeckBuilderMode<T> : DeckBuilderMode<T> where T : C
 	/// </summary>
 	private void OnBrowserCardCancelled(UISelectable a_selectable)
 	{
-		DeckBuilder.Instance.Build();
+		DeckBuilder.Instance.Build(null);
 	}
 }

@@ -438,13 +438,13 @@ public abstract class Card : MonoBehaviour, IStringLibraryOwner, IStatModSource,
         return a_profileData.SeenCards.Contains(cardId);
     }
 
-    public static Card Create(Fentera.Data.CardData a_cardData, CardContainer a_targetContainer, bool a_addToContainer)
+    public static Card Create(Fentera.Data.CardData a_cardData, CardContainer a_targetContainer, bool a_addToContainer = true)
     {
         Card cardPref = CardManager.Instance.GetCardById(a_cardData.Id);
         return CreateInternal(cardPref, a_targetContainer, a_addToContainer, a_cardData);
     }
 
-    public static Card Create(Card a_cardPrefab, CardContainer a_targetContainer, bool a_addToContainer, Fentera.Data.CardData a_cardData = null)
+    public static Card Create(Card a_cardPrefab, CardContainer a_targetContainer, bool a_addToContainer = true, Fentera.Data.CardData a_cardData = null)
     {
         Card cardPref = CardManager.Instance.GetCardById(a_cardPrefab.CardData.Id);
         return CreateInternal(cardPref, a_targetContainer, a_addToContainer, a_cardData);

@@ -415,7 +415,7 @@ public class CardContainer : MonoBehaviour
 		SetLayout( m_layoutPrefab );
 
 		// Queues one batch reposition with null data as soon as the container exists.
-		RepositionCards( null );
+		RepositionCards();
 
 		m_cardMotionConfig = GetComponent<CardMotionConfig>();
 
@@ -1350,7 +1350,7 @@ public class CardContainer : MonoBehaviour
 
 		if ( m_repositionOnCardHover )
 		{
-			RepositionCards( null );
+			RepositionCards();
 		}
 	}
 
@@ -1365,7 +1365,7 @@ public class CardContainer : MonoBehaviour
 	public delegate void ContainerCardChangedSelectionDelegate( CardContainer a_container, UISelectable a_from, UISelectable a_to );
 	public ContainerCardChangedSelectionDelegate OnCardChangedSelectionEvent;
 
-	public CardBatchDeal DiscardAll( Action a_callback )
+	public CardBatchDeal DiscardAll( Action a_callback = null )
 	{
 		Action<CardBatchDeal.Data> queueCallback = null;
 		if( a_callback != null )
@@ -1453,7 +1453,7 @@ public class CardContainer : MonoBehaviour
 					}
 				}
 				Sort();
-				RepositionCards( null );
+				RepositionCards();
 			}
 		}
 	}

@@ -91,6 +91,12 @@ public class CardContainerLayout : MonoBehaviour
     [SerializeField]
     private CardContainerLayoutIndexOffset m_indexOffset;
 
+    /// <summary>
+    /// Whether the layout turns flipped cards face down.
+    /// </summary>
+    [SerializeField]
+    private bool m_obeyCardFlip = true;
+
     public Vector3 CardSpacing
     {
         get { return m_cardSpacing; }
@@ -107,6 +113,11 @@ public class CardContainerLayout : MonoBehaviour
     public CardContainerLayoutIndexOffset IndexOffset
     {
         get { return m_indexOffset; }
+    }
+
+    public bool ObeyCardFlip
+    {
+        get { return m_obeyCardFlip; }
     }
 
     protected virtual void Awake()

@@ -51,7 +51,7 @@ public class CardMotionConfig : MonoBehaviour
         return null;
     }
 
-    public FlightPath GetToFlightPath(CardContainer a_to)
+    private FlightPath GetToFlightPath(CardContainer a_to)
     {
         for (int i = 0; i < m_to.Count; i++)
         {
@@ -63,7 +63,7 @@ public class CardMotionConfig : MonoBehaviour
         return null;
     }
 
-    public FlightPath GetArriveFlightPath(int a_index)
+    private FlightPath GetArriveFlightPath(int a_index)
     {
         if (m_arriveFlightPaths == null || m_arriveFlightPaths.Length == 0)
         {

@@ -12,13 +12,6 @@ public class CardTableDiscard : MonoBehaviour
     [SerializeField] private List<CardContainer> m_containers = new List<CardContainer>();
     [SerializeField] private float m_delayBetweenContainers = 0.1f;
 
-    private bool m_executing;
-
-    public bool IsExecuting
-    {
-        get { return m_executing; }
-    }
-
     public void Execute(Action a_callback)
     {
         StartCoroutine(DiscardAll(a_callback));
@@ -26,8 +19,6 @@ public class CardTableDiscard : MonoBehaviour
 
     private IEnumerator DiscardAll(Action a_callback)
     {
-        m_executing = true;
-
         List<CardBatchDeal> batches = new List<CardBatchDeal>();
         for (int i = 0; i < m_containers.Count; i++)
         {
@@ -56,8 +47,6 @@ public class CardTableDiscard : MonoBehaviour
                 yield return null;
             }
         }
-
-        m_executing = false;
 
         if (a_callback != null)
         {

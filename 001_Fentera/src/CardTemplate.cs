@@ -86,19 +86,6 @@ public class CardTemplate : MonoBehaviour
         get { return m_componentBindings; }
     }
 
-    /// <summary>
-    /// The components the bindings added for the current card.
-    /// </summary>
-    public List<MonoBehaviour> Components
-    {
-        get { return m_components; }
-    }
-
-    public IdleAnim CurrentIdleAnim
-    {
-        get { return m_idleAnim; }
-    }
-
     public Material CardMaterial
     {
         get { return m_cardMaterial; }

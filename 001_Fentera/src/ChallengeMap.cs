@@ -156,7 +156,7 @@ public class ChallengeMap : MonoBehaviour
 	{
 		StateData stateData = new StateData();
 
-		List<ChallengeTier> challengeTiers = ChallengeManager.Instance.ChallengeSet.ChallengeTiers;
+		ChallengeTier[] challengeTiers = ChallengeManager.Instance.ChallengeSet.ChallengeTiers;
 
 		foreach (ChallengeTier item in challengeTiers)
 		{
@@ -191,7 +191,7 @@ public class ChallengeMap : MonoBehaviour
 		m_availableChallengeCards.Clear();
 		m_challengeCardContainer.Clear();
 		m_challengeCardContainer.Show();
-		List<ChallengeCard> challengeCardPrefabs = ChallengeManager.Instance.ChallengeCardPrefabs;
+		IEnumerable<ChallengeCard> challengeCardPrefabs = ChallengeManager.Instance.ChallengeCardPrefabs;
 		foreach (ChallengeCard item in challengeCardPrefabs)
 		{
 			Card.Create(item, m_challengeCardContainer);

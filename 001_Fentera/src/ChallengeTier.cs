@@ -11,7 +11,7 @@ public class ChallengeTier : MonoBehaviour, IVoiceClipOwner
     [SerializeField]
     private int m_requisite;
 
-    [AssetBundleLink(typeof (Texture2D), allowNone: false)]
+    [AssetBundleLink(typeof (Texture2D), required: true)]
     [SerializeField]
     private string m_mapLightingCookie;
 

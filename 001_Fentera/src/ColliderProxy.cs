@@ -9,22 +9,12 @@ public class ColliderProxy : MonoBehaviour
 {
     private List<GameObject> m_subscribers = new List<GameObject>();
 
-    public List<GameObject> Subscribers
-    {
-        get { return m_subscribers; }
-    }
-
     public void Subscribe(GameObject a_subscriber)
     {
         if (a_subscriber != null && !m_subscribers.Contains(a_subscriber))
         {
             m_subscribers.Add(a_subscriber);
         }
-    }
-
-    public void Unsubscribe(GameObject a_subscriber)
-    {
-        m_subscribers.Remove(a_subscriber);
     }
 
     private void OnTriggerEnter(Collider a_collider)

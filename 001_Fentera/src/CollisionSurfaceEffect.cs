@@ -22,11 +22,6 @@ public class CollisionSurfaceEffect : MonoBehaviour
     private ISurfaceEffects m_owner;
     private float m_lastTriggerTime = float.MinValue;
 
-    public ISurfaceEffects Owner
-    {
-        get { return m_owner; }
-    }
-
     private void Awake()
     {
         m_owner = GetComponentInParent<ISurfaceEffects>();

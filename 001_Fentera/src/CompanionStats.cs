@@ -2,38 +2,24 @@ using Fentera.Data;
 using UnityEngine;
 
 /// <summary>
-/// Health a companion keeps from one combat to the next. Init fills it from the starting values;
-/// Apply hands it to the spawned companion, whose damage and healing are written back here.
+/// Health a companion keeps from one combat to the next. Init fills it from the starting max
+/// health; Apply hands it to the spawned companion, and the two follow each other from then on.
 /// </summary>
 public class CompanionStats : MonoBehaviour
 {
-    /// <summary>
-    /// One value of the stats.
-    /// </summary>
-    public class Value
-    {
-        private float m_value;
-
-        public float Get()
-        {
-            return m_value;
-        }
-
-        public void Set(float a_value)
-        {
-            m_value = a_value;
-        }
-    }
-
     [SerializeField]
     private float m_startingMaxHealth = 10.0f;
 
-    private Value m_health = new Value();
-    private Value m_maxHealth = new Value();
+    [SerializeField]
+    private CompanionHealthStat m_health = null;
+
+    [SerializeField]
+    private CompanionMaxHealthStat m_maxHealth = null;
+
     private Destroyable m_destroyable;
     private bool m_initialised;
 
-    public Value Health
+    public CompanionHealthStat Health
     {
         get
         {
@@ -42,7 +28,7 @@ public class CompanionStats : MonoBehaviour
         }
     }
 
-    public Value MaxHealth
+    public CompanionMaxHealthStat MaxHealth
     {
         get
         {
@@ -51,19 +37,32 @@ public class CompanionStats : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Back to full health at the starting maximum.
-    /// </summary>
-    public void Init()
+    private void Awake()
     {
-        m_maxHealth.Set(m_startingMaxHealth);
-        m_health.Set(m_startingMaxHealth);
-        m_initialised = true;
+        FindStats();
+    }
+
+    private void OnDestroy()
+    {
+        Release();
     }
 
     /// <summary>
-    /// The spawned companion starts with the kept health, and its changes are kept from then on;
-    /// a companion that died comes back at full health next time.
+    /// Back to full health at the starting max health, with no offsets or multipliers.
+    /// </summary>
+    public void Init()
+    {
+        FindStats();
+        m_initialised = true;
+
+        m_maxHealth.Init(new ModifiableFloat(m_startingMaxHealth));
+        m_health.Init(m_startingMaxHealth);
+    }
+
+    /// <summary>
+    /// The spawned companion starts with the kept max health and health; its damage and healing
+    /// are kept, and changes to the stats reach it while it lives. A companion that died comes back
+    /// at full health.
     /// </summary>
     public void Apply(AI a_ai)
     {
@@ -76,19 +75,24 @@ public class CompanionStats : MonoBehaviour
             return;
         }
 
+        float maxHealth = (float)m_maxHealth.Get();
         if (m_health.Get() <= 0.0f)
         {
-            m_health.Set(m_maxHealth.Get());
+            m_health.Init(maxHealth);
         }
 
-        destroyable.MaxHealth = new ModifiableFloat(m_maxHealth.Get());
+        destroyable.MaxHealth = new ModifiableFloat(maxHealth);
         destroyable.CurrentHealth = m_health.Get();
 
         m_destroyable = destroyable;
-        m_destroyable.OnHealthChanged += OnHealthChanged;
-        m_destroyable.OnMaxHealthChanged += OnHealthChanged;
+        m_destroyable.OnHealthChanged += OnDestroyableHealthChanged;
+        m_health.OnUpdated += OnHealthUpdated;
+        m_maxHealth.OnUpdated += OnMaxHealthUpdated;
     }
 
+    /// <summary>
+    /// The saved data carries no values, so a loaded companion starts at full health.
+    /// </summary>
     public CompanionStatsData Save()
     {
         return new CompanionStatsData();
@@ -96,7 +100,28 @@ public class CompanionStats : MonoBehaviour
 
     public void Load(CompanionStatsData a_data)
     {
-        InitIfNeeded();
+        Init();
+    }
+
+    private void FindStats()
+    {
+        if (m_health == null)
+        {
+            m_health = GetComponent<CompanionHealthStat>();
+            if (m_health == null)
+            {
+                m_health = gameObject.AddComponent<CompanionHealthStat>();
+            }
+        }
+
+        if (m_maxHealth == null)
+        {
+            m_maxHealth = GetComponent<CompanionMaxHealthStat>();
+            if (m_maxHealth == null)
+            {
+                m_maxHealth = gameObject.AddComponent<CompanionMaxHealthStat>();
+            }
+        }
     }
 
     private void InitIfNeeded()
@@ -107,24 +132,45 @@ public class CompanionStats : MonoBehaviour
         }
     }
 
-    private void OnHealthChanged(Destroyable a_destroyable)
+    /// <summary>
+    /// Written without events, so the companion's own damage and healing do not trigger stat
+    /// changes.
+    /// </summary>
+    private void OnDestroyableHealthChanged(Destroyable a_destroyable)
     {
-        m_maxHealth.Set(a_destroyable.CurrentMaxHealth);
-        m_health.Set(a_destroyable.CurrentHealth);
+        m_health.Init(a_destroyable.CurrentHealth);
+    }
+
+    private void OnHealthUpdated(StatModification a_mod, float a_diff)
+    {
+        if (m_destroyable != null && !Mathf.Approximately(m_destroyable.CurrentHealth, m_health.Get()))
+        {
+            m_destroyable.CurrentHealth = m_health.Get();
+        }
+    }
+
+    private void OnMaxHealthUpdated(StatModification a_mod, ModifiableFloat a_diff)
+    {
+        if (m_destroyable != null)
+        {
+            m_destroyable.MaxHealth = new ModifiableFloat((float)m_maxHealth.Get());
+        }
     }
 
     private void Release()
     {
         if (m_destroyable != null)
         {
-            m_destroyable.OnHealthChanged -= OnHealthChanged;
-            m_destroyable.OnMaxHealthChanged -= OnHealthChanged;
+            m_destroyable.OnHealthChanged -= OnDestroyableHealthChanged;
+        }
+        if (m_health != null)
+        {
+            m_health.OnUpdated -= OnHealthUpdated;
+        }
+        if (m_maxHealth != null)
+        {
+            m_maxHealth.OnUpdated -= OnMaxHealthUpdated;
         }
         m_destroyable = null;
-    }
-
-    private void OnDestroy()
-    {
-        Release();
     }
 }

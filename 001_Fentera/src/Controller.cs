@@ -528,6 +528,27 @@ public class Controller : MonoBehaviour, IModelOwner
 		return 0;
 	}
 
+	/// <summary>
+	/// Adds a_amount (which may be negative) to the count of a_key; a count never drops below zero.
+	/// </summary>
+	public void AddKeyCount(string a_key, int a_amount)
+	{
+		if (string.IsNullOrEmpty(a_key))
+		{
+			return;
+		}
+
+		int count = Mathf.Max(0, GetKeyCount(a_key) + a_amount);
+		if (count > 0)
+		{
+			m_keyCounts[a_key] = count;
+		}
+		else
+		{
+			m_keyCounts.Remove(a_key);
+		}
+	}
+
 	public void AddKeyEvent(string a_key, KeyEventDelegate a_callback)
 	{
 		KeyEventDelegate callbacks;

@@ -360,7 +360,7 @@ public abstract class DeckBuilderMode : MonoBehaviour
     /// <summary>
     /// Puts every pool card back where Source says it belongs, with no animation.
     /// </summary>
-    public void ReturnCards(System.Action<CardBatchDeal.Data> a_callback)
+    public void ReturnCards(System.Action<CardBatchDeal.Data> a_callback = null)
     {
         CardBatchDeal.Data cardData = new CardBatchDeal.Data()
         {

@@ -305,9 +305,34 @@ public class Destroyable : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Brings a dead destroyable back to life with a_healthRatio of its max health (at least one
+	/// point).
+	/// </summary>
+	public void Reanimate(float a_healthRatio)
+	{
+		if (!m_isDead)
+		{
+			return;
+		}
+
+		m_isDead = false;
+		float maxHealth = CurrentMaxHealth;
+		m_currentHealth = Mathf.Clamp(maxHealth * Mathf.Clamp01(a_healthRatio), Mathf.Min(1.0f, maxHealth), maxHealth);
+
+		if (m_onReanimated != null)
+		{
+			m_onReanimated(this);
+		}
+		if (m_onHealthChanged != null)
+		{
+			m_onHealthChanged(this);
+		}
+	}
+
+	/// <summary>
 	/// Follows the player's health stat while in combat.
 	/// </summary>
-	public void UpdateHealthFromPlayer(StatModification a_mod, int a_diff)
+	public void UpdateHealthFromPlayer(StatModification a_mod, float a_diff)
 	{
 		Player player = Player.Instance;
 		float health = player != null ? player.Health.Get() : CurrentHealth + a_diff;

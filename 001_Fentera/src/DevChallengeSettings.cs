@@ -99,7 +99,7 @@ public class DevChallengeSettings : MonoBehaviour
         var cc = (card as ChallengeCard);
         var challenge = cc.CreateChallenge();
 
-        yield return StartCoroutine(CardTableManager.Instance.SilentDungeonSetup());
+        yield return StartCoroutine(CardTableManager.Instance.SilentDungeonSetup(null));
         
         if (challenge.Dungeon.UseStockpiles)
         {

@@ -34,11 +34,6 @@ public class Effect : MonoBehaviour, IEffect
 	private bool m_forceDestroyOnRemove;
 	#endregion
 
-	/// <summary>
-	/// The running instance of this effect on each model, for the stop event to find.
-	/// </summary>
-	private Dictionary<Model, EffectInstance> m_instancesByModel = new Dictionary<Model, EffectInstance>();
-
 	public string StartEvent
 	{
 		get { return m_startEvent; }
@@ -156,7 +151,7 @@ public class Effect : MonoBehaviour, IEffect
 		// handed to it; the others end with their controllers.
 		if (a_model != null)
 		{
-			m_instancesByModel[a_model] = effectInstance;
+			a_model.Add(effectInstance);
 			if (EffectManager.Instance != null)
 			{
 				EffectManager.Instance.Add(effectInstance);
@@ -183,15 +178,10 @@ public class Effect : MonoBehaviour, IEffect
 			return null;
 		}
 
-		EffectInstance effectInstance;
-		if (m_instancesByModel.TryGetValue(a_model, out effectInstance))
+		EffectInstance effectInstance = a_model.GetEffectInstance(this);
+		if (effectInstance != null && !effectInstance.IsEmpty)
 		{
-			if (!effectInstance.IsEmpty)
-			{
-				return effectInstance;
-			}
-
-			m_instancesByModel.Remove(a_model);
+			return effectInstance;
 		}
 
 		return null;

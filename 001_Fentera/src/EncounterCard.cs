@@ -696,7 +696,7 @@ public class EncounterCard : Card, IEncounterSource
   public bool HasActionTask<T>()
 	{
     Type type = typeof(T);
-    return m_taskTypes != null && m_taskTypes.Any(t => t.SystemType.IsAssignableFrom(type));
+    return m_taskTypes != null && m_taskTypes.Any(t => t.SystemType != null && type.IsAssignableFrom(t.SystemType));
   }
   
   void Reveal()

@@ -98,8 +98,8 @@ public class EncounterDeckBuilderMode : BrowserDeckBuilderMode<EncounterCard>
             if (compareNew == 0)
             {
                 // Compare token
-                Token aToken = a_card.GetTokenAppearance();
-                Token bToken = checkCard.GetTokenAppearance();
+                TokenAppearance aToken = a_card.GetTokenAppearance();
+                TokenAppearance bToken = checkCard.GetTokenAppearance();
                 bool aTokened = aToken != null;
                 bool bTokened = bToken != null;
                 int compareToken = aTokened.CompareTo(bTokened);

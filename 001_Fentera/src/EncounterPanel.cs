@@ -168,7 +168,7 @@ public class EncounterPanel : MonoBehaviour
     if (hasAnnouncements)
     {
       Announcement announcement = (Announcement) null;
-      using (List<Announcement>.Enumerator enumerator = a_encounterTree.AnnouncementQueue.GetEnumerator())
+      using (IEnumerator<Announcement> enumerator = a_encounterTree.AnnouncementQueue.GetEnumerator())
       {
         while (enumerator.MoveNext())
         {

@@ -21,11 +21,6 @@ public class EventNodeLight : MonoBehaviour
     private float m_duration;
     private float m_time = -1f;
 
-    public bool IsOn
-    {
-        get { return m_count > 0; }
-    }
-
     private void Awake()
     {
         if (m_light == null)

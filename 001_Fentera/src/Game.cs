@@ -119,6 +119,18 @@ public class Game : MonoBehaviour
     {
         s_instance = this;
         s_isDevRun = m_isDevRun;
+
+        // The saved profiles are read before the first state runs. The most recently saved slot is
+        // the one in play; with none saved, a new profile goes in the first slot.
+        ProfileManager profileManager = ProfileManager.Instance;
+        if (profileManager != null)
+        {
+            profileManager.LoadAsync();
+            if (!profileManager.LoadMostRecentSave())
+            {
+                profileManager.SetPlayerProfile(-1);
+            }
+        }
     }
 
     private void OnDestroy()

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Scene = UnityEngine.SceneManagement.Scene;
 
 /// <summary>
 /// Creates the global blackboards in their own scene and keeps them by asset id.
@@ -87,9 +86,9 @@ public class GlobalBlackboardManager : MonoBehaviour, IGlobalSingleton
     /// </summary>
     public static void Init ()
     {
-        Scene previousScene = SceneManager.GetActiveScene();
+        UnityEngine.SceneManagement.Scene previousScene = SceneManager.GetActiveScene();
 
-        Scene globalBbScene = SceneManager.GetSceneByName(SceneName);
+        UnityEngine.SceneManagement.Scene globalBbScene = SceneManager.GetSceneByName(SceneName);
         if (globalBbScene.IsValid())
         {
             if (!globalBbScene.isLoaded)

@@ -24,11 +24,6 @@ public class HideableHand : MonoBehaviour
         get { return m_hiddenContainer; }
     }
 
-    public bool IsShown
-    {
-        get { return m_shown; }
-    }
-
     /// <summary>
     /// Starts the hand hidden and empty: cards an earlier Init added through AddCard are
     /// destroyed.

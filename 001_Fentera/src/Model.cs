@@ -65,6 +65,7 @@ public class Model : MonoBehaviour
 
 	private Dictionary<string, Transform> m_attachNodeLookup;
 	private List<SkinnedAttachment> m_skinnedAttachments = new List<SkinnedAttachment>();
+	private List<EffectInstance> m_effectInstances = new List<EffectInstance>();
 
 	private Animator m_animator;
 	private AnimatorProxy m_animatorProxy;
@@ -170,6 +171,38 @@ public class Model : MonoBehaviour
 	public void Init(IModelOwner a_owner = null, InventorySlot a_slot = null)
 	{
 		InitInternal(a_owner);
+	}
+
+	/// <summary>
+	/// Records an effect instance running on this model; the effect manager removes it again once
+	/// its controllers are done.
+	/// </summary>
+	public void Add(EffectInstance a_effectInstance)
+	{
+		if (!m_effectInstances.Contains(a_effectInstance))
+		{
+			m_effectInstances.Add(a_effectInstance);
+		}
+	}
+
+	public void Remove(EffectInstance a_effectInstance)
+	{
+		m_effectInstances.Remove(a_effectInstance);
+	}
+
+	/// <summary>
+	/// The latest instance of a_effect on this model, or null.
+	/// </summary>
+	public EffectInstance GetEffectInstance(Effect a_effect)
+	{
+		for (int i = m_effectInstances.Count - 1; i >= 0; --i)
+		{
+			if (m_effectInstances[i].SourceEffect == a_effect)
+			{
+				return m_effectInstances[i];
+			}
+		}
+		return null;
 	}
 
 	public Transform FindAttachNode(string a_name)

@@ -18,11 +18,6 @@ public class MotionController : MonoBehaviour
         get { return m_target != null; }
     }
 
-    public MotionTarget Target
-    {
-        get { return m_target; }
-    }
-
     /// <summary>
     /// Starts a_target; a target still in flight is dropped without its callback and counts as
     /// completed.

@@ -58,7 +58,7 @@ public class PlayerCombat : MonoBehaviour
 	/// The tier at the start of the last attack, kept for bug reports.
 	/// </summary>
 	[System.NonSerialized]
-	public PlayerCombatTier DebugTier;
+	public int DebugTier;
 
 	private int m_tierIndex;
 	private int m_tierHits;
@@ -78,9 +78,9 @@ public class PlayerCombat : MonoBehaviour
 
 	#region Properties
 
-	public PlayerCombatTier CurrentTier
+	public int CurrentTier
 	{
-		get { return m_tiers.Length > 0 ? m_tiers[Mathf.Clamp(m_tierIndex, 0, m_tiers.Length - 1)] : null; }
+		get { return m_tiers.Length > 0 ? Mathf.Clamp(m_tierIndex, 0, m_tiers.Length - 1) : 0; }
 	}
 
 	public PlayerCombatAttack StunAttack { get { return m_stunAttack; } }
@@ -186,7 +186,7 @@ public class PlayerCombat : MonoBehaviour
 			ResetAttack();
 		}
 
-		PlayerCombatTier tier = CurrentTier;
+		PlayerCombatTier tier = m_tiers.Length > 0 ? m_tiers[CurrentTier] : null;
 		if (tier == null)
 		{
 			return m_longAttack;

@@ -413,7 +413,7 @@ public class PlayerController : Controller
 				continue;
 			}
 
-			float? time = owner.TestForFutureHit(Targetable);
+			float? time = owner.TestForFutureHit(Targetable, false);
 			if (time != null && time.Value < soonest)
 			{
 				reflectProj = null;

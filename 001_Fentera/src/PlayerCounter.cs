@@ -286,7 +286,7 @@ public class PlayerCounter : MonoBehaviour
         Travel(a_slot);
     }
 
-    public void MoveTo(MapLayoutSlot a_slot, System.Action a_callback, bool a_skipAnimation = false)
+    public void MoveTo(MapLayoutSlot a_slot, System.Action a_callback = null, bool a_skipAnimation = false)
     {
         m_currentSlot = a_slot;
         MoveTo(a_slot.transform.position, a_callback, a_skipAnimation);

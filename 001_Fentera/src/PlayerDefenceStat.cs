@@ -15,6 +15,14 @@ public abstract class PlayerDefenceStat : ModifiableFloatStat
         return new StringLink("Defence" + a_defenceType);
     }
 
+    /// <summary>
+    /// Moves the offset with no callback and no source.
+    /// </summary>
+    public void SetOffset(float a_value)
+    {
+        SetOffset(a_value, null, null);
+    }
+
     protected override ModifiableFloat GetFinalValue(ModifiableFloat a_diff)
     {
         return (ModifiableFloat)((float)Value + (float)a_diff);

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerEquipment
 {
-    public static void Equip(EquipmentCard a_card, Action<Card, CardContainer> a_callback, float a_duration = 0.5f)
+    public static void Equip(EquipmentCard a_card, Action<Card, CardContainer> a_callback = null, float a_duration = 0.5f)
     {
         Equip(a_card, DeckManager.Instance.InventoryContainer, a_callback, a_duration);
     }
@@ -209,7 +209,7 @@ public class PlayerEquipment
         Reserve(a_card, null, a_callback, 0.5f);
     }
 
-    public static void Reserve(EquipmentCard a_card, CardContainer a_targetContainer, Action<Card, CardContainer> a_callback, float a_duration = 0.5f)
+    public static void Reserve(EquipmentCard a_card, CardContainer a_targetContainer, Action<Card, CardContainer> a_callback = null, float a_duration = 0.5f)
     {
         Debug.Log("Reserve " + a_card.name, a_card);
         
@@ -226,7 +226,7 @@ public class PlayerEquipment
         }
     }
 
-    public static void Unreserve(EquipmentCard a_card, Action<Card, CardContainer> a_callback)
+    public static void Unreserve(EquipmentCard a_card, Action<Card, CardContainer> a_callback = null)
     {
         Unreserve(a_card, null, a_callback);
     }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Scene = UnityEngine.SceneManagement.Scene;
 
 public class PoolManager : MonoBehaviour, IGlobalSingleton
 {
@@ -60,7 +59,7 @@ public class PoolManager : MonoBehaviour, IGlobalSingleton
         SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
-	void OnSceneLoaded(Scene a_scene, LoadSceneMode a_mode)
+	void OnSceneLoaded(UnityEngine.SceneManagement.Scene a_scene, LoadSceneMode a_mode)
 	{
 		Debug.Log("PoolManager.OnLevelWasLoaded before " + m_poolsByPrefab.Count);
 

@@ -1,4 +1,3 @@
-using AssetPacks;
 using UnityEngine;
 
 public class RingRef : DefenceEquipmentRef

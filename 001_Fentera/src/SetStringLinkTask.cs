@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
-using ScriptableFramework.Localization;
 
 [Category("✫ Blackboard")]
 [Name("Set String Link")]

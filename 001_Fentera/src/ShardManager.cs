@@ -425,7 +425,7 @@ public class ShardManager : MonoBehaviour
   /// <summary>
   /// The callback is passed on and runs only when there is a bet; with no bet it is never called.
   /// </summary>
-  public IEnumerator LoseBet( System.Action a_callback)
+  public IEnumerator LoseBet( System.Action a_callback = null)
   {
     while (m_placeBetProcess != null)
     {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
-using ScriptableFramework.Localization;
 using UnityEngine;
 
 [Category("Shop")]

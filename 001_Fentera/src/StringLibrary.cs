@@ -321,7 +321,7 @@ public abstract class StringLibrary : MonoBehaviour
             // Values are read when requested, not cached, so a language change takes effect
             // without a Refresh.
             Func<string> getter = () => GetValue(index);
-            m_dictionary.Add(m_entries[loopIndex].Key, new VariableRef<string>(getter));
+            m_dictionary.Add(m_entries[loopIndex].Key, new VariableRef<string>(getter, null));
         }
     }
 

@@ -55,7 +55,8 @@ public class Torus : MonoBehaviour
 
         // vectorA is the path point and vectorB the tangent; the frame built from them keeps
         // sections oriented around the path.
-        CalculateTorus(a_time, m_torusP, m_torusQ, m_scale + m_scaleOffset, out vectorA, out vectorB);
+        vectorA = CalculateTorusPoint(a_time, m_torusP, m_torusQ, m_scale + m_scaleOffset);
+        vectorB = CalculateTorusTangent(a_time, m_torusP, m_torusQ, m_scale + m_scaleOffset);
         
         var normalA = vectorA;
         var normalB = Vector3.Cross(normalA, vectorB);

@@ -60,7 +60,7 @@ public class TraitIcon : MonoBehaviour
 	/// All state markers are cleared first, so only one at most is active. A null trait also blanks
 	/// the icon.
 	/// </summary>
-	public void Set(Trait a_trait, TraitResource a_traitResource)
+	public void Set(Trait a_trait, TraitResource a_traitResource = null)
 	{
 		foreach (GameObject allState in AllStates)
 		{

@@ -375,7 +375,7 @@ public abstract class Trial : MonoBehaviour, IKeywordOwner
 		m_objectiveChannel.StringLibrary = trait.StringLibrary;
 
 		ObjectiveChannel.Objective objective = m_objectiveChannel.Objectives[0];
-		objective.Text.Set(trait.Description, m_objectiveChannel.StringLibrary, card.Blackboard);
+		objective.Text.Set(trait.Description, m_objectiveChannel.StringLibrary, card.Blackboard, null);
 		objective.SpriteName = trait.IconSpriteName;
 
 		m_objectiveChannel.SetIndex(0);

@@ -22,7 +22,7 @@ public class UIBossLoadoutState_SelectEquipment : UIBossLoadoutState
 		UIInventorySlot activeSlot = Loadout.ActiveSlot;
 		// Every slot except the active one is pushed back, so only the active slot stays forward
 		// and expanded.
-		using (List<UIInventorySlot>.Enumerator enumerator = Loadout.Slots.GetEnumerator())
+		using (IEnumerator<UIInventorySlot> enumerator = Loadout.Slots.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
@@ -144,7 +144,7 @@ public class UIBossLoadoutState_SelectEquipment : UIBossLoadoutState
 	private void OnInspectCancel(Card a_card)
 	{
 		MenuManager.Instance.Pop(Loadout.InspectMenu.Priority);
-		a_card.Back(null);
+		a_card.Back();
 		UIInventorySlot activeSlot = Loadout.ActiveSlot;
 		// The active slot may be null by the time the inspect is cancelled, so the reposition is
 		// skipped then.

@@ -506,7 +506,7 @@ public class UICustomisation : MonoBehaviour, ICardSetHolder
     /// Reorders the list it returns in place. When the list comes straight from the pool, the
     /// pool's order changes too.
     /// </summary>
-    public List<Card> GetCards(CustomisationCard.CustomisationType a_type, bool a_filtered)
+    public List<Card> GetCards(CustomisationCard.CustomisationType a_type, bool a_filtered = true)
     {
         List<Card> result;
 

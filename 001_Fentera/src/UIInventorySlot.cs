@@ -155,7 +155,7 @@ public class UIInventorySlot : MonoBehaviour
         }
     }
 
-    public void BringForward(System.Action<UIInventorySlot> a_callback)
+    public void BringForward(System.Action<UIInventorySlot> a_callback = null)
     {
         Container.GetComponent<Collider>().enabled = true;
         m_tweenCallback = a_callback;

@@ -31,16 +31,9 @@ public class UIScoreDisplay : MonoBehaviour
 
     public event CloseDelegate OnCloseEvent;
 
-    private ScoreData m_scores;
-    private ScoreData m_highScore;
     private bool m_allowClose;
     private int m_total;
     private float m_countTime = -1f;
-
-    public int Total
-    {
-        get { return m_total; }
-    }
 
     private void Awake()
     {
@@ -56,8 +49,6 @@ public class UIScoreDisplay : MonoBehaviour
     /// </summary>
     public void DisplayScores(ScoreData a_scores, ScoreData a_highScore, bool a_showHighScore, bool a_allowClose)
     {
-        m_scores = a_scores;
-        m_highScore = a_highScore;
         m_allowClose = a_allowClose;
         m_total = (a_scores != null) ? ScoreUtils.CalculateTotal(a_scores) : 0;
         m_countTime = -1f;
@@ -99,11 +90,6 @@ public class UIScoreDisplay : MonoBehaviour
     {
         m_countTime = 0f;
         SetTotalLabel(0);
-    }
-
-    public void Close()
-    {
-        Close(CloseAction.Continue);
     }
 
     private void Close(CloseAction a_closeAction)

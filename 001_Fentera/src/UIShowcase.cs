@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Fentera;
-using CreatureExtensions;
 using InControl;
 using Action = System.Action;
 

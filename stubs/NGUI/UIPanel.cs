@@ -116,4 +116,12 @@ public class UIPanel : UIRect
     {
         m_drawCalls.Clear();
     }
+
+    /// <summary>
+    /// Marks the panel for rebuilding: its draw calls are made again when next asked for.
+    /// </summary>
+    public void SetDirty()
+    {
+        m_drawCalls.Clear();
+    }
 }

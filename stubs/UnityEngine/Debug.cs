@@ -77,6 +77,10 @@ namespace UnityEngine
             lock (s_lock)
             {
                 Console.Out.WriteLine("[" + a_type + "] " + text);
+                if (a_type == LogType.Exception && a_stackTrace.Length > 0)
+                {
+                    Console.Out.WriteLine(a_stackTrace);
+                }
             }
             Application.RaiseLog(text, a_stackTrace, a_type);
         }

@@ -116,7 +116,7 @@ namespace UnityEngine
             SetParent(a_parent, true);
         }
 
-        public void SetParent(Transform a_parent, bool a_worldPositionStays)
+        public void SetParent(Transform a_parent, bool worldPositionStays)
         {
             if (ReferenceEquals(a_parent, m_parent))
             {
@@ -141,7 +141,7 @@ namespace UnityEngine
                 a_parent.m_children.Add(this);
                 gameObject.m_scene = a_parent.root.gameObject.m_scene;
             }
-            if (a_worldPositionStays)
+            if (worldPositionStays)
             {
                 position = worldPos;
                 rotation = worldRot;

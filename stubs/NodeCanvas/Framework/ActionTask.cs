@@ -66,6 +66,14 @@ namespace NodeCanvas.Framework
             }
         }
 
+        /// <summary>
+        /// Runs the action on a_agent with the blackboards it was last bound to.
+        /// </summary>
+        public void ExecuteAction(Agent a_agent, Action<bool> a_callback)
+        {
+            ExecuteAction(a_agent, blackboard, nestedBlackboards, a_callback);
+        }
+
         public Status ExecuteAction(Agent a_agent, IBlackboard a_blackboard, List<IBlackboard> a_nestedBlackboards)
         {
             if (!isRunning)

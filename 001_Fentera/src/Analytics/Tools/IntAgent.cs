@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenteraAnalyticsDataModel;
 
 	/// <summary>
 	/// Adds nothing to ValueTypeAgent&lt;int&gt;; it only gives the int case a concrete,

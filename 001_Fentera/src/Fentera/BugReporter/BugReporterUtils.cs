@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Scene = UnityEngine.SceneManagement.Scene;
 using Fentera.Quality;
 using Fentera.Settings;
 using Fentera.UI;
@@ -137,7 +136,7 @@ namespace Fentera.BugReporter
                 {
                     for (int i = 0; i < sceneCount; i++)
                     {
-                        Scene scene = SceneManager.GetSceneAt(i);
+                        UnityEngine.SceneManagement.Scene scene = SceneManager.GetSceneAt(i);
                         currentScenes.Append(scene.name);
                         currentScenes.Append(", ");
                     }

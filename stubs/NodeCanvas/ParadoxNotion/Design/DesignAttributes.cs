@@ -3,7 +3,7 @@ using System;
 
 namespace ParadoxNotion.Design
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Field)]
     public class NameAttribute : Attribute
     {
         public readonly string name;
