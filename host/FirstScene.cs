@@ -10,7 +10,7 @@ using UnityEngine;
 public static class FirstScene
 {
     /// <summary>
-    /// Makes the scene's objects, wakes them, and enters GameState_Start through Game.
+    /// Makes the scene's objects and wakes them.
     /// </summary>
     public static void Create()
     {
@@ -31,6 +31,9 @@ public static class FirstScene
         root.AddComponent<Fentera.EventManager>();
         root.AddComponent<MenuManager>();
         root.AddComponent<DebugManager>();
+        root.AddComponent<ModManager>();
+        ControllerAtlasManager atlasManager = root.AddComponent<ControllerAtlasManager>();
+        Set(atlasManager, "m_atlasMappings", new System.Collections.Generic.List<ControllerAtlasManager.AtlasMapping>());
 
         root.AddComponent<ProfileManager>();
         root.AddComponent<ChallengeManager>();
@@ -62,10 +65,31 @@ public static class FirstScene
                 states.AddComponent(type);
             }
         }
+        Set(states.GetComponent<GameState_Map>(), "m_skipSelectable", Child<UISelectable>(states, "Skip"));
         root.AddComponent<Game>();
 
         root.SetActive(true);
+    }
+
+    /// <summary>
+    /// Once the content is loaded, as the loading scene would wait for it, enters GameState_Start through Game.
+    /// Returns true when it has.
+    /// </summary>
+    public static bool TryStart()
+    {
+        if (AssetManager.Instance.IsLoading)
+        {
+            return false;
+        }
         Game.Instance.SetActiveGameState<GameState_Start>();
+        return true;
+    }
+
+    private static T Child<T>(GameObject a_parent, string a_name) where T : Component
+    {
+        var child = new GameObject(a_name);
+        child.transform.SetParent(a_parent.transform, false);
+        return child.AddComponent<T>();
     }
 
     private static void Set(object a_target, string a_field, object a_value)

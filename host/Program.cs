@@ -42,8 +42,13 @@ public static class Program
         FirstScene.Create();
 
         int next = 0;
+        bool started = false;
         for (int frame = 0; frame < frames; frame++)
         {
+            if (!started)
+            {
+                started = FirstScene.TryStart();
+            }
             while (next < inputEvents.Count && inputEvents[next].m_frame <= frame)
             {
                 Apply(inputEvents[next]);
