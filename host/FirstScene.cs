@@ -7,7 +7,7 @@ using Fentera.Platform;
 using Fentera.Settings;
 using UnityEngine;
 
-public static class FirstScene
+public static partial class FirstScene
 {
     /// <summary>
     /// Makes the scene's objects and wakes them.
@@ -66,6 +66,8 @@ public static class FirstScene
             }
         }
         Set(states.GetComponent<GameState_Map>(), "m_skipSelectable", Child<UISelectable>(states, "Skip"));
+        CreateMenus(root, states);
+        CreateTable(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

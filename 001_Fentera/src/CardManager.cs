@@ -123,6 +123,11 @@ public class CardManager : MonoBehaviour, IGlobalSingleton, ICardProcessorOwner
                 }
 
                 AssetBundleLoadAssetOperation request = AssetBundleManager.Instance.LoadAssetAsync<GameObject>(path);
+                if (request == null)
+                {
+                    Debug.LogError("Card template " + path + " could not be loaded");
+                    continue;
+                }
                 while (request.MoveNext())
                 {
                     yield return request.Current;
@@ -219,6 +224,18 @@ public class CardManager : MonoBehaviour, IGlobalSingleton, ICardProcessorOwner
     private void Awake()
     {
         m_instance = this;
+    }
+
+    /// <summary>
+    /// Loads the card templates as soon as the bundles can be read, before any card is built.
+    /// </summary>
+    private IEnumerator Start()
+    {
+        while (AssetBundleManager.Instance == null || !AssetBundleManager.Instance.IsInitialized())
+        {
+            yield return null;
+        }
+        yield return StartCoroutine(m_templates.PreloadCardTemplates());
     }
 
     private void OnDestroy()

@@ -97,10 +97,6 @@ public class CardZoom : MonoBehaviour
         get { return m_container; }
     }
 
-    public bool IsZoomed
-    {
-        get { return m_card != null; }
-    }
 
     /// <summary>
     /// Deals the card into the zoom container at the requested position and waits for the player.

@@ -41,10 +41,6 @@ public class DiceRoller : MonoBehaviour
         get { return m_activeDice; }
     }
 
-    public bool IsRolling
-    {
-        get { return m_isRolling; }
-    }
 
     /// <summary>
     /// The sum of the faces the active dice show.

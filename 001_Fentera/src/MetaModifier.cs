@@ -23,10 +23,6 @@ public abstract class MetaModifier : MonoBehaviour, ITaskHolder
         get { return m_owner; }
     }
 
-    public bool IsAttached
-    {
-        get { return m_attached; }
-    }
 
     /// <summary>
     /// The events that attach this modifier; a new list on every read, so overrides may add to it.

@@ -11,7 +11,6 @@ public class ModifierRef : MonoBehaviour
 
     private Modifier m_modifierPrefab;
 
-    public string ModifierPrefabPath { get { return m_modifier; } }
 
     /// <summary>
     /// Loads the prefab on first use; null when the path is empty or the object has no Modifier.

@@ -77,7 +77,6 @@ public class UISelectable : MonoBehaviour, IUISelectionObject
     private object[] m_titleContextParams;
 
     private UISelectableGroup m_group;
-    private bool m_isHovered;
 
     private Vector3 m_lastPosition;
     private bool m_hasLastPosition;
@@ -304,10 +303,6 @@ public class UISelectable : MonoBehaviour, IUISelectionObject
         }
     }
 
-    internal bool IsHovered
-    {
-        get { return m_isHovered; }
-    }
 
     /// <summary>
     /// Whether the selection may put its hover here.
@@ -330,8 +325,6 @@ public class UISelectable : MonoBehaviour, IUISelectionObject
     /// </summary>
     public void Hover(bool a_hover)
     {
-        m_isHovered = a_hover;
-
         if (OnHoverEvent != null)
         {
             OnHoverEvent(this, a_hover);

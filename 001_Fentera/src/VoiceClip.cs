@@ -107,10 +107,6 @@ public class VoiceClip : MonoBehaviour, IVoiceClip
         get { return m_oncePerDungeon; }
     }
 
-    public int PlayCount
-    {
-        get { return m_playCount; }
-    }
 
     private StringLibrary StringLibrary
     {

@@ -80,10 +80,6 @@ public class WheelOfFortune : MonoBehaviour
     /// </summary>
     public int DifficultyOffset { get; set; }
 
-    public bool IsTurning
-    {
-        get { return m_state != State.Idle; }
-    }
 
     /// <summary>
     /// The segment at the front of the wheel.

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.IO;
+using Fentera.Data;
+using UnityEngine;
+using Xunit;
+
+namespace Fentera.Tests
+{
+    /// <summary>
+    /// A profile that holds a run in progress starts into the dungeon map through ProfileManager.LoadProgress.
+    /// </summary>
+    public class SavedRunTests : EngineTest
+    {
+        private List<string> Start()
+        {
+            EngineLoop.Reset();
+            EngineLoop.Configure(m_dataPath, Path.Combine(DataFolder, "campaign"));
+            FirstScene.Create();
+            var states = new List<string>();
+            Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
+            bool started = false;
+            for (int frame = 0; frame < 60; frame++)
+            {
+                started = started || FirstScene.TryStart();
+                EngineLoop.Step();
+            }
+            return states;
+        }
+
+        [Fact]
+        public void ASavedRunStartsIntoTheMapWithItsValuesBack()
+        {
+            // A run of the campaign's challenge on a one-level dungeon of two slots, standing on the second.
+            Start();
+            var layout = new MapLayoutData { OrderMethod = MapLayoutData.OrderMethodType.Serpentine, GridWidth = 2, GridHeight = 1, SlotData = new MapSlotData[2] };
+            layout.SlotData[0] = new MapSlotData { AllowedCategories = 1, Entry = true };
+            layout.SlotData[1] = new MapSlotData { AllowedCategories = 1 };
+            ProfileManager.Instance.Profile.ChallengeData.Add(new ChallengeData { Id = "Challenge_First", TimesAttempted = 1 });
+            ProfileManager.Instance.Profile.SaveData = new SaveData
+            {
+                ChallengeCardData = new CardData { Id = "Challenge_First", InstanceId = "run" },
+                ChallengeSaveData = new ChallengeSaveData
+                {
+                    ChallengeSet = "ChallengeSet_Game",
+                    DungeonData = new DungeonData { Levels = { new DungeonLevelData { MapLayoutData = layout } } },
+                },
+                PlayerData = new PlayerData { MaxHealth = 100f, Health = 55f, Food = 12, Gold = 40 },
+                MapData = new MapData { CurrentSlotIndex = 1, PreviousSlotIndex = 0, DungeonMoveCounter = 3 },
+                ChallengeStatsData = new ChallengeStatsData(),
+                LastCombatStatsData = new CombatStatsData(),
+            };
+            ProfileManager.Instance.SaveAsync();
+
+            // Twice: the map saves the run again through SaveProgress when it takes focus, and that save starts the
+            // second time.
+            for (int run = 0; run < 2; run++)
+            {
+                List<string> states = Start();
+
+                Assert.Equal(new[] { "GameState_Start", "GameState_Map" }, states);
+                Assert.Equal(40, Player.Instance.Gold.Get());
+                Assert.Equal(55f, Player.Instance.Health.Get());
+                Assert.Equal(12, Player.Instance.Food.Get());
+                Assert.Equal(new Vector2(1f, 0f), Map.Instance.PlayerCounter.CurrentSlot.GridPosition);
+                Assert.Equal(3, Map.Instance.PlayerCounter.DungeonMoveCounter);
+                Assert.Equal(1, ProfileManager.Instance.Profile.SaveData.MapData.CurrentSlotIndex);
+            }
+        }
+    }
+}
