@@ -68,6 +68,8 @@ public static partial class FirstScene
         Set(states.GetComponent<GameState_Map>(), "m_skipSelectable", Child<UISelectable>(states, "Skip"));
         CreateMenus(root, states);
         CreateTable(root, states);
+        CreateIntro(root, states);
+        CreateAttract(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
