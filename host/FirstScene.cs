@@ -70,6 +70,8 @@ public static partial class FirstScene
         CreateTable(root, states);
         CreateIntro(root, states);
         CreateAttract(root, states);
+        CreatePause(root, states);
+        CreateCustomisation(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

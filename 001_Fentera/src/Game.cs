@@ -33,7 +33,7 @@ public class Game : MonoBehaviour
     private GameState m_activeGameState = null;
 
     /// <summary>
-    /// The first state entered; Restart and ClearScene return to it.
+    /// The first state entered; Restart returns to it.
     /// </summary>
     private GameState m_firstGameState = null;
 
@@ -237,8 +237,8 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets the session, unloads the profile and returns to the first game state, so another
-    /// user can pick a profile.
+    /// Resets the session, unloads the profile and enters GameState_Profile, where another user
+    /// picks a profile before the game starts again.
     /// </summary>
     public void ClearScene()
     {
@@ -249,7 +249,7 @@ public class Game : MonoBehaviour
             ProfileManager.Instance.UnloadProfile();
         }
 
-        EnterFirstGameState();
+        SetActiveGameState<GameState_Profile>();
     }
 
     /// <summary>

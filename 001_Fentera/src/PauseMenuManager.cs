@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Moves between the screens of the pause menu and the settings: each state names one menu, and
 /// setting a state replaces whichever of these menus is showing. The pause button opens the pause
-/// screen during play and on the map, and closes it again.
+/// screen during play, on the map and on the challenge map, and closes it again.
 /// </summary>
 public class PauseMenuManager : MonoBehaviour
 {
@@ -223,7 +223,8 @@ public class PauseMenuManager : MonoBehaviour
             SetState(State.StateName.None);
         }
         else if (m_currentState == State.StateName.None &&
-                 (game.ActiveGameState is GameState_Level_Play || game.ActiveGameState is GameState_Map))
+                 (game.ActiveGameState is GameState_Level_Play || game.ActiveGameState is GameState_Map ||
+                  game.ActiveGameState is GameState_ChallengeMap))
         {
             SetState(State.StateName.Pause);
         }
