@@ -17,7 +17,7 @@ public static partial class FirstScene
         // The attract cards float in a particle cloud; past the layout's limit they only count towards the pile.
         LimitCardContainerLayout attractLayout = Child<LimitCardContainerLayout>(prefabs, "AttractLayout");
         Set(attractLayout, "m_limit", 8);
-        SetInherited(attractLayout, "m_useLayoutModel", true);
+        Set(attractLayout, "m_useLayoutModel", true);
 
         // The starting deck is a pile on the table: the attract cards are dealt onto it with their fake count.
         CardContainerLayout pileLayout = Child<CardContainerLayout>(prefabs, "PileLayout");
@@ -28,8 +28,8 @@ public static partial class FirstScene
         attract.transform.SetParent(table.transform, false);
         CardParticleWorld particleWorld = Child<CardParticleWorld>(attract, "CardParticleWorld");
         AttractCardContainerController cardController = Child<AttractCardContainerController>(attract, "AttractCards");
-        SetInherited(cardController, "m_container", TableContainer(cardController.gameObject, "Container", attractLayout));
-        SetInherited(cardController, "m_cardParticleWorld", particleWorld);
+        Set(cardController, "m_container", TableContainer(cardController.gameObject, "Container", attractLayout));
+        Set(cardController, "m_cardParticleWorld", particleWorld);
 
         // The attract camera: a pivot that sways around the table, holding the camera it is read from.
         CardCamera cardCamera = table.GetComponentInChildren<CardCamera>(true);
@@ -89,10 +89,10 @@ public static partial class FirstScene
         tabObject.gameObject.AddComponent<PanelAlphaTween>();
         tabObject.gameObject.AddComponent<SelectionEffectTrigger>();
         UIChallengeNavTab tabPrefab = tabObject.gameObject.AddComponent<UIChallengeNavTab>();
-        SetInherited(tabPrefab, "m_icon", Child<UISprite>(tabObject.gameObject, "Icon"));
-        SetInherited(tabPrefab, "m_lockedIcon", Child<UISprite>(tabObject.gameObject, "LockedIcon"));
-        SetInherited(tabPrefab, "m_background", Child<UISprite>(tabObject.gameObject, "Background"));
-        SetInherited(tabPrefab, "m_selectable", tabObject);
+        Set(tabPrefab, "m_icon", Child<UISprite>(tabObject.gameObject, "Icon"));
+        Set(tabPrefab, "m_lockedIcon", Child<UISprite>(tabObject.gameObject, "LockedIcon"));
+        Set(tabPrefab, "m_background", Child<UISprite>(tabObject.gameObject, "Background"));
+        Set(tabPrefab, "m_selectable", tabObject);
         Set(tabPrefab, "m_goldBorder", Child<UISprite>(tabObject.gameObject, "GoldBorder"));
         Set(tabPrefab, "m_silverBorder", Child<UISprite>(tabObject.gameObject, "SilverBorder"));
         Set(tabPrefab, "m_completeTweens", new UITweener[0]);

@@ -39,8 +39,8 @@ public static partial class FirstScene
         CarouselBrowser carouselBrowser = Child<CarouselBrowser>(genderChoice, "GenderCarousel");
         CardContainer carouselContainer = Child<CardContainer>(carouselBrowser.gameObject, "Container");
         Set(carouselContainer, "m_layoutPrefab", carouselLayout);
-        SetInherited(carouselContainer, "m_cardsSelectable", true);
-        SetInherited(carouselContainer, "m_selectableGroup", carouselContainer.gameObject.AddComponent<UISelectableGroup>());
+        Set(carouselContainer, "m_cardsSelectable", true);
+        Set(carouselContainer, "m_selectableGroup", carouselContainer.gameObject.AddComponent<UISelectableGroup>());
         Set(carouselBrowser, "m_container", carouselContainer);
 
         // The view over the carousel.

@@ -21,7 +21,7 @@ public static partial class FirstScene
         Child<MeshRenderer>(sunsetQuadPrefab.gameObject, "Quad");
         Model dummyModelPrefab = Child<Model>(prefabs, "DummyModel");
         LimitCardContainerLayout dealLayoutPrefab = Child<LimitCardContainerLayout>(prefabs, "DealLayout");
-        SetInherited(dealLayoutPrefab, "m_useLayoutModel", true);
+        Set(dealLayoutPrefab, "m_useLayoutModel", true);
         CardContainerLayout startLayoutPrefab = Child<CardContainerLayout>(prefabs, "StartLayout");
 
         GameObject table = a_root.transform.Find("CardTable").gameObject;
@@ -46,8 +46,8 @@ public static partial class FirstScene
         CardContainer dealContainer = Child<CardContainer>(intro, "DealContainer");
         Set(dealContainer, "m_layoutPrefab", dealLayoutPrefab);
         DealSequenceCardContainerController cardController = dealContainer.gameObject.AddComponent<DealSequenceCardContainerController>();
-        SetInherited(cardController, "m_container", dealContainer);
-        SetInherited(cardController, "m_cardParticleWorld", particleWorld);
+        Set(cardController, "m_container", dealContainer);
+        Set(cardController, "m_cardParticleWorld", particleWorld);
         Set(cardController, "m_orbitForce", dealContainer.gameObject.AddComponent<CardParticleOrbitForce>());
 
         Intro introComponent = intro.AddComponent<Intro>();

@@ -1,7 +1,5 @@
 // The first scene's menus: the UI manager, the menu input, the dialogue root and the save slot screen that
 // GameState_Profile and the start screen's load game show, with the references the scene would set.
-using System;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class FirstScene
@@ -17,15 +15,15 @@ public static partial class FirstScene
         ui.transform.SetParent(a_root.transform, false);
 
         UIManager uiManager = ui.AddComponent<UIManager>();
-        SetField(uiManager, "m_uiEffects", Child<EffectSet>(ui, "UIEffects"));
+        Set(uiManager, "m_uiEffects", Child<EffectSet>(ui, "UIEffects"));
         ui.AddComponent<UIInputManager>();
 
         var dialogueRoot = new GameObject("Dialogues");
         dialogueRoot.transform.SetParent(ui.transform, false);
-        SetField(a_root.GetComponent<MenuManager>(), "m_dialogueRoot", dialogueRoot.transform);
+        Set(a_root.GetComponent<MenuManager>(), "m_dialogueRoot", dialogueRoot.transform);
 
         Dialogue confirmDialogue = CreateDialoguePrefab(prefabs, "ConfirmDialogue", 2);
-        SetField(a_states.GetComponent<GameState_Profile>(), "m_profileUpdateDialoguePrefab", CreateDialoguePrefab(prefabs, "ProfileUpdateDialogue", 0));
+        Set(a_states.GetComponent<GameState_Profile>(), "m_profileUpdateDialoguePrefab", CreateDialoguePrefab(prefabs, "ProfileUpdateDialogue", 0));
 
         // The save slot screen: a menu with one container a slot.
         var saveSlots = new GameObject("SaveSlots");
@@ -37,9 +35,9 @@ public static partial class FirstScene
         {
             containers[i] = CreateSaveSlotContainer(saveSlots, "Slot" + i);
         }
-        SetField(selector, "m_slotContainers", containers);
-        SetField(selector, "m_deleteDialoguePrefab", confirmDialogue);
-        SetField(selector, "m_modDialoguePrefab", confirmDialogue);
+        Set(selector, "m_slotContainers", containers);
+        Set(selector, "m_deleteDialoguePrefab", confirmDialogue);
+        Set(selector, "m_modDialoguePrefab", confirmDialogue);
     }
 
     private static UISaveSlotContainer CreateSaveSlotContainer(GameObject a_parent, string a_name)
@@ -48,23 +46,23 @@ public static partial class FirstScene
         slot.transform.SetParent(a_parent.transform, false);
         UISaveSlotContainer container = slot.AddComponent<UISaveSlotContainer>();
         UISelectableGroup group = slot.AddComponent<UISelectableGroup>();
-        SetField(container, "m_selectableGroup", group);
-        SetField(container, "m_selectable", Child<UISelectable>(slot, "Load"));
-        SetField(container, "m_deleteButtonSelectable_Standalone", Child<UISelectable>(slot, "Delete"));
-        SetField(container, "m_deleteButtonSelectable_Other", Child<UISelectable>(slot, "DeleteOther"));
+        Set(container, "m_selectableGroup", group);
+        Set(container, "m_selectable", Child<UISelectable>(slot, "Load"));
+        Set(container, "m_deleteButtonSelectable_Standalone", Child<UISelectable>(slot, "Delete"));
+        Set(container, "m_deleteButtonSelectable_Other", Child<UISelectable>(slot, "DeleteOther"));
         UISelectable mod = Child<UISelectable>(slot, "Mod");
         mod.gameObject.AddComponent<UIButtonColor>();
-        SetField(container, "m_modButtonSelectable", mod);
-        SetField(container, "m_SlotNameLabel", Label(slot, "SlotName"));
-        SetField(container, "m_SlotDateLabel", Label(slot, "SlotDate"));
-        SetField(container, "m_SubheadingLabel", Label(slot, "Subheading"));
-        SetField(container, "m_PercentLabel", Label(slot, "Percent"));
+        Set(container, "m_modButtonSelectable", mod);
+        Set(container, "m_SlotNameLabel", Label(slot, "SlotName"));
+        Set(container, "m_SlotDateLabel", Label(slot, "SlotDate"));
+        Set(container, "m_SubheadingLabel", Label(slot, "Subheading"));
+        Set(container, "m_PercentLabel", Label(slot, "Percent"));
         var highlight = new GameObject("Highlight");
         highlight.transform.SetParent(slot.transform, false);
         highlight.SetActive(false);
-        SetField(container, "m_HighlightSprite", highlight);
-        SetField(container, "m_ChallengeSpriteIcon", Child<UISprite>(slot, "ChallengeIcon"));
-        SetField(container, "m_ModPing", Child<UIPanel>(slot, "ModPing"));
+        Set(container, "m_HighlightSprite", highlight);
+        Set(container, "m_ChallengeSpriteIcon", Child<UISprite>(slot, "ChallengeIcon"));
+        Set(container, "m_ModPing", Child<UIPanel>(slot, "ModPing"));
         return container;
     }
 
@@ -76,24 +74,24 @@ public static partial class FirstScene
         var uiObject = new GameObject(a_name + "UI");
         uiObject.transform.SetParent(a_prefabs.transform, false);
         UIDialogue uiDialogue = uiObject.AddComponent<UIDialogue>();
-        SetField(uiDialogue, "m_textLabel", Label(uiObject, "Text"));
-        SetField(uiDialogue, "m_selectableGroup", uiObject.AddComponent<UISelectableGroup>());
-        SetField(uiDialogue, "m_buttonGrid", Child<UIGrid>(uiObject, "Buttons"));
+        Set(uiDialogue, "m_textLabel", Label(uiObject, "Text"));
+        Set(uiDialogue, "m_selectableGroup", uiObject.AddComponent<UISelectableGroup>());
+        Set(uiDialogue, "m_buttonGrid", Child<UIGrid>(uiObject, "Buttons"));
         UISelectable button = Child<UISelectable>(a_prefabs, a_name + "Button");
         Label(button.gameObject, "Label");
-        SetField(uiDialogue, "m_buttonPrefab", button);
+        Set(uiDialogue, "m_buttonPrefab", button);
 
         var dialogueObject = new GameObject(a_name);
         dialogueObject.transform.SetParent(a_prefabs.transform, false);
         Dialogue dialogue = dialogueObject.AddComponent<Dialogue>();
-        SetField(dialogue, "m_priority", MenuManager.StackPriority.Dialogue);
-        SetField(dialogue, "m_uiPrefab", uiDialogue);
+        Set(dialogue, "m_priority", MenuManager.StackPriority.Dialogue);
+        Set(dialogue, "m_uiPrefab", uiDialogue);
         var options = new Dialogue.OptionData[a_options];
         for (int i = 0; i < options.Length; ++i)
         {
             options[i] = new Dialogue.OptionData();
         }
-        SetField(dialogue, "m_optionData", options);
+        Set(dialogue, "m_optionData", options);
         return dialogue;
     }
 
@@ -102,22 +100,5 @@ public static partial class FirstScene
         UILabel label = Child<UILabel>(a_parent, a_name);
         label.gameObject.AddComponent<UILocalize>();
         return label;
-    }
-
-    /// <summary>
-    /// Sets a serialized field, declared on the component's type or one of its bases.
-    /// </summary>
-    private static void SetField(object a_target, string a_field, object a_value)
-    {
-        for (Type type = a_target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(a_field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(a_target, a_value);
-                return;
-            }
-        }
-        throw new MissingFieldException(a_target.GetType().Name, a_field);
     }
 }

@@ -13,7 +13,7 @@ public static partial class FirstScene
         // The pause menu stops the game while it is on its stack.
         GameObject ui = a_root.transform.Find("UI").gameObject;
         Menu pauseMenu = Child<Menu>(ui, "PauseMenu");
-        SetField(pauseMenu, "m_pausesGame", true);
+        Set(pauseMenu, "m_pausesGame", true);
 
         // The pause screen: its items in a column, the first of them hovered when it shows.
         PauseScreen pauseScreen = Child<PauseScreen>(pauseMenu.gameObject, "PauseScreen");

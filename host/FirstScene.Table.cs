@@ -94,8 +94,8 @@ public static partial class FirstScene
         // The 2D UI's navigation bar, where the map puts its buttons.
         UI2D ui2d = Child<UI2D>(table, "UI2D");
         SelectionNavBar primaryNavBar = Child<SelectionNavBar>(ui2d.gameObject, "PrimaryNavBar");
-        SetInherited(primaryNavBar, "m_title", TableLabel(primaryNavBar.gameObject, "Title"));
-        SetInherited(primaryNavBar, "m_transition", primaryNavBar.gameObject.AddComponent<Transition>());
+        Set(primaryNavBar, "m_title", Label(primaryNavBar.gameObject, "Title"));
+        Set(primaryNavBar, "m_transition", primaryNavBar.gameObject.AddComponent<Transition>());
         Set(primaryNavBar, "m_controllerSelectionControlSet", NavBarControls(primaryNavBar.gameObject, "ControllerControls"));
         Set(primaryNavBar, "m_kmSelectionControlSet", NavBarControls(primaryNavBar.gameObject, "KeyboardMouseControls"));
         Set(ui2d, "m_primaryNavBar", primaryNavBar);
@@ -148,33 +148,9 @@ public static partial class FirstScene
         foreach (string button in new[] { "m_confirmButton", "m_cancelButton", "m_f1Button", "m_f2Button", "m_f3Button" })
         {
             NavBarButton navBarButton = Child<UISelectable>(controls.gameObject, button.Substring(2)).gameObject.AddComponent<NavBarButton>();
-            SetInherited(navBarButton, "m_label", TableLabel(navBarButton.gameObject, "Label"));
+            Set(navBarButton, "m_label", Label(navBarButton.gameObject, "Label"));
             Set(controls, button, navBarButton);
         }
         return controls;
-    }
-
-    /// <summary>
-    /// Sets a serialized field that a base class of the component declares.
-    /// </summary>
-    private static void SetInherited(object a_target, string a_field, object a_value)
-    {
-        for (System.Type type = a_target.GetType(); type != null; type = type.BaseType)
-        {
-            System.Reflection.FieldInfo field = type.GetField(a_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(a_target, a_value);
-                return;
-            }
-        }
-        throw new System.MissingFieldException(a_target.GetType().Name, a_field);
-    }
-
-    private static UILabel TableLabel(GameObject a_parent, string a_name)
-    {
-        UILabel label = Child<UILabel>(a_parent, a_name);
-        label.gameObject.AddComponent<UILocalize>();
-        return label;
     }
 }

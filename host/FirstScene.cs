@@ -98,9 +98,20 @@ public static partial class FirstScene
         return child.AddComponent<T>();
     }
 
+    /// <summary>
+    /// Sets a serialized field, declared on the component's type or one of its bases.
+    /// </summary>
     private static void Set(object a_target, string a_field, object a_value)
     {
-        FieldInfo field = a_target.GetType().GetField(a_field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-        field.SetValue(a_target, a_value);
+        for (Type type = a_target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(a_field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(a_target, a_value);
+                return;
+            }
+        }
+        throw new MissingFieldException(a_target.GetType().Name, a_field);
     }
 }

@@ -37,13 +37,23 @@ public static class Program
             }
         }
 
-        List<InputEvent> inputEvents = inputPath != null ? ReadInput(inputPath) : new List<InputEvent>();
         EngineLoop.Configure(dataPath, assetsPath);
         FirstScene.Create();
+        Run(frames, inputPath);
+        Debug.Log("Host: ran " + frames + " frames");
+        return 0;
+    }
 
+    /// <summary>
+    /// Runs a_frames frames of the scene FirstScene made: GameState_Start is entered once the content has loaded, and
+    /// the presses of the input script (none when a_inputPath is null) are fed on their frames.
+    /// </summary>
+    public static void Run(int a_frames, string a_inputPath)
+    {
+        List<InputEvent> inputEvents = a_inputPath != null ? ReadInput(a_inputPath) : new List<InputEvent>();
         int next = 0;
         bool started = false;
-        for (int frame = 0; frame < frames; frame++)
+        for (int frame = 0; frame < a_frames; frame++)
         {
             if (!started)
             {
@@ -56,8 +66,6 @@ public static class Program
             }
             EngineLoop.Step();
         }
-        Debug.Log("Host: ran " + frames + " frames");
-        return 0;
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,29 @@ namespace Fentera.Tests
         protected static string DataFolder
         {
             get { return Path.Combine(AppContext.BaseDirectory, "Data"); }
+        }
+
+        /// <summary>
+        /// The tests' one-challenge campaign bundles.
+        /// </summary>
+        protected static string Campaign
+        {
+            get { return Path.Combine(DataFolder, "campaign"); }
+        }
+
+        /// <summary>
+        /// A start as the host makes it, on this test's data folder: the first scene, then a_frames frames with the
+        /// presses of the input script (none when a_inputPath is null). Returns the game states entered.
+        /// </summary>
+        protected List<string> StartGame(string a_assetsPath, int a_frames, string a_inputPath = null)
+        {
+            EngineLoop.Reset();
+            EngineLoop.Configure(m_dataPath, a_assetsPath);
+            FirstScene.Create();
+            var states = new List<string>();
+            Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
+            Program.Run(a_frames, a_inputPath);
+            return states;
         }
 
         protected static void Step(int a_frames)

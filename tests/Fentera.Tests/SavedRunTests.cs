@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using Fentera.Data;
 using UnityEngine;
 using Xunit;
@@ -11,27 +10,11 @@ namespace Fentera.Tests
     /// </summary>
     public class SavedRunTests : EngineTest
     {
-        private List<string> Start()
-        {
-            EngineLoop.Reset();
-            EngineLoop.Configure(m_dataPath, Path.Combine(DataFolder, "campaign"));
-            FirstScene.Create();
-            var states = new List<string>();
-            Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
-            bool started = false;
-            for (int frame = 0; frame < 60; frame++)
-            {
-                started = started || FirstScene.TryStart();
-                EngineLoop.Step();
-            }
-            return states;
-        }
-
         [Fact]
         public void ASavedRunStartsIntoTheMapWithItsValuesBack()
         {
             // A run of the campaign's challenge on a one-level dungeon of two slots, standing on the second.
-            Start();
+            StartGame(Campaign, 60);
             var layout = new MapLayoutData { OrderMethod = MapLayoutData.OrderMethodType.Serpentine, GridWidth = 2, GridHeight = 1, SlotData = new MapSlotData[2] };
             layout.SlotData[0] = new MapSlotData { AllowedCategories = 1, Entry = true };
             layout.SlotData[1] = new MapSlotData { AllowedCategories = 1 };
@@ -55,7 +38,7 @@ namespace Fentera.Tests
             // second time.
             for (int run = 0; run < 2; run++)
             {
-                List<string> states = Start();
+                List<string> states = StartGame(Campaign, 60);
 
                 Assert.Equal(new[] { "GameState_Start", "GameState_Map" }, states);
                 Assert.Equal(40, Player.Instance.Gold.Get());

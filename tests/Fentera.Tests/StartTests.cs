@@ -12,32 +12,11 @@ namespace Fentera.Tests
     /// </summary>
     public class StartTests : EngineTest
     {
-        private static string Campaign
-        {
-            get { return Path.Combine(DataFolder, "campaign"); }
-        }
-
-        private List<string> Start(string a_assetsPath, int a_frames = 60)
-        {
-            EngineLoop.Reset();
-            EngineLoop.Configure(m_dataPath, a_assetsPath);
-            FirstScene.Create();
-            var states = new List<string>();
-            Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
-            bool started = false;
-            for (int frame = 0; frame < a_frames; frame++)
-            {
-                started = started || FirstScene.TryStart();
-                EngineLoop.Step();
-            }
-            return states;
-        }
-
         [Fact]
         public void ANewProfileSavesItsCollectionAndGoesToTheIntro()
         {
             // Long enough for the intro's camera shot, after which the first challenge is dealt.
-            List<string> states = Start(Campaign, 720);
+            List<string> states = StartGame(Campaign, 720);
 
             Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
             string saved = ProfileUtils.GetPlayerProfilePath(Game.Platform.None);
@@ -52,11 +31,11 @@ namespace Fentera.Tests
         [Fact]
         public void AProfileThatHasPlayedIsLoadedBackAndGoesToTheAttractScreen()
         {
-            Start(Campaign);
+            StartGame(Campaign, 60);
             ProfileManager.Instance.Profile.ChallengeData.Add(new ChallengeData { Id = "Challenge_First", TimesAttempted = 1 });
             ProfileManager.Instance.SaveAsync();
 
-            List<string> states = Start(Campaign);
+            List<string> states = StartGame(Campaign, 60);
 
             Assert.Equal(new[] { "GameState_Start", "GameState_Attract" }, states.GetRange(0, 2));
             Assert.Equal(1, ProfileManager.Instance.Profile.ChallengeData[0].TimesAttempted);
