@@ -18,7 +18,7 @@ public static class ProfileUtils
     /// <summary>
     /// Stamped on profiles at creation and on each save.
     /// </summary>
-    private const int CurrentDataVersion = 13;
+    internal const int CurrentDataVersion = 13;
 
     /// <summary>
     /// Generates a new ProfileCollection

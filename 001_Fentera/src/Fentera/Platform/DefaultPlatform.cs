@@ -57,7 +57,7 @@ namespace Fentera.Platform
         public bool PlatformInitialized { get; private set; }
 
         /// <summary>
-        /// True while a profile load, save or delete is running.
+        /// Loads, saves and deletes finish before they return, so no IO is ever left running.
         /// </summary>
         public bool PerformingAsyncIO { get; private set; }
 
@@ -90,7 +90,6 @@ namespace Fentera.Platform
         public void LoadProfileAsync()
         {
             ProfileCollectionData profile = null;
-            PerformingAsyncIO = true;
             try
             {
                 string localPath = ProfileUtils.GetPlayerProfilePath(Game.Platform.None);
@@ -101,11 +100,9 @@ namespace Fentera.Platform
 
                 byte[] profileData = File.ReadAllBytes(localPath);
                 profile = ProfileUtils.ReadProfileCollectionData(profileData);
-                PerformingAsyncIO = false;
             }
             catch(Exception ex)
             {
-                PerformingAsyncIO = false;
                 if(!(ex is IgnorableException))
                 {
                     Debug.LogException(ex);
@@ -133,7 +130,6 @@ namespace Fentera.Platform
 
             bool isSuccessful = false;
             string localProfilePath = ProfileUtils.GetPlayerProfilePath(Game.Platform.None);
-            PerformingAsyncIO = true;
             try
             {
                 // Serialize to memory first, so a failure never leaves a half written file behind.
@@ -149,11 +145,9 @@ namespace Fentera.Platform
                 }
 
                 isSuccessful = true;
-                PerformingAsyncIO = false;
             }
             catch(Exception ex)
             {
-                PerformingAsyncIO = false;
                 if(!(ex is IgnorableException))
                 {
                     Debug.LogException(ex);
@@ -180,7 +174,6 @@ namespace Fentera.Platform
             string localProfilePath = ProfileUtils.GetPlayerProfilePath(Game.Platform.None);
 
             bool isSuccessful = false;
-            PerformingAsyncIO = true;
             try
             {
                 if(File.Exists(localProfilePath))
@@ -188,11 +181,9 @@ namespace Fentera.Platform
                     File.Delete(localProfilePath);
                 }
                 isSuccessful = true;
-                PerformingAsyncIO = false;
             }
             catch(Exception ex)
             {
-                PerformingAsyncIO = false;
                 if(!(ex is IgnorableException))
                 {
                     Debug.LogException(ex);

@@ -11,11 +11,6 @@ namespace Fentera.Platform.Common
     public static class ProfileUpdateHelper
     {
         /// <summary>
-        /// The data version ProfileUtils stamps on profiles when they are created and saved.
-        /// </summary>
-        private const int k_currentDataVersion = 13;
-
-        /// <summary>
         /// Updates ProfileManager's current profile if it was written by an older data version, or
         /// always when a_force is set. Returns true if the profile was changed.
         /// </summary>
@@ -30,12 +25,12 @@ namespace Fentera.Platform.Common
 
             // A profile that was never saved carries only its creation version.
             int profileVersion = Mathf.Max(profile.CreationDataVersion, profile.LastSaveDataVersion);
-            if (!a_force && profileVersion >= k_currentDataVersion)
+            if (!a_force && profileVersion >= ProfileUtils.CurrentDataVersion)
             {
                 return false;
             }
 
-            Debug.LogFormat("Updating profile from data version {0} to {1}", profileVersion, k_currentDataVersion);
+            Debug.LogFormat("Updating profile from data version {0} to {1}", profileVersion, ProfileUtils.CurrentDataVersion);
 
             if (profile.SaveData != null)
             {
@@ -43,7 +38,7 @@ namespace Fentera.Platform.Common
                 profile.SaveData = null;
             }
 
-            profile.LastSaveDataVersion = k_currentDataVersion;
+            profile.LastSaveDataVersion = ProfileUtils.CurrentDataVersion;
             return true;
         }
     }
