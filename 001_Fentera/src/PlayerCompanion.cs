@@ -1,6 +1,5 @@
 using System;
 using Fentera;
-using NodeCanvas.Framework;
 
 /// <summary>
 /// Equips and unequips the player's companion card: the player's companion changes at once, the
@@ -25,24 +24,7 @@ public class PlayerCompanion
         }
 
         CardContainer hand = DeckManager.Instance.PlayerCompanionHand != null ? DeckManager.Instance.PlayerCompanionHand.Container : null;
-        if (hand != null && a_card.Container != hand)
-        {
-            Card.Deal(a_card, hand, a_duration, (c, cc) =>
-            {
-                Equip_OnArrived(a_card, cc, a_callback);
-            });
-        }
-        else
-        {
-            Equip_OnArrived(a_card, a_card.Container, a_callback);
-        }
-    }
-
-    private static void Equip_OnArrived(CompanionCard a_card, CardContainer a_container, Action<Card, CardContainer> a_callback)
-    {
-        EventManager.Trigger<CardEventOnCompanionCardEquipped>(
-            Agent.Make(a_card),
-            c => Complete(a_card, a_container, a_callback));
+        PlayerCardEquip.Equip<CardEventOnCompanionCardEquipped>(a_card, hand, a_callback, a_duration);
     }
 
     /// <summary>
@@ -57,35 +39,6 @@ public class PlayerCompanion
             Player.UnequipCompanion(Player.Instance);
         }
 
-        EventManager.Trigger<CardEventOnCompanionCardUnequipped>(
-            Agent.Make(a_card),
-            c => Unequip_OnUnequipped(a_card, a_targetContainer, a_callback, a_duration));
-    }
-
-    private static void Unequip_OnUnequipped(CompanionCard a_card, CardContainer a_targetContainer, Action<Card, CardContainer> a_callback, float a_duration)
-    {
-        a_card.UnsubscribeEventListeners();
-        MetaModifier.Unsubscribe(a_card);
-
-        if (a_targetContainer == null)
-        {
-            Complete(a_card, null, a_callback);
-        }
-        else if (DeckManager.Instance.IsDiscardContainer(a_targetContainer))
-        {
-            Card.Discard(a_card, a_targetContainer, a_duration, a_callback);
-        }
-        else
-        {
-            Card.Deal(a_card, a_targetContainer, a_duration, a_callback);
-        }
-    }
-
-    private static void Complete(Card a_card, CardContainer a_container, Action<Card, CardContainer> a_callback)
-    {
-        if (a_callback != null)
-        {
-            a_callback(a_card, a_container);
-        }
+        PlayerCardEquip.Unequip<CardEventOnCompanionCardUnequipped>(a_card, a_targetContainer, a_callback, a_duration);
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using Fentera;
-using NodeCanvas.Framework;
 
 /// <summary>
 /// Equips and unequips utility cards: the player's utilities data changes at once, the card moves
@@ -23,25 +22,7 @@ public class PlayerUtilities
             Utilities.Add(Player.Instance.UtilitiesData, a_card);
         }
 
-        CardContainer inventory = DeckManager.Instance.InventoryContainer;
-        if (inventory != null && a_card.Container != inventory)
-        {
-            Card.Deal(a_card, inventory, a_duration, (c, cc) =>
-            {
-                Equip_OnArrived(a_card, cc, a_callback);
-            });
-        }
-        else
-        {
-            Equip_OnArrived(a_card, a_card.Container, a_callback);
-        }
-    }
-
-    private static void Equip_OnArrived(UtilityCard a_card, CardContainer a_container, Action<Card, CardContainer> a_callback)
-    {
-        EventManager.Trigger<CardEventOnUtilityCardEquipped>(
-            Agent.Make(a_card),
-            c => Complete(a_card, a_container, a_callback));
+        PlayerCardEquip.Equip<CardEventOnUtilityCardEquipped>(a_card, DeckManager.Instance.InventoryContainer, a_callback, a_duration);
     }
 
     /// <summary>
@@ -53,35 +34,6 @@ public class PlayerUtilities
     {
         Utilities.Remove(Player.Instance.UtilitiesData, a_card);
 
-        EventManager.Trigger<CardEventOnUtilityCardUnequipped>(
-            Agent.Make(a_card),
-            c => Unequip_OnUnequipped(a_card, a_targetContainer, a_callback, a_duration));
-    }
-
-    private static void Unequip_OnUnequipped(UtilityCard a_card, CardContainer a_targetContainer, Action<Card, CardContainer> a_callback, float a_duration)
-    {
-        a_card.UnsubscribeEventListeners();
-        MetaModifier.Unsubscribe(a_card);
-
-        if (a_targetContainer == null)
-        {
-            Complete(a_card, null, a_callback);
-        }
-        else if (DeckManager.Instance.IsDiscardContainer(a_targetContainer))
-        {
-            Card.Discard(a_card, a_targetContainer, a_duration, a_callback);
-        }
-        else
-        {
-            Card.Deal(a_card, a_targetContainer, a_duration, a_callback);
-        }
-    }
-
-    private static void Complete(Card a_card, CardContainer a_container, Action<Card, CardContainer> a_callback)
-    {
-        if (a_callback != null)
-        {
-            a_callback(a_card, a_container);
-        }
+        PlayerCardEquip.Unequip<CardEventOnUtilityCardUnequipped>(a_card, a_targetContainer, a_callback, a_duration);
     }
 }
