@@ -54,6 +54,7 @@ namespace UnityEngine
                 Event.current = new Event { type = guiPass };
                 Broadcast("OnGUI");
             }
+            GUIScreen.EndFrame();
             Coroutines.Run(Coroutines.Wait.EndOfFrame);
             ProcessDestroyQueue();
         }
@@ -84,6 +85,7 @@ namespace UnityEngine
             SceneManager.Reset();
             AssetBundle.UnloadAllAssetBundles(true);
             Resources.ClearCache();
+            GUIScreen.Reset();
         }
 
         private static void Broadcast(string a_message)

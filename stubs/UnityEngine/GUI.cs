@@ -1,4 +1,4 @@
-// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn and no control is clicked.
+// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn and no control is clicked; what a window lays out goes to GUIScreen.
 namespace UnityEngine
 {
     public static class GUI
@@ -98,10 +98,12 @@ namespace UnityEngine
 
         public static void BeginVertical(GUIStyle a_style, params GUILayoutOption[] a_options)
         {
+            GUIScreen.BeginRow(GUI.backgroundColor.a > 0f);
         }
 
         public static void EndVertical()
         {
+            GUIScreen.EndRow();
         }
 
         public static Vector2 BeginScrollView(Vector2 a_scrollPosition, params GUILayoutOption[] a_options)
@@ -123,18 +125,22 @@ namespace UnityEngine
 
         public static void Label(string a_text, params GUILayoutOption[] a_options)
         {
+            GUIScreen.Add(a_text);
         }
 
         public static void Label(string a_text, GUIStyle a_style, params GUILayoutOption[] a_options)
         {
+            GUIScreen.Add(a_text);
         }
 
         public static void Box(string a_text, params GUILayoutOption[] a_options)
         {
+            GUIScreen.Add(a_text);
         }
 
         public static bool Button(string a_text, params GUILayoutOption[] a_options)
         {
+            GUIScreen.Add("[" + a_text + "]");
             return false;
         }
 
@@ -145,21 +151,28 @@ namespace UnityEngine
 
         public static bool Toggle(bool a_value, string a_text, params GUILayoutOption[] a_options)
         {
+            GUIScreen.Add((a_value ? "(x) " : "( ) ") + a_text);
             return a_value;
         }
 
         public static int Toolbar(int a_selected, string[] a_texts, params GUILayoutOption[] a_options)
         {
+            for (int i = 0; i < a_texts.Length; i++)
+            {
+                GUIScreen.Add(i == a_selected ? "*" + a_texts[i] + "*" : a_texts[i]);
+            }
             return a_selected;
         }
 
         public static string TextField(string a_text, params GUILayoutOption[] a_options)
         {
+            GUIScreen.Add("|" + a_text + "|");
             return a_text;
         }
 
         public static string TextArea(string a_text, params GUILayoutOption[] a_options)
         {
+            GUIScreen.Add("|" + a_text + "|");
             return a_text;
         }
 
@@ -170,7 +183,9 @@ namespace UnityEngine
 
         public static Rect Window(int a_id, Rect a_screenRect, GUI.WindowFunction a_func, string a_text, params GUILayoutOption[] a_options)
         {
+            GUIScreen.BeginWindow(a_id, a_text);
             a_func(a_id);
+            GUIScreen.EndWindow(a_id);
             return a_screenRect;
         }
     }
