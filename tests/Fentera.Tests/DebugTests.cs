@@ -117,7 +117,8 @@ namespace Fentera.Tests
         }
 
         /// <summary>
-        /// The values these tests change, back to their declared values.
+        /// The values these tests change back to their declared values, as a new process has them. The cards page
+        /// keeps the entries it built the first time it was shown in map play, with the cards of that run.
         /// </summary>
         private static void ClearDebugValues()
         {
@@ -125,6 +126,7 @@ namespace Fentera.Tests
             DebugMenu_Cheats.D100 = 0;
             DebugMenu_Graphics.DebugLightOverdraw = false;
             DebugMenu_Combat.ProneFinisherVariant = 0;
+            typeof(DebugMenu_Cards).GetField("m_hasInitialized", k_static).SetValue(null, false);
         }
 
         /// <summary>
