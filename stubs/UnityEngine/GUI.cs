@@ -146,6 +146,7 @@ namespace UnityEngine
 
         public static bool Button(GUIContent a_content, params GUILayoutOption[] a_options)
         {
+            GUIScreen.Add("[" + a_content.text + "]");
             return false;
         }
 

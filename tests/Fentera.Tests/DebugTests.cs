@@ -21,6 +21,8 @@ namespace Fentera.Tests
         [Fact]
         public void TheMenuRunsACheatInARunningChallengeAndKeepsTheValuesItsAttributesSave()
         {
+            // The hero choice under the menu, which takes the same keys, starts on a random hero.
+            UnityEngine.Random.InitState(13);
             string firstRun = Logged(() => StartGame(Campaign, 1100, Path.Combine(DataFolder, "debug.input")));
 
             Assert.Contains("*Achievements*  Addons  Cards  Challenges  Cheats  Combat  Customisation  Environment  Experiments  Graphics  Options", firstRun);
@@ -32,12 +34,16 @@ namespace Fentera.Tests
 
             // A new process starts from the values as they are declared.
             ClearDebugValues();
-            string secondRun = Logged(() => StartGame(Campaign, 450, Path.Combine(DataFolder, "debug.reopen.input")));
+            string secondRun = Logged(() => StartGame(Campaign, 700, Path.Combine(DataFolder, "debug.reopen.input")));
 
             string cheats = Screens(secondRun).Last(a_screen => a_screen.Contains("*Cheats*"));
             Assert.Contains("(x) Free Roam", cheats);
             Assert.Contains("|2|  D100", cheats);
             Assert.Contains("( ) Light Overdraw", Screens(secondRun).Last(a_screen => a_screen.Contains("*Graphics*")));
+
+            // Write Origin Data, run twice: the second finds the origin written and does nothing.
+            Assert.True(ProfileManager.Instance.Profile.CustomisationData.EthnicitySet);
+            Assert.Single(secondRun.Split('\n'), a_line => a_line.Contains("Customisation:Origin:Set"));
         }
 
         [Fact]
