@@ -73,6 +73,7 @@ public static partial class FirstScene
         CreatePause(root, states);
         CreateCustomisation(root, states);
         CreateControls(root, states);
+        CreateSettings(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

@@ -1,0 +1,74 @@
+// The first scene's settings: the sound manager with its mixer and channels, and the settings screen that the pause
+// screen's settings item opens (sound volumes, full screen and quality), with the references the scene would set.
+using UnityEngine;
+using UnityEngine.Audio;
+
+public static partial class FirstScene
+{
+    private static void CreateSettings(GameObject a_root, GameObject a_states)
+    {
+        // The mixer's snapshots for play and pause, and one channel a mixer group.
+        AudioMixer mixer = new AudioMixer();
+        mixer.name = "Mixer";
+        var snapshots = new System.Collections.Generic.List<AudioMixerSnapshot>();
+        foreach (string name in new[] { "Default", "Paused" })
+        {
+            snapshots.Add(new AudioMixerSnapshot { name = name });
+        }
+        Set(mixer, "m_snapshots", snapshots);
+        SoundChannel.Type[] types = { SoundChannel.Type.SFX, SoundChannel.Type.Voice, SoundChannel.Type.Music, SoundChannel.Type.UI };
+        var channels = new SoundChannel[types.Length];
+        for (int i = 0; i < types.Length; ++i)
+        {
+            channels[i] = new SoundChannel();
+            Set(channels[i], "m_type", types[i]);
+            Set(channels[i], "m_attenuateVariables", new string[0]);
+        }
+        SoundManager soundManager = a_root.AddComponent<SoundManager>();
+        Set(soundManager, "m_mixer", mixer);
+        Set(soundManager, "m_channels", channels);
+
+        // A screen of the pause menu: the game stays stopped while it shows.
+        GameObject ui = a_root.transform.Find("UI").gameObject;
+        Menu audioMenu = Child<Menu>(ui, "AudioMenu");
+        Set(audioMenu, "m_pausesGame", true);
+        AudioScreen audioScreen = Child<AudioScreen>(audioMenu.gameObject, "AudioScreen");
+        UISelectableGroup group = audioScreen.gameObject.AddComponent<UISelectableGroup>();
+        UIGrid grid = Child<UIGrid>(audioScreen.gameObject, "Items");
+        grid.arrangement = UIGrid.Arrangement.Vertical;
+        grid.cellHeight = 60f;
+
+        // Music, then the effects with the voices beside them; each slider steps a tenth.
+        UISelectable music = CreateVolumeSlider(grid.gameObject, "Music", SoundChannel.Type.Music, SoundChannel.Type.Music);
+        UISelectable effects = CreateVolumeSlider(grid.gameObject, "Effects", SoundChannel.Type.SFX, SoundChannel.Type.Voice);
+
+        UISelectable fullScreen = Child<UISelectable>(grid.gameObject, "FullScreen");
+        Set(fullScreen.gameObject.AddComponent<UIGraphicsSettingsFullScreen>(), "m_valueLabel", Label(fullScreen.gameObject, "Value"));
+
+        UISelectable quality = Child<UISelectable>(grid.gameObject, "Quality");
+        UIGraphicsSettingsQuality qualityRow = quality.gameObject.AddComponent<UIGraphicsSettingsQuality>();
+        Set(qualityRow, "m_bindings", new UIGraphicsSettingsQuality.Binding[0]);
+        Set(qualityRow, "m_valueLabel", Label(quality.gameObject, "Value"));
+        Set(qualityRow, "m_rotateLeft", Child<UIButton>(quality.gameObject, "Left"));
+        Set(qualityRow, "m_rotateRight", Child<UIButton>(quality.gameObject, "Right"));
+
+        var items = new System.Collections.Generic.List<UISelectable> { music, effects, fullScreen, quality };
+        Set(group, "m_selectables", items);
+        Set(group, "m_defaultSelectable", music);
+
+        AddPauseState(a_root, new PauseMenuManager.State { Name = PauseMenuManager.State.StateName.Audio, Type = PauseMenuManager.StateType.Settings, Menu = audioMenu });
+    }
+
+    private static UISelectable CreateVolumeSlider(GameObject a_parent, string a_name, SoundChannel.Type a_channel, SoundChannel.Type a_secondChannel)
+    {
+        UISelectable selectable = Child<UISelectable>(a_parent, a_name);
+        Label(selectable.gameObject, "Label");
+        UISlider slider = Child<UISlider>(selectable.gameObject, "Slider");
+        slider.numberOfSteps = 11;
+        VolumeSlider volumeSlider = selectable.gameObject.AddComponent<VolumeSlider>();
+        Set(volumeSlider, "m_channelType", a_channel);
+        Set(volumeSlider, "m_secondChannelType", a_secondChannel);
+        Set(volumeSlider, "m_slider", slider);
+        return selectable;
+    }
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Fentera.Tests
+{
+    /// <summary>
+    /// The settings screen as a player reaches it: the input script Data/settings.input opens it from the pause screen
+    /// on the dungeon map, turns the music and the effects down, full screen off and the quality up, and goes back to
+    /// play.
+    /// </summary>
+    public class SettingsTests : EngineTest
+    {
+        private static float MixerVolume(string a_name)
+        {
+            float volume;
+            Assert.True(SoundManager.Instance.Mixer.GetFloat(a_name, out volume));
+            return volume;
+        }
+
+        [Fact]
+        public void TheVolumesReachTheMixerAndTheDisplayRowsTheScreen()
+        {
+            List<string> states = StartGame(Campaign, 1000, Path.Combine(DataFolder, "settings.input"));
+
+            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
+            Assert.False(MenuManager.Instance.Paused);
+
+            // The mixer holds decibels: the music at 80%, the effects and the voices beside them at 90%, the
+            // interface untouched.
+            Assert.Equal(10f * Mathf.Log10(0.8f), MixerVolume("MusicVolume"), 3);
+            Assert.Equal(10f * Mathf.Log10(0.9f), MixerVolume("SFXVolume"), 3);
+            Assert.Equal(10f * Mathf.Log10(0.9f), MixerVolume("VoiceVolume"), 3);
+            Assert.Equal(0f, MixerVolume("UIVolume"), 3);
+            Assert.Equal(0.8f, SoundManager.Instance.GetChannelByType(SoundChannel.Type.Music).Volume, 3);
+
+            // Full screen is off on the screen and in the engine's preference; the quality row stored its level.
+            Assert.False(Screen.fullScreen);
+            Assert.Equal(0, PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode"));
+            Assert.Equal(1, PlayerPrefs.GetInt("UnityGraphicsQuality"));
+        }
+    }
+}
