@@ -43,11 +43,18 @@ public static partial class FirstScene
         UISelectable effects = CreateVolumeSlider(grid.gameObject, "Effects", SoundChannel.Type.SFX, SoundChannel.Type.Voice);
 
         UISelectable fullScreen = Child<UISelectable>(grid.gameObject, "FullScreen");
-        Set(fullScreen.gameObject.AddComponent<UIGraphicsSettingsFullScreen>(), "m_valueLabel", Label(fullScreen.gameObject, "Value"));
+        UIGraphicsSettingsFullScreen fullScreenRow = fullScreen.gameObject.AddComponent<UIGraphicsSettingsFullScreen>();
+        Set(fullScreenRow, "m_valueLabel", Label(fullScreen.gameObject, "Value"));
+        Set(fullScreenRow, "m_onString", new StringLink { m_key = "ui_fullscreen_on" });
+        Set(fullScreenRow, "m_offString", new StringLink { m_key = "ui_fullscreen_off" });
 
         UISelectable quality = Child<UISelectable>(grid.gameObject, "Quality");
         UIGraphicsSettingsQuality qualityRow = quality.gameObject.AddComponent<UIGraphicsSettingsQuality>();
-        Set(qualityRow, "m_bindings", new UIGraphicsSettingsQuality.Binding[0]);
+        Set(qualityRow, "m_bindings", new[]
+        {
+            new UIGraphicsSettingsQuality.Binding { QualityLevelName = "Very Low", StringLink = new StringLink { m_key = "ui_quality_very_low" } },
+            new UIGraphicsSettingsQuality.Binding { QualityLevelName = "Low", StringLink = new StringLink { m_key = "ui_quality_low" } },
+        });
         Set(qualityRow, "m_valueLabel", Label(quality.gameObject, "Value"));
         Set(qualityRow, "m_rotateLeft", Child<UIButton>(quality.gameObject, "Left"));
         Set(qualityRow, "m_rotateRight", Child<UIButton>(quality.gameObject, "Right"));
@@ -55,6 +62,8 @@ public static partial class FirstScene
         var items = new System.Collections.Generic.List<UISelectable> { music, effects, fullScreen, quality };
         Set(group, "m_selectables", items);
         Set(group, "m_defaultSelectable", music);
+
+        CreateUIStringLibrary(ui);
 
         AddPauseState(a_root, new PauseMenuManager.State { Name = PauseMenuManager.State.StateName.Audio, Type = PauseMenuManager.StateType.Settings, Menu = audioMenu });
     }
@@ -70,5 +79,24 @@ public static partial class FirstScene
         Set(volumeSlider, "m_secondChannelType", a_secondChannel);
         Set(volumeSlider, "m_slider", slider);
         return selectable;
+    }
+
+    /// <summary>
+    /// The interface's string library, which the UI managers hand to the labels that the settings rows set. Its texts
+    /// are content: the bundle "uistrings" of the assets folder, when it has one.
+    /// </summary>
+    private static void CreateUIStringLibrary(GameObject a_ui)
+    {
+        string path = System.IO.Path.Combine(Application.dataPath, "uistrings");
+        if (!System.IO.File.Exists(path))
+        {
+            return;
+        }
+        AssetBundle bundle = AssetBundle.LoadFromFile(path);
+        GameObject strings = Object.Instantiate(bundle.LoadAsset<GameObject>("UIStrings"), a_ui.transform);
+        foreach (UIManager uiManager in a_ui.GetComponentsInChildren<UIManager>(true))
+        {
+            Set(uiManager, "m_stringLibrary", strings.GetComponent<LocalStringLibrary>());
+        }
     }
 }

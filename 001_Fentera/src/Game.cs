@@ -120,6 +120,12 @@ public class Game : MonoBehaviour
         s_instance = this;
         s_isDevRun = m_isDevRun;
 
+        // The game's text is in the language the platform runs the game in.
+        if (LanguageManager.Instance != null)
+        {
+            LanguageManager.Instance.CurrentLanguage = LanguageManager.TextLanguageToCode(Fentera.Platform.PlatformLocator.GetCurrentPlatform().GetTextLanguage());
+        }
+
         // The saved profiles are read before the first state runs. The most recently saved slot is
         // the one in play; with none saved, a new profile goes in the first slot.
         ProfileManager profileManager = ProfileManager.Instance;

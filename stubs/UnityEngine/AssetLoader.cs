@@ -275,7 +275,10 @@ namespace UnityEngine
                 }
                 return result;
             }
-            object inst = Activator.CreateInstance(a_type, true);
+            // As the engine does, a class without a parameterless constructor is made without running one.
+            object inst = a_type.IsValueType || a_type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(a_type, true)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(a_type);
             foreach (JsonProperty p in a_value.EnumerateObject())
             {
                 SetMember(inst, p.Name, p.Value, a_ctx);
