@@ -113,6 +113,8 @@ public static partial class FirstScene
         Set(challengeNav, "m_lockedDisplay", ChallengeNavDisplay(challengeNav.gameObject, "LockedDisplay"));
 
         UIChallengeMapMenu challengeMapMenuUI = Child<UIChallengeMapMenu>(challengeMapMenu.gameObject, "Sections");
+        // The tabs sit within the section column's group, which the map locks the selection to.
+        challengeNav.transform.SetParent(challengeMapMenuUI.transform, false);
         Transform sectionLocation = Child<Transform>(challengeMapMenuUI.gameObject, "SectionLocation");
         UIChallengeMapSection gameSection = Child<UIChallengeMapSection>(sectionLocation.gameObject, "GameSection");
         Set(gameSection, "m_challengeSet", ChallengeManager.ChallengeSetNames.ChallengeSet_Game);
