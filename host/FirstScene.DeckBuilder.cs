@@ -1,5 +1,6 @@
 // The first scene's deck builder: the states the builder's machine runs and the menu it pushes, added to the deck builder
 // the challenge map opens (FirstScene.Attract.cs), with the references the scene would set.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class FirstScene
@@ -21,8 +22,72 @@ public static partial class FirstScene
         Set(deckBuilder, "m_unseenCardTraits", new DeckBuilder.UnseenCardTrait[0]);
         Set(deckBuilder, "m_tokenCardTrait", new Card.CardTrait { TraitLink = new TraitLink { m_id = "Trait_TestToken", m_assetGuid = "trait-testtoken" } });
 
+        // The adventure decks: encounters and equipment, each a deck on the builder's mode column and two browsers,
+        // the player's collection and the deck being built, within the builder's browser group.
+        var prefabs = new GameObject("DeckBuilderPrefabs");
+        prefabs.SetActive(false);
+        prefabs.transform.SetParent(a_root.transform, false);
+        CardBrowserLayout browserLayout = Child<CardBrowserLayout>(prefabs, "CardBrowserLayout");
+        CardContainerLayout deckLayout = Child<CardContainerLayout>(prefabs, "DeckLayout");
+        CardAppearance deckAppearance = Child<CardAppearance>(prefabs, "DeckAppearance");
+
+        GameObject modes = deckBuilder.ModeSelectableGroup.gameObject;
+        GameObject browsers = deckBuilder.BrowserSelectableGroup.gameObject;
+        EncounterDeckBuilderMode encounterMode = BrowserMode<EncounterDeckBuilderMode>(modes, browsers, "Encounters", deckLayout, browserLayout, deckAppearance);
+        EquipmentDeckBuilderMode equipmentMode = BrowserMode<EquipmentDeckBuilderMode>(modes, browsers, "Equipment", deckLayout, browserLayout, deckAppearance);
+        Set(deckBuilder, "m_allModes", new DeckBuilderMode[] { encounterMode, equipmentMode });
+        Set(deckBuilder.ModeSelectableGroup, "m_selectables", new List<UISelectable>
+        {
+            encounterMode.transform.Find("Deck").GetComponent<UISelectable>(), equipmentMode.transform.Find("Deck").GetComponent<UISelectable>(),
+        });
+        Set(deckBuilder, "m_platinumLimitReachedText", new StringLink());
+        Set(deckBuilder, "m_brimstoneLimitReachedText", new StringLink());
+
         // The menu that is up while the player picks a deck.
         GameObject ui = a_root.transform.Find("UI").gameObject;
         Set(a_root.GetComponent<MenuManager>(), "m_deckBuilderSelectModeMenu", Child<Menu>(ui, "DeckBuilderSelectModeMenu"));
+    }
+
+    /// <summary>
+    /// A browser mode: the deck the player selects on the mode column (its container holds the deck's cards, a second
+    /// container the cards of the pool that are not shown), and the two browsers it builds the deck between.
+    /// </summary>
+    private static T BrowserMode<T>(GameObject a_modes, GameObject a_browsers, string a_name, CardContainerLayout a_deckLayout, CardBrowserLayout a_browserLayout, CardAppearance a_appearance) where T : DeckBuilderMode
+    {
+        T mode = Child<T>(a_modes, a_name);
+        Set(mode, "m_traitCategories", new TraitCategory[0]);
+
+        CardContainer deckContainer = Child<CardContainer>(mode.gameObject, "Deck");
+        deckContainer.gameObject.AddComponent<UISelectable>();
+        Set(deckContainer, "m_layoutPrefab", a_deckLayout);
+        DeckBuilderDeck deck = deckContainer.gameObject.AddComponent<DeckBuilderDeck>();
+        Set(deck, "m_container", deckContainer);
+        Set(deck, "m_cardPoolContainer", TableContainer(mode.gameObject, "CardPool", a_deckLayout));
+        Set(deck, "m_appearance", a_appearance);
+        Set(deck, "m_meshRenderer", Child<MeshRenderer>(deckContainer.gameObject, "Mesh"));
+        Set(mode, "m_deck", deck);
+
+        GameObject browsers = Child<Transform>(a_browsers, a_name).gameObject;
+        Set(mode, "m_cardSetBrowser", Browser(browsers, "CardSetBrowser", a_browserLayout));
+        Set(mode, "m_deckBrowser", Browser(browsers, "DeckBrowser", a_browserLayout));
+        Set(mode, "m_addText", new StringLink());
+        return mode;
+    }
+
+    private static CardBrowser Browser(GameObject a_parent, string a_name, CardBrowserLayout a_layout)
+    {
+        var browserObject = new GameObject(a_name);
+        browserObject.transform.SetParent(a_parent.transform, false);
+        UISelectableGroup group = browserObject.AddComponent<UISelectableGroup>();
+        Set(group, "m_fallthroughSelectable", Child<UISelectable>(browserObject, "Fallthrough"));
+        CardContainer container = browserObject.AddComponent<CardContainer>();
+        Set(container, "m_layoutPrefab", a_layout);
+        Set(container, "m_selectableGroup", group);
+        Set(container, "m_cardsSelectable", true);
+        CardBrowser browser = browserObject.AddComponent<CardBrowser>();
+        UISelectable layoutController = Child<UISelectable>(browserObject, "LayoutController");
+        Set(group, "m_selectables", new List<UISelectable> { layoutController });
+        Set(browser, "m_layoutController", layoutController);
+        return browser;
     }
 }
