@@ -179,6 +179,16 @@ public class CardZoom : MonoBehaviour
             m_data.InfoPanel.Set(a_card);
         }
 
+        // The zoom takes the selection, so the player can confirm or cancel the card.
+        UISelectableGroup group = m_container.SelectableGroup;
+        if (group != null)
+        {
+            UISelection.UnlockGroup(group);
+            if (UISelection.TrySetGroup(group))
+            {
+                UISelection.LockGroup(group);
+            }
+        }
         UISelection.TryHover(a_card.Selectable);
 
         if (m_data.OnZoomArrived != null)

@@ -168,6 +168,7 @@ public class MapLayoutSlot : CardContainer
 			return;
 		}
 
+		Selectable.enabled = true;
 		Selectable.IsSelectable = CanMoveTo;
 
 		RepositionSpices();

@@ -275,7 +275,7 @@ namespace UnityEngine
                 }
                 return result;
             }
-            object inst = Activator.CreateInstance(a_type, true);
+            object inst = NewSerializable(a_type);
             foreach (JsonProperty p in a_value.EnumerateObject())
             {
                 SetMember(inst, p.Name, p.Value, a_ctx);
@@ -325,6 +325,19 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>
+        /// A serialized class or struct as the engine makes it: through its parameterless constructor, or without running
+        /// a constructor when it has none.
+        /// </summary>
+        private static object NewSerializable(Type a_type)
+        {
+            if (a_type.IsValueType || a_type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                return Activator.CreateInstance(a_type, true);
+            }
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(a_type);
+        }
+
         // Serialized fields the engine never leaves null: strings, arrays, lists and data classes get empty values.
         internal static void Normalize(object a_obj, int a_depth)
         {
@@ -343,7 +356,7 @@ namespace UnityEngine
                 Type element = SerializedFields.ElementType(t);
                 if (v == null)
                 {
-                    v = t == typeof(string) ? string.Empty : t.IsArray ? Array.CreateInstance(element, 0) : t.IsAbstract ? null : Activator.CreateInstance(t, true);
+                    v = t == typeof(string) ? string.Empty : t.IsArray ? Array.CreateInstance(element, 0) : t.IsAbstract ? null : NewSerializable(t);
                     if (v == null)
                     {
                         continue;

@@ -177,7 +177,9 @@ namespace UnityEngine
                 return null;
             }
             Type concrete = a_all && a_value != null ? a_value.GetType() : a_type;
-            object copy = Activator.CreateInstance(concrete, true);
+            object copy = concrete.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null || concrete.IsValueType
+                ? Activator.CreateInstance(concrete, true)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(concrete);
             if (a_value != null)
             {
                 CopyFields(a_value, copy, a_map, a_depth);

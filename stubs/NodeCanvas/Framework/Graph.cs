@@ -271,12 +271,18 @@ namespace NodeCanvas.Framework
         }
 
         /// <summary>
-        /// A copy of this graph with its own nodes and tasks.
+        /// A copy of this graph with its own nodes and tasks, read from the JSON the graph was loaded from (a graph made
+        /// in code is written first).
         /// </summary>
         public Graph Clone()
         {
             var clone = Instantiate(this);
             clone.name = name;
+            if (!string.IsNullOrEmpty(_serializedGraph))
+            {
+                clone.LoadGraph(_serializedGraph, new List<UnityEngine.Object>(_objectReferences));
+                return clone;
+            }
             var references = new List<UnityEngine.Object>();
             clone.LoadGraph(SerializeGraph(references), references);
             return clone;
@@ -339,9 +345,12 @@ namespace NodeCanvas.Framework
             }
         }
 
+        /// <summary>
+        /// A running game keeps the JSON a graph was loaded from; only a graph made in code is written.
+        /// </summary>
         public virtual void OnBeforeSerialize()
         {
-            if (m_nodes != null)
+            if (m_nodes != null && string.IsNullOrEmpty(_serializedGraph))
             {
                 _objectReferences = new List<UnityEngine.Object>();
                 _serializedGraph = SerializeGraph(_objectReferences);
