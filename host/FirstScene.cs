@@ -75,6 +75,7 @@ public static partial class FirstScene
         CreateControls(root, states);
         CreateSettings(root, states);
         CreateDeckBuilder(root, states);
+        CreateEncounter(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
