@@ -72,6 +72,7 @@ public static partial class FirstScene
         CreateAttract(root, states);
         CreatePause(root, states);
         CreateCustomisation(root, states);
+        CreatePlatform(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

@@ -2,10 +2,13 @@
 // Options: --frames N, --input FILE, --data DIR, --assets DIR.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using InControl;
+using TwitchChat;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 public static class Program
 {
@@ -15,7 +18,13 @@ public static class Program
         public string m_device;
         public string m_name;
         public float m_value;
+        public string m_text;
     }
+
+    private const string k_chatPortSetting = "TwitchChatPort";
+    private const double k_chatJoinTimeout = 5.0;
+
+    private static ChatServer s_chatServer;
 
     public static int Main(string[] a_args)
     {
@@ -51,26 +60,44 @@ public static class Program
     public static void Run(int a_frames, string a_inputPath)
     {
         List<InputEvent> inputEvents = a_inputPath != null ? ReadInput(a_inputPath) : new List<InputEvent>();
-        int next = 0;
-        bool started = false;
-        for (int frame = 0; frame < a_frames; frame++)
+        if (inputEvents.Exists(a_event => a_event.m_device == "chat"))
         {
-            if (!started)
+            // The viewers of the script speak on a loopback chat server; the chat port setting points the game at it.
+            s_chatServer = ChatServer.Start();
+            PlayerPrefs.SetInt(k_chatPortSetting, s_chatServer.Port);
+        }
+        try
+        {
+            int next = 0;
+            bool started = false;
+            for (int frame = 0; frame < a_frames; frame++)
             {
-                started = FirstScene.TryStart();
+                if (!started)
+                {
+                    started = FirstScene.TryStart();
+                }
+                while (next < inputEvents.Count && inputEvents[next].m_frame <= frame)
+                {
+                    Apply(inputEvents[next]);
+                    next++;
+                }
+                EngineLoop.Step();
             }
-            while (next < inputEvents.Count && inputEvents[next].m_frame <= frame)
+        }
+        finally
+        {
+            if (s_chatServer != null)
             {
-                Apply(inputEvents[next]);
-                next++;
+                s_chatServer.Dispose();
+                s_chatServer = null;
             }
-            EngineLoop.Step();
         }
     }
 
     /// <summary>
     /// One line a press: "FRAME key NAME 1|0" (a KeyCode, also fed to the controller library's keyboard when it
-    /// names a Key) or "FRAME pad CONTROL VALUE" (an InputControlType of the one controller). '#' starts a comment.
+    /// names a Key), "FRAME pad CONTROL VALUE" (an InputControlType of the one controller) or "FRAME chat VIEWER TEXT" (a
+    /// viewer's chat message, the rest of the line). '#' starts a comment.
     /// </summary>
     private static List<InputEvent> ReadInput(string a_path)
     {
@@ -83,12 +110,14 @@ public static class Program
                 continue;
             }
             string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            bool chat = parts[1] == "chat";
             events.Add(new InputEvent
             {
                 m_frame = int.Parse(parts[0], CultureInfo.InvariantCulture),
                 m_device = parts[1],
                 m_name = parts[2],
-                m_value = parts.Length > 3 ? float.Parse(parts[3], CultureInfo.InvariantCulture) : 1f,
+                m_value = !chat && parts.Length > 3 ? float.Parse(parts[3], CultureInfo.InvariantCulture) : 1f,
+                m_text = chat ? string.Join(" ", parts, 3, parts.Length - 3) : null,
             });
         }
         events.Sort((a, b) => a.m_frame.CompareTo(b.m_frame));
@@ -110,6 +139,16 @@ public static class Program
         else if (a_event.m_device == "pad")
         {
             InputManager.SetControl((InputControlType)Enum.Parse(typeof(InputControlType), a_event.m_name, true), a_event.m_value);
+        }
+        else if (a_event.m_device == "chat")
+        {
+            // A message reaches only a channel that the game has joined; the first waits for the game to join one.
+            var wait = Stopwatch.StartNew();
+            while (s_chatServer.Channels.Count == 0 && wait.Elapsed.TotalSeconds < k_chatJoinTimeout)
+            {
+                System.Threading.Thread.Sleep(10);
+            }
+            s_chatServer.Say(a_event.m_name, a_event.m_text);
         }
         else
         {

@@ -1,0 +1,92 @@
+// The first scene's platform services: the chat link with its gift vote panel and pop-up message, with the references
+// the scene would set.
+using System.Collections.Generic;
+using Fentera.Data;
+using UnityEngine;
+
+public static partial class FirstScene
+{
+    private static void CreatePlatform(GameObject a_root, GameObject a_states)
+    {
+        var prefabs = new GameObject("PlatformPrefabs");
+        prefabs.SetActive(false);
+        prefabs.transform.SetParent(a_root.transform, false);
+
+        CreateTwitch(a_root, prefabs);
+        CreateCardZoom(a_root, prefabs);
+    }
+
+    /// <summary>
+    /// The 3D UI's card zoom, where a gift card is shown before it acts: a container at the table's centre. Made here
+    /// unless another part of the scene has made it.
+    /// </summary>
+    private static void CreateCardZoom(GameObject a_root, GameObject a_prefabs)
+    {
+        UI3D ui3d = a_root.GetComponentInChildren<UI3D>(true);
+        if (ui3d.CardZoom != null)
+        {
+            return;
+        }
+        CardContainerLayout layoutPrefab = Child<CardContainerLayout>(a_prefabs, "ZoomLayout");
+        CardZoom zoom = Child<CardZoom>(ui3d.gameObject, "CardZoom");
+        Set(zoom, "m_container", TableContainer(zoom.gameObject, "Container", layoutPrefab));
+        Set(zoom, "m_defaultLayoutPrefab", layoutPrefab);
+        Set(zoom, "m_centreAnchor", Child<Transform>(zoom.gameObject, "CentreAnchor"));
+        Set(zoom, "m_farLeftAnchor", Child<Transform>(zoom.gameObject, "FarLeftAnchor"));
+        Set(ui3d, "m_cardZoom", zoom);
+    }
+
+    /// <summary>
+    /// The chat link sits on the Game object, so that its panels find it when they are enabled. Its gifts are the two
+    /// fortune cards the scene names; chat votes for them by letter, and every tenth message of a gift vote brings the
+    /// leading one.
+    /// </summary>
+    private static void CreateTwitch(GameObject a_root, GameObject a_prefabs)
+    {
+        TwitchGiftHandler giftHandler = a_root.AddComponent<TwitchGiftHandler>();
+        Set(giftHandler, "m_options", new List<TwitchGiftHandler.Option>
+        {
+            new TwitchGiftHandler.Option { Card = GiftCard(a_prefabs, "Fortune_GiftGold", FortuneCard.FortuneType.Gain), Keyword = Keyword.Gold, Amount = 10 },
+            new TwitchGiftHandler.Option { Card = GiftCard(a_prefabs, "Fortune_GiftFood", FortuneCard.FortuneType.Pain), Keyword = Keyword.Food, Amount = -2 },
+        });
+        Set(giftHandler, "m_giftInterval", 10);
+        TwitchManager twitch = a_root.AddComponent<TwitchManager>();
+        Set(twitch, "m_giftHandler", giftHandler);
+
+        // A gift option: the letter chat types, its share of the votes and what the gift does.
+        UITwitchGiftOption optionPrefab = Child<UITwitchGiftOption>(a_prefabs, "TwitchGiftOption");
+        Set(optionPrefab, "m_name", Child<UILabel>(optionPrefab.gameObject, "Name"));
+        Set(optionPrefab, "m_votes", Child<UILabel>(optionPrefab.gameObject, "Votes"));
+        Set(optionPrefab, "m_typeLabel", Child<UILabel>(optionPrefab.gameObject, "Type"));
+        Set(optionPrefab, "m_typeBackground", Child<UISprite>(optionPrefab.gameObject, "TypeBackground"));
+        Set(optionPrefab, "m_typeIcon", Child<UISprite>(optionPrefab.gameObject, "TypeIcon"));
+        Set(optionPrefab, "m_typeIconKeywordSprites", new[]
+        {
+            new UITwitchGiftOption.KeywordSprite { Keyword = Keyword.Gold, Sprite = "gui_icon_gold" },
+            new UITwitchGiftOption.KeywordSprite { Keyword = Keyword.Food, Sprite = "gui_icon_food" },
+        });
+
+        GameObject ui = a_root.transform.Find("UI").gameObject;
+        UITwitchGift gift = Child<UITwitchGift>(ui, "TwitchGift");
+        Set(gift, "m_transition", gift.gameObject.AddComponent<Transition>());
+        Set(gift, "m_info", Label(gift.gameObject, "Info"));
+        Set(gift, "m_table", Child<UITable>(gift.gameObject, "Options"));
+        Set(gift, "m_counter", Child<UILabel>(gift.gameObject, "Counter"));
+        Set(gift, "m_optionPrefab", optionPrefab);
+
+        UITwitchMessage message = Child<UITwitchMessage>(ui, "TwitchMessage");
+        Set(message, "m_transition", message.gameObject.AddComponent<Transition>());
+        Set(message, "m_label", Child<UILabel>(message.gameObject, "Label"));
+    }
+
+    /// <summary>
+    /// The scene's reference to a gift card: the card is dealt from the card library by its id.
+    /// </summary>
+    private static FortuneCard GiftCard(GameObject a_prefabs, string a_id, FortuneCard.FortuneType a_type)
+    {
+        FortuneCard card = Child<FortuneCard>(a_prefabs, a_id);
+        Set(card, "m_cardData", new CardData { Id = a_id });
+        card.Type = a_type;
+        return card;
+    }
+}

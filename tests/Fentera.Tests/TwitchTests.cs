@@ -1,0 +1,62 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Fentera.Tests
+{
+    /// <summary>
+    /// The chat link as a streamer runs it: the saved configuration (Data/twitch/PlayerPrefs.json) turns it on with a
+    /// login, the host's loopback chat server stands for the chat and the chat port setting points the game at it. Once
+    /// the intro has dealt the first challenge, the gift vote runs on the map and the viewers of the input script vote.
+    /// </summary>
+    public class TwitchTests : EngineTest
+    {
+        private const int k_seed = 2;
+
+        private void Configure()
+        {
+            Directory.CreateDirectory(m_dataPath);
+            File.Copy(Path.Combine(DataFolder, "twitch", "PlayerPrefs.json"), Path.Combine(m_dataPath, "PlayerPrefs.json"));
+            Random.InitState(k_seed);
+        }
+
+        private static string[] Shown(string a_child)
+        {
+            UITwitchGift gift = Object.FindObjectOfType<UITwitchGift>();
+            return gift.GetComponentsInChildren<UITwitchGiftOption>().Select(a_option => a_option.transform.Find(a_child).GetComponent<UILabel>().text).ToArray();
+        }
+
+        [Fact]
+        public void TheTenthMessageOfAGiftVoteBringsTheLeadingGiftAndATieGoesToTheFirst()
+        {
+            Configure();
+
+            StartGame(Campaign, 1000, Path.Combine(DataFolder, "twitch.input"));
+
+            TwitchManager twitch = TwitchManager.Instance;
+            Assert.True(twitch.IsConnected);
+            // Four votes each: the first listed gift is given, and a new vote starts with the counter empty.
+            UITwitchMessage message = Object.FindObjectOfType<UITwitchMessage>();
+            Assert.Equal("Chat sent a gift: A +10 Gold", message.transform.Find("Label").GetComponent<UILabel>().text);
+            Assert.Equal(0, twitch.GiftHandler.GiftCounter);
+            Assert.NotNull(twitch.GiftVote);
+            Assert.Equal(new[] { "A", "B" }, Shown("Name"));
+            Assert.Equal("0 / 10", Object.FindObjectOfType<UITwitchGift>().transform.Find("Counter").GetComponent<UILabel>().text);
+        }
+
+        [Fact]
+        public void EachViewerHoldsOneVoteAndAMessageThatNamesNoGiftIsNoVote()
+        {
+            Configure();
+
+            StartGame(Campaign, 900, Path.Combine(DataFolder, "twitch_votes.input"));
+
+            TwitchManager.Vote vote = TwitchManager.Instance.GiftVote;
+            Assert.Equal(2, vote.TotalCount);
+            Assert.Equal(new[] { 0, 2 }, vote.Options.Select(a_option => a_option.Count));
+            Assert.Equal(new[] { "0%", "100%" }, Shown("Votes"));
+            Assert.Equal(4, TwitchManager.Instance.GiftHandler.GiftCounter);
+        }
+    }
+}
