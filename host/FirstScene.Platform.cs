@@ -12,6 +12,7 @@ public static partial class FirstScene
         prefabs.SetActive(false);
         prefabs.transform.SetParent(a_root.transform, false);
 
+        CreateAchievements(a_root, prefabs);
         CreateTwitch(a_root, prefabs);
         CreateCardZoom(a_root, prefabs);
     }
@@ -34,6 +35,38 @@ public static partial class FirstScene
         Set(zoom, "m_centreAnchor", Child<Transform>(zoom.gameObject, "CentreAnchor"));
         Set(zoom, "m_farLeftAnchor", Child<Transform>(zoom.gameObject, "FarLeftAnchor"));
         Set(ui3d, "m_cardZoom", zoom);
+    }
+
+    /// <summary>
+    /// The achievements the scene lists, made by their loader once the game has started, and the leaderboard manager
+    /// that reports a score to the platform's board of the same name.
+    /// </summary>
+    private static void CreateAchievements(GameObject a_root, GameObject a_prefabs)
+    {
+        var achievements = new GameObject("Achievements");
+        achievements.transform.SetParent(a_root.transform, false);
+        AchievementLoader loader = achievements.AddComponent<AchievementLoader>();
+        loader.AchievementPrefabs = new[]
+        {
+            AchievementPrefab(a_prefabs, "FirstAchievement", "ACH_FIRST"),
+            AchievementPrefab(a_prefabs, "SecondAchievement", "ACH_SECOND"),
+        };
+        achievements.AddComponent<AchievementManager>();
+
+        LeaderboardManager_Steam leaderboards = a_root.AddComponent<LeaderboardManager_Steam>();
+        Set(leaderboards, "m_mappings", new List<LeaderboardMapping>
+        {
+            new LeaderboardMapping { type = LeaderboardType.Endless, platformId = LeaderboardType.Endless.ToString() },
+        });
+    }
+
+    private static Achievement AchievementPrefab(GameObject a_prefabs, string a_id, string a_steamId)
+    {
+        Achievement achievement = Child<Achievement>(a_prefabs, a_id);
+        Set(achievement, "m_id", a_id);
+        Set(achievement, "m_name", a_id);
+        Set(achievement, "m_steamId", a_steamId);
+        return achievement;
     }
 
     /// <summary>
