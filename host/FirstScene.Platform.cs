@@ -15,6 +15,11 @@ public static partial class FirstScene
         CreateAchievements(a_root, prefabs);
         CreateTwitch(a_root, prefabs);
         CreateCardZoom(a_root, prefabs);
+
+        // The bug report form, which fetches the list of known bugs as it wakes.
+        var bugReporter = new GameObject("BugReporter");
+        bugReporter.transform.SetParent(a_root.transform, false);
+        bugReporter.AddComponent<Fentera.BugReporter.BugReporterGUI>();
     }
 
     /// <summary>

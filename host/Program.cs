@@ -96,8 +96,9 @@ public static class Program
 
     /// <summary>
     /// One line a press: "FRAME key NAME 1|0" (a KeyCode, also fed to the controller library's keyboard when it
-    /// names a Key), "FRAME pad CONTROL VALUE" (an InputControlType of the one controller) or "FRAME chat VIEWER TEXT" (a
-    /// viewer's chat message, the rest of the line). '#' starts a comment.
+    /// names a Key), "FRAME pad CONTROL VALUE" (an InputControlType of the one controller), "FRAME chat VIEWER TEXT" (a
+    /// viewer's chat message, the rest of the line), "FRAME click TEXT" (a click on the immediate-mode GUI control that
+    /// shows TEXT) or "FRAME type TEXT" (typed text). '#' starts a comment.
     /// </summary>
     private static List<InputEvent> ReadInput(string a_path)
     {
@@ -111,13 +112,14 @@ public static class Program
             }
             string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             bool chat = parts[1] == "chat";
+            bool text = parts[1] == "click" || parts[1] == "type";
             events.Add(new InputEvent
             {
                 m_frame = int.Parse(parts[0], CultureInfo.InvariantCulture),
                 m_device = parts[1],
-                m_name = parts[2],
-                m_value = !chat && parts.Length > 3 ? float.Parse(parts[3], CultureInfo.InvariantCulture) : 1f,
-                m_text = chat ? string.Join(" ", parts, 3, parts.Length - 3) : null,
+                m_name = text ? null : parts[2],
+                m_value = !chat && !text && parts.Length > 3 ? float.Parse(parts[3], CultureInfo.InvariantCulture) : 1f,
+                m_text = chat ? string.Join(" ", parts, 3, parts.Length - 3) : text ? string.Join(" ", parts, 2, parts.Length - 2) : null,
             });
         }
         events.Sort((a, b) => a.m_frame.CompareTo(b.m_frame));
@@ -149,6 +151,14 @@ public static class Program
                 System.Threading.Thread.Sleep(10);
             }
             s_chatServer.Say(a_event.m_name, a_event.m_text);
+        }
+        else if (a_event.m_device == "click")
+        {
+            GUIInput.Click(a_event.m_text);
+        }
+        else if (a_event.m_device == "type")
+        {
+            UnityEngine.Input.Type(a_event.m_text);
         }
         else
         {

@@ -1,5 +1,7 @@
-// Stand-in for the engine's UnityEngine.Debug: each message is one line on Console.Out and raises Application.logMessageReceived.
+// Stand-in for the engine's UnityEngine.Debug: each message is one line on Console.Out and in the player log
+// (<persistentDataPath>/output_log.txt), and raises Application.logMessageReceived.
 using System;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -14,6 +16,8 @@ namespace UnityEngine
 
     public static class Debug
     {
+        private const string k_playerLog = "output_log.txt";
+
         private static readonly object s_lock = new object();
 
         public static bool isDebugBuild
@@ -76,11 +80,14 @@ namespace UnityEngine
             string text = a_message == null ? "Null" : a_message.ToString();
             lock (s_lock)
             {
-                Console.Out.WriteLine("[" + a_type + "] " + text);
+                string line = "[" + a_type + "] " + text + Environment.NewLine;
                 if (a_type == LogType.Exception && a_stackTrace.Length > 0)
                 {
-                    Console.Out.WriteLine(a_stackTrace);
+                    line += a_stackTrace + Environment.NewLine;
                 }
+                Console.Out.Write(line);
+                Directory.CreateDirectory(Application.persistentDataPath);
+                File.AppendAllText(Path.Combine(Application.persistentDataPath, k_playerLog), line);
             }
             Application.RaiseLog(text, a_stackTrace, a_type);
         }

@@ -49,6 +49,17 @@ namespace UnityEngine
             Coroutines.Run(Coroutines.Wait.NextFrame);
             Broadcast("LateUpdate");
             ProcessDestroyQueue();
+            if (GUIInput.HasClick)
+            {
+                Event.current = new Event { type = EventType.MouseUp };
+                Broadcast("OnGUI");
+                GUIInput.EndClickPass();
+            }
+            if (GUIInput.HasKeys)
+            {
+                Event.current = new Event { type = EventType.KeyDown };
+                Broadcast("OnGUI");
+            }
             foreach (EventType guiPass in new[] { EventType.Layout, EventType.Repaint })
             {
                 Event.current = new Event { type = guiPass };
@@ -79,6 +90,7 @@ namespace UnityEngine
             Coroutines.Clear();
             Invokes.Clear();
             Time.Reset();
+            GUIInput.Reset();
             PlayerPrefs.ClearCache();
             Application.Reset();
             SceneManager.Reset();

@@ -1,4 +1,4 @@
-// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn and no control is clicked.
+// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn; clicks and typing as GUIInput says.
 namespace UnityEngine
 {
     public static class GUI
@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public static bool Button(Rect a_position, string a_text)
         {
-            return false;
+            return GUIInput.Clicked(a_text);
         }
 
         public static void Label(Rect a_position, string a_text)
@@ -135,32 +135,39 @@ namespace UnityEngine
 
         public static bool Button(string a_text, params GUILayoutOption[] a_options)
         {
-            return false;
+            return GUIInput.Clicked(a_text);
         }
 
         public static bool Button(GUIContent a_content, params GUILayoutOption[] a_options)
         {
-            return false;
+            return GUIInput.Clicked(a_content.text);
         }
 
         public static bool Toggle(bool a_value, string a_text, params GUILayoutOption[] a_options)
         {
-            return a_value;
+            return GUIInput.Clicked(a_text) ? !a_value : a_value;
         }
 
         public static int Toolbar(int a_selected, string[] a_texts, params GUILayoutOption[] a_options)
         {
+            for (int i = 0; i < a_texts.Length; i++)
+            {
+                if (GUIInput.Clicked(a_texts[i]))
+                {
+                    return i;
+                }
+            }
             return a_selected;
         }
 
         public static string TextField(string a_text, params GUILayoutOption[] a_options)
         {
-            return a_text;
+            return GUIInput.Edit(a_text);
         }
 
         public static string TextArea(string a_text, params GUILayoutOption[] a_options)
         {
-            return a_text;
+            return GUIInput.Edit(a_text);
         }
 
         public static float HorizontalSlider(float a_value, float a_leftValue, float a_rightValue, params GUILayoutOption[] a_options)

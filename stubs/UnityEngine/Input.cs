@@ -14,8 +14,23 @@ namespace UnityEngine
         private static Vector3 s_mousePosition;
         private static Vector3 s_lastMousePosition;
         private static Vector3 s_mouseDelta;
+        private static string s_typed = string.Empty;
+        private static string s_inputString = string.Empty;
 
         public static Vector3 mousePosition { get { return s_mousePosition; } }
+
+        /// <summary>
+        /// The text typed this frame.
+        /// </summary>
+        public static string inputString { get { return s_inputString; } }
+
+        /// <summary>
+        /// Host hook: a_text is typed on the next frame.
+        /// </summary>
+        public static void Type(string a_text)
+        {
+            s_typed += a_text;
+        }
 
         public static void SetKey(KeyCode a_key, bool a_down)
         {
@@ -37,6 +52,8 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             s_down.Clear();
+            s_inputString = s_typed;
+            s_typed = string.Empty;
             foreach (KeyCode l_key in s_held)
             {
                 if (!s_lastFrame.Contains(l_key))

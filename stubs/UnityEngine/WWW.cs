@@ -1,4 +1,5 @@
-// Stand-in for the engine's UnityEngine.WWW: reads file:// URLs and local paths; the network is not reachable, so http(s) fails with an error.
+// Stand-in for the engine's UnityEngine.WWW: reads file:// URLs and local paths; the network is not reachable: http(s) is served from
+// the folder that $FENTERA_WWW_ROOT names (<root>/<host>/<path>, the query left out), and without it fails with an error.
 using System;
 using System.IO;
 using System.Text;
@@ -7,6 +8,8 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction, IDisposable
     {
+        private const string k_rootVariable = "FENTERA_WWW_ROOT";
+
         private readonly byte[] m_bytes = new byte[0];
 
         public WWW(string a_url)
@@ -15,9 +18,14 @@ namespace UnityEngine
             try
             {
                 Uri uri = new Uri(a_url, UriKind.RelativeOrAbsolute);
-                if (uri.IsAbsoluteUri && !uri.IsFile)
+                string root = Environment.GetEnvironmentVariable(k_rootVariable);
+                if (uri.IsAbsoluteUri && !uri.IsFile && string.IsNullOrEmpty(root))
                 {
                     error = "Cannot resolve destination host";
+                }
+                else if (uri.IsAbsoluteUri && !uri.IsFile)
+                {
+                    m_bytes = File.ReadAllBytes(Path.Combine(root, uri.Host, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/')));
                 }
                 else
                 {
