@@ -76,6 +76,7 @@ public static partial class FirstScene
         CreateSettings(root, states);
         CreateDeckBuilder(root, states);
         CreateEncounter(root, states);
+        CreatePlatform(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
