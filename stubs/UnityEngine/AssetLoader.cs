@@ -275,10 +275,6 @@ namespace UnityEngine
                 }
                 return result;
             }
-            // As the engine does, a class without a parameterless constructor is made without running one.
-            object inst = a_type.IsValueType || a_type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(a_type, true)
-                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(a_type);
             object inst = NewSerializable(a_type);
             foreach (JsonProperty p in a_value.EnumerateObject())
             {
@@ -333,7 +329,7 @@ namespace UnityEngine
         /// A serialized class or struct as the engine makes it: through its parameterless constructor, or without running
         /// a constructor when it has none.
         /// </summary>
-        private static object NewSerializable(Type a_type)
+        internal static object NewSerializable(Type a_type)
         {
             if (a_type.IsValueType || a_type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {

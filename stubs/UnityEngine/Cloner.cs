@@ -177,10 +177,7 @@ namespace UnityEngine
                 return null;
             }
             Type concrete = a_all && a_value != null ? a_value.GetType() : a_type;
-            object copy = concrete.IsValueType || concrete.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-            object copy = concrete.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null || concrete.IsValueType
-                ? Activator.CreateInstance(concrete, true)
-                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(concrete);
+            object copy = AssetLoader.NewSerializable(concrete);
             if (a_value != null)
             {
                 CopyFields(a_value, copy, a_map, a_depth);

@@ -1,5 +1,4 @@
-// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn and no control is clicked; what a window lays out goes to GUIScreen.
-// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn; clicks and typing as GUIInput says.
+// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn; clicks and typing as GUIInput says; what a window lays out goes to GUIScreen.
 namespace UnityEngine
 {
     public static class GUI
@@ -142,48 +141,44 @@ namespace UnityEngine
         public static bool Button(string a_text, params GUILayoutOption[] a_options)
         {
             GUIScreen.Add("[" + a_text + "]");
-            return false;
             return GUIInput.Clicked(a_text);
         }
 
         public static bool Button(GUIContent a_content, params GUILayoutOption[] a_options)
         {
             GUIScreen.Add("[" + a_content.text + "]");
-            return false;
             return GUIInput.Clicked(a_content.text);
         }
 
         public static bool Toggle(bool a_value, string a_text, params GUILayoutOption[] a_options)
         {
             GUIScreen.Add((a_value ? "(x) " : "( ) ") + a_text);
-            return a_value;
             return GUIInput.Clicked(a_text) ? !a_value : a_value;
         }
 
         public static int Toolbar(int a_selected, string[] a_texts, params GUILayoutOption[] a_options)
         {
+            int selected = a_selected;
             for (int i = 0; i < a_texts.Length; i++)
             {
                 GUIScreen.Add(i == a_selected ? "*" + a_texts[i] + "*" : a_texts[i]);
                 if (GUIInput.Clicked(a_texts[i]))
                 {
-                    return i;
+                    selected = i;
                 }
             }
-            return a_selected;
+            return selected;
         }
 
         public static string TextField(string a_text, params GUILayoutOption[] a_options)
         {
             GUIScreen.Add("|" + a_text + "|");
-            return a_text;
             return GUIInput.Edit(a_text);
         }
 
         public static string TextArea(string a_text, params GUILayoutOption[] a_options)
         {
             GUIScreen.Add("|" + a_text + "|");
-            return a_text;
             return GUIInput.Edit(a_text);
         }
 
