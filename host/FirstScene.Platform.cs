@@ -1,6 +1,7 @@
 // The first scene's platform services: the chat link with its gift vote panel and pop-up message, with the references
 // the scene would set.
 using System.Collections.Generic;
+using System.Reflection;
 using Fentera.Data;
 using UnityEngine;
 
@@ -12,7 +13,11 @@ public static partial class FirstScene
         prefabs.SetActive(false);
         prefabs.transform.SetParent(a_root.transform, false);
 
+        // The build's stamp, read from the resources as the scene wakes.
+        a_root.AddComponent<BuildStampManager>();
+
         CreateAchievements(a_root, prefabs);
+        CreateModConfig(a_root, prefabs);
         CreateTwitch(a_root, prefabs);
         CreateCardZoom(a_root, prefabs);
 
@@ -72,6 +77,83 @@ public static partial class FirstScene
         Set(achievement, "m_name", a_id);
         Set(achievement, "m_steamId", a_steamId);
         return achievement;
+    }
+
+    /// <summary>
+    /// The add-on menu that GameState_Profile shows for a save slot that uses mods: a row for each installed mod, which
+    /// the player switches on or off and orders, between the active and the inactive markers.
+    /// </summary>
+    private static void CreateModConfig(GameObject a_root, GameObject a_prefabs)
+    {
+        UISelectable rowPrefab = Child<UISelectable>(a_prefabs, "ModRow");
+        rowPrefab.gameObject.AddComponent<UIWidget>();
+        UIMod row = rowPrefab.gameObject.AddComponent<UIMod>();
+        Set(row, "m_title", Label(rowPrefab.gameObject, "Title"));
+        Set(row, "m_on", Child<UISprite>(rowPrefab.gameObject, "On"));
+        foreach (string move in new[] { "m_moveUp", "m_moveDown" })
+        {
+            UISelectable button = Child<UISelectable>(rowPrefab.gameObject, move.Substring(2));
+            button.gameObject.AddComponent<BoxCollider>();
+            Set(row, move, button);
+        }
+        Set(row, "m_selected", Child<Transform>(rowPrefab.gameObject, "Selected").gameObject);
+        Set(row, "m_box1", Child<Transform>(rowPrefab.gameObject, "Box1").gameObject);
+        Set(row, "m_box2", Child<Transform>(rowPrefab.gameObject, "Box2").gameObject);
+        Set(row, "m_warning", Child<UISprite>(rowPrefab.gameObject, "Warning"));
+        Set(row, "m_loading", Child<UISprite>(rowPrefab.gameObject, "Loading"));
+
+        GameObject ui = a_root.transform.Find("UI").gameObject;
+        var menuObject = new GameObject("ModConfigMenu");
+        menuObject.transform.SetParent(ui.transform, false);
+        Menu menu = menuObject.AddComponent<Menu>();
+        UIModConfig config = menuObject.AddComponent<UIModConfig>();
+        Set(config, "m_selectableGroup", menuObject.AddComponent<UISelectableGroup>());
+        UIScrollView scrollView = Child<UIScrollView>(menuObject, "Contents");
+        scrollView.gameObject.AddComponent<UIPanel>();
+        Set(config, "m_modContentsScrollView", scrollView);
+        UITable table = Child<UITable>(scrollView.gameObject, "Table");
+        Set(config, "m_modContentsTable", table);
+        Set(config, "m_modActive", Child<Transform>(table.gameObject, "Active"));
+        Set(config, "m_modInactive", Child<Transform>(table.gameObject, "Inactive"));
+        Set(config, "m_modPrefab", row);
+        foreach (string text in new[] { "m_modOnString", "m_modOffString", "m_modInspectString", "m_continueString" })
+        {
+            Set(config, text, new StringLink());
+        }
+        Set(a_root.GetComponent<MenuManager>(), "m_modConfigMenu", menu);
+
+        // The add-on menu's continue is the navigation bar's F3 button: each button of the bar answers its own input
+        // button, unless another part of the scene has set them.
+        // The bar shows and hides itself as its buttons are needed, within the 2D UI, which is always shown.
+        Transition navBarTransition = UI2DNavBarTransition(a_root);
+        if ((bool)typeof(Transition).GetField("m_autoShow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(navBarTransition))
+        {
+            Set(navBarTransition, "m_autoShow", false);
+            Set(navBarTransition, "m_menuShow", true);
+        }
+        foreach (SelectionNavBarControlSet controls in a_root.GetComponentsInChildren<SelectionNavBarControlSet>(true))
+        {
+            NavBarInput(controls.ConfirmButton, InputButton.Select);
+            NavBarInput(controls.CancelButton, InputButton.Cancel);
+            NavBarInput(controls.F1Button, InputButton.F1);
+            NavBarInput(controls.F2Button, InputButton.F2);
+            NavBarInput(controls.F3Button, InputButton.F3);
+        }
+    }
+
+    private static Transition UI2DNavBarTransition(GameObject a_root)
+    {
+        SelectionNavBar navBar = a_root.GetComponentInChildren<UI2D>(true).GetComponentInChildren<SelectionNavBar>(true);
+        return (Transition)typeof(NavBar).GetField("m_transition", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(navBar);
+    }
+
+    private static void NavBarInput(NavBarButton a_button, InputButton a_inputButton)
+    {
+        FieldInfo field = typeof(NavBarButton).GetField("m_inputButton", BindingFlags.Instance | BindingFlags.NonPublic);
+        if ((InputButton)field.GetValue(a_button) == InputButton.Count)
+        {
+            field.SetValue(a_button, a_inputButton);
+        }
     }
 
     /// <summary>

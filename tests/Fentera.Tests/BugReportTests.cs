@@ -40,7 +40,7 @@ namespace Fentera.Tests
             Assert.Contains("Title: Placeholder title/crash", lines);
             Assert.Contains("Description: A placeholder description.", lines);
             Assert.Contains("Email: player@example.invalid", lines);
-            Assert.Contains("Build: Unknown", lines);
+            Assert.Contains("Build: 100", lines);
 
             // The log and the save are copied beside the report, the log also compressed; the screenshot is moved in.
             Assert.True(File.Exists(Path.Combine(report, "player_data.profile")));
