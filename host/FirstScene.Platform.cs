@@ -1,5 +1,5 @@
-// The first scene's platform services: the chat link with its gift vote panel and pop-up message, with the references
-// the scene would set.
+// The first scene's platform services: the build stamp, achievements and leaderboards, the add-on menu for mods, the chat
+// link with its gift vote panel and pop-up message, the bug report form, with the references the scene would set.
 using System.Collections.Generic;
 using System.Reflection;
 using Fentera.Data;
@@ -18,6 +18,7 @@ public static partial class FirstScene
 
         CreateAchievements(a_root, prefabs);
         CreateModConfig(a_root, prefabs);
+        CreateNavBarInput(a_root);
         CreateTwitch(a_root, prefabs);
         CreateCardZoom(a_root, prefabs);
 
@@ -121,10 +122,15 @@ public static partial class FirstScene
             Set(config, text, new StringLink());
         }
         Set(a_root.GetComponent<MenuManager>(), "m_modConfigMenu", menu);
+    }
 
-        // The add-on menu's continue is the navigation bar's F3 button: each button of the bar answers its own input
-        // button, unless another part of the scene has set them.
-        // The bar shows and hides itself as its buttons are needed, within the 2D UI, which is always shown.
+    /// <summary>
+    /// The add-on menu's continue is the navigation bar's F3 button. The bar shows and hides itself as its buttons are
+    /// needed, within the 2D UI, which is always shown, and each of its buttons answers its own input button; set here
+    /// unless another part of the scene has set them.
+    /// </summary>
+    private static void CreateNavBarInput(GameObject a_root)
+    {
         Transition navBarTransition = UI2DNavBarTransition(a_root);
         if ((bool)typeof(Transition).GetField("m_autoShow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(navBarTransition))
         {
