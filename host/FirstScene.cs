@@ -74,6 +74,7 @@ public static partial class FirstScene
         CreateCustomisation(root, states);
         CreateControls(root, states);
         CreateSettings(root, states);
+        CreateCredits(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

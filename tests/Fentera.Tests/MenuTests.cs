@@ -167,5 +167,33 @@ namespace Fentera.Tests
             Assert.True(pause.IsShowing);
             Assert.True(MenuManager.Instance.Paused);
         }
+            [Fact]
+        public void TheEndCreditsGoOnToTheChallengeMapWhenTheyHaveRolledOrAreCancelled()
+        {
+            // The credits follow the boss battle's ending; the state is entered as that ending enters it.
+            List<string> states = StartGame(Campaign, 700);
+            Game.Instance.SetActiveGameState<GameState_EndCredits>();
+            Step(30);
+
+            Menu credits = MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Primary);
+            Assert.Equal("CreditsMenu", credits.name);
+            Assert.Equal("Credits (placeholder)", credits.transform.Find("Credits/Contents/Title").GetComponent<UILabel>().text);
+            Assert.Contains("Name 2", credits.transform.Find("Credits/Contents/Names").GetComponent<UILabel>().text);
+
+            // Once the auto scroll has started after its delay and reached the end, the game goes on.
+            Step(60);
+            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_EndCredits", "GameState_ChallengeMap" }, states);
+            Assert.False(MenuManager.Instance.StackContains(credits));
+
+            // Cancelled, they end at once.
+            Game.Instance.SetActiveGameState<GameState_EndCredits>();
+            Step(10);
+            InControl.InputManager.SetControl(InControl.InputControlType.Action2, 1f);
+            Step(1);
+            InControl.InputManager.SetControl(InControl.InputControlType.Action2, 0f);
+            Step(1);
+            Assert.Equal("GameState_ChallengeMap", states[states.Count - 1]);
+            Assert.Equal(7, states.Count);
+        }
     }
 }
