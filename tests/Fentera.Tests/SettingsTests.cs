@@ -40,5 +40,20 @@ namespace Fentera.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode"));
             Assert.Equal(1, PlayerPrefs.GetInt("UnityGraphicsQuality"));
         }
+            [Fact]
+        public void SavedDisplayIndicesPastTheDisplaysListsAreBroughtIntoThemWhenApplied()
+        {
+            // Saved on a display with more resolutions and refresh rates than this one (one of each).
+            PlayerPrefs.SetInt("Settings.DisplaySettings.Resolution", 1);
+            PlayerPrefs.SetInt("Settings.DisplaySettings.RefreshRate", 7);
+
+            StartGame(Campaign, 10);
+
+            Fentera.Settings.Models.DisplaySettings display = Fentera.Settings.SettingsManager.Instance.DisplaySettings;
+            Assert.Equal(0, display.Resolution);
+            Assert.Equal(0, display.RefreshRate);
+            Assert.Equal(1920, Screen.width);
+            Assert.Equal(60, Screen.currentResolution.refreshRate);
+        }
     }
 }
