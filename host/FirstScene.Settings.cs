@@ -30,7 +30,9 @@ public static partial class FirstScene
 
         // A screen of the pause menu: the game stays stopped while it shows.
         GameObject ui = a_root.transform.Find("UI").gameObject;
+        // Its rows wake when it first shows, with the profile in play.
         Menu audioMenu = Child<Menu>(ui, "AudioMenu");
+        audioMenu.gameObject.SetActive(false);
         Set(audioMenu, "m_pausesGame", true);
         AudioScreen audioScreen = Child<AudioScreen>(audioMenu.gameObject, "AudioScreen");
         UISelectableGroup group = audioScreen.gameObject.AddComponent<UISelectableGroup>();
@@ -45,8 +47,8 @@ public static partial class FirstScene
         UISelectable fullScreen = Child<UISelectable>(grid.gameObject, "FullScreen");
         UIGraphicsSettingsFullScreen fullScreenRow = fullScreen.gameObject.AddComponent<UIGraphicsSettingsFullScreen>();
         Set(fullScreenRow, "m_valueLabel", Label(fullScreen.gameObject, "Value"));
-        Set(fullScreenRow, "m_onString", new StringLink { m_key = "ui_fullscreen_on" });
-        Set(fullScreenRow, "m_offString", new StringLink { m_key = "ui_fullscreen_off" });
+        Set(fullScreenRow, "m_onString", new StringLink { m_key = "ui_on" });
+        Set(fullScreenRow, "m_offString", new StringLink { m_key = "ui_off" });
 
         UISelectable quality = Child<UISelectable>(grid.gameObject, "Quality");
         UIGraphicsSettingsQuality qualityRow = quality.gameObject.AddComponent<UIGraphicsSettingsQuality>();
@@ -59,7 +61,16 @@ public static partial class FirstScene
         Set(qualityRow, "m_rotateLeft", Child<UIButton>(quality.gameObject, "Left"));
         Set(qualityRow, "m_rotateRight", Child<UIButton>(quality.gameObject, "Right"));
 
-        var items = new System.Collections.Generic.List<UISelectable> { music, effects, fullScreen, quality };
+        // A switch kept in the profile, and a part of the screen that shows only while it is on: both on the key they
+        // default to.
+        UISelectable profileSwitch = Child<UISelectable>(grid.gameObject, "ProfileSwitch");
+        UIProfileKeyDataToggle toggle = profileSwitch.gameObject.AddComponent<UIProfileKeyDataToggle>();
+        Set(toggle, "m_valueLabel", Label(profileSwitch.gameObject, "Value"));
+        Set(toggle, "m_onString", new StringLink { m_key = "ui_on" });
+        Set(toggle, "m_offString", new StringLink { m_key = "ui_off" });
+        Child<ProfileKeyDataDependency>(grid.gameObject, "ProfileSwitchDependent");
+
+        var items = new System.Collections.Generic.List<UISelectable> { music, effects, fullScreen, quality, profileSwitch };
         Set(group, "m_selectables", items);
         Set(group, "m_defaultSelectable", music);
 

@@ -7,8 +7,8 @@ namespace Fentera.Tests
 {
     /// <summary>
     /// The settings screen as a player reaches it: the input script Data/settings.input opens it from the pause screen
-    /// on the dungeon map, turns the music and the effects down, full screen off and the quality up, and goes back to
-    /// play.
+    /// on the dungeon map, turns the music and the effects down, full screen off, the quality up and a switch kept in the
+    /// profile off, and goes back to play.
     /// </summary>
     public class SettingsTests : EngineTest
     {
@@ -39,6 +39,24 @@ namespace Fentera.Tests
             Assert.False(Screen.fullScreen);
             Assert.Equal(0, PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode"));
             Assert.Equal(1, PlayerPrefs.GetInt("UnityGraphicsQuality"));
+
+            // The switch kept in the profile is off, the part of the screen following it hidden, and the profile saved
+            // with it.
+            Assert.Equal(0, ProfileManager.Instance.Profile.KeyData.GetInt("SETTING_ENABLED", 1));
+            Assert.False(SettingsItem("ProfileSwitchDependent").activeSelf);
+
+            // The next start reads it back: the settings screen shows the switch off and that part hidden.
+            StartGame(Campaign, 60);
+            Assert.Equal(0, ProfileManager.Instance.Profile.KeyData.GetInt("SETTING_ENABLED", 1));
+            MenuManager.Instance.PauseMenuManager.SetState(PauseMenuManager.State.StateName.Audio);
+            Step(2);
+            Assert.Equal("Off (en)", SettingsItem("ProfileSwitch/Value").GetComponent<UILabel>().text);
+            Assert.False(SettingsItem("ProfileSwitchDependent").activeSelf);
+        }
+
+        private static GameObject SettingsItem(string a_path)
+        {
+            return MenuManager.Instance.transform.Find("UI/AudioMenu/AudioScreen/Items/" + a_path).gameObject;
         }
             [Fact]
         public void SavedDisplayIndicesPastTheDisplaysListsAreBroughtIntoThemWhenApplied()
