@@ -10,7 +10,7 @@ namespace Fentera.Tests
     /// <summary>
     /// A combat action rebound as a player rebinds it: the input script Data/controls.input opens the pause screen's
     /// controls on the dungeon map, rebinds the attack's keyboard-and-mouse field, first with a key another action
-    /// holds, then with a free one, and goes back to play.
+    /// holds, then with a free one, and goes back to play; the next start loads the new binding.
     /// </summary>
     public class ControlsTests : EngineTest
     {
@@ -44,6 +44,11 @@ namespace Fentera.Tests
             InControl.InputManager.SetKey(Key.G, false);
             Step(1);
             Assert.False(inputManager.GetPlayerAction(InputButton.Attack).IsPressed);
+
+            // The new binding was saved, and the next start loads it.
+            StartGame(Campaign, 60);
+            Assert.Equal("Action 3, G", Bindings(Fentera.InputManager.Instance.CombatActionSet.Attack));
+            Assert.Equal("Middle Button, E, Action 2", Bindings(Fentera.InputManager.Instance.CombatActionSet.Stun));
         }
     }
 }

@@ -485,6 +485,10 @@ namespace Fentera
 
             LoadBindings();
 
+            // A binding the player sets on the controls screen is kept for the next start.
+            m_combatActionSet.ListenOptions.OnBindingAdded = OnBindingAdded;
+            m_uiActionSet.ListenOptions.OnBindingAdded = OnBindingAdded;
+
             SetActionSetsEnabled(enabled);
 
             m_buttonActions[(int)InputButton.Attack] = m_combatActionSet.Attack;
@@ -547,6 +551,11 @@ namespace Fentera
             {
                 m_uiActionSet.Load(PlayerPrefs.GetString(k_uiBindingsKey));
             }
+        }
+
+        private void OnBindingAdded(PlayerAction a_action, BindingSource a_binding)
+        {
+            SaveBindings();
         }
 
         private void SetActionSetsEnabled(bool a_enabled)
