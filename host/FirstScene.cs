@@ -77,6 +77,7 @@ public static partial class FirstScene
         CreateDeckBuilder(root, states);
         CreateEncounter(root, states);
         CreatePlatform(root, states);
+        CreateCredits(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
