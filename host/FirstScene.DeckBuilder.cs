@@ -22,7 +22,7 @@ public static partial class FirstScene
         Set(deckBuilder, "m_unseenCardTraits", new DeckBuilder.UnseenCardTrait[0]);
         Set(deckBuilder, "m_tokenCardTrait", new Card.CardTrait { TraitLink = new TraitLink { m_id = "Trait_TestToken", m_assetGuid = "trait-testtoken" } });
 
-        // The adventure decks: encounters and equipment, each a deck on the builder's mode column and two browsers,
+        // The decks: encounters, equipment and the loadout, each a deck on the builder's mode column and two browsers,
         // the player's collection and the deck being built, within the builder's browser group.
         var prefabs = new GameObject("DeckBuilderPrefabs");
         prefabs.SetActive(false);
@@ -35,11 +35,15 @@ public static partial class FirstScene
         GameObject browsers = deckBuilder.BrowserSelectableGroup.gameObject;
         EncounterDeckBuilderMode encounterMode = BrowserMode<EncounterDeckBuilderMode>(modes, browsers, "Encounters", deckLayout, browserLayout, deckAppearance);
         EquipmentDeckBuilderMode equipmentMode = BrowserMode<EquipmentDeckBuilderMode>(modes, browsers, "Equipment", deckLayout, browserLayout, deckAppearance);
-        Set(deckBuilder, "m_allModes", new DeckBuilderMode[] { encounterMode, equipmentMode });
-        Set(deckBuilder.ModeSelectableGroup, "m_selectables", new List<UISelectable>
+        LoadoutDeckBuilderMode loadoutMode = BrowserMode<LoadoutDeckBuilderMode>(modes, browsers, "Loadout", deckLayout, browserLayout, deckAppearance);
+        var allModes = new DeckBuilderMode[] { encounterMode, equipmentMode, loadoutMode };
+        Set(deckBuilder, "m_allModes", allModes);
+        var decks = new List<UISelectable>();
+        foreach (DeckBuilderMode mode in allModes)
         {
-            encounterMode.transform.Find("Deck").GetComponent<UISelectable>(), equipmentMode.transform.Find("Deck").GetComponent<UISelectable>(),
-        });
+            decks.Add(mode.transform.Find("Deck").GetComponent<UISelectable>());
+        }
+        Set(deckBuilder.ModeSelectableGroup, "m_selectables", decks);
         Set(deckBuilder, "m_platinumLimitReachedText", new StringLink());
         Set(deckBuilder, "m_brimstoneLimitReachedText", new StringLink());
 

@@ -9,9 +9,9 @@ namespace Fentera.Tests
 {
     /// <summary>
     /// The deck builder as a player reaches it from the challenge map: a profile that has completed the first challenge
-    /// and owns three encounter cards (one common, two platinum) and two equipment cards builds the decks of the second
-    /// challenge, whose dungeon takes two encounters, at most one of them platinum, and one equipment card. The presses
-    /// are the input script Data/deckbuilder.input.
+    /// and owns three encounter cards (one common, two platinum), two equipment cards and two loadout cards builds the
+    /// decks of the second challenge, whose dungeon takes two encounters, at most one of them platinum, one equipment card
+    /// and one loadout card. The presses are the input script Data/deckbuilder.input.
     /// </summary>
     public class DeckBuilderTests : EngineTest
     {
@@ -20,14 +20,16 @@ namespace Fentera.Tests
             "Encounter_TestAlpha", "Encounter_TestBeta", "Encounter_TestGamma", "Equipment_TestSword", "Equipment_TestHelm",
         };
 
+        private static readonly string[] s_ownedLoadoutCards = { "Modifier_TestBlessing", "Modifier_TestWard" };
+
         private string InputPath
         {
             get { return Path.Combine(DataFolder, "deckbuilder.input"); }
         }
 
         /// <summary>
-        /// The profile in slot 0: the first challenge completed, the owned cards in the deck card set, and a_seenCards
-        /// already seen.
+        /// The profile in slot 0: the first challenge completed, the owned cards in the deck and loadout card sets, and
+        /// a_seenCards already seen.
         /// </summary>
         private void SaveProfile(params string[] a_seenCards)
         {
@@ -38,6 +40,11 @@ namespace Fentera.Tests
             foreach (string id in s_ownedCards)
             {
                 profile.DeckCardSetData.CardData.Add(new CardData { Id = id, InstanceId = id + "-owned" });
+            }
+            profile.LoadoutCardSetData = new CardSetData();
+            foreach (string id in s_ownedLoadoutCards)
+            {
+                profile.LoadoutCardSetData.CardData.Add(new CardData { Id = id, InstanceId = id + "-owned" });
             }
             profile.SeenCards.AddRange(a_seenCards);
             ProfileManager.Instance.SaveAsync();
@@ -63,16 +70,17 @@ namespace Fentera.Tests
         {
             SaveProfile();
 
-            List<string> states = StartGame(Campaign, 1000, InputPath);
+            List<string> states = StartGame(Campaign, 1100, InputPath);
 
             Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
             Assert.IsType<DeckBuilderState_Back>(DeckBuilder.Instance.GetComponent<DeckBuilderStateMachine>().ActiveState);
-            // The second platinum card was refused by the rarity limit, the last encounter and equipment cards by the
-            // decks' limits.
+            // The second platinum card was refused by the rarity limit, the last encounter, equipment and loadout cards
+            // by the decks' limits.
             ChallengeData saved = ProfileUtils.LoadPlayerProfile(ProfileUtils.ReadProfileCollectionData(File.ReadAllBytes(ProfileUtils.GetPlayerProfilePath(Game.Platform.None))), 0)
                 .ChallengeData.Single(a_data => a_data.Id == "Challenge_Second");
             Assert.Equal(new[] { "Encounter_TestBeta", "Encounter_TestAlpha" }, Ids(saved.PlayerDeckData.EncounterCardData));
             Assert.Equal(new[] { "Equipment_TestSword" }, Ids(saved.PlayerDeckData.EquipmentCardData));
+            Assert.Equal(new[] { "Modifier_TestBlessing" }, Ids(saved.PlayerDeckData.LoadoutCardData));
             Assert.Equal(new[] { "Encounter_TestBeta-owned", "Encounter_TestAlpha-owned" }, saved.PlayerDeckData.EncounterCardData.Select(a_card => a_card.InstanceId));
         }
 
