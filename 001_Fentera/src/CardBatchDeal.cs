@@ -116,6 +116,18 @@ public class CardBatchDeal
         }
 
         m_timer = Mathf.Max(0.0f, a_data.StartDelay);
+
+        // A batch with neither delay nor interval deals its cards at once, so they are in their containers as soon as
+        // the deal returns (as the quick deals that draw from those containers straight after expect).
+        if (m_timer <= 0.0f && m_interval <= 0.0f)
+        {
+            while (m_queue.Count > 0)
+            {
+                Card card = m_queue[0];
+                m_queue.RemoveAt(0);
+                Send(card);
+            }
+        }
     }
 
     public Data DealData

@@ -42,6 +42,11 @@ namespace Fentera.Tests
         {
             EngineLoop.Reset();
             EngineLoop.Configure(m_dataPath, a_assetsPath);
+            // The game's static encounter state, empty in a new process.
+            Encounter.EncounterStack.Clear();
+            Encounter.QueuedEncounterCards.Clear();
+            Encounter.DungeonEncounterHistory.Clear();
+            Encounter.LevelEncounterHistory.Clear();
             FirstScene.Create();
             var states = new List<string>();
             Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);

@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Fentera.Tests
+{
+    /// <summary>
+    /// The dungeon map: dealt from the challenge's decks and layout, walked slot by slot, eaten through, left by its exit
+    /// and ended by its end card.
+    /// </summary>
+    public class DungeonMapTests : EngineTest
+    {
+        /// <summary>
+        /// Frames of dungeon.input that take the first run to its map, focused, before the first move.
+        /// </summary>
+        private const int k_framesToMap = 2290;
+
+        private static string DungeonInput
+        {
+            get { return Path.Combine(DataFolder, "dungeon.input"); }
+        }
+
+        [Fact]
+        public void TheFirstRunWalksTheTwoLevelDungeonToItsEnd()
+        {
+            Random.InitState(9);
+            List<string> states = StartGame(Campaign, 5400, DungeonInput);
+
+            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post" }, states);
+            Assert.Equal(Challenge.StatusType.Success, Challenge.Instance.Status);
+            Assert.Equal(1, Challenge.Instance.Dungeon.LevelIndex);
+            Assert.Equal(new Vector2(1f, 0f), Map.Instance.PlayerCounter.CurrentSlot.GridPosition);
+            Assert.Equal("Encounter_TestEnd", Map.Instance.PlayerCounter.CurrentSlot.TopCard.CardData.Id);
+            // Five moves on three days' food: the last two starve, the first of them with nothing left to eat.
+            Assert.Equal(0, Player.Instance.Food.Get());
+            Assert.Equal(90f, Player.Instance.Health.Get());
+            Assert.Equal(5, Player.Instance.Gold.Get());
+            Assert.Equal(new[] { "Encounter_TestAdded" }, DeckManager.Instance.EncounterDeck.Cards.Select(a_card => a_card.CardData.Id));
+            Assert.Equal(2, Encounter.DungeonEncounterHistory["Encounter_TestPage"]);
+            Assert.Equal(1, Encounter.DungeonEncounterHistory["Encounter_TestExit"]);
+        }
+
+        [Fact]
+        public void TheMapIsDealtFromTheLayoutAndTheDecksAndOnlyANeighbourCanBeMovedTo()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, k_framesToMap, DungeonInput);
+
+            MapLayout layout = Map.Instance.MapLayout;
+            Assert.Equal(new[] { "Encounter_Entrance", "Encounter_TestPage", "Encounter_TestDeck", "Encounter_TestExit" },
+                layout.Slots.OrderBy(a_slot => a_slot.GridPosition.x).Select(a_slot => a_slot.TopCard.CardData.Id));
+            Assert.Same(layout.Entry, Map.Instance.PlayerCounter.CurrentSlot);
+            Assert.Equal(new Vector2(3f, 0f), layout.ExitSlot.GridPosition);
+            EncounterCard exit = (EncounterCard)layout.ExitSlot.TopCard;
+            Assert.True(exit.IsAdvancementCard);
+            Assert.Equal("CardMark_Dealer", exit.Mark.AssetId);
+            Assert.Equal("CardMark_Dealer", layout.Entry.TopCard.Mark.AssetId);
+            Assert.Empty(DeckManager.Instance.EncounterDeck.Cards);
+            Assert.All(layout.Slots, a_slot => Assert.False(((EncounterCard)a_slot.TopCard).Revealed));
+
+            Assert.Equal(new[] { new Vector2(1f, 0f) }, layout.Slots.Where(a_slot => a_slot.CanMoveTo).Select(a_slot => a_slot.GridPosition));
+            MapLayoutSlot farSlot = layout.GetSlot(3f, 0f);
+            Assert.False(UISelection.TryHover(farSlot.Selectable));
+            Assert.False(UISelection.TrySelect(farSlot.Selectable));
+            Step(60);
+            Assert.Same(layout.Entry, Map.Instance.PlayerCounter.CurrentSlot);
+            Assert.Equal(3, Player.Instance.Food.Get());
+
+            MapLayoutSlot nextSlot = layout.GetSlot(1f, 0f);
+            Assert.True(UISelection.TryHover(nextSlot.Selectable));
+            Assert.True(UISelection.TrySelect(nextSlot.Selectable));
+            Step(120);
+            Assert.Same(nextSlot, Map.Instance.PlayerCounter.CurrentSlot);
+            Assert.Equal(2, Player.Instance.Food.Get());
+            // The card met is revealed as its encounter begins; the others stay face down.
+            EncounterCard met = Assert.IsType<EncounterCard>(Encounter.Instance.Card);
+            Assert.Equal("Encounter_TestPage", met.CardData.Id);
+            Assert.True(met.Revealed);
+            Assert.False(((EncounterCard)layout.GetSlot(2f, 0f).TopCard).Revealed);
+
+            // While the encounter runs the map refuses every move.
+            Assert.False(UISelection.TryHover(layout.Entry.Selectable));
+            Assert.False(UISelection.TrySelect(layout.Entry.Selectable));
+        }
+
+        [Fact]
+        public void AMoveWithNoFoodLeftCostsTheChallengesStarvingHealth()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, k_framesToMap, DungeonInput);
+            Player.Instance.Food.Set(0);
+            float health = Player.Instance.Health.Get();
+
+            MapLayoutSlot nextSlot = Map.Instance.MapLayout.GetSlot(1f, 0f);
+            UISelection.TryHover(nextSlot.Selectable);
+            UISelection.TrySelect(nextSlot.Selectable);
+            Step(120);
+
+            Assert.Same(nextSlot, Map.Instance.PlayerCounter.CurrentSlot);
+            Assert.Equal(0, Player.Instance.Food.Get());
+            Assert.Equal(health + Challenge.Instance.HealthFromStarving, Player.Instance.Health.Get());
+        }
+    }
+}
