@@ -283,6 +283,13 @@ public class Dungeon : MonoBehaviour, ICardHolder
 			Level level = m_levels[i];
 			DungeonLevelData levelData = new DungeonLevelData();
 			levelData.MapLayoutData = level.MapLayoutData == null ? null : new MapLayoutData(level.MapLayoutData);
+			// The level being played is saved as its map stands, with the cards dealt onto it: a saved run is
+			// continued from it (Map.CreateLayout with its cards).
+			Map map = Map.Instance;
+			if (i == m_levels.Count - 1 && map != null && map.MapLayout != null)
+			{
+				levelData.MapLayoutData = map.MapLayout.GetMapLayoutData();
+			}
 			levelData.ExitCardId = level.ExitCardPrefab == null ? null : level.ExitCardPrefab.AssetId;
 			data.Levels.Add(levelData);
 		}

@@ -38,8 +38,11 @@ namespace Fentera.Tests
             Assert.Equal(90f, Player.Instance.Health.Get());
             Assert.Equal(5, Player.Instance.Gold.Get());
             Assert.Equal(new[] { "Encounter_TestAdded" }, DeckManager.Instance.EncounterDeck.Cards.Select(a_card => a_card.CardData.Id));
-            Assert.Equal(2, Encounter.DungeonEncounterHistory["Encounter_TestPage"]);
-            Assert.Equal(1, Encounter.DungeonEncounterHistory["Encounter_TestExit"]);
+            // The encounter histories: the profile's and the dungeon's keep every visit (the one page met on two cards),
+            // the level's only those since the last level was dealt.
+            Assert.Equal(2, Encounter.EncounterHistory["Encounter_TestPage"]);
+            Assert.Equal(new[] { 2, 1, 1 }, new[] { "Encounter_TestPage", "Encounter_TestExit", "Encounter_TestEnd" }.Select(a_id => Encounter.DungeonEncounterHistory[a_id]));
+            Assert.Equal(new[] { "Encounter_TestEnd" }, Encounter.LevelEncounterHistory.Keys);
         }
 
         [Fact]

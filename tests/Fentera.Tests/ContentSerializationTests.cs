@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Fentera.Data;
+using NodeCanvas.Framework;
+using UnityEngine;
+using Xunit;
+
+namespace Fentera.Tests
+{
+    /// <summary>
+    /// The encounters' task trees in the tests' bundles read from their JSON through the game's own converters, and the
+    /// run's cards the game saves read back the same.
+    /// </summary>
+    public class ContentSerializationTests : EngineTest
+    {
+        [Fact]
+        public void AnEncountersTaskTreeIsReadFromItsJsonWithItsCardLinksAndVariableStrings()
+        {
+            StartGame(Campaign, 60);
+
+            GameObject prefab = AssetBundleManager.Instance.LoadAsset<GameObject>("encounters:Encounter_TestPage");
+            EncounterTree tree = prefab.GetComponent<Encounter>().behaviour;
+
+            PageNode page = Assert.IsType<PageNode>(tree.primeNode);
+            Assert.Equal("page", page.Page.ContentList.Single().Key);
+            Assert.Equal(new[] { "gold", "card" }, page.Page.Options.Select(a_option => a_option.Content.Key));
+            Assert.Equal("Test option: card", page.Page.Options[1].Content.GetValue(prefab.GetComponent<StringLibrary>()));
+            Assert.Equal(2, page.outConnections.Count);
+
+            SetGoldTask gold = Assert.IsType<SetGoldTask>(((ActionNode)page.outConnections[0].targetNode).Action);
+            Assert.Equal(ParadoxNotion.OperationMethod.Add, gold.Operation);
+            Assert.Equal(5, gold.valueB.value);
+            AddToDeckTask addCard = Assert.IsType<AddToDeckTask>(((ActionNode)page.outConnections[1].targetNode).Action);
+            Card card = addCard.m_cardPrefabs.Single().Resolve();
+            Assert.IsType<EncounterCard>(card);
+            Assert.Equal("Encounter_TestAdded", card.CardData.Id);
+        }
+
+        [Fact]
+        public void TheRunsCardsAreSavedAndReadBackWhenTheRunIsContinued()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, 3400, Path.Combine(DataFolder, "encounter.input"));
+            string addedInstance = DeckManager.Instance.EncounterDeck.Cards.Single().CardData.InstanceId;
+
+            SaveData saved = ProfileUtils.LoadPlayerProfile(ProfileUtils.ReadProfileCollectionData(File.ReadAllBytes(ProfileUtils.GetPlayerProfilePath(Game.Platform.None))), 0).SaveData;
+            Assert.Equal(new[] { addedInstance }, saved.DeckData.EncounterDeck.Select(a_data => a_data.InstanceId));
+
+            List<string> states = StartGame(Campaign, 120);
+
+            Assert.Equal(new[] { "GameState_Start", "GameState_Map" }, states);
+            CardData added = DeckManager.Instance.EncounterDeck.Cards.Single().CardData;
+            Assert.Equal("Encounter_TestAdded", added.Id);
+            Assert.Equal(addedInstance, added.InstanceId);
+            MapLayoutSlot met = Map.Instance.MapLayout.GetSlot(1f, 0f);
+            Assert.Same(met, Map.Instance.PlayerCounter.CurrentSlot);
+            Assert.True(((EncounterCard)met.TopCard).Complete);
+            Assert.Equal(new[] { "Encounter_Entrance", "Encounter_TestPage", "Encounter_TestDeck", "Encounter_TestExit" },
+                Map.Instance.MapLayout.Slots.OrderBy(a_slot => a_slot.GridPosition.x).Select(a_slot => a_slot.TopCard.CardData.Id));
+        }
+    }
+}
