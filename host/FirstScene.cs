@@ -74,6 +74,7 @@ public static partial class FirstScene
         CreateCustomisation(root, states);
         CreateEncounter(root, states);
         CreateDungeon(root, states);
+        CreateShop(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

@@ -138,7 +138,9 @@ public class CardChoice : MonoBehaviour
 			return;
 		}
 
+		// The choice takes the selection from whatever blocked it while the cards were dealt.
 		UISelectableGroup group = SelectableGroup;
+		UISelection.UnlockGroup(group);
 		if (a_data.hideSelection)
 		{
 			if (UISelection.TrySetGroup(group, false))

@@ -423,15 +423,17 @@ public class UISelectable : MonoBehaviour, IUISelectionObject
     /// </summary>
     internal void RaiseCancel()
     {
-        if (OnCancelEvent != null)
-        {
-            OnCancelEvent(this);
-        }
-
+        // The action is that of the group the selectable is in when cancelled: a handler of the event may move it
+        // into another group (a card dealt back into a choice), whose cancel it did not ask for.
         Action<UISelectable> action = CancelAction;
         for (UISelectableGroup group = m_group; action == null && group != null; group = group.Parent)
         {
             action = group.CancelAction;
+        }
+
+        if (OnCancelEvent != null)
+        {
+            OnCancelEvent(this);
         }
 
         if (action != null)

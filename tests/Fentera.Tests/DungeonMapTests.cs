@@ -26,23 +26,23 @@ namespace Fentera.Tests
         public void TheFirstRunWalksTheTwoLevelDungeonToItsEnd()
         {
             Random.InitState(9);
-            List<string> states = StartGame(Campaign, 5400, DungeonInput);
+            List<string> states = StartGame(Campaign, 6300, DungeonInput);
 
             Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post" }, states);
             Assert.Equal(Challenge.StatusType.Success, Challenge.Instance.Status);
             Assert.Equal(1, Challenge.Instance.Dungeon.LevelIndex);
-            Assert.Equal(new Vector2(1f, 0f), Map.Instance.PlayerCounter.CurrentSlot.GridPosition);
+            Assert.Equal(new Vector2(2f, 0f), Map.Instance.PlayerCounter.CurrentSlot.GridPosition);
             Assert.Equal("Encounter_TestEnd", Map.Instance.PlayerCounter.CurrentSlot.TopCard.CardData.Id);
-            // Five moves on three days' food: the last two starve, the first of them with nothing left to eat.
+            // Five moves on three days' food: the last two, on level 1, starve.
             Assert.Equal(0, Player.Instance.Food.Get());
-            Assert.Equal(90f, Player.Instance.Health.Get());
+            Assert.Equal(100f + 2 * Challenge.Instance.HealthFromStarving, Player.Instance.Health.Get());
             Assert.Equal(5, Player.Instance.Gold.Get());
             Assert.Equal(new[] { "Encounter_TestAdded" }, DeckManager.Instance.EncounterDeck.Cards.Select(a_card => a_card.CardData.Id));
             // The encounter histories: the profile's and the dungeon's keep every visit (the one page met on two cards),
             // the level's only those since the last level was dealt.
             Assert.Equal(2, Encounter.EncounterHistory["Encounter_TestPage"]);
             Assert.Equal(new[] { 2, 1, 1 }, new[] { "Encounter_TestPage", "Encounter_TestExit", "Encounter_TestEnd" }.Select(a_id => Encounter.DungeonEncounterHistory[a_id]));
-            Assert.Equal(new[] { "Encounter_TestEnd" }, Encounter.LevelEncounterHistory.Keys);
+            Assert.Equal(new[] { "Shop_Test", "Encounter_TestEnd" }, Encounter.LevelEncounterHistory.Keys);
         }
 
         [Fact]

@@ -110,6 +110,21 @@ namespace NodeCanvas.Framework
             m_ownerSystem = a_newOwnerSystem;
             if (a_newOwnerSystem != null)
             {
+                // The parameters, the override agent's too, are bound to the owner's blackboard before the task is
+                // validated, so validation sees the agent the blackboard names.
+                if (a_newOwnerSystem.blackboard != null)
+                {
+                    BBParameter.SetBBFields(this, a_newOwnerSystem.blackboard, a_newOwnerSystem.nestedBlackboards);
+                    if (agentIsOverride)
+                    {
+                        overrideAgent.bb = a_newOwnerSystem.blackboard;
+                        overrideAgent.nestedBlackboards = a_newOwnerSystem.nestedBlackboards;
+                        if (overrideAgent.value != null)
+                        {
+                            m_agent = Agent.Make(overrideAgent.value);
+                        }
+                    }
+                }
                 OnValidate(a_newOwnerSystem);
             }
         }
