@@ -78,6 +78,8 @@ public static partial class FirstScene
         CreateEncounter(root, states);
         CreatePlatform(root, states);
         CreateCredits(root, states);
+        CreateDungeon(root, states);
+        CreateShop(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
