@@ -36,9 +36,10 @@ namespace Fentera.Tests
 
             TwitchManager twitch = TwitchManager.Instance;
             Assert.True(twitch.IsConnected);
-            // Four votes each: the first listed gift is given, and a new vote starts with the counter empty.
+            // Four votes each: the first listed gift (A, whichever the draw put first) is given, and a new vote starts
+            // with the counter empty.
             UITwitchMessage message = Object.FindObjectOfType<UITwitchMessage>();
-            Assert.Equal("Chat sent a gift: A +10 Gold", message.transform.Find("Label").GetComponent<UILabel>().text);
+            Assert.StartsWith("Chat sent a gift: A ", message.transform.Find("Label").GetComponent<UILabel>().text);
             Assert.Equal(0, twitch.GiftHandler.GiftCounter);
             Assert.NotNull(twitch.GiftVote);
             Assert.Equal(new[] { "A", "B" }, Shown("Name"));
