@@ -73,5 +73,26 @@ namespace Fentera.Tests
             Assert.Equal(1920, Screen.width);
             Assert.Equal(60, Screen.currentResolution.refreshRate);
         }
+            [Fact]
+        public void SettingsAppliedWithSaveAreLoadedAndAppliedByTheNextStart()
+        {
+            // As the debug settings window applies a change: the master and music volumes.
+            StartGame(Campaign, 10);
+            Fentera.Settings.SettingsManager settings = Fentera.Settings.SettingsManager.Instance;
+            settings.AudioSettings.MasterVolume = 40;
+            settings.AudioSettings.MusicVolume = 50;
+            settings.ApplyCurrentSettings(true);
+            Assert.Equal(0.4f, AudioListener.volume, 3);
+            Assert.Equal(10f * Mathf.Log10(0.5f), MixerVolume("MusicVolume"), 3);
+
+            AudioListener.volume = 1f;
+            StartGame(Campaign, 10);
+
+            Assert.Equal(40, Fentera.Settings.SettingsManager.Instance.AudioSettings.MasterVolume);
+            Assert.Equal(50, Fentera.Settings.SettingsManager.Instance.AudioSettings.MusicVolume);
+            Assert.Equal(0.4f, AudioListener.volume, 3);
+            Assert.Equal(10f * Mathf.Log10(0.5f), MixerVolume("MusicVolume"), 3);
+            AudioListener.volume = 1f;
+        }
     }
 }
