@@ -40,7 +40,10 @@ public static partial class FirstScene
         Set(controllerScreen, "m_vibrationLabel", Label(controllerScreen.gameObject, "Vibration"));
         Set(controlsScreen, "m_controllerScreen", controllerScreen);
 
-        AddPauseState(a_root, new PauseMenuManager.State { Name = PauseMenuManager.State.StateName.Controls_Bindings, Type = PauseMenuManager.StateType.Settings, Menu = controlsMenu });
+        AddPauseState(a_root, new PauseMenuManager.State
+        {
+            Name = PauseMenuManager.State.StateName.Controls_Bindings, Type = PauseMenuManager.StateType.Settings, Menu = controlsMenu,
+        });
     }
 
     /// <summary>

@@ -76,7 +76,10 @@ public static partial class FirstScene
 
         CreateUIStringLibrary(ui);
 
-        AddPauseState(a_root, new PauseMenuManager.State { Name = PauseMenuManager.State.StateName.Audio, Type = PauseMenuManager.StateType.Settings, Menu = audioMenu });
+        AddPauseState(a_root, new PauseMenuManager.State
+        {
+            Name = PauseMenuManager.State.StateName.Audio, Type = PauseMenuManager.StateType.Settings, Menu = audioMenu,
+        });
     }
 
     private static UISelectable CreateVolumeSlider(GameObject a_parent, string a_name, SoundChannel.Type a_channel, SoundChannel.Type a_secondChannel)
