@@ -23,7 +23,7 @@ public static partial class FirstScene
         Set(deckBuilder, "m_tokenCardTrait", new Card.CardTrait { TraitLink = new TraitLink { m_id = "Trait_TestToken", m_assetGuid = "trait-testtoken" } });
 
         // The decks: encounters, equipment and the loadout, each a deck on the builder's mode column and two browsers,
-        // the player's collection and the deck being built, within the builder's browser group.
+        // the player's collection and the deck being built, within the builder's browser group; and the companion.
         var prefabs = new GameObject("DeckBuilderPrefabs");
         prefabs.SetActive(false);
         prefabs.transform.SetParent(a_root.transform, false);
@@ -36,7 +36,8 @@ public static partial class FirstScene
         EncounterDeckBuilderMode encounterMode = BrowserMode<EncounterDeckBuilderMode>(modes, browsers, "Encounters", deckLayout, browserLayout, deckAppearance);
         EquipmentDeckBuilderMode equipmentMode = BrowserMode<EquipmentDeckBuilderMode>(modes, browsers, "Equipment", deckLayout, browserLayout, deckAppearance);
         LoadoutDeckBuilderMode loadoutMode = BrowserMode<LoadoutDeckBuilderMode>(modes, browsers, "Loadout", deckLayout, browserLayout, deckAppearance);
-        var allModes = new DeckBuilderMode[] { encounterMode, equipmentMode, loadoutMode };
+        CompanionDeckBuilderMode companionMode = CompanionMode(modes, browsers, prefabs, deckLayout, deckAppearance);
+        var allModes = new DeckBuilderMode[] { encounterMode, equipmentMode, loadoutMode, companionMode };
         Set(deckBuilder, "m_allModes", allModes);
         var decks = new List<UISelectable>();
         foreach (DeckBuilderMode mode in allModes)
@@ -76,6 +77,64 @@ public static partial class FirstScene
         Set(mode, "m_deckBrowser", Browser(browsers, "DeckBrowser", a_browserLayout));
         Set(mode, "m_addText", new StringLink());
         return mode;
+    }
+
+    /// <summary>
+    /// The companion mode: its deck on the mode column, a slot for each companion the campaign's challenges lead to
+    /// (the owned ones dealt into it) and the container of the one chosen, within the builder's browser group.
+    /// </summary>
+    private static CompanionDeckBuilderMode CompanionMode(GameObject a_modes, GameObject a_browsers, GameObject a_prefabs, CardContainerLayout a_deckLayout, CardAppearance a_appearance)
+    {
+        CompanionDeckBuilderMode mode = Child<CompanionDeckBuilderMode>(a_modes, "Companions");
+        Set(mode, "m_traitCategories", new TraitCategory[0]);
+
+        CardContainer deckContainer = Child<CardContainer>(mode.gameObject, "Deck");
+        deckContainer.gameObject.AddComponent<UISelectable>();
+        Set(deckContainer, "m_layoutPrefab", a_deckLayout);
+        DeckBuilderDeck deck = deckContainer.gameObject.AddComponent<DeckBuilderDeck>();
+        Set(deck, "m_container", deckContainer);
+        Set(deck, "m_cardPoolContainer", TableContainer(mode.gameObject, "CardPool", a_deckLayout));
+        Set(deck, "m_appearance", a_appearance);
+        Set(deck, "m_meshRenderer", Child<MeshRenderer>(deckContainer.gameObject, "Mesh"));
+        Set(mode, "m_deck", deck);
+
+        // A slot: a container of one companion's cards, selectable while it holds one.
+        UICompanionDeckSlot slotPrefab = Child<UICompanionDeckSlot>(a_prefabs, "CompanionSlot");
+        Set(slotPrefab, "m_container", GroupContainer(slotPrefab.gameObject, "Container", a_deckLayout));
+        Set(slotPrefab, "m_titleLabel", Label(slotPrefab.gameObject, "Title"));
+        Set(slotPrefab, "m_label", Label(slotPrefab.gameObject, "Requirement"));
+        Set(slotPrefab, "m_requirementString", new StringLink());
+        Set(mode, "m_slotPrefab", slotPrefab);
+
+        GameObject browser = Child<Transform>(a_browsers, "Companions").gameObject;
+        UISelectableGroup slotGroup = browser.AddComponent<UISelectableGroup>();
+        Set(slotGroup, "m_fallthroughSelectable", Child<UISelectable>(browser, "Fallthrough"));
+        Set(mode, "m_slotSelectableGroup", slotGroup);
+        Set(mode, "m_slotGrid", Child<UIGrid>(browser, "Slots"));
+        CardContainer chosen = GroupContainer(browser, "Chosen", a_deckLayout);
+        chosen.gameObject.AddComponent<CardMotionConfig>();
+        Set(mode, "m_deckContainer", chosen);
+        Set(mode, "m_addText", new StringLink());
+        Set(mode, "m_replaceText", new StringLink());
+        Set(mode, "m_slotsTransition", Child<Transition>(browser, "SlotsTransition"));
+        Set(mode, "m_removeFlightPath", ScriptableObject.CreateInstance<FlightPath>());
+        return mode;
+    }
+
+    /// <summary>
+    /// A container whose cards are selectable in its own group.
+    /// </summary>
+    private static CardContainer GroupContainer(GameObject a_parent, string a_name, CardContainerLayout a_layout)
+    {
+        var containerObject = new GameObject(a_name);
+        containerObject.transform.SetParent(a_parent.transform, false);
+        UISelectableGroup group = containerObject.AddComponent<UISelectableGroup>();
+        Set(group, "m_fallthroughSelectable", Child<UISelectable>(containerObject, "Fallthrough"));
+        CardContainer container = containerObject.AddComponent<CardContainer>();
+        Set(container, "m_layoutPrefab", a_layout);
+        Set(container, "m_selectableGroup", group);
+        Set(container, "m_cardsSelectable", true);
+        return container;
     }
 
     private static CardBrowser Browser(GameObject a_parent, string a_name, CardBrowserLayout a_layout)

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -102,8 +103,42 @@ public class DeckBuilderState_Build : DeckBuilderState
             m_filterBar.OnFilterSelected += OnFilterSelected;
         }
 
+        List<CardBatchDeal> dealing = new List<CardBatchDeal>(Card.BatchDeals);
         m_mode.PopulatePlayerCardSet(null);
-        m_mode.SelectBuild();
+        dealing = Card.BatchDeals.FindAll(a_deal => !dealing.Contains(a_deal));
+        StartCoroutine(SelectBuildOnceDealt(a_mode, dealing));
+    }
+
+    /// <summary>
+    /// The collection lands over the next frames; the mode's selection looks at where its cards are.
+    /// </summary>
+    private IEnumerator SelectBuildOnceDealt(DeckBuilderMode a_mode, List<CardBatchDeal> a_deals)
+    {
+        while (a_deals.Exists(a_deal => !Dealt(a_deal.DealData)))
+        {
+            yield return null;
+        }
+
+        if (a_mode == m_mode)
+        {
+            m_mode.SelectBuild();
+        }
+    }
+
+    /// <summary>
+    /// True once every card of the deal is held by the container it was dealt to.
+    /// </summary>
+    private static bool Dealt(CardBatchDeal.Data a_data)
+    {
+        foreach (Card card in a_data.Cards)
+        {
+            CardContainer target = a_data.GetContainer != null ? a_data.GetContainer(card) : a_data.ToContainer;
+            if (card.Container != target)
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     /// <summary>

@@ -9,15 +9,16 @@ namespace Fentera.Tests
 {
     /// <summary>
     /// The deck builder as a player reaches it from the challenge map: a profile that has completed the first challenge
-    /// and owns three encounter cards (one common, two platinum), two equipment cards and two loadout cards builds the
-    /// decks of the second challenge, whose dungeon takes two encounters, at most one of them platinum, one equipment card
-    /// and one loadout card. The presses are the input script Data/deckbuilder.input.
+    /// and owns three encounter cards (one common, two platinum), two equipment cards, two loadout cards and two companions
+    /// builds the decks of the second challenge, whose dungeon takes two encounters, at most one of them platinum, one
+    /// equipment card, one loadout card and one companion. The presses are the input script Data/deckbuilder.input.
     /// </summary>
     public class DeckBuilderTests : EngineTest
     {
         private static readonly string[] s_ownedCards =
         {
             "Encounter_TestAlpha", "Encounter_TestBeta", "Encounter_TestGamma", "Equipment_TestSword", "Equipment_TestHelm",
+            "Companion_TestHound", "Companion_TestFalcon",
         };
 
         private static readonly string[] s_ownedLoadoutCards = { "Modifier_TestBlessing", "Modifier_TestWard" };
@@ -70,7 +71,7 @@ namespace Fentera.Tests
         {
             SaveProfile();
 
-            List<string> states = StartGame(Campaign, 1100, InputPath);
+            List<string> states = StartGame(Campaign, 1300, InputPath);
 
             Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
             Assert.IsType<DeckBuilderState_Back>(DeckBuilder.Instance.GetComponent<DeckBuilderStateMachine>().ActiveState);
@@ -81,6 +82,8 @@ namespace Fentera.Tests
             Assert.Equal(new[] { "Encounter_TestBeta", "Encounter_TestAlpha" }, Ids(saved.PlayerDeckData.EncounterCardData));
             Assert.Equal(new[] { "Equipment_TestSword" }, Ids(saved.PlayerDeckData.EquipmentCardData));
             Assert.Equal(new[] { "Modifier_TestBlessing" }, Ids(saved.PlayerDeckData.LoadoutCardData));
+            // The companion deck takes one: the second chosen replaced the first.
+            Assert.Equal(new[] { "Companion_TestFalcon" }, Ids(saved.PlayerDeckData.CompanionCardData));
             Assert.Equal(new[] { "Encounter_TestBeta-owned", "Encounter_TestAlpha-owned" }, saved.PlayerDeckData.EncounterCardData.Select(a_card => a_card.InstanceId));
         }
 
