@@ -1,5 +1,5 @@
-// The first scene's deck builder: the states the builder's machine runs and the menu it pushes, added to the deck builder
-// the challenge map opens (FirstScene.Attract.cs), with the references the scene would set.
+// The first scene's deck builder: the states the builder's machine runs, its decks and the menu it pushes, added to the
+// deck builder the challenge map opens (FirstScene.Attract.cs), with the references the scene would set.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -54,29 +54,36 @@ public static partial class FirstScene
     }
 
     /// <summary>
-    /// A browser mode: the deck the player selects on the mode column (its container holds the deck's cards, a second
-    /// container the cards of the pool that are not shown), and the two browsers it builds the deck between.
+    /// A browser mode: the deck the player selects on the mode column, and the two browsers it builds the deck between.
     /// </summary>
     private static T BrowserMode<T>(GameObject a_modes, GameObject a_browsers, string a_name, CardContainerLayout a_deckLayout, CardBrowserLayout a_browserLayout, CardAppearance a_appearance) where T : DeckBuilderMode
     {
         T mode = Child<T>(a_modes, a_name);
         Set(mode, "m_traitCategories", new TraitCategory[0]);
-
-        CardContainer deckContainer = Child<CardContainer>(mode.gameObject, "Deck");
-        deckContainer.gameObject.AddComponent<UISelectable>();
-        Set(deckContainer, "m_layoutPrefab", a_deckLayout);
-        DeckBuilderDeck deck = deckContainer.gameObject.AddComponent<DeckBuilderDeck>();
-        Set(deck, "m_container", deckContainer);
-        Set(deck, "m_cardPoolContainer", TableContainer(mode.gameObject, "CardPool", a_deckLayout));
-        Set(deck, "m_appearance", a_appearance);
-        Set(deck, "m_meshRenderer", Child<MeshRenderer>(deckContainer.gameObject, "Mesh"));
-        Set(mode, "m_deck", deck);
+        Set(mode, "m_deck", ModeDeck(mode.gameObject, a_deckLayout, a_appearance));
 
         GameObject browsers = Child<Transform>(a_browsers, a_name).gameObject;
         Set(mode, "m_cardSetBrowser", Browser(browsers, "CardSetBrowser", a_browserLayout));
         Set(mode, "m_deckBrowser", Browser(browsers, "DeckBrowser", a_browserLayout));
         Set(mode, "m_addText", new StringLink());
         return mode;
+    }
+
+    /// <summary>
+    /// A mode's deck on the mode column: its container holds the deck's cards, a second container the cards of the pool
+    /// that are not shown.
+    /// </summary>
+    private static DeckBuilderDeck ModeDeck(GameObject a_mode, CardContainerLayout a_layout, CardAppearance a_appearance)
+    {
+        CardContainer container = Child<CardContainer>(a_mode, "Deck");
+        container.gameObject.AddComponent<UISelectable>();
+        Set(container, "m_layoutPrefab", a_layout);
+        DeckBuilderDeck deck = container.gameObject.AddComponent<DeckBuilderDeck>();
+        Set(deck, "m_container", container);
+        Set(deck, "m_cardPoolContainer", TableContainer(a_mode, "CardPool", a_layout));
+        Set(deck, "m_appearance", a_appearance);
+        Set(deck, "m_meshRenderer", Child<MeshRenderer>(container.gameObject, "Mesh"));
+        return deck;
     }
 
     /// <summary>
@@ -87,16 +94,7 @@ public static partial class FirstScene
     {
         CompanionDeckBuilderMode mode = Child<CompanionDeckBuilderMode>(a_modes, "Companions");
         Set(mode, "m_traitCategories", new TraitCategory[0]);
-
-        CardContainer deckContainer = Child<CardContainer>(mode.gameObject, "Deck");
-        deckContainer.gameObject.AddComponent<UISelectable>();
-        Set(deckContainer, "m_layoutPrefab", a_deckLayout);
-        DeckBuilderDeck deck = deckContainer.gameObject.AddComponent<DeckBuilderDeck>();
-        Set(deck, "m_container", deckContainer);
-        Set(deck, "m_cardPoolContainer", TableContainer(mode.gameObject, "CardPool", a_deckLayout));
-        Set(deck, "m_appearance", a_appearance);
-        Set(deck, "m_meshRenderer", Child<MeshRenderer>(deckContainer.gameObject, "Mesh"));
-        Set(mode, "m_deck", deck);
+        Set(mode, "m_deck", ModeDeck(mode.gameObject, a_deckLayout, a_appearance));
 
         // A slot: a container of one companion's cards, selectable while it holds one.
         UICompanionDeckSlot slotPrefab = Child<UICompanionDeckSlot>(a_prefabs, "CompanionSlot");
@@ -137,19 +135,15 @@ public static partial class FirstScene
         return container;
     }
 
+    /// <summary>
+    /// A browser of cards: the layout controller that moves its page is in the browser's group.
+    /// </summary>
     private static CardBrowser Browser(GameObject a_parent, string a_name, CardBrowserLayout a_layout)
     {
-        var browserObject = new GameObject(a_name);
-        browserObject.transform.SetParent(a_parent.transform, false);
-        UISelectableGroup group = browserObject.AddComponent<UISelectableGroup>();
-        Set(group, "m_fallthroughSelectable", Child<UISelectable>(browserObject, "Fallthrough"));
-        CardContainer container = browserObject.AddComponent<CardContainer>();
-        Set(container, "m_layoutPrefab", a_layout);
-        Set(container, "m_selectableGroup", group);
-        Set(container, "m_cardsSelectable", true);
-        CardBrowser browser = browserObject.AddComponent<CardBrowser>();
-        UISelectable layoutController = Child<UISelectable>(browserObject, "LayoutController");
-        Set(group, "m_selectables", new List<UISelectable> { layoutController });
+        CardContainer container = GroupContainer(a_parent, a_name, a_layout);
+        UISelectable layoutController = Child<UISelectable>(container.gameObject, "LayoutController");
+        Set(container.SelectableGroup, "m_selectables", new List<UISelectable> { layoutController });
+        CardBrowser browser = container.gameObject.AddComponent<CardBrowser>();
         Set(browser, "m_layoutController", layoutController);
         return browser;
     }
