@@ -9,8 +9,8 @@ using Xunit;
 namespace Fentera.Tests
 {
     /// <summary>
-    /// The encounters' task trees in the tests' bundles read from their JSON through the game's own converters, and the
-    /// run's cards the game saves read back the same.
+    /// The encounters' task trees in the tests' bundles read from their JSON through the game's own converters, and what
+    /// the game saves of a run (its cards, the encounters' global blackboards) read back the same.
     /// </summary>
     public class ContentSerializationTests : EngineTest
     {
@@ -31,21 +31,26 @@ namespace Fentera.Tests
             SetGoldTask gold = Assert.IsType<SetGoldTask>(((ActionNode)page.outConnections[0].targetNode).Action);
             Assert.Equal(ParadoxNotion.OperationMethod.Add, gold.Operation);
             Assert.Equal(5, gold.valueB.value);
-            AddToDeckTask addCard = Assert.IsType<AddToDeckTask>(((ActionNode)page.outConnections[1].targetNode).Action);
+            ActionList cardActions = Assert.IsType<ActionList>(((ActionNode)page.outConnections[1].targetNode).Action);
+            Assert.Equal("EncounterBB_Test/given", Assert.IsType<ClampIntTask>(cardActions.actions[1]).m_value.name);
+            AddToDeckTask addCard = Assert.IsType<AddToDeckTask>(cardActions.actions[0]);
             Card card = addCard.m_cardPrefabs.Single().Resolve();
             Assert.IsType<EncounterCard>(card);
             Assert.Equal("Encounter_TestAdded", card.CardData.Id);
         }
 
         [Fact]
-        public void TheRunsCardsAreSavedAndReadBackWhenTheRunIsContinued()
+        public void TheRunsCardsAndBlackboardsAreSavedAndReadBackWhenTheRunIsContinued()
         {
             Random.InitState(9);
             StartGame(Campaign, 3400, Path.Combine(DataFolder, "encounter.input"));
             string addedInstance = DeckManager.Instance.EncounterDeck.Cards.Single().CardData.InstanceId;
+            // The option that gave the card also marked it on the encounters' global blackboard.
+            Assert.Equal(1, GlobalBlackboardManager.Instance.EncounterBlackboards["EncounterBB_Test"].GetValue<int>("given"));
 
             SaveData saved = ProfileUtils.LoadPlayerProfile(ProfileUtils.ReadProfileCollectionData(File.ReadAllBytes(ProfileUtils.GetPlayerProfilePath(Game.Platform.None))), 0).SaveData;
             Assert.Equal(new[] { addedInstance }, saved.DeckData.EncounterDeck.Select(a_data => a_data.InstanceId));
+            Assert.True(saved.EncounterBlackboardData.ContainsKey("EncounterBB_Test"));
 
             List<string> states = StartGame(Campaign, 120);
 
@@ -53,6 +58,7 @@ namespace Fentera.Tests
             CardData added = DeckManager.Instance.EncounterDeck.Cards.Single().CardData;
             Assert.Equal("Encounter_TestAdded", added.Id);
             Assert.Equal(addedInstance, added.InstanceId);
+            Assert.Equal(1, GlobalBlackboardManager.Instance.EncounterBlackboards["EncounterBB_Test"].GetValue<int>("given"));
             MapLayoutSlot met = Map.Instance.MapLayout.GetSlot(1f, 0f);
             Assert.Same(met, Map.Instance.PlayerCounter.CurrentSlot);
             Assert.True(((EncounterCard)met.TopCard).Complete);
