@@ -1,5 +1,6 @@
-// The first scene's encounters: the menu an encounter card pushes, the panel that shows its pages and choices, and the
-// zoom that shows a card the encounter gives, with the references the scene would set.
+// The first scene's encounters: the menu an encounter card pushes, the panel that shows its pages and choices, the zoom
+// that shows a card the encounter gives, and the card events whose listeners the encounters set off, with the
+// references the scene would set.
 using UnityEngine;
 
 public static partial class FirstScene
@@ -53,6 +54,21 @@ public static partial class FirstScene
         Set(cardZoom, "m_farLeftAnchor", Child<Transform>(cardZoom.gameObject, "FarLeftAnchor"));
         Set(cardZoom, "m_titleLabel", Label(cardZoom.gameObject, "Title"));
         Set(ui3d, "m_cardZoom", cardZoom);
+
+        // The card events the event manager finds in the scene, each with where the cards whose listeners answer it
+        // gather while they are processed.
+        var events = new GameObject("CardEvents");
+        events.transform.SetParent(a_root.transform, false);
+        Fentera.CardEventConfig eventConfig = events.AddComponent<Fentera.CardEventConfig>();
+        eventConfig.Node = Child<Transform>(table, "EventCardNode");
+        eventConfig.Layout = layoutPrefab;
+        foreach (System.Type type in typeof(Fentera.CardEvent).Assembly.GetTypes())
+        {
+            if (typeof(Fentera.CardEvent).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                Set(events.AddComponent(type), "m_config", eventConfig);
+            }
+        }
     }
 
     private static PageOptionButton PageOptionButtonPrefab(GameObject a_prefabs, string a_name)

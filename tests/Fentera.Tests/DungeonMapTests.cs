@@ -36,7 +36,10 @@ namespace Fentera.Tests
             // Five moves on three days' food: the last two, on level 1, starve.
             Assert.Equal(0, Player.Instance.Food.Get());
             Assert.Equal(100f + 2 * Challenge.Instance.HealthFromStarving, Player.Instance.Health.Get());
-            Assert.Equal(5, Player.Instance.Gold.Get());
+            // Each level's beginning is answered by the challenge card's two listeners in their order, doubling the gold
+            // and then adding one: 0 becomes 1 on level 0, and 1 + 5 won becomes 13 on level 1 (the other order would
+            // give 2 and 14).
+            Assert.Equal(13, Player.Instance.Gold.Get());
             Assert.Equal(new[] { "Encounter_TestAdded" }, DeckManager.Instance.EncounterDeck.Cards.Select(a_card => a_card.CardData.Id));
             // The encounter histories: the profile's and the dungeon's keep every visit (the one page met on two cards),
             // the level's only those since the last level was dealt.
@@ -86,6 +89,19 @@ namespace Fentera.Tests
             // While the encounter runs the map refuses every move.
             Assert.False(UISelection.TryHover(layout.Entry.Selectable));
             Assert.False(UISelection.TrySelect(layout.Entry.Selectable));
+        }
+
+        [Fact]
+        public void TheLevelsBeginningIsAnsweredByTheChallengeCardsListenersOneAfterTheOtherInTheirOrder()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, k_framesToMap, DungeonInput);
+
+            // Doubled, then one added: 0 × 2 + 1. Had the second listener run first, or both at once, there would be 2.
+            Assert.Equal(1, Player.Instance.Gold.Get());
+            // The card whose listeners answered is back in the player's hand once the event is processed.
+            Assert.Same(DeckManager.Instance.PlayerChallengeHand, Challenge.Instance.Card.Container);
+            Assert.Null(Fentera.EventManager.Instance.GetComponentInChildren<Fentera.CardEventBeginDungeonLevel>(true).ProcessQueue);
         }
 
         [Fact]

@@ -26,7 +26,8 @@ namespace Fentera.Tests
             Assert.True(card.Complete);
             Assert.Equal(1, Encounter.EncounterHistory["Encounter_TestPage"]);
             Assert.Equal(new[] { "Encounter_TestAdded" }, DeckManager.Instance.EncounterDeck.Cards.Select(a_card => a_card.CardData.Id));
-            Assert.Equal(0, Player.Instance.Gold.Get());
+            // The gold option was not chosen: what there is came with the level's beginning (DungeonMapTests).
+            Assert.Equal(1, Player.Instance.Gold.Get());
         }
     }
 }

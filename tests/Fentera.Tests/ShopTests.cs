@@ -19,8 +19,9 @@ namespace Fentera.Tests
             List<string> states = StartGame(Campaign, 8800, Path.Combine(DataFolder, "shop.input"));
 
             Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post" }, states);
-            // Five gold won on level 0, three paid for the cheap card, one back for it sold at half price.
-            Assert.Equal(3, Player.Instance.Gold.Get());
+            // Thirteen gold on reaching level 1 (DungeonMapTests), three paid for the cheap card, one back for it sold at
+            // half price; the dear card's twenty stay out of reach.
+            Assert.Equal(11, Player.Instance.Gold.Get());
             Assert.Equal(new[] { "Shop_TestCheap" }, DeckManager.Instance.BanishDeck.Cards.Select(a_card => a_card.CardData.Id));
             Assert.Empty(DeckManager.Instance.GainDeck.Cards);
             // The dear card was refused: it stays in the shop's strip.
