@@ -40,6 +40,25 @@ namespace Fentera.Tests
         }
 
         [Fact]
+        public void AVariableStringReadFromItsJsonShowsTheBlackboardVariableItIsPairedWith()
+        {
+            StartGame(Campaign, 60);
+
+            GameObject prefab = AssetBundleManager.Instance.LoadAsset<GameObject>("encounters:Shop_Test");
+            EncounterTree tree = prefab.GetComponent<Encounter>().behaviour;
+            VariableString text = tree.GetAllNodesOfType<PageNode>().Single().Page.ContentList.Single();
+
+            VariableString.PairContainer pair = text.PairContainers.Single();
+            Assert.Equal("given", pair.Pair.Key);
+            Assert.IsType<VariableString.Pair<int>>(pair.Pair);
+            Assert.Equal("EncounterBB_Test/given", pair.Pair.Variable.name);
+            StringLibrary library = prefab.GetComponent<StringLibrary>();
+            Assert.Equal("Test shop, cards given: 0", text.GetValue(library));
+            GlobalBlackboardManager.Instance.EncounterBlackboards["EncounterBB_Test"].SetValue("given", 2);
+            Assert.Equal("Test shop, cards given: 2", text.GetValue(library));
+        }
+
+        [Fact]
         public void TheRunsCardsAndBlackboardsAreSavedAndReadBackWhenTheRunIsContinued()
         {
             Random.InitState(9);
