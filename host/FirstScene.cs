@@ -74,6 +74,7 @@ public static partial class FirstScene
         CreateCustomisation(root, states);
         CreateControls(root, states);
         CreateSettings(root, states);
+        CreateQuality(root, states);
         CreateDeckBuilder(root, states);
         CreateEncounter(root, states);
         CreatePlatform(root, states);

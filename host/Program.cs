@@ -98,7 +98,8 @@ public static class Program
     /// One line a press: "FRAME key NAME 1|0" (a KeyCode, also fed to the controller library's keyboard when it
     /// names a Key), "FRAME pad CONTROL VALUE" (an InputControlType of the one controller), "FRAME chat VIEWER TEXT" (a
     /// viewer's chat message, the rest of the line), "FRAME click TEXT" (a click on the immediate-mode GUI control that
-    /// shows TEXT) or "FRAME type TEXT" (typed text). '#' starts a comment.
+    /// shows TEXT), "FRAME slide LABEL VALUE" (the immediate-mode GUI slider drawn after the label LABEL dragged to VALUE)
+    /// or "FRAME type TEXT" (typed text). '#' starts a comment.
     /// </summary>
     private static List<InputEvent> ReadInput(string a_path)
     {
@@ -155,6 +156,10 @@ public static class Program
         else if (a_event.m_device == "click")
         {
             GUIInput.Click(a_event.m_text);
+        }
+        else if (a_event.m_device == "slide")
+        {
+            GUIInput.Slide(a_event.m_name, a_event.m_value);
         }
         else if (a_event.m_device == "type")
         {

@@ -1,4 +1,4 @@
-// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn; clicks and typing as GUIInput says; what a window lays out goes to GUIScreen.
+// Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUILayoutUtility, GUIUtility): state kept, nothing is drawn; clicks, sliders and typing as GUIInput says; what a window lays out goes to GUIScreen.
 namespace UnityEngine
 {
     public static class GUI
@@ -126,11 +126,13 @@ namespace UnityEngine
         public static void Label(string a_text, params GUILayoutOption[] a_options)
         {
             GUIScreen.Add(a_text);
+            GUIInput.Labelled(a_text);
         }
 
         public static void Label(string a_text, GUIStyle a_style, params GUILayoutOption[] a_options)
         {
             GUIScreen.Add(a_text);
+            GUIInput.Labelled(a_text);
         }
 
         public static void Box(string a_text, params GUILayoutOption[] a_options)
@@ -184,7 +186,7 @@ namespace UnityEngine
 
         public static float HorizontalSlider(float a_value, float a_leftValue, float a_rightValue, params GUILayoutOption[] a_options)
         {
-            return a_value;
+            return GUIInput.Slid(a_value, a_leftValue, a_rightValue);
         }
 
         public static Rect Window(int a_id, Rect a_screenRect, GUI.WindowFunction a_func, string a_text, params GUILayoutOption[] a_options)

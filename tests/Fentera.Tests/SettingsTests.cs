@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Fentera.Quality;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +55,77 @@ namespace Fentera.Tests
             Step(2);
             Assert.Equal("Off (en)", SettingsItem("ProfileSwitch/Value").GetComponent<UILabel>().text);
             Assert.False(SettingsItem("ProfileSwitchDependent").activeSelf);
+        }
+
+        [Fact]
+        public void TheDebugSettingsWindowAppliesAndSavesTheMasterVolumeAndTheQualityForTheNextStart()
+        {
+            // The input script Data/settingswindow.input opens the debug menu's settings window while the intro plays.
+            string firstRun = Logged(() => StartGame(Campaign, 200, Path.Combine(DataFolder, "settingswindow.input")));
+
+            // 140 is past the master volume's range (0-100): the slider holds it at 100, where it was, and nothing is
+            // shown, applied or saved until it is slid to 40.
+            Assert.Equal(new[] { "100", "40" },
+                Screens(firstRun, "*Audio Settings*").Select(a_screen => Shown(a_screen, "MasterVolume")));
+            Assert.Equal(0.4f, AudioListener.volume, 3);
+            Assert.Equal(40, PlayerPrefs.GetInt("Settings.AudioSettings.MasterVolume"));
+
+            // The low quality level's settings are applied and saved.
+            QualitySettingsManager quality = QualitySettingsManager.Instance;
+            Assert.Equal("Low", quality.DefaultQualityLevels[quality.CurrentQualityLevelIndex].Name);
+            Assert.Equal(50f, QualitySettings.shadowDistance);
+            Assert.Equal(50f, PlayerPrefs.GetFloat("QualitySettings.GeneralQualitySettings.ShadowDistance"));
+
+            // The next start on the same data folder applies them again, and the window shows them.
+            AudioListener.volume = 1f;
+            QualitySettings.shadowDistance = 150f;
+            string secondRun = Logged(() =>
+                StartGame(Campaign, 150, Path.Combine(DataFolder, "settingswindow.reopen.input")));
+
+            Assert.Equal(0.4f, AudioListener.volume, 3);
+            Assert.Equal(50f, QualitySettings.shadowDistance);
+            Assert.Equal("40", Shown(Screens(secondRun, "*Audio Settings*").Single(), "MasterVolume"));
+            string graphics = Screens(secondRun, "*Graphics Settings*").Single();
+            Assert.Equal("50", Shown(graphics, "ShadowDistance"));
+            Assert.Equal("( )", Shown(graphics, "HighDetailObjects"));
+            AudioListener.volume = 1f;
+        }
+
+        /// <summary>
+        /// What a_run writes to the log.
+        /// </summary>
+        private static string Logged(System.Action a_run)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                a_run();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString().Replace("\r\n", "\n");
+        }
+
+        /// <summary>
+        /// Each screen of the debug window in a log that shows a_text, in order.
+        /// </summary>
+        private static IEnumerable<string> Screens(string a_log, string a_text)
+        {
+            return a_log.Split("\n[").Where(a_message =>
+                a_message.StartsWith("Log] GUI window \"Debug\":") && a_message.Contains(a_text));
+        }
+
+        /// <summary>
+        /// What a screen shows after the label a_label.
+        /// </summary>
+        private static string Shown(string a_screen, string a_label)
+        {
+            string[] shown = a_screen.Split("  ");
+            return shown[Array.IndexOf(shown, a_label) + 1].Trim();
         }
 
         private static GameObject SettingsItem(string a_path)
