@@ -135,33 +135,6 @@ namespace Fentera.Tests
             typeof(DebugMenu_Cards).GetField("m_hasInitialized", k_static).SetValue(null, false);
         }
 
-        /// <summary>
-        /// What a_run writes to the log.
-        /// </summary>
-        private static string Logged(System.Action a_run)
-        {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                a_run();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString().Replace("\r\n", "\n");
-        }
-
-        /// <summary>
-        /// Each screen of the debug window in a log, in order.
-        /// </summary>
-        private static IEnumerable<string> Screens(string a_log)
-        {
-            return a_log.Split("\n[").Where(a_message => a_message.StartsWith("Log] GUI window \"Debug\":"));
-        }
-
         private static List<string> Rows(string a_screen)
         {
             return a_screen.Split('\n').Skip(1).Where(a_row => a_row.Length > 0).Select(a_row => a_row.Substring(2)).ToList();

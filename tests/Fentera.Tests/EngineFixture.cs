@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +53,33 @@ namespace Fentera.Tests
             Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
             Program.Run(a_frames, a_inputPath);
             return states;
+        }
+
+        /// <summary>
+        /// What a_run writes to the log.
+        /// </summary>
+        protected static string Logged(System.Action a_run)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                a_run();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString().Replace("\r\n", "\n");
+        }
+
+        /// <summary>
+        /// Each screen of the debug window in a log, in order, as the GUI stand-in prints it.
+        /// </summary>
+        protected static IEnumerable<string> Screens(string a_log)
+        {
+            return a_log.Split("\n[").Where(a_message => a_message.StartsWith("Log] GUI window \"Debug\":"));
         }
 
         protected static void Step(int a_frames)

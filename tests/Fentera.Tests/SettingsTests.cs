@@ -66,7 +66,7 @@ namespace Fentera.Tests
             // 140 is past the master volume's range (0-100): the slider holds it at 100, where it was, and nothing is
             // shown, applied or saved until it is slid to 40.
             Assert.Equal(new[] { "100", "40" },
-                Screens(firstRun, "*Audio Settings*").Select(a_screen => Shown(a_screen, "MasterVolume")));
+                Screens(firstRun).Where(a_screen => a_screen.Contains("*Audio Settings*")).Select(a_screen => Shown(a_screen, "MasterVolume")));
             Assert.Equal(0.4f, AudioListener.volume, 3);
             Assert.Equal(40, PlayerPrefs.GetInt("Settings.AudioSettings.MasterVolume"));
 
@@ -84,39 +84,11 @@ namespace Fentera.Tests
 
             Assert.Equal(0.4f, AudioListener.volume, 3);
             Assert.Equal(50f, QualitySettings.shadowDistance);
-            Assert.Equal("40", Shown(Screens(secondRun, "*Audio Settings*").Single(), "MasterVolume"));
-            string graphics = Screens(secondRun, "*Graphics Settings*").Single();
+            Assert.Equal("40", Shown(Screens(secondRun).Single(a_screen => a_screen.Contains("*Audio Settings*")), "MasterVolume"));
+            string graphics = Screens(secondRun).Single(a_screen => a_screen.Contains("*Graphics Settings*"));
             Assert.Equal("50", Shown(graphics, "ShadowDistance"));
             Assert.Equal("( )", Shown(graphics, "HighDetailObjects"));
             AudioListener.volume = 1f;
-        }
-
-        /// <summary>
-        /// What a_run writes to the log.
-        /// </summary>
-        private static string Logged(System.Action a_run)
-        {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                a_run();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString().Replace("\r\n", "\n");
-        }
-
-        /// <summary>
-        /// Each screen of the debug window in a log that shows a_text, in order.
-        /// </summary>
-        private static IEnumerable<string> Screens(string a_log, string a_text)
-        {
-            return a_log.Split("\n[").Where(a_message =>
-                a_message.StartsWith("Log] GUI window \"Debug\":") && a_message.Contains(a_text));
         }
 
         /// <summary>
