@@ -1,0 +1,238 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Fentera.Tests
+{
+    /// <summary>
+    /// The minigames an encounter's task starts: chance cards, dice, pendulum and wheel of fortune, and the rules
+    /// they rest on, played on the first scene's objects once the first challenge is dealt.
+    /// </summary>
+    public class MinigameTests : EngineTest
+    {
+        /// <summary>
+        /// Frames from the start until the intro has dealt the first challenge's dungeon.
+        /// </summary>
+        private const int k_framesToMap = 720;
+
+        [Fact]
+        public void TheChanceShuffleIsTheDifficultyRaisedByTheDungeonWithinTheDifficultiesThereAre()
+        {
+            StartGame(Campaign, k_framesToMap);
+            Dungeon dungeon = Challenge.Instance.Dungeon;
+
+            Assert.Equal("Minigame_TestShuffleEasy", dungeon.GetChanceShuffle(ChanceDifficulty.Easy).Id);
+            Assert.Equal("Minigame_TestShuffleHard", dungeon.GetChanceShuffle(ChanceDifficulty.Hard).Id);
+            // The dungeon's difficulty lists three shuffles: a harder one plays the last.
+            Assert.Equal("Minigame_TestShuffleHard", dungeon.GetChanceShuffle(ChanceDifficulty.SuperHard).Id);
+
+            dungeon.ChanceDifficultyOffset = 1;
+            Assert.Equal("Minigame_TestShuffleMedium", dungeon.GetChanceShuffle(ChanceDifficulty.Easy).Id);
+            dungeon.ChanceDifficultyOffset = -4;
+            Assert.Equal("Minigame_TestShuffleEasy", dungeon.GetChanceShuffle(ChanceDifficulty.Hard).Id);
+        }
+
+        [Fact]
+        public void AShuffleTradesTwoCardsAtATimeAsTheSeedDraws()
+        {
+            StartGame(Campaign, k_framesToMap);
+            CardChoice choice = UI3D.Instance.CardChoice;
+            List<Card> cards = new[] { ChanceType.Success, ChanceType.Failure, ChanceType.HugeSuccess }
+                .Select(a_type => (Card)ChanceCardTask.CreateChanceCard(a_type)).ToList();
+            choice.SetupChoice(new CardChoice.ChoiceData { cards = cards, gambit = true });
+            Step(120);
+            Assert.Equal(cards, choice.Container.Cards);
+
+            // Each swap trades two different places: three swaps of three cards never give back the order dealt.
+            List<string> Shuffled(int a_seed, int a_count)
+            {
+                Random.InitState(a_seed);
+                choice.StartCoroutine(choice.AnimatedShuffle(a_count, 2.0f));
+                Step(a_count * 20 + 60);
+                return choice.Container.Cards.Select(a_card => a_card.CardData.InstanceId).ToList();
+            }
+            List<string> dealt = cards.Select(a_card => a_card.CardData.InstanceId).ToList();
+            List<string> once = Shuffled(7, 3);
+            Assert.NotEqual(dealt, once);
+            Assert.Equal(dealt.OrderBy(a_id => a_id), once.OrderBy(a_id => a_id));
+
+            // The same seed from the same order draws the same swaps.
+            List<Card> back = dealt.Select(a_id => cards.First(a_card => a_card.CardData.InstanceId == a_id)).ToList();
+            for (int i = 0; i < back.Count; i++)
+            {
+                choice.Container.MoveCardIndex(back[i], i);
+            }
+            Assert.Equal(once, Shuffled(7, 3));
+
+            // Two cards swap places on every trade.
+            choice.EndChoice();
+            choice.Container.Cards.Skip(2).ToList().ForEach(a_card => choice.Container.RemoveCard(a_card));
+            List<string> two = choice.Container.Cards.Select(a_card => a_card.CardData.InstanceId).ToList();
+            Assert.Equal(two, Shuffled(1, 2));
+            two.Reverse();
+            Assert.Equal(two, Shuffled(2, 5));
+        }
+
+        [Fact]
+        public void TheDiceShowTheFaceTurnedUpAndTheTotalAddsTheDiceInPlay()
+        {
+            StartGame(Campaign, 2);
+            DiceRoller roller = Object.FindObjectOfType<DiceGame>().DiceRoller;
+
+            // The scene's board holds three dice: more in play are three.
+            roller.SetDiceCount(5);
+            Assert.Equal(3, roller.ActiveDice.Count);
+            roller.SetDiceCount(2);
+            Assert.Equal(2, roller.ActiveDice.Count);
+
+            Die die = roller.ActiveDice[0];
+            die.transform.rotation = Quaternion.FromToRotation(Vector3.down, Vector3.up);
+            Assert.Equal(6, die.GetSideValue(Vector3.up));
+            die.transform.rotation = Quaternion.FromToRotation(Vector3.forward, Vector3.up) * Quaternion.AngleAxis(40.0f, Vector3.forward);
+            Assert.Equal(3, die.GetSideValue(Vector3.up));
+            Assert.Equal(4, die.GetSideValue(Vector3.down));
+
+            Random.InitState(11);
+            bool rolled = false;
+            roller.Roll(() => rolled = true);
+            Step(100);
+            Assert.True(rolled);
+            int[] faces = roller.ActiveDice.Select(a_die => a_die.GetSideValue(Vector3.up)).ToArray();
+            Assert.All(faces, a_face => Assert.InRange(a_face, 1, 6));
+            Assert.Equal(faces.Sum(), roller.Total);
+
+            // A locked die keeps its face through the next throw.
+            roller.ActiveDice[0].MarkLocked = true;
+            Quaternion locked = roller.ActiveDice[0].transform.rotation;
+            for (int seed = 1; seed <= 4; seed++)
+            {
+                Random.InitState(seed);
+                roller.Roll(null);
+                Step(100);
+                Assert.Equal(locked, roller.ActiveDice[0].transform.rotation);
+            }
+            Assert.Equal(faces[0] + roller.ActiveDice[1].GetSideValue(Vector3.up), roller.Total);
+        }
+
+        [Fact]
+        public void AZoneHoldsTheAnglesFromItsStartToItsEndWithTheBufferEitherSide()
+        {
+            StartGame(Campaign, k_framesToMap);
+            Pendulum pendulum = Object.FindObjectOfType<Pendulum>();
+            pendulum.Init(null, PendulumData(10.0f, Zone(ChanceType.Success, Pendulum.ArcSize._5), Zone(ChanceType.HugeSuccess, Pendulum.ArcSize._2), Zone(ChanceType.Success, Pendulum.ArcSize._5)));
+            PendulumZoneGroup group = pendulum.GetComponentsInChildren<PendulumZoneGroup>().Single();
+
+            Assert.Null(group.GetZoneAt(9.95f, 0.0f));
+            Assert.Equal(ChanceType.Success, group.GetZoneAt(9.95f, 0.1f).ChanceType);
+            Assert.Null(group.GetZoneAt(9.85f, 0.1f));
+            Assert.Equal(ChanceType.HugeSuccess, group.GetZoneAt(15.0f, 0.0f).ChanceType);
+            Assert.Equal(ChanceType.Success, group.GetZoneAt(17.0f, 0.0f).ChanceType);
+            Assert.Null(group.GetZoneAt(22.0f, 0.0f));
+            Assert.Equal(ChanceType.Success, group.GetZoneAt(22.05f, 0.1f).ChanceType);
+            Assert.Equal(ChanceType.HugeSuccess, group.GetBestChanceType());
+
+            // A group laid past the end of the arc is held back inside it.
+            pendulum.Init(null, PendulumData(69.0f, Zone(ChanceType.HugeFailure, Pendulum.ArcSize._15)));
+            group = pendulum.GetComponentsInChildren<PendulumZoneGroup>().Single(a_group => a_group.GetZoneAt(55.0f, 0.0f) != null);
+            Assert.Equal(ChanceType.HugeFailure, group.GetZoneAt(69.9f, 0.0f).ChanceType);
+            Assert.Null(group.GetZoneAt(54.9f, 0.0f));
+        }
+
+        [Fact]
+        public void TheBeamStopsOnTheZoneUnderItOrABetterOneAtItsEdge()
+        {
+            StartGame(Campaign, k_framesToMap);
+            Pendulum pendulum = Object.FindObjectOfType<Pendulum>();
+            Transform pivot = pendulum.transform.Find("Pivot");
+
+            // The easy swing takes two seconds from one end of the arc to the other: a second in, the beam is near
+            // the middle, at the same angle each time.
+            float angle = 0.0f;
+            ChanceType Stop(float a_offset, params PendulumZoneGroup.ZoneData[] a_zones)
+            {
+                pendulum.Init(null, PendulumData(a_offset, a_zones));
+                pendulum.OnReady = pendulum.Swing;
+                for (int i = 0; i < 120 && !pendulum.IsSwinging; i++)
+                {
+                    Step(1);
+                }
+                Step(60);
+                pendulum.Stop();
+                angle = (Mathf.DeltaAngle(0.0f, pivot.localEulerAngles.z) + 68.0f) / 68.0f * 70.0f;
+                ChanceType result = pendulum.Evaluate();
+                // As the game ends: the next swing starts from the left end again.
+                pendulum.OnPlayFinish();
+                return result;
+            }
+
+            Assert.Equal(ChanceType.HugeSuccess, Stop(0.0f, Zone(ChanceType.Failure, Pendulum.ArcSize._15), Zone(ChanceType.Failure, Pendulum.ArcSize._15), Zone(ChanceType.HugeSuccess, Pendulum.ArcSize._15)));
+            Assert.InRange(angle, 30.0f, 40.0f);
+            float middle = angle;
+            Assert.Equal(ChanceType.HugeFailure, Stop(0.0f, Zone(ChanceType.HugeFailure, Pendulum.ArcSize._15), Zone(ChanceType.HugeFailure, Pendulum.ArcSize._15), Zone(ChanceType.HugeFailure, Pendulum.ArcSize._15)));
+            Assert.Equal(middle, angle);
+            // With no zone under the beam, the stop is a failure.
+            Assert.Equal(ChanceType.Failure, Stop(0.0f, Zone(ChanceType.HugeSuccess, Pendulum.ArcSize._15)));
+
+            // The beam's edge reaches 0.45 degrees past its middle: a zone that starts within that is hit, one
+            // beyond it is not.
+            Assert.Equal(ChanceType.Success, Stop(middle + 0.4f, Zone(ChanceType.Success, Pendulum.ArcSize._15)));
+            Assert.Equal(ChanceType.Failure, Stop(middle + 0.5f, Zone(ChanceType.Success, Pendulum.ArcSize._15)));
+            Assert.Equal(ChanceType.Success, Stop(middle - 15.4f, Zone(ChanceType.Success, Pendulum.ArcSize._15)));
+            // Under the middle a worse zone gives way to a better one at the edge, a better one keeps the stop.
+            Assert.Equal(ChanceType.HugeSuccess, Stop(middle - 15.2f, Zone(ChanceType.HugeFailure, Pendulum.ArcSize._15), Zone(ChanceType.HugeSuccess, Pendulum.ArcSize._15)));
+            Assert.Equal(ChanceType.HugeSuccess, Stop(middle - 15.2f, Zone(ChanceType.HugeSuccess, Pendulum.ArcSize._15), Zone(ChanceType.HugeFailure, Pendulum.ArcSize._15)));
+        }
+
+        [Fact]
+        public void TheWheelStopsOnASegmentAndANudgeMovesItOnByOne()
+        {
+            StartGame(Campaign, k_framesToMap);
+            WheelOfFortune wheel = DeckManager.Instance.WheelSpinContainer.GetComponent<WheelOfFortune>();
+            WheelSpinDifficulty difficulty = AssetManager.Instance.WheelSpinDifficulties.Assets.First();
+
+            int Spin(int a_seed)
+            {
+                wheel.ResetWheel(6);
+                Random.InitState(a_seed);
+                wheel.StartSpin();
+                Step(30);
+                int stopped = -1;
+                wheel.Brake(difficulty, a_index => stopped = a_index);
+                Step(200);
+                return stopped;
+            }
+
+            int first = Spin(3);
+            Assert.InRange(first, 0, 5);
+            Assert.Equal(first, wheel.SelectedIndex);
+            float angle = Mathf.Repeat(wheel.transform.localEulerAngles.y, 360.0f);
+            Assert.InRange(Mathf.Repeat(angle + 1.0f, 60.0f) - 1.0f, -0.01f, 0.01f);
+            // The same seed stops the wheel on the same segment; the braking time's variance comes from it.
+            Assert.Equal(first, Spin(3));
+            Assert.True(Enumerable.Range(4, 8).Select(Spin).Distinct().Count() > 1);
+
+            Spin(3);
+            Assert.False(wheel.Nudge(1, null));
+            wheel.NudgesLeft = 1;
+            int nudged = -1;
+            Assert.True(wheel.Nudge(1, a_index => nudged = a_index));
+            Step(60);
+            Assert.Equal((first + 1) % 6, nudged);
+            Assert.Equal(0, wheel.NudgesLeft);
+            Assert.False(wheel.Nudge(-1, null));
+        }
+
+        private static PendulumZoneGroup.ZoneData Zone(ChanceType a_chanceType, Pendulum.ArcSize a_size)
+        {
+            return new PendulumZoneGroup.ZoneData { ChanceType = a_chanceType, Size = a_size };
+        }
+
+        private static Pendulum.Data PendulumData(float a_offset, params PendulumZoneGroup.ZoneData[] a_zones)
+        {
+            var data = new Pendulum.Data();
+            data.ZoneGroupData.Add(new PendulumZoneGroup.Data { Offset = a_offset, Zones = a_zones.ToList() });
+            return data;
+        }
+    }
+}
