@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -15,6 +16,36 @@ namespace Fentera.Tests
         /// Frames from the start until the intro has dealt the first challenge's dungeon.
         /// </summary>
         private const int k_framesToMap = 720;
+
+        [Fact]
+        public void TheDiceThrownFromAnEncounterGiveItsResultByTheTotalAgainstTheTarget()
+        {
+            Random.InitState(10);
+            StartGame(Campaign, 3150, Path.Combine(DataFolder, "minigame.dice.input"));
+            DiceRollTask task = DiceRollTask.RunningTask;
+            Assert.NotNull(task);
+            Assert.Equal("Minigame_TestEncounter", Encounter.Instance.Id);
+            Assert.Equal(7, task.Target);
+
+            // The first throw falls short of the target: with one throw left, the task waits for the player.
+            Step(100);
+            Assert.Same(task, DiceRollTask.RunningTask);
+            int dice = task.Roller.ActiveDice.Count;
+            Assert.Equal(Player.Instance.DiceCount, dice);
+            Assert.InRange(task.Result, dice, 6);
+            Assert.Equal(1, task.RollCount);
+            InControl.InputManager.SetControl(InControl.InputControlType.Action1, 1.0f);
+            Step(1);
+            InControl.InputManager.SetControl(InControl.InputControlType.Action1, 0.0f);
+
+            Step(300);
+            Assert.Equal(0, task.RollCount);
+            Assert.Null(DiceRollTask.RunningTask);
+            Assert.Null(Encounter.Instance);
+            Assert.True(Map.Instance.PlayerCounter.CurrentSlot.TopCard.GetComponent<EncounterCard>().Complete);
+            Assert.InRange(task.Result, dice, dice * 6);
+            Assert.Equal(task.Result >= 7 ? ChanceType.Success : ChanceType.Failure, task.m_chanceVar.value);
+        }
 
         [Fact]
         public void TheChanceShuffleIsTheDifficultyRaisedByTheDungeonWithinTheDifficultiesThereAre()
