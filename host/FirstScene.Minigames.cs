@@ -40,6 +40,7 @@ public static partial class FirstScene
         // The strip of cards a choice is dealt into, paged through by the browser.
         UI3D ui3d = table.GetComponentInChildren<UI3D>(true);
         AltCardBrowserLayout browserLayoutPrefab = Child<AltCardBrowserLayout>(prefabs, "AltCardBrowserLayout");
+        Set(browserLayoutPrefab, "m_cardSpacing", new Vector3(1.2f, 0.0f, 0.0f));
         CardChoice cardChoice = Child<CardChoice>(ui3d.gameObject, "CardChoice");
         AltCardBrowser browser = Child<AltCardBrowser>(cardChoice.gameObject, "Browser");
         CardContainer choiceContainer = TableContainer(browser.gameObject, "Container", browserLayoutPrefab);

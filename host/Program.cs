@@ -31,8 +31,9 @@ public static class Program
                 case "--input": inputPath = a_args[i + 1]; break;
                 case "--data": dataPath = a_args[i + 1]; break;
                 case "--assets": assetsPath = a_args[i + 1]; break;
+                case "--seed": UnityEngine.Random.InitState(int.Parse(a_args[i + 1], CultureInfo.InvariantCulture)); break;
                 default:
-                    Console.Error.WriteLine("usage: Host [--frames N] [--input FILE] [--data DIR] [--assets DIR]");
+                    Console.Error.WriteLine("usage: Host [--frames N] [--input FILE] [--data DIR] [--assets DIR] [--seed N]");
                     return 2;
             }
         }

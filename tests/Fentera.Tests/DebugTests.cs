@@ -136,25 +136,6 @@ namespace Fentera.Tests
         }
 
         /// <summary>
-        /// What a_run writes to the log.
-        /// </summary>
-        private static string Logged(System.Action a_run)
-        {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                a_run();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString().Replace("\r\n", "\n");
-        }
-
-        /// <summary>
         /// Each screen of the debug window in a log, in order.
         /// </summary>
         private static IEnumerable<string> Screens(string a_log)

@@ -49,6 +49,25 @@ namespace Fentera.Tests
             return states;
         }
 
+        /// <summary>
+        /// What a_run prints to the log.
+        /// </summary>
+        protected static string Logged(System.Action a_run)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                a_run();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString().Replace("\r\n", "\n");
+        }
+
         protected static void Step(int a_frames)
         {
             for (int i = 0; i < a_frames; i++)

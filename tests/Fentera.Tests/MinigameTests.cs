@@ -18,7 +18,25 @@ namespace Fentera.Tests
         private const int k_framesToMap = 720;
 
         [Fact]
-        public void TheDiceThrownFromAnEncounterGiveItsResultByTheTotalAgainstTheTarget()
+        public void TheChanceCardPickedWithTheControllerGivesTheEncounterItsOutcome()
+        {
+            // The shuffle puts a failure card right of the card dealt first on one seed, the success card on another.
+            foreach ((int seed, ChanceType outcome) in new[] { (2, ChanceType.Success), (1, ChanceType.Failure) })
+            {
+                NewRun(seed);
+                string log = Logged(() => StartGame(Campaign, 3500, Path.Combine(DataFolder, "minigame.chance.input")));
+
+                Assert.Contains("Begin Encounter: Minigame_TestEncounter", log);
+                Assert.Contains("Completed Encounter Minigame_TestEncounter", log);
+                // The press while the cards were shown and shuffled picked none: the one pick is the third card.
+                Assert.Single(log.Split('\n'), a_line => a_line.Contains("GameAnalytics design event: Chance:"));
+                Assert.Contains("GameAnalytics design event: Chance:Medium:Minigame_TestChance" + outcome + " = 2", log);
+                AssertOutcome(outcome);
+            }
+        }
+
+        [Fact]
+        public void TheDiceThrownFromAnEncounterGiveItsOutcomeByTheTotalAgainstTheTarget()
         {
             Random.InitState(10);
             StartGame(Campaign, 3150, Path.Combine(DataFolder, "minigame.dice.input"));
@@ -44,7 +62,38 @@ namespace Fentera.Tests
             Assert.Null(Encounter.Instance);
             Assert.True(Map.Instance.PlayerCounter.CurrentSlot.TopCard.GetComponent<EncounterCard>().Complete);
             Assert.InRange(task.Result, dice, dice * 6);
-            Assert.Equal(task.Result >= 7 ? ChanceType.Success : ChanceType.Failure, task.m_chanceVar.value);
+            ChanceType outcome = task.Result >= 7 ? ChanceType.Success : ChanceType.Failure;
+            Assert.Equal(outcome, task.m_chanceVar.value);
+            AssertOutcome(outcome);
+        }
+
+        [Fact]
+        public void ThePendulumStoppedOnThePressGivesTheZoneUnderTheBeam()
+        {
+            string log = Logged(() => StartGame(Campaign, 3500, Path.Combine(DataFolder, "minigame.pendulum.input")));
+
+            Assert.Contains("Completed Encounter Minigame_TestEncounter", log);
+            Pendulum pendulum = Object.FindObjectOfType<Pendulum>();
+            Assert.False(pendulum.IsSwinging);
+            AssertOutcome(ChanceType.HugeSuccess);
+        }
+
+        [Fact]
+        public void TheWheelBrakedAndNudgedGivesTheCardItStopsOn()
+        {
+            // One card of four is a success: the braking time drawn from the seed stops the wheel on it or not.
+            foreach ((int seed, ChanceType outcome) in new[] { (1, ChanceType.Success), (4, ChanceType.Failure) })
+            {
+                NewRun(seed);
+                string log = Logged(() => StartGame(Campaign, 3700, Path.Combine(DataFolder, "minigame.wheel.input")));
+
+                Assert.Contains("Completed Encounter Minigame_TestEncounter", log);
+                WheelOfFortune wheel = DeckManager.Instance.WheelSpinContainer.GetComponent<WheelOfFortune>();
+                // The nudge taken while braking was none: the one after the stop used the wheel's only nudge.
+                Assert.Equal(0, wheel.NudgesLeft);
+                Assert.Empty(DeckManager.Instance.WheelSpinContainer.Cards);
+                AssertOutcome(outcome);
+            }
         }
 
         [Fact]
@@ -252,6 +301,29 @@ namespace Fentera.Tests
             Assert.Equal((first + 1) % 6, nudged);
             Assert.Equal(0, wheel.NudgesLeft);
             Assert.False(wheel.Nudge(-1, null));
+        }
+
+        /// <summary>
+        /// A new player's first run, on a_seed.
+        /// </summary>
+        private void NewRun(int a_seed)
+        {
+            if (Directory.Exists(m_dataPath))
+            {
+                Directory.Delete(m_dataPath, true);
+            }
+            Random.InitState(a_seed);
+        }
+
+        /// <summary>
+        /// The encounter's outcome on the player: gold for a success (more for a huge one), a wound for a failure.
+        /// </summary>
+        private static void AssertOutcome(ChanceType a_outcome)
+        {
+            int gold = a_outcome == ChanceType.HugeSuccess ? 10 : a_outcome == ChanceType.Success ? 5 : 0;
+            Assert.Equal(gold, Player.Instance.Gold.Get());
+            float wound = a_outcome == ChanceType.Failure || a_outcome == ChanceType.HugeFailure ? 1.0f : 0.0f;
+            Assert.Equal(Player.Instance.MaxHealth.Get() - wound, Player.Instance.Health.Get());
         }
 
         private static PendulumZoneGroup.ZoneData Zone(ChanceType a_chanceType, Pendulum.ArcSize a_size)
