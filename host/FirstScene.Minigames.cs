@@ -37,19 +37,12 @@ public static partial class FirstScene
         Set(cardCamera, "m_pendulumCamera", TableCamera(cardCamera.gameObject, "PendulumCamera"));
         Set(cardCamera, "m_wheelCamera", TableCamera(cardCamera.gameObject, "WheelCamera"));
 
-        // The strip of cards a choice is dealt into, paged through by the browser.
-        UI3D ui3d = table.GetComponentInChildren<UI3D>(true);
-        AltCardBrowserLayout browserLayoutPrefab = Child<AltCardBrowserLayout>(prefabs, "AltCardBrowserLayout");
-        Set(browserLayoutPrefab, "m_cardSpacing", new Vector3(1.2f, 0.0f, 0.0f));
-        CardChoice cardChoice = Child<CardChoice>(ui3d.gameObject, "CardChoice");
-        AltCardBrowser browser = Child<AltCardBrowser>(cardChoice.gameObject, "Browser");
-        CardContainer choiceContainer = TableContainer(browser.gameObject, "Container", browserLayoutPrefab);
-        Set(choiceContainer, "m_cardsSelectable", true);
-        Set(choiceContainer, "m_selectableGroup", choiceContainer.gameObject.AddComponent<UISelectableGroup>());
-        Set(browser, "m_container", choiceContainer);
-        Set(cardChoice, "m_browser", browser);
-        Set(cardChoice, "m_defaultLayoutPrefab", browserLayoutPrefab);
-        Set(ui3d, "m_cardChoice", cardChoice);
+        // The chance cards are a gamble between unknown cards, dealt into the choice's strip with its gambit layout: laid
+        // side by side, so that the controller moves along them.
+        CardChoice cardChoice = table.GetComponentInChildren<UI3D>(true).CardChoice;
+        AltCardBrowserLayout gambitLayoutPrefab = Child<AltCardBrowserLayout>(prefabs, "GambitLayout");
+        Set(gambitLayoutPrefab, "m_cardSpacing", new Vector3(1.2f, 0.0f, 0.0f));
+        Set(cardChoice, "m_gambitLayoutPrefab", gambitLayoutPrefab);
 
         CreateDiceGame(table);
         CreatePendulum(table, prefabs);

@@ -73,6 +73,8 @@ public static partial class FirstScene
         CreatePause(root, states);
         CreateCustomisation(root, states);
         CreateEncounter(root, states);
+        CreateDungeon(root, states);
+        CreateShop(root, states);
         CreateMinigames(root, states);
         root.AddComponent<Game>();
 

@@ -61,16 +61,30 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in s_objects.ToArray())
+            // An object made while the scene and the assets are torn down (by an OnDisable or OnDestroy) goes with them.
+            for (int pass = 0; pass < 8; pass++)
             {
-                if (!go.m_destroyed && ReferenceEquals(go.transform.m_parent, null))
+                bool destroyed = false;
+                foreach (GameObject go in s_objects.ToArray())
                 {
-                    DestroyNow(go);
+                    if (!go.m_destroyed && ReferenceEquals(go.transform.m_parent, null))
+                    {
+                        DestroyNow(go);
+                        destroyed = true;
+                    }
                 }
-            }
-            foreach (Object o in s_assets.ToArray())
-            {
-                DestroyNow(o);
+                foreach (Object o in s_assets.ToArray())
+                {
+                    if (!Object.IsNull(o))
+                    {
+                        DestroyNow(o);
+                        destroyed = true;
+                    }
+                }
+                if (!destroyed)
+                {
+                    break;
+                }
             }
             s_objects.Clear();
             s_behaviours.Clear();

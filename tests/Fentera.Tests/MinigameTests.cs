@@ -21,10 +21,10 @@ namespace Fentera.Tests
         public void TheChanceCardPickedWithTheControllerGivesTheEncounterItsOutcome()
         {
             // The shuffle puts a failure card right of the card dealt first on one seed, the success card on another.
-            foreach ((int seed, ChanceType outcome) in new[] { (2, ChanceType.Success), (1, ChanceType.Failure) })
+            foreach ((int seed, ChanceType outcome) in new[] { (6, ChanceType.Success), (1, ChanceType.Failure) })
             {
                 NewRun(seed);
-                string log = Logged(() => StartGame(Campaign, 3500, Path.Combine(DataFolder, "minigame.chance.input")));
+                string log = Logged(() => StartGame(Campaign, 4600, Path.Combine(DataFolder, "minigame.chance.input")));
 
                 Assert.Contains("Begin Encounter: Minigame_TestEncounter", log);
                 Assert.Contains("Completed Encounter Minigame_TestEncounter", log);
@@ -38,8 +38,8 @@ namespace Fentera.Tests
         [Fact]
         public void TheDiceThrownFromAnEncounterGiveItsOutcomeByTheTotalAgainstTheTarget()
         {
-            Random.InitState(10);
-            StartGame(Campaign, 3150, Path.Combine(DataFolder, "minigame.dice.input"));
+            Random.InitState(1);
+            StartGame(Campaign, 4250, Path.Combine(DataFolder, "minigame.dice.input"));
             DiceRollTask task = DiceRollTask.RunningTask;
             Assert.NotNull(task);
             Assert.Equal("Minigame_TestEncounter", Encounter.Instance.Id);
@@ -70,7 +70,8 @@ namespace Fentera.Tests
         [Fact]
         public void ThePendulumStoppedOnThePressGivesTheZoneUnderTheBeam()
         {
-            string log = Logged(() => StartGame(Campaign, 3500, Path.Combine(DataFolder, "minigame.pendulum.input")));
+            Random.InitState(2);
+            string log = Logged(() => StartGame(Campaign, 4600, Path.Combine(DataFolder, "minigame.pendulum.input")));
 
             Assert.Contains("Completed Encounter Minigame_TestEncounter", log);
             Pendulum pendulum = Object.FindObjectOfType<Pendulum>();
@@ -82,10 +83,10 @@ namespace Fentera.Tests
         public void TheWheelBrakedAndNudgedGivesTheCardItStopsOn()
         {
             // One card of four is a success: the braking time drawn from the seed stops the wheel on it or not.
-            foreach ((int seed, ChanceType outcome) in new[] { (1, ChanceType.Success), (4, ChanceType.Failure) })
+            foreach ((int seed, ChanceType outcome) in new[] { (3, ChanceType.Success), (1, ChanceType.Failure) })
             {
                 NewRun(seed);
-                string log = Logged(() => StartGame(Campaign, 3700, Path.Combine(DataFolder, "minigame.wheel.input")));
+                string log = Logged(() => StartGame(Campaign, 4800, Path.Combine(DataFolder, "minigame.wheel.input")));
 
                 Assert.Contains("Completed Encounter Minigame_TestEncounter", log);
                 WheelOfFortune wheel = DeckManager.Instance.WheelSpinContainer.GetComponent<WheelOfFortune>();
@@ -316,11 +317,12 @@ namespace Fentera.Tests
         }
 
         /// <summary>
-        /// The encounter's outcome on the player: gold for a success (more for a huge one), a wound for a failure.
+        /// The encounter's outcome on the player: gold for a success (more for a huge one), a wound for a failure. The
+        /// minigames' encounter is met with six gold: one from the level's beginning, five from the page met before it.
         /// </summary>
         private static void AssertOutcome(ChanceType a_outcome)
         {
-            int gold = a_outcome == ChanceType.HugeSuccess ? 10 : a_outcome == ChanceType.Success ? 5 : 0;
+            int gold = 6 + (a_outcome == ChanceType.HugeSuccess ? 10 : a_outcome == ChanceType.Success ? 5 : 0);
             Assert.Equal(gold, Player.Instance.Gold.Get());
             float wound = a_outcome == ChanceType.Failure || a_outcome == ChanceType.HugeFailure ? 1.0f : 0.0f;
             Assert.Equal(Player.Instance.MaxHealth.Get() - wound, Player.Instance.Health.Get());
