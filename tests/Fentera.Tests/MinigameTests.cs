@@ -52,9 +52,7 @@ namespace Fentera.Tests
             Assert.Equal(Player.Instance.DiceCount, dice);
             Assert.InRange(task.Result, dice, 6);
             Assert.Equal(1, task.RollCount);
-            InControl.InputManager.SetControl(InControl.InputControlType.Action1, 1.0f);
-            Step(1);
-            InControl.InputManager.SetControl(InControl.InputControlType.Action1, 0.0f);
+            Press(InControl.InputControlType.Action1);
 
             Step(300);
             Assert.Equal(0, task.RollCount);
@@ -197,6 +195,83 @@ namespace Fentera.Tests
         }
 
         [Fact]
+        public void ADiceTotalThatReachesTheTargetSucceedsAndOneShortOfItFails()
+        {
+            StartGame(Campaign, k_framesToMap);
+
+            int total = 0;
+            ChanceType Throw(int a_target)
+            {
+                var task = new DiceRollTask();
+                task.m_target.value = a_target;
+                bool? ended = null;
+                task.ExecuteAction(null, null, null, a_success => ended = a_success);
+                Step(120);
+                Random.InitState(5);
+                Press(InControl.InputControlType.Action1);
+                Step(200);
+                Assert.True(ended);
+                total = task.Result;
+                return task.m_chanceVar.value;
+            }
+
+            Assert.Equal(ChanceType.Success, Throw(1));
+            int thrown = total;
+            Assert.InRange(thrown, 3, 18);
+            // The same seed throws the same total: equal to the target it succeeds, one short it fails.
+            Assert.Equal(ChanceType.Success, Throw(thrown));
+            Assert.Equal(thrown, total);
+            Assert.Equal(ChanceType.Failure, Throw(thrown + 1));
+            Assert.Equal(thrown, total);
+        }
+
+        [Fact]
+        public void TheWheelHoldsEachSegmentsCardsTogetherAsManyAsItsCountsAndGivesTheCardItStopsOn()
+        {
+            StartGame(Campaign, k_framesToMap);
+            CardContainer wheel = DeckManager.Instance.WheelSpinContainer;
+            int stopped = -1;
+
+            List<ChanceType> Spin(int a_seed, WheelSpinTask.SHUFFLE_TYPE a_shuffle)
+            {
+                var task = new WheelSpinTask();
+                task.m_wheelData.Segments.Add(Segment(ChanceType.Success, 1));
+                task.m_wheelData.Segments.Add(Segment(ChanceType.Failure, 3));
+                task.m_shuffleType.value = a_shuffle;
+                Random.InitState(a_seed);
+                bool? ended = null;
+                task.ExecuteAction(null, null, null, a_success => ended = a_success);
+                Step(150);
+                List<Card> onWheel = new List<Card>(wheel.Cards);
+                Press(InControl.InputControlType.Action1);
+                for (int i = 0; i < 300 && wheel.GetComponent<WheelOfFortune>().SelectedIndex >= 0 && ended == null; i++)
+                {
+                    stopped = wheel.GetComponent<WheelOfFortune>().SelectedIndex;
+                    Step(1);
+                }
+                Step(120);
+                Assert.True(ended);
+                // With no nudge the card the wheel stops on is taken, and its type is the result.
+                Assert.Same(onWheel[stopped], task.Result);
+                Assert.Equal(((ChanceCard)task.Result).ChanceType, task.m_chanceVar.value);
+                Assert.Empty(wheel.Cards);
+                return onWheel.Select(a_card => ((ChanceCard)a_card).ChanceType).ToList();
+            }
+
+            var listed = new List<ChanceType> { ChanceType.Success, ChanceType.Failure, ChanceType.Failure, ChanceType.Failure };
+            Assert.Equal(listed, Spin(1, WheelSpinTask.SHUFFLE_TYPE.NONE));
+            // Shuffled by segment, the three failure cards stay together, before or after the one success card.
+            var segments = Enumerable.Range(1, 6).Select(a_seed => Spin(a_seed, WheelSpinTask.SHUFFLE_TYPE.SHUFFLE_SEGMENTS)).ToList();
+            Assert.All(segments, a_dealt => Assert.True(a_dealt.IndexOf(ChanceType.Success) % 3 == 0));
+            Assert.Contains(segments, a_dealt => a_dealt[0] == ChanceType.Failure);
+            Assert.Contains(segments, a_dealt => a_dealt[0] == ChanceType.Success);
+            // Shuffled card by card, the success card also lands between failure cards.
+            var cards = Enumerable.Range(1, 6).Select(a_seed => Spin(a_seed, WheelSpinTask.SHUFFLE_TYPE.SHUFFLE_CARDS)).ToList();
+            Assert.All(cards, a_dealt => Assert.Equal(3, a_dealt.Count(a_type => a_type == ChanceType.Failure)));
+            Assert.Contains(cards, a_dealt => a_dealt.IndexOf(ChanceType.Success) % 3 != 0);
+        }
+
+        [Fact]
         public void AZoneHoldsTheAnglesFromItsStartToItsEndWithTheBufferEitherSide()
         {
             StartGame(Campaign, k_framesToMap);
@@ -326,6 +401,21 @@ namespace Fentera.Tests
             Assert.Equal(gold, Player.Instance.Gold.Get());
             float wound = a_outcome == ChanceType.Failure || a_outcome == ChanceType.HugeFailure ? 1.0f : 0.0f;
             Assert.Equal(Player.Instance.MaxHealth.Get() - wound, Player.Instance.Health.Get());
+        }
+
+        private static void Press(InControl.InputControlType a_control)
+        {
+            InControl.InputManager.SetControl(a_control, 1.0f);
+            Step(1);
+            InControl.InputManager.SetControl(a_control, 0.0f);
+            Step(1);
+        }
+
+        private static WheelOfFortune.SegmentData Segment(ChanceType a_chanceType, int a_count)
+        {
+            var segment = new WheelOfFortune.SegmentData();
+            segment.ChanceTypeDescriptors.Add(new ChanceCardTask.ChanceTypeDescriptor { ChanceType = a_chanceType, Count = new NodeCanvas.Framework.BBParameter<int>(a_count) });
+            return segment;
         }
 
         private static PendulumZoneGroup.ZoneData Zone(ChanceType a_chanceType, Pendulum.ArcSize a_size)
