@@ -1,6 +1,7 @@
-// The first scene's minigames: the strip the chance cards are picked from, the dice board, the pendulum and the wheel
+// The first scene's minigames: the layout the chance cards are picked from, the dice board, the pendulum and the wheel
 // of fortune, the views of the table they are played in, and the chance cards the scene points at, with the references
 // the scene would set.
+using System.Collections.Generic;
 using Fentera.Data;
 using UnityEngine;
 
@@ -17,7 +18,7 @@ public static partial class FirstScene
         prefabs.transform.SetParent(a_root.transform, false);
 
         // The chance cards the card manager deals: the scene points at each by its id, the cards bundle holds the card.
-        var chanceCards = new System.Collections.Generic.List<CardManager.ChanceCardEntry>();
+        var chanceCards = new List<CardManager.ChanceCardEntry>();
         foreach (ChanceType chanceType in k_chanceTypes)
         {
             ChanceCard chanceCard = Child<ChanceCard>(prefabs, "Minigame_TestChance" + chanceType);
