@@ -81,6 +81,7 @@ public static partial class FirstScene
         CreateCredits(root, states);
         CreateDungeon(root, states);
         CreateShop(root, states);
+        CreateMinigames(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

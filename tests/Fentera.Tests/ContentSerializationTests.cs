@@ -81,8 +81,8 @@ namespace Fentera.Tests
             MapLayoutSlot met = Map.Instance.MapLayout.GetSlot(1f, 0f);
             Assert.Same(met, Map.Instance.PlayerCounter.CurrentSlot);
             Assert.True(((EncounterCard)met.TopCard).Complete);
-            Assert.Equal(new[] { "Encounter_Entrance", "Encounter_TestPage", "Encounter_TestDeck", "Encounter_TestExit" },
-                Map.Instance.MapLayout.Slots.OrderBy(a_slot => a_slot.GridPosition.x).Select(a_slot => a_slot.TopCard.CardData.Id));
+            Assert.Equal(new[] { "Encounter_Entrance", "Encounter_TestPage", "Encounter_TestDeck", "Encounter_TestExit", "Minigame_TestEncounter" },
+                Map.Instance.MapLayout.Slots.OrderBy(a_slot => a_slot.GridPosition.y).ThenBy(a_slot => a_slot.GridPosition.x).Select(a_slot => a_slot.TopCard.CardData.Id));
         }
     }
 }

@@ -55,8 +55,8 @@ namespace Fentera.Tests
             StartGame(Campaign, k_framesToMap, DungeonInput);
 
             MapLayout layout = Map.Instance.MapLayout;
-            Assert.Equal(new[] { "Encounter_Entrance", "Encounter_TestPage", "Encounter_TestDeck", "Encounter_TestExit" },
-                layout.Slots.OrderBy(a_slot => a_slot.GridPosition.x).Select(a_slot => a_slot.TopCard.CardData.Id));
+            Assert.Equal(new[] { "Encounter_Entrance", "Encounter_TestPage", "Encounter_TestDeck", "Encounter_TestExit", "Minigame_TestEncounter" },
+                layout.Slots.OrderBy(a_slot => a_slot.GridPosition.y).ThenBy(a_slot => a_slot.GridPosition.x).Select(a_slot => a_slot.TopCard.CardData.Id));
             Assert.Same(layout.Entry, Map.Instance.PlayerCounter.CurrentSlot);
             Assert.Equal(new Vector2(3f, 0f), layout.ExitSlot.GridPosition);
             EncounterCard exit = (EncounterCard)layout.ExitSlot.TopCard;
