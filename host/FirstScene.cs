@@ -73,6 +73,7 @@ public static partial class FirstScene
         CreatePause(root, states);
         CreateCustomisation(root, states);
         CreateEncounter(root, states);
+        CreatePost(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

@@ -385,6 +385,7 @@ public class TokenManager : MonoBehaviour, IGlobalSingleton
             }
 
             ApplyTokenData(token);
+            Debug.Log("TokenManager: ActivatePending for " + token.name);
             bool done = false;
             token.DoActivate(t => done = true);
             while (!done)

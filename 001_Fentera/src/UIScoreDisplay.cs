@@ -27,6 +27,7 @@ public class UIScoreDisplay : MonoBehaviour
     [SerializeField] private UILabel[] m_categoryLabels = new UILabel[0];
 
     [SerializeField] private UISelectable m_continueButton;
+    [SerializeField] private UISelectableGroup m_selectableGroup;
     [SerializeField] private float m_countDuration = 1.5f;
 
     public event CloseDelegate OnCloseEvent;
@@ -84,12 +85,19 @@ public class UIScoreDisplay : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts the total up from zero over the count duration.
+    /// Counts the total up from zero over the count duration. A board that may close takes the
+    /// selection for its continue button, which the caller holds blocked until the board shows.
     /// </summary>
     public void AnimateScoreboard()
     {
         m_countTime = 0f;
         SetTotalLabel(0);
+
+        if (m_allowClose && m_selectableGroup != null)
+        {
+            UISelection.UnlockGroup(m_selectableGroup);
+            UISelection.TrySetGroup(m_selectableGroup);
+        }
     }
 
     private void Close(CloseAction a_closeAction)
