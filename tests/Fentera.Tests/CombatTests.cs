@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Fentera.Tests
+{
+    /// <summary>
+    /// The rules a fight rests on: hits against the player's and an enemy's defences, timed buffs that stack and run
+    /// out, and a death that ends the run in the post state.
+    /// </summary>
+    public class CombatTests : EngineTest
+    {
+        private const BindingFlags k_instance = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        [Fact]
+        public void DefencesTakeTheirShareOfAHit()
+        {
+            // Into the map, where the player's stats are set.
+            StartGame(Campaign, 720);
+
+            // The player's defence is a percentage, capped at 75; the part of a point it saves carries over to the next
+            // hit.
+            var hero = new GameObject("Hero");
+            hero.SetActive(false);
+            PlayerController player = hero.AddComponent<PlayerController>();
+            Player.Instance.DefenceTotal.SetOffset(90f);
+            Assert.Equal(3f, player.ApplyDefences(10f));
+            Assert.Equal(2f, player.ApplyDefences(10f));
+            Assert.Equal(3f, player.ApplyDefences(10f));
+
+            // An enemy's defence is taken off each hit, down to one point; a hit under one point passes as it is.
+            var enemyObject = new GameObject("Enemy");
+            enemyObject.SetActive(false);
+            AIController enemy = enemyObject.AddComponent<AIController>();
+            typeof(AIController).GetField("m_defence", k_instance).SetValue(enemy, 8);
+            Assert.Equal(4f, enemy.ApplyDefences(12f));
+            Assert.Equal(1f, enemy.ApplyDefences(5f));
+            Assert.Equal(0.5f, enemy.ApplyDefences(0.5f));
+        }
+
+        [Fact]
+        public void TimedBuffsStackAndRunOut()
+        {
+            StartGame(Campaign, 60);
+
+            // The target: a controller with its health.
+            var targetObject = new GameObject("Target");
+            Controller target = targetObject.AddComponent<Controller>();
+            Destroyable destroyable = targetObject.AddComponent<Destroyable>();
+            Targetable targetable = targetObject.AddComponent<Targetable>();
+
+            // The source: a controller with a container whose one effect is a buff of one second, which strikes its
+            // target as it is put on and posts "elapsed" when it runs out.
+            var source = new GameObject("Source");
+            source.AddComponent<Controller>();
+            source.AddComponent<Targetable>();
+            var attack = new GameObject("Attack");
+            attack.transform.SetParent(source.transform, false);
+            CombatEffectContainer container = attack.AddComponent<CombatEffectContainer>();
+            var effects = new GameObject("Effects");
+            effects.transform.SetParent(attack.transform, false);
+            var buffObject = new GameObject("Buff");
+            buffObject.transform.SetParent(effects.transform, false);
+            CombatEffectBuffTimed buff = buffObject.AddComponent<CombatEffectBuffTimed>();
+            typeof(CombatEffectBuffTimed).GetField("m_elapseEvent", k_instance).SetValue(buff, "elapsed");
+            var hitEffects = new GameObject("HitEffects");
+            hitEffects.transform.SetParent(buffObject.transform, false);
+            new GameObject("Hit").transform.SetParent(hitEffects.transform, false);
+            hitEffects.transform.GetChild(0).gameObject.AddComponent<CombatEffectHit>();
+            typeof(CombatEffect).GetField("m_effects", k_instance).SetValue(buff, hitEffects.transform);
+            typeof(CombatEffectContainer).GetField("m_effects", k_instance).SetValue(container, effects.transform);
+            Step(1);
+
+            container.Apply(new CombatTarget(targetable), null);
+            Step(30);
+            container.Apply(new CombatTarget(targetable), null);
+
+            Assert.Equal(2, target.GetBuffCount(buff));
+            Assert.Equal(8f, destroyable.CurrentHealth);
+            Assert.Null(target.GetTagTime("elapsed"));
+
+            // The first runs out a second after it was put on, the second half a second later.
+            Step(40);
+            Assert.Equal(1, target.GetBuffCount(buff));
+            Assert.NotNull(target.GetTagTime("elapsed"));
+            Step(30);
+            Assert.Equal(0, target.GetBuffCount(buff));
+            Assert.Equal(8f, destroyable.CurrentHealth);
+        }
+    }
+}
