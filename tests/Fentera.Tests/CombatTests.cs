@@ -90,5 +90,41 @@ namespace Fentera.Tests
             Assert.Equal(0, target.GetBuffCount(buff));
             Assert.Equal(8f, destroyable.CurrentHealth);
         }
+
+        [Fact]
+        public void ADeathInTheRunShowsTheWoundsMenuAndLosesTheChallenge()
+        {
+            // The hero is chosen and the first level has begun.
+            Random.InitState(9);
+            StartGame(Campaign, 2000, Path.Combine(DataFolder, "end.win.input"));
+            var states = new List<string>();
+            Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
+            var shown = new List<string>();
+            foreach (Menu menu in Object.FindObjectsOfType<Menu>())
+            {
+                menu.OnTransitionStart += (a_menu, a_showing) =>
+                {
+                    if (a_showing)
+                    {
+                        shown.Add(a_menu.name);
+                    }
+                };
+            }
+
+            Player.Instance.Die(PlayerDeathType.Combat);
+            // Only the first death counts.
+            Player.Instance.Die(PlayerDeathType.Starvation);
+            Step(600);
+            InControl.InputManager.SetControl(InControl.InputControlType.Action1, 1f);
+            Step(1);
+            InControl.InputManager.SetControl(InControl.InputControlType.Action1, 0f);
+            Step(300);
+
+            Assert.Equal(new[] { "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, states);
+            Assert.Equal(new[] { "DeathWoundsMenu", "PostMenu", "ScoreMenu" }, shown.Take(3));
+            Assert.False(GameState_Post.m_deathMenuDelay);
+            Assert.Equal(0, ProfileManager.Instance.Profile.ChallengeData.Single().TimesCompleted);
+            Assert.Null(ProfileManager.Instance.Profile.SaveData);
+        }
     }
 }
