@@ -19,6 +19,7 @@ namespace Fentera.Tests
         public void DefencesTakeTheirShareOfAHit()
         {
             // Into the map, where the player's stats are set.
+            Random.InitState(9);
             StartGame(Campaign, 720);
 
             // The player's defence is a percentage, capped at 75; the part of a point it saves carries over to the next
@@ -44,6 +45,7 @@ namespace Fentera.Tests
         [Fact]
         public void TimedBuffsStackAndRunOut()
         {
+            Random.InitState(9);
             StartGame(Campaign, 60);
 
             // The target: a controller with its health.
@@ -125,6 +127,91 @@ namespace Fentera.Tests
             Assert.False(GameState_Post.m_deathMenuDelay);
             Assert.Equal(0, ProfileManager.Instance.Profile.ChallengeData.Single().TimesCompleted);
             Assert.Null(ProfileManager.Instance.Profile.SaveData);
+        }
+
+        [Fact]
+        public void KillAllIsMetOnceEverySpawnerIsBeatenAndEndsTheFightInAWin()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, 60);
+            var encounterObject = new GameObject("CombatEncounter");
+            CombatEncounter encounter = encounterObject.AddComponent<CombatEncounter>();
+            var objective = new CombatObjectiveKillAll();
+            encounter.GetData().Objectives.Add(objective);
+            var spawners = new List<AISpawner>();
+            for (int i = 0; i < 2; i++)
+            {
+                var spawnerObject = new GameObject("EnemySpawner" + i);
+                spawnerObject.SetActive(false);
+                spawners.Add(spawnerObject.AddComponent<AISpawnerGoal>());
+            }
+            encounter.EnemySpawners.AddRange(spawners);
+            var won = new List<CombatEncounter>();
+            CombatEncounter.CombatEncounterDelegate onComplete = a_encounter => won.Add(a_encounter);
+            CombatEncounter.OnComplete += onComplete;
+            try
+            {
+                encounter.Begin();
+                Beat(spawners[0]);
+                Assert.Empty(won);
+                Assert.False(objective.SuccessVar.value);
+
+                Beat(spawners[1]);
+                Assert.Same(encounter, won.Single());
+                Assert.True(objective.SuccessVar.value);
+                Assert.True(encounter.EncounterCompleteContext.Success);
+            }
+            finally
+            {
+                CombatEncounter.OnComplete -= onComplete;
+            }
+        }
+
+        [Fact]
+        public void AnAttackPicksTheEnemyBestInLineAndInReachAStunnedOneFirst()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, 60);
+            new GameObject("CombatManager").AddComponent<CombatManager>();
+            new GameObject("LOSManager").AddComponent<LOSManager>();
+            Targetable hero = Fighter("Hero", TeamType.Player, Vector3.zero);
+            Targetable ahead = Fighter("Ahead", TeamType.Enemy, new Vector3(0f, 0f, 3f));
+            Targetable aside = Fighter("Aside", TeamType.Enemy, new Vector3(2f, 0f, 1f));
+            Fighter("Behind", TeamType.Enemy, new Vector3(0f, 0f, -1f));
+            Fighter("Friend", TeamType.Player, new Vector3(0f, 0f, 1f));
+            Fighter("Far", TeamType.Enemy, new Vector3(0f, 0f, 6f));
+
+            // Angle counts half as much again as distance: the enemy straight ahead is chosen over the nearer one to
+            // the side; the one behind, the friend and the one out of reach never are.
+            Assert.Same(ahead, TargetUtils.FindTarget(hero, Vector3.forward, 5f, 90f, false));
+            Assert.Same(aside, TargetUtils.FindTarget(hero, Vector3.right, 5f, 90f, false));
+            Assert.Null(TargetUtils.FindTarget(hero, Vector3.back, 0.5f, 90f, false));
+
+            // A stunned enemy is preferred by an attack.
+            aside.Controller.Stunned = new Disabled { Time = Time.time, Duration = 10f };
+            Assert.Same(aside, TargetUtils.FindTarget(hero, Vector3.forward, 5f, 90f, false));
+        }
+
+        private static Targetable Fighter(string a_name, TeamType a_team, Vector3 a_position)
+        {
+            var fighter = new GameObject(a_name);
+            fighter.SetActive(false);
+            fighter.transform.position = a_position;
+            fighter.AddComponent<Controller>();
+            fighter.AddComponent<Destroyable>();
+            Targetable targetable = fighter.AddComponent<Targetable>();
+            typeof(Targetable).GetField("m_team", k_instance).SetValue(targetable, a_team);
+            fighter.SetActive(true);
+            return targetable;
+        }
+
+        /// <summary>
+        /// The last enemy of a_spawner is beaten: it is complete, and says so.
+        /// </summary>
+        private static void Beat(AISpawner a_spawner)
+        {
+            a_spawner.IsComplete = true;
+            a_spawner.OnAISpawnerCompleted(a_spawner, null, null);
         }
     }
 }

@@ -42,6 +42,9 @@ namespace Fentera.Tests
         {
             EngineLoop.Reset();
             EngineLoop.Configure(m_dataPath, a_assetsPath);
+            // An encounter an earlier start left running went with its engine, but not off the game's static stack,
+            // where the post state would wait on it.
+            Encounter.EncounterStack.Clear();
             FirstScene.Create();
             var states = new List<string>();
             Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
