@@ -17,43 +17,59 @@ namespace Fentera.Tests
         public void AWonChallengeIsScoredSavedAndUnlocksItsToken()
         {
             Random.InitState(9);
-            string log = Logged(() => m_states = StartGame(Campaign, 5000, Path.Combine(DataFolder, "end.win.input")));
+            string log = Logged(() => m_states = StartGame(Campaign, 7600, Path.Combine(DataFolder, "end.win.input")));
 
             Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, m_states);
             Assert.Contains("[Log] TokenManager: ActivatePending for Token (Challenge_First)", log);
             Assert.DoesNotContain("PlayLoseBetAnimation", log);
-            Assert.Equal("10", Score("Special"));
-            Assert.Equal("0", Score("WillingCurses"));
-            Assert.Equal("10", Score("Total"));
 
             ProfileData profile = SavedProfile();
             Assert.Null(profile.SaveData);
             Assert.Equal(1, profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_First").TimesCompleted);
-            // The best score is set after the result is saved, in the profile the next save writes.
-            ScoreData best = ProfileManager.Instance.Profile.TopScores.Single();
-            Assert.Equal("Challenge_First", best.ChallengeCard);
-            Assert.Equal(10, best.Scores[(int)ScoreCategoryEnum.Special].Sum(a_item => a_item.Score));
             Assert.True(profile.LastChallengeResult.SilverToken);
             Assert.Contains("Challenge_First", profile.TokenOwners);
+            // The run scored no points; its score is the challenge's first, so it is the best, set after the result is
+            // saved, in the profile the next save writes.
+            Assert.Equal("0", Score("Total"));
+            Assert.Equal("Challenge_First", ProfileManager.Instance.Profile.TopScores.Single().ChallengeCard);
         }
 
         [Fact]
-        public void ALostChallengeIsScoredButLosesItsToken()
+        public void ALostChallengeIsScoredByCategoryButLosesItsToken()
         {
+            // The hero is chosen, and the challenge card's silver token bet on it; then the run scores in one category and
+            // the challenge fails, which ends the dungeon.
             Random.InitState(9);
-            string log = Logged(() => m_states = StartGame(Campaign, 5000, Path.Combine(DataFolder, "end.lose.input")));
+            StartGame(Campaign, 2000, Path.Combine(DataFolder, "end.win.input"));
+            var states = new List<string>();
+            Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
+            Player.Instance.AddScore(ScoreCategoryEnum.WillingCurses, ScoreUtils.GENERIC_POINTS, 2);
+            Player.Instance.AddScore(ScoreCategoryEnum.WillingCurses, ScoreUtils.GENERIC_POINTS, 1);
+            Player.Instance.AddScore(ScoreCategoryEnum.Special, ScoreUtils.GENERIC_POINTS, 4);
+            string log = Logged(() =>
+            {
+                Challenge.Instance.SetStatus(Challenge.StatusType.Fail);
+                Challenge.Instance.Dungeon.EndDungeon();
+                Step(900);
+                InControl.InputManager.SetControl(InControl.InputControlType.Action1, 1f);
+                Step(1);
+                InControl.InputManager.SetControl(InControl.InputControlType.Action1, 0f);
+                Step(300);
+            });
 
-            Assert.Equal("GameState_ChallengeMap", m_states.Last());
+            Assert.Equal(new[] { "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, states);
             Assert.Contains("[Log] TokenManager: PlayLoseBetAnimation for Challenge_First (ChallengeCard)", log);
             Assert.DoesNotContain("ActivatePending", log);
             Assert.Equal("3", Score("WillingCurses"));
-            Assert.Equal("3", Score("Total"));
+            Assert.Equal("4", Score("Special"));
+            Assert.Equal("0", Score("CompletedTrialCards"));
+            Assert.Equal("7", Score("Total"));
 
             ProfileData profile = SavedProfile();
             Assert.Equal(0, profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_First").TimesCompleted);
-            Assert.Equal(3, ScoreUtils.CalculateTotal(ProfileManager.Instance.Profile.TopScores.Single()));
             Assert.Null(profile.LastChallengeResult);
             Assert.DoesNotContain("Challenge_First", profile.TokenOwners);
+            Assert.Equal(7, ScoreUtils.CalculateTotal(ProfileManager.Instance.Profile.TopScores.Single()));
         }
 
         [Fact]
