@@ -76,6 +76,7 @@ public static partial class FirstScene
         CreateDungeon(root, states);
         CreateShop(root, states);
         CreatePost(root, states);
+        CreateCombat(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

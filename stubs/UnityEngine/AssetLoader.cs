@@ -12,7 +12,8 @@
 //   {"name":"AssetBundleManifest","manifest":{"bundle":["dependency", ..], ..}}
 // "fields" map field names (then settable property names) to values: numbers, bools, strings, enums by name, JSON arrays for
 // arrays and List<T>, objects for [Serializable] classes/structs (Vector3 as {"x":1,"y":2,"z":3}), and {"$ref":"asset"},
-// {"$ref":"asset/child/path"} or {"$ref":"asset:Full.Type.Name"} for references to an asset of this (or another loaded) bundle.
+// {"$ref":"asset/child/path"} or {"$ref":"asset:Full.Type.Name"} for references to an asset of this (or another loaded) bundle;
+// in a scene, {"$ref":"scene/root/child/path"} names one of its objects.
 // Types are looked up by full name across loaded assemblies. Loaded GameObjects are prefabs: no lifecycle until instantiated.
 using System;
 using System.Collections;
@@ -301,6 +302,14 @@ namespace UnityEngine
             int slash = path.IndexOf('/');
             string assetName = slash < 0 ? path : path.Substring(0, slash);
             Object found = a_ctx.m_assets.Find(a => a.Key == assetName).Value ?? AssetBundle.FindLoaded(assetName);
+            if (found is SceneTemplate scene && slash >= 0)
+            {
+                // An object of a scene: the scene's name, then its root object's and the path below that.
+                path = path.Substring(slash + 1);
+                slash = path.IndexOf('/');
+                string rootName = slash < 0 ? path : path.Substring(0, slash);
+                found = scene.m_roots.Find(r => r.name == rootName);
+            }
             if (found is GameObject go)
             {
                 if (slash >= 0)

@@ -43,6 +43,39 @@ namespace Fentera.Tests
         }
 
         [Fact]
+        public void AFightsLevelLoadsFromItsBundleBesideTheCardTableAndIsUnloadedWithoutIt()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, 60);
+            Scene level = AssetManager.Instance.Scenes.GetById("Combat_TestLevel");
+            UnityEngine.SceneManagement.Scene table = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+            int scenes = UnityEngine.SceneManagement.SceneManager.sceneCount;
+
+            // Held back until its activation is allowed, as the level-in state does once the cards are in the wormhole.
+            AssetBundleLoadLevelOperation load = LevelManager.Instance.PreLoadLevelAsync(level, true, false);
+            Step(5);
+            Assert.Null(LevelManager.Instance.CurrentLevel);
+            load.AllowSceneActivation = true;
+            Step(5);
+
+            Assert.True(load.IsDone());
+            Assert.Equal(100f, LevelManager.Instance.CurrentLevelLoadProgress);
+            Assert.Equal(scenes + 1, UnityEngine.SceneManagement.SceneManager.sceneCount);
+            Level current = LevelManager.Instance.CurrentLevel;
+            Assert.Equal("Combat_TestLevel", current.gameObject.scene.name);
+            Assert.Equal(new Vector3(0f, 0f, -4f), current.PlayerSpawn.position);
+
+            // On the way out the level's scene goes, and the card table with it stays.
+            UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(LevelManager.Instance.LastLoadedSceneName);
+            Step(2);
+            Assert.True(current == null);
+            Assert.Equal(scenes, UnityEngine.SceneManagement.SceneManager.sceneCount);
+            Assert.True(table.isLoaded);
+            Assert.NotNull(DeckManager.Instance.EncounterContainer);
+            Assert.Same(Game.Instance, Object.FindObjectOfType<Game>());
+        }
+
+        [Fact]
         public void TimedBuffsStackAndRunOut()
         {
             Random.InitState(9);
