@@ -82,6 +82,8 @@ public static partial class FirstScene
         CreateDungeon(root, states);
         CreateShop(root, states);
         CreateMinigames(root, states);
+        CreatePost(root, states);
+        CreateCombat(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
