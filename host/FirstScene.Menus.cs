@@ -75,7 +75,10 @@ public static partial class FirstScene
         uiObject.transform.SetParent(a_prefabs.transform, false);
         UIDialogue uiDialogue = uiObject.AddComponent<UIDialogue>();
         Set(uiDialogue, "m_textLabel", Label(uiObject, "Text"));
-        Set(uiDialogue, "m_selectableGroup", uiObject.AddComponent<UISelectableGroup>());
+        // A dialogue's selection is its own, over the screens under it.
+        UISelectableGroup dialogueGroup = uiObject.AddComponent<UISelectableGroup>();
+        dialogueGroup.SelectionCategory = SelectionCategory.Dialogue;
+        Set(uiDialogue, "m_selectableGroup", dialogueGroup);
         Set(uiDialogue, "m_buttonGrid", Child<UIGrid>(uiObject, "Buttons"));
         UISelectable button = Child<UISelectable>(a_prefabs, a_name + "Button");
         Label(button.gameObject, "Label");

@@ -18,6 +18,8 @@ public static partial class FirstScene
         // The pause screen: its items in a column, the first of them hovered when it shows.
         PauseScreen pauseScreen = Child<PauseScreen>(pauseMenu.gameObject, "PauseScreen");
         UISelectableGroup group = pauseScreen.gameObject.AddComponent<UISelectableGroup>();
+        // A menu's selection, over the map's, which the pause screen's forfeit reads.
+        group.SelectionCategory = SelectionCategory.Menu;
         UIGrid grid = Child<UIGrid>(pauseScreen.gameObject, "Items");
         grid.arrangement = UIGrid.Arrangement.Vertical;
         grid.cellHeight = 60f;

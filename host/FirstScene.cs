@@ -80,6 +80,7 @@ public static partial class FirstScene
         CreateCredits(root, states);
         CreateDungeon(root, states);
         CreateShop(root, states);
+        CreateInventory(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

@@ -117,16 +117,18 @@ public class CardBatchDeal
 
         m_timer = Mathf.Max(0.0f, a_data.StartDelay);
 
-        // A batch with neither delay nor interval deals its cards at once, so they are in their containers as soon as
-        // the deal returns (as the quick deals that draw from those containers straight after expect).
-        if (m_timer <= 0.0f && m_interval <= 0.0f)
+        // The cards whose turn has come are sent as the deal is made: a batch with neither delay nor interval deals
+        // them all, so they are in their containers as soon as the deal returns (as the quick deals that draw from
+        // those containers straight after expect), and one without a delay its first card (as the inventory, which
+        // makes a slot selectable when it holds a card, expects).
+        while (m_queue.Count > 0 && m_timer <= 0.0f)
         {
-            while (m_queue.Count > 0)
-            {
-                Card card = m_queue[0];
-                m_queue.RemoveAt(0);
-                Send(card);
-            }
+            Card card = m_queue[0];
+            m_queue.RemoveAt(0);
+            Send(card);
+
+            m_timer += m_interval;
+            m_interval *= m_data.AccelerationRate > 0.0f ? m_data.AccelerationRate : 1.0f;
         }
     }
 
