@@ -102,6 +102,9 @@ public static partial class FirstScene
         Set(events.AddComponent<CardEventOnModifierCardEquipped>(), "m_config", eventConfig);
         Set(events.AddComponent<CardEventOnModifierCardUnequipped>(), "m_config", eventConfig);
 
+        // The menu a card the player is given (a modifier, a companion, equipment) is taken in.
+        Set(a_root.GetComponent<MenuManager>(), "m_activationMenu", Child<Menu>(ui, "ActivationMenu"));
+
         // The inventory's navigation bar, and the panel that tells about the card equipped beside an examined one.
         UI2D ui2d = table.GetComponentInChildren<UI2D>(true);
         SelectionNavBar navBar = Child<SelectionNavBar>(ui2d.gameObject, "InventoryNavBar");
@@ -118,6 +121,9 @@ public static partial class FirstScene
         CardInfoPanel oldInfoPanel = Child<CardInfoPanel>(ui2d.gameObject, "OldCardInfoPanel");
         Set(oldInfoPanel, "m_transition", oldInfoPanel.gameObject.AddComponent<Transition>());
         Set(ui2d, "m_oldCardInfoPanel", oldInfoPanel);
+        // Both panels style a card by its type from their list of styles, none here.
+        Set(oldInfoPanel, "m_infoStyles", new CardInfoPanel.CardInfoStyle[0]);
+        Set(ui2d.NewCardInfoPanel, "m_infoStyles", new CardInfoPanel.CardInfoStyle[0]);
     }
 
     /// <summary>

@@ -13,15 +13,16 @@ namespace Fentera.Tests
     public class InventoryTests : EngineTest
     {
         /// <summary>
-        /// A run of the campaign's challenge on a one-level dungeon of two slots, standing on the first, with a helm worn,
-        /// a visor and a crown in the reserve, a modifier on and a companion.
+        /// A run of the campaign's challenge on a one-level dungeon of two slots, standing on the first, the second
+        /// holding an encounter that gives a blessing and a companion; a helm worn, a visor and a crown in the reserve,
+        /// a blessing on and a companion.
         /// </summary>
         private void SaveRun()
         {
             StartGame(Campaign, 60);
             var layout = new MapLayoutData { OrderMethod = MapLayoutData.OrderMethodType.Serpentine, GridWidth = 2, GridHeight = 1, SlotData = new MapSlotData[2] };
             layout.SlotData[0] = new MapSlotData { AllowedCategories = 1, Entry = true };
-            layout.SlotData[1] = new MapSlotData { AllowedCategories = 1 };
+            layout.SlotData[1] = new MapSlotData { AllowedCategories = 1, CardData = { RunCard("Encounter_TestInventory") } };
             ProfileManager.Instance.Profile.ChallengeData.Add(new ChallengeData { Id = "Challenge_First", TimesAttempted = 1 });
             ProfileManager.Instance.Profile.SaveData = new SaveData
             {
@@ -64,7 +65,7 @@ namespace Fentera.Tests
         }
 
         [Fact]
-        public void TheInventoryEquipsAReservedHelmInPlaceOfTheOneWornAndThePauseScreenForfeitsTheRun()
+        public void TheInventoryEquipsAReservedHelmInPlaceOfTheOneWornAndTheRunIsForfeited()
         {
             SaveRun();
             string input = Path.Combine(DataFolder, "inventory.input");
@@ -80,12 +81,17 @@ namespace Fentera.Tests
             Assert.Equal("Companion_TestHound", Player.Instance.CompanionCard.CardData.Id);
 
             // The whole run, from the same save: the helm put back on (the visor's defence taken off again), the
-            // inventory closed, and the pause screen's forfeit ends the run.
-            states = StartGame(Campaign, 1300, input);
+            // inventory closed; the encounter on the next slot gave the stamina blessing and took it back (banished, its
+            // health taken off again) and gave the falcon in the hound's place; the pause screen's forfeit ends the run.
+            states = StartGame(Campaign, 1800, input);
             Assert.Equal(new[] { "GameState_Start", "GameState_Map", "GameState_Post" }, states);
             Assert.IsType<UIInventoryState_Closed>(UIInventory.Instance.ActiveState);
             Assert.Equal("Equipment_TestHelm", Equipped(Equipment.EquipmentType.Helm).CardData.Id);
             Assert.Equal(0f, (float)Player.Instance.DefenceHelm.Get());
+            Assert.Equal("Companion_TestFalcon", Player.Instance.CompanionCard.CardData.Id);
+            Assert.Equal(new[] { "Modifier_TestVigour" }, Player.Instance.ModifiersData.Blessings.ConvertAll(a_data => a_data.Card.CardData.Id));
+            Assert.Contains(DeckManager.Instance.BanishDeck.Cards, a_card => a_card.CardData.Id == "Modifier_TestStamina");
+            Assert.Equal(100f, (float)Player.Instance.MaxHealth.Get());
         }
     
         [Fact]
