@@ -84,6 +84,7 @@ public static partial class FirstScene
         CreateMinigames(root, states);
         CreatePost(root, states);
         CreateCombat(root, states);
+        CreateInventory(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
