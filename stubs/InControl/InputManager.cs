@@ -8,7 +8,7 @@ namespace InControl
 {
     public static class InputManager
     {
-        private static readonly InputDevice s_device = new InputDevice("Simulated Controller", InputDeviceClass.Controller, InputDeviceStyle.Unknown);
+        private static InputDevice s_device = NewDevice();
         private static readonly List<InputDevice> s_devices = new List<InputDevice>();
         private static readonly ReadOnlyCollection<InputDevice> s_readOnlyDevices = s_devices.AsReadOnly();
         private static readonly List<PlayerActionSet> s_actionSets = new List<PlayerActionSet>();
@@ -147,6 +147,29 @@ namespace InControl
             s_actionSets.Remove(a_actionSet);
         }
 
+        /// <summary>
+        /// As InControl's manager resets the input manager when it goes: no gamepad attached, nothing held, no action
+        /// sets; the next use attaches a new gamepad.
+        /// </summary>
+        internal static void ResetInternal()
+        {
+            s_device = NewDevice();
+            s_devices.Clear();
+            s_actionSets.Clear();
+            s_keysHeld.Clear();
+            s_keysNow = new HashSet<Key>();
+            s_keysBefore = new HashSet<Key>();
+            s_activeDevice = InputDevice.Null;
+            s_deviceUsed = false;
+            s_lastUpdateFrame = -1;
+            s_driver = null;
+        }
+
+        private static InputDevice NewDevice()
+        {
+            return new InputDevice("Simulated Controller", InputDeviceClass.Controller, InputDeviceStyle.Unknown);
+        }
+
         private static void EnsureDriver()
         {
             if (s_driver == null)
@@ -164,6 +187,14 @@ namespace InControl
         private void Update()
         {
             InputManager.UpdateFromDriver();
+        }
+
+        /// <summary>
+        /// The engine's reset tears the driver down with the scene: the next start finds the input as a new process does.
+        /// </summary>
+        private void OnDestroy()
+        {
+            InputManager.ResetInternal();
         }
     }
 }

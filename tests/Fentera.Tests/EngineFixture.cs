@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +49,9 @@ namespace Fentera.Tests
             Encounter.QueuedEncounterCards.Clear();
             Encounter.DungeonEncounterHistory.Clear();
             Encounter.LevelEncounterHistory.Clear();
+            // The input's device class, keyboard and mouse in a new process until a gamepad is used.
+            typeof(Fentera.InputManager).GetField("s_activeDeviceClass", BindingFlags.Static | BindingFlags.NonPublic)
+                .SetValue(null, InControl.InputDeviceClass.KeyboardAndMouse);
             FirstScene.Create();
             var states = new List<string>();
             Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);

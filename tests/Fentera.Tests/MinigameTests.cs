@@ -21,7 +21,7 @@ namespace Fentera.Tests
         public void TheChanceCardPickedWithTheControllerGivesTheEncounterItsOutcome()
         {
             // The shuffle puts a failure card right of the card dealt first on one seed, the success card on another.
-            foreach ((int seed, ChanceType outcome) in new[] { (6, ChanceType.Success), (1, ChanceType.Failure) })
+            foreach ((int seed, ChanceType outcome) in new[] { (1, ChanceType.Success), (6, ChanceType.Failure) })
             {
                 NewRun(seed);
                 string log = Logged(() => StartGame(Campaign, 4600, Path.Combine(DataFolder, "minigame.chance.input")));
@@ -38,7 +38,7 @@ namespace Fentera.Tests
         [Fact]
         public void TheDiceThrownFromAnEncounterGiveItsOutcomeByTheTotalAgainstTheTarget()
         {
-            Random.InitState(1);
+            Random.InitState(2);
             StartGame(Campaign, 4250, Path.Combine(DataFolder, "minigame.dice.input"));
             DiceRollTask task = DiceRollTask.RunningTask;
             Assert.NotNull(task);
