@@ -89,18 +89,19 @@ public static partial class FirstScene
         Set(inventory, "m_stateMachine", stateMachine);
 
         // The card events that the listeners of equipment and modifier cards answer as the cards are equipped and
-        // unequipped, found by the event manager among the Game object's children; they run without presenting the
-        // cards (the config's place and layout are for presented ones).
+        // unequipped, found by the event manager among the Game object's children (one of each kind: the scene's card
+        // events hold them all); they run without presenting the cards (the config's place and layout are for
+        // presented ones).
         var events = new GameObject("EquipEvents");
         events.transform.SetParent(a_root.transform, false);
         CardEventConfig eventConfig = events.AddComponent<CardEventConfig>();
         eventConfig.Node = Child<Transform>(table, "EquipEventNode");
         eventConfig.Layout = layoutPrefab;
         eventConfig.Silent = true;
-        Set(events.AddComponent<CardEventOnEquipmentCardEquipped>(), "m_config", eventConfig);
-        Set(events.AddComponent<CardEventOnEquipmentCardUnequipped>(), "m_config", eventConfig);
-        Set(events.AddComponent<CardEventOnModifierCardEquipped>(), "m_config", eventConfig);
-        Set(events.AddComponent<CardEventOnModifierCardUnequipped>(), "m_config", eventConfig);
+        EquipEvent<CardEventOnEquipmentCardEquipped>(a_root, events, eventConfig);
+        EquipEvent<CardEventOnEquipmentCardUnequipped>(a_root, events, eventConfig);
+        EquipEvent<CardEventOnModifierCardEquipped>(a_root, events, eventConfig);
+        EquipEvent<CardEventOnModifierCardUnequipped>(a_root, events, eventConfig);
 
         // The menu a card the player is given (a modifier, a companion, equipment) is taken in.
         Set(a_root.GetComponent<MenuManager>(), "m_activationMenu", Child<Menu>(ui, "ActivationMenu"));
@@ -144,6 +145,19 @@ public static partial class FirstScene
         Set(slot, "m_positionTween", slot.gameObject.AddComponent<TweenPosition>());
         Set(slot, "m_transition", slot.gameObject.AddComponent<Transition>());
         return slot;
+    }
+
+    /// <summary>
+    /// The scene's card event of kind T, made here if no other part of the scene has made it, run with a_config.
+    /// </summary>
+    private static void EquipEvent<T>(GameObject a_root, GameObject a_events, CardEventConfig a_config) where T : CardEvent
+    {
+        T cardEvent = a_root.GetComponentInChildren<T>(true);
+        if (cardEvent == null)
+        {
+            cardEvent = a_events.AddComponent<T>();
+        }
+        Set(cardEvent, "m_config", a_config);
     }
 
     private static UIInventoryBrowserButton InventoryBrowserButton(GameObject a_parent, string a_name)

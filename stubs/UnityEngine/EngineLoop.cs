@@ -72,13 +72,15 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            // An object made while the scene and the assets are torn down (by an OnDisable or OnDestroy) goes with them.
+            // An object made while the scene and the assets are torn down (by an OnDisable or OnDestroy) goes with them,
+            // also one made under an object already torn down.
             for (int pass = 0; pass < 8; pass++)
             {
                 bool destroyed = false;
                 foreach (GameObject go in s_objects.ToArray())
                 {
-                    if (!go.m_destroyed && ReferenceEquals(go.transform.m_parent, null))
+                    Transform parent = go.transform.m_parent;
+                    if (!go.m_destroyed && (ReferenceEquals(parent, null) || parent.gameObject.m_destroyed))
                     {
                         DestroyNow(go);
                         destroyed = true;
