@@ -121,6 +121,14 @@ public class CardBatchDeal
         // them all, so they are in their containers as soon as the deal returns (as the quick deals that draw from
         // those containers straight after expect), and one without a delay its first card (as the inventory, which
         // makes a slot selectable when it holds a card, expects).
+        SendDue();
+    }
+
+    /// <summary>
+    /// Sends the queued cards whose turn has come, each pushing the next one's turn back by the interval.
+    /// </summary>
+    private void SendDue()
+    {
         while (m_queue.Count > 0 && m_timer <= 0.0f)
         {
             Card card = m_queue[0];
@@ -156,15 +164,7 @@ public class CardBatchDeal
         }
 
         m_timer -= Time.deltaTime;
-        while (m_queue.Count > 0 && m_timer <= 0.0f)
-        {
-            Card card = m_queue[0];
-            m_queue.RemoveAt(0);
-            Send(card);
-
-            m_timer += m_interval;
-            m_interval *= m_data.AccelerationRate > 0.0f ? m_data.AccelerationRate : 1.0f;
-        }
+        SendDue();
 
         if (m_queue.Count == 0 && !m_queued)
         {
