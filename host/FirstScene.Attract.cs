@@ -10,9 +10,7 @@ public static partial class FirstScene
     {
         GameObject table = a_root.transform.Find("CardTable").gameObject;
 
-        var prefabs = new GameObject("AttractPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "AttractPrefabs");
 
         // The attract cards float in a particle cloud; past the layout's limit they only count towards the pile.
         LimitCardContainerLayout attractLayout = Child<LimitCardContainerLayout>(prefabs, "AttractLayout");

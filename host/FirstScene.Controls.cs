@@ -8,9 +8,7 @@ public static partial class FirstScene
 {
     private static void CreateControls(GameObject a_root, GameObject a_states)
     {
-        var prefabs = new GameObject("ControlsPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "ControlsPrefabs");
 
         // A screen of the pause menu: the game stays stopped while it shows.
         GameObject ui = a_root.transform.Find("UI").gameObject;

@@ -16,9 +16,7 @@ public static partial class FirstScene
         GameObject ui = a_root.transform.Find("UI").gameObject;
         CustomisationHelper helper = table.GetComponentInChildren<CustomisationHelper>(true);
 
-        var prefabs = new GameObject("CustomisationPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "CustomisationPrefabs");
 
         // The gender card set: links to the campaign's gender cards, resolved once the content has loaded.
         CardSet genderCardSet = Child<CardSet>(prefabs, "CardSet_Gender");

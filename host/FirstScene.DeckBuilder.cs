@@ -24,9 +24,7 @@ public static partial class FirstScene
 
         // The decks: encounters, equipment and the loadout, each a deck on the builder's mode column and two browsers,
         // the player's collection and the deck being built, within the builder's browser group; and the companion.
-        var prefabs = new GameObject("DeckBuilderPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "DeckBuilderPrefabs");
         CardBrowserLayout browserLayout = Child<CardBrowserLayout>(prefabs, "CardBrowserLayout");
         CardContainerLayout deckLayout = Child<CardContainerLayout>(prefabs, "DeckLayout");
         CardAppearance deckAppearance = Child<CardAppearance>(prefabs, "DeckAppearance");

@@ -11,9 +11,7 @@ public static partial class FirstScene
         GameObject ui = a_root.transform.Find("UI").gameObject;
         CardContainerLayout layoutPrefab = a_root.transform.Find("TablePrefabs/CardContainerLayout").GetComponent<CardContainerLayout>();
 
-        var prefabs = new GameObject("EncounterPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "EncounterPrefabs");
 
         // The menu a root encounter stays in while it runs.
         Set(a_root.GetComponent<MenuManager>(), "m_encounterMenu", Child<Menu>(ui, "EncounterMenu"));

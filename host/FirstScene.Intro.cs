@@ -14,9 +14,7 @@ public static partial class FirstScene
     private static void CreateIntro(GameObject a_root, GameObject a_states)
     {
         // The prefabs the intro points at, kept under an inactive object so that they never wake.
-        var prefabs = new GameObject("IntroPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "IntroPrefabs");
         Model sunsetQuadPrefab = Child<Model>(prefabs, "SunsetQuad");
         Child<MeshRenderer>(sunsetQuadPrefab.gameObject, "Quad");
         Model dummyModelPrefab = Child<Model>(prefabs, "DummyModel");

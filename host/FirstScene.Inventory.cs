@@ -12,9 +12,7 @@ public static partial class FirstScene
         GameObject ui = a_root.transform.Find("UI").gameObject;
         CardContainerLayout layoutPrefab = a_root.transform.Find("TablePrefabs/CardContainerLayout").GetComponent<CardContainerLayout>();
 
-        var prefabs = new GameObject("InventoryPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "InventoryPrefabs");
         // The layout a slot's cards are spread into while the slot is chosen, browsed a page at a time.
         AltCardBrowserLayout expandedLayoutPrefab = Child<AltCardBrowserLayout>(prefabs, "ExpandedSlotLayout");
         Set(expandedLayoutPrefab, "m_cardSpacing", new Vector3(12f, 0f, 0f));

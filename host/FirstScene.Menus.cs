@@ -7,9 +7,7 @@ public static partial class FirstScene
     private static void CreateMenus(GameObject a_root, GameObject a_states)
     {
         // Prefabs sit under an inactive holder: they never wake themselves, their clones do.
-        var prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "Prefabs");
 
         var ui = new GameObject("UI");
         ui.transform.SetParent(a_root.transform, false);

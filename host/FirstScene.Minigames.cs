@@ -13,9 +13,7 @@ public static partial class FirstScene
     {
         GameObject table = a_root.transform.Find("CardTable").gameObject;
 
-        var prefabs = new GameObject("MinigamePrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "MinigamePrefabs");
 
         // The chance cards the card manager deals: the scene points at each by its id, the cards bundle holds the card.
         var chanceCards = new List<CardManager.ChanceCardEntry>();

@@ -6,9 +6,7 @@ public static partial class FirstScene
 {
     private static void CreatePause(GameObject a_root, GameObject a_states)
     {
-        var prefabs = new GameObject("PausePrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "PausePrefabs");
 
         // The pause menu stops the game while it is on its stack.
         GameObject ui = a_root.transform.Find("UI").gameObject;

@@ -9,9 +9,7 @@ public static partial class FirstScene
 {
     private static void CreatePlatform(GameObject a_root, GameObject a_states)
     {
-        var prefabs = new GameObject("PlatformPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "PlatformPrefabs");
 
         // The build's stamp, read from the resources as the scene wakes.
         a_root.AddComponent<BuildStampManager>();

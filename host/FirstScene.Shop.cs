@@ -14,9 +14,7 @@ public static partial class FirstScene
         GameObject table = a_root.transform.Find("CardTable").gameObject;
         GameObject ui = a_root.transform.Find("UI").gameObject;
 
-        var prefabs = new GameObject("ShopPrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "ShopPrefabs");
         AltCardBrowserLayout stripLayoutPrefab = Child<AltCardBrowserLayout>(prefabs, "CardChoiceLayout");
 
         // The strip a choice of cards is dealt into, browsed a page at a time.

@@ -8,9 +8,7 @@ public static partial class FirstScene
     {
         // The prefabs the table's objects point at: kept under an inactive object, so they never wake, and cloned
         // by Instantiate as the scene's prefab references would be.
-        var prefabs = new GameObject("TablePrefabs");
-        prefabs.SetActive(false);
-        prefabs.transform.SetParent(a_root.transform, false);
+        GameObject prefabs = PrefabHolder(a_root, "TablePrefabs");
         CardContainerLayout layoutPrefab = Child<CardContainerLayout>(prefabs, "CardContainerLayout");
 
         // A map slot: a container that holds the slot's cards, sized by the card template it shows.

@@ -104,6 +104,17 @@ public static partial class FirstScene
         return true;
     }
 
+    /// <summary>
+    /// An inactive object under a_root that holds a part's prefabs, as a scene keeps them out of play.
+    /// </summary>
+    private static GameObject PrefabHolder(GameObject a_root, string a_name)
+    {
+        var prefabs = new GameObject(a_name);
+        prefabs.SetActive(false);
+        prefabs.transform.SetParent(a_root.transform, false);
+        return prefabs;
+    }
+
     private static T Child<T>(GameObject a_parent, string a_name) where T : Component
     {
         var child = new GameObject(a_name);
