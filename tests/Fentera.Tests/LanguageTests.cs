@@ -12,6 +12,23 @@ namespace Fentera.Tests
     /// </summary>
     public class LanguageTests : EngineTest
     {
+        /// <summary>
+        /// The settings run on a system whose language is a_culture's.
+        /// </summary>
+        private void StartOnSystem(string a_culture)
+        {
+            CultureInfo culture = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentUICulture = new CultureInfo(a_culture);
+            try
+            {
+                StartGame(Campaign, 1000, Path.Combine(DataFolder, "settings.input"));
+            }
+            finally
+            {
+                CultureInfo.CurrentUICulture = culture;
+            }
+        }
+
         private static string RowText(string a_row)
         {
             foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
@@ -27,17 +44,7 @@ namespace Fentera.Tests
         [Fact]
         public void OnAFrenchSystemTheSettingsRowsShowTheFrenchStrings()
         {
-            CultureInfo culture = CultureInfo.CurrentUICulture;
-            CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
-            try
-            {
-                StartGame(Campaign, 1000, Path.Combine(DataFolder, "settings.input"));
-            }
-            finally
-            {
-                CultureInfo.CurrentUICulture = culture;
-            }
-
+            StartOnSystem("fr-FR");
             Assert.Equal("fr", LanguageManager.Instance.CurrentLanguage);
             Assert.Equal("Off (fr)", RowText("FullScreen"));
             // The second quality level has no French text: the English one shows, marked.
@@ -47,16 +54,7 @@ namespace Fentera.Tests
         [Fact]
         public void SwitchingTheLanguageRelocalisesTheShownLabels()
         {
-            CultureInfo culture = CultureInfo.CurrentUICulture;
-            CultureInfo.CurrentUICulture = new CultureInfo("en-GB");
-            try
-            {
-                StartGame(Campaign, 1000, Path.Combine(DataFolder, "settings.input"));
-            }
-            finally
-            {
-                CultureInfo.CurrentUICulture = culture;
-            }
+            StartOnSystem("en-GB");
             Assert.Equal("en", LanguageManager.Instance.CurrentLanguage);
             Assert.Equal("Off (en)", RowText("FullScreen"));
             Assert.Equal("Quality 1 (en)", RowText("Quality"));
