@@ -122,6 +122,21 @@ public class CardBatchDeal
         // those containers straight after expect), and one without a delay its first card (as the inventory, which
         // makes a slot selectable when it holds a card, expects).
         SendDue();
+
+        // A deal that does not arrange its target (a ring the cards pass through on their way) holds its cards from the
+        // start: those still waiting their turn leave the containers they are dealt from, so a caller that clears those
+        // containers once the deal has begun (the deck builder's decks, as the challenge's deal begins) keeps them.
+        if (!a_data.Arrange)
+        {
+            for (int i = 0; i < m_queue.Count; i++)
+            {
+                Card card = m_queue[i];
+                if (card.Container != null && card.Container != a_data.ToContainer)
+                {
+                    card.Container.RemoveCard(card);
+                }
+            }
+        }
     }
 
     /// <summary>

@@ -254,7 +254,9 @@ public class DeckManager : MonoBehaviour, IGlobalSingleton
     }
 
     /// <summary>
-    /// Only encounter and equipment cards have stockpiles; other types give null.
+    /// Encounter and equipment cards have stockpiles of their own; the companions the player did
+    /// not choose are stockpiled in the companion deck, where encounters find them. Other types
+    /// give null.
     /// </summary>
     public CardContainer GetStockpileDeck(CardType a_cardType)
     {
@@ -264,6 +266,8 @@ public class DeckManager : MonoBehaviour, IGlobalSingleton
                 return m_encounterStockpile;
             case CardType.Equipment:
                 return m_equipmentStockpile;
+            case CardType.Companion:
+                return m_companionDeck;
             default:
                 return null;
         }
@@ -277,6 +281,8 @@ public class DeckManager : MonoBehaviour, IGlobalSingleton
                 return m_encounterStockpileDiscard;
             case CardType.Equipment:
                 return m_equipmentStockpileDiscard;
+            case CardType.Companion:
+                return m_genericDiscardDeck;
             default:
                 return null;
         }
