@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Fentera.Data;
+using UnityEngine;
+using Xunit;
+
+namespace Fentera.Tests
+{
+    /// <summary>
+    /// A challenge started from the deck builder, as a player starts it: the profile of Data/deckbuilder.input (the first
+    /// challenge completed, three encounter cards, two equipment cards, two loadout cards and two companions owned) builds
+    /// the second challenge's decks as that script does, and the start on the nav bar (the pad's Back) deals the challenge
+    /// from them. The presses are the input script Data/deal.input.
+    /// </summary>
+    public class DealTests : EngineTest
+    {
+        private static readonly string[] s_ownedCards =
+        {
+            "Encounter_TestAlpha", "Encounter_TestBeta", "Encounter_TestGamma", "Equipment_TestSword", "Equipment_TestHelm",
+            "Companion_TestHound", "Companion_TestFalcon",
+        };
+
+        private static readonly string[] s_ownedLoadoutCards = { "Modifier_TestBlessing", "Modifier_TestWard" };
+
+        private string InputPath
+        {
+            get { return Path.Combine(DataFolder, "deal.input"); }
+        }
+
+        /// <summary>
+        /// The profile in slot 0 that Data/deckbuilder.input plays on.
+        /// </summary>
+        private void SaveProfile()
+        {
+            StartGame(Campaign, 60);
+            ProfileData profile = ProfileManager.Instance.Profile;
+            profile.ChallengeData.Add(new ChallengeData { Id = "Challenge_First", TimesAttempted = 1, TimesCompleted = 1 });
+            profile.DeckCardSetData = new CardSetData();
+            foreach (string id in s_ownedCards)
+            {
+                profile.DeckCardSetData.CardData.Add(new CardData { Id = id, InstanceId = id + "-owned" });
+            }
+            profile.LoadoutCardSetData = new CardSetData();
+            foreach (string id in s_ownedLoadoutCards)
+            {
+                profile.LoadoutCardSetData.CardData.Add(new CardData { Id = id, InstanceId = id + "-owned" });
+            }
+            ProfileManager.Instance.SaveAsync();
+        }
+
+        private static IEnumerable<string> Ids(IEnumerable<Card> a_cards)
+        {
+            return a_cards.Select(a_card => a_card.CardData.Id);
+        }
+
+        [Fact]
+        public void TheStartIsRefusedUntilEveryDeckIsReadyThenCountsTheAttemptAndGoesToTheMap()
+        {
+            SaveProfile();
+
+            // The start pressed on the decks before any is built: the builder stays on them, nothing is attempted.
+            List<string> states = StartGame(Campaign, 590, InputPath);
+            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
+            Assert.False(DeckBuilder.Instance.AllDecksReady);
+            Assert.IsType<DeckBuilderState_SelectMode>(DeckBuilder.Instance.GetComponent<DeckBuilderStateMachine>().ActiveState);
+            Assert.Equal(0, Challenge.Instance.Data.TimesAttempted);
+
+            // Pressed with every deck ready: the challenge is attempted, saved with its decks, and the map deals it.
+            string log = Logged(() => states = StartGame(Campaign, 1210, InputPath));
+            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Map" }, states);
+            Assert.Single(log.Split('\n'), a_line => a_line.Contains("Challenge:Challenge_Second:Start"));
+            ChallengeData saved = ProfileManager.Instance.Profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_Second");
+            Assert.Equal(1, saved.TimesAttempted);
+            Assert.Equal(new[] { "Encounter_TestBeta", "Encounter_TestAlpha" }, saved.PlayerDeckData.EncounterCardData.Select(a_card => a_card.Id));
+        }
+
+        [Fact]
+        public void TheDealTakesTheChallengeCardThenEachDeckInTheBuildersOrderAndStockpilesTheCompanionNotChosen()
+        {
+            SaveProfile();
+            // The deal's ring, once every card has been dealt into it.
+            StartGame(Campaign, 1300, InputPath);
+
+            CardContainer ring = DeckManager.Instance.DealSequenceController.Container;
+            Assert.Equal(new[]
+            {
+                "Challenge_Second", "Encounter_TestAlpha", "Encounter_TestBeta", "Equipment_TestSword", "Modifier_TestBlessing",
+                "Companion_TestFalcon",
+            }, Ids(ring.Cards));
+            // The companions are stockpiled (the other decks' pools are not, the dungeon has no stockpiles): the hound
+            // waits in the companion deck; the builder's decks are empty.
+            Assert.Equal(new[] { "Companion_TestHound" }, Ids(DeckManager.Instance.CompanionDeck.Cards));
+            Assert.All(DeckBuilder.Instance.AllModes, a_mode => Assert.Empty(a_mode.Deck.Container.Cards));
+        }
+    }
+}
