@@ -1,4 +1,7 @@
-// Stand-in for the engine's UnityEngine.Animator: parameters, layer weights and settings kept as state; no state machine runs, so no transition happens and there is no root motion.
+// Stand-in for the engine's UnityEngine.Animator: parameters, layer weights and settings kept as state; the controller's states run
+// one after another (a set trigger takes any state to its own, with no blend), sending their animation events to the object and
+// calling the base layer's state machine behaviours; there is no root motion.
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -28,6 +31,17 @@ namespace UnityEngine
         public Vector3 deltaPosition { get { return Vector3.zero; } }
         public Quaternion deltaRotation { get { return Quaternion.identity; } }
         public int layerCount { get { return runtimeAnimatorController == null ? 0 : 1; } }
+
+        private static readonly List<Animator> s_animators = new List<Animator>();
+        [NonSerialized] private AnimatorControllerState m_state;
+        [NonSerialized] private float m_time;
+        [NonSerialized] private float m_eventsFrom;
+        [NonSerialized] private List<StateMachineBehaviour> m_behaviours;
+
+        public Animator()
+        {
+            s_animators.Add(this);
+        }
 
         public static int StringToHash(string a_name)
         {
@@ -85,7 +99,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int a_layerIndex)
         {
-            return default(AnimatorStateInfo);
+            return InfoOf(m_state);
         }
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int a_layerIndex)
@@ -100,6 +114,111 @@ namespace UnityEngine
             m_bools.Clear();
             m_triggers.Clear();
             m_layerWeights.Clear();
+            m_state = null;
+        }
+
+        // The engine's animation pass, after Update: a set trigger takes the animator to its state, the state's time runs on at the
+        // animator's speed, the events passed in that time are sent to the object, and a state that has ended goes on to the next.
+        internal static void UpdateAll(float a_deltaTime)
+        {
+            s_animators.RemoveAll(a => a.m_destroyed);
+            foreach (Animator animator in s_animators.ToArray())
+            {
+                if (animator.isActiveAndEnabled && animator.gameObject.IsLive && animator.runtimeAnimatorController != null && animator.runtimeAnimatorController.states.Count > 0)
+                {
+                    animator.Advance(a_deltaTime * animator.speed);
+                }
+            }
+        }
+
+        internal static void ResetAll()
+        {
+            s_animators.Clear();
+        }
+
+        private void Advance(float a_deltaTime)
+        {
+            List<AnimatorControllerState> states = runtimeAnimatorController.states;
+            if (m_state == null)
+            {
+                m_behaviours = runtimeAnimatorController.behaviours.ConvertAll(b => (StateMachineBehaviour)Instantiate(b));
+                Enter(states[0]);
+            }
+            foreach (AnimatorControllerState state in states)
+            {
+                if (m_triggers.Remove(StringToHash(string.IsNullOrEmpty(state.trigger) ? state.name : state.trigger)))
+                {
+                    ChangeTo(state);
+                    break;
+                }
+            }
+            m_time += a_deltaTime;
+            AnimatorControllerState current = m_state;
+            foreach (AnimatorControllerEvent e in current.events)
+            {
+                if (e.time >= m_eventsFrom && e.time < m_time && m_state == current)
+                {
+                    AnimationEvent animationEvent = new AnimationEvent { stringParameter = e.stringParameter, floatParameter = e.floatParameter, intParameter = e.intParameter, animatorStateInfo = InfoOf(current) };
+                    gameObject.SendMessage(e.functionName, animationEvent, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            m_eventsFrom = m_time;
+            if (m_state == current && m_time >= current.length)
+            {
+                if (current.loop)
+                {
+                    m_time = m_eventsFrom = 0f;
+                }
+                else
+                {
+                    ChangeTo(string.IsNullOrEmpty(current.next) ? states[0] : states.Find(s => s.name == current.next));
+                }
+            }
+        }
+
+        private void ChangeTo(AnimatorControllerState a_state)
+        {
+            AnimatorControllerState old = m_state;
+            foreach (StateMachineBehaviour behaviour in m_behaviours)
+            {
+                behaviour.OnStateExit(this, InfoOf(old), 0);
+            }
+            if (!string.IsNullOrEmpty(old.machine) && old.machine != a_state.machine)
+            {
+                foreach (StateMachineBehaviour behaviour in m_behaviours)
+                {
+                    behaviour.OnStateMachineExit(this, StringToHash(k_baseLayer + "." + old.machine));
+                }
+            }
+            Enter(a_state);
+        }
+
+        private void Enter(AnimatorControllerState a_state)
+        {
+            string machine = m_state == null ? null : m_state.machine;
+            m_state = a_state;
+            m_time = m_eventsFrom = 0f;
+            if (!string.IsNullOrEmpty(a_state.machine) && a_state.machine != machine)
+            {
+                foreach (StateMachineBehaviour behaviour in m_behaviours)
+                {
+                    behaviour.OnStateMachineEnter(this, StringToHash(k_baseLayer + "." + a_state.machine));
+                }
+            }
+            foreach (StateMachineBehaviour behaviour in m_behaviours)
+            {
+                behaviour.OnStateEnter(this, InfoOf(a_state), 0);
+            }
+        }
+
+        private static AnimatorStateInfo InfoOf(AnimatorControllerState a_state)
+        {
+            if (a_state == null)
+            {
+                return default(AnimatorStateInfo);
+            }
+            string path = k_baseLayer + "." + (string.IsNullOrEmpty(a_state.machine) ? string.Empty : a_state.machine + ".") + a_state.name;
+            return new AnimatorStateInfo { fullPathHash = StringToHash(path), shortNameHash = StringToHash(a_state.name), tagHash = StringToHash(a_state.tag ?? string.Empty) };
         }
     }
 }

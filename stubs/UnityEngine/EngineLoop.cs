@@ -47,6 +47,7 @@ namespace UnityEngine
             Broadcast("Update");
             Invokes.Run();
             Coroutines.Run(Coroutines.Wait.NextFrame);
+            Animator.UpdateAll(Time.deltaTime);
             Broadcast("LateUpdate");
             ProcessDestroyQueue();
             if (GUIInput.HasClick)
@@ -106,6 +107,7 @@ namespace UnityEngine
             s_completeNextFrame.Clear();
             Coroutines.Clear();
             Invokes.Clear();
+            Animator.ResetAll();
             Time.Reset();
             GUIInput.Reset();
             PlayerPrefs.ClearCache();
