@@ -8,20 +8,21 @@ namespace Fentera.Tests
     /// <summary>
     /// The game's language is the one the platform runs it in (the stand-in platform follows the system's interface
     /// language). The settings screen's rows show the tests' interface strings (the bundle campaign/uistrings: English
-    /// and French placeholder texts, the French one of the second quality level left empty).
+    /// and French placeholder texts, the French one of the second quality level left empty); a voice line's subtitle
+    /// shows its card's string (the blessing Modifier_TestVoice, given by the minigames' page's fifth option).
     /// </summary>
     public class LanguageTests : EngineTest
     {
         /// <summary>
-        /// The settings run on a system whose language is a_culture's.
+        /// The run of a_input's presses, a_frames frames, on a system whose language is a_culture's.
         /// </summary>
-        private void StartOnSystem(string a_culture)
+        private void StartOnSystem(string a_culture, int a_frames = 1000, string a_input = "settings.input")
         {
             CultureInfo culture = CultureInfo.CurrentUICulture;
             CultureInfo.CurrentUICulture = new CultureInfo(a_culture);
             try
             {
-                StartGame(Campaign, 1000, Path.Combine(DataFolder, "settings.input"));
+                StartGame(Campaign, a_frames, Path.Combine(DataFolder, a_input));
             }
             finally
             {
@@ -69,6 +70,36 @@ namespace Fentera.Tests
 
             Assert.Equal("?Off (en)?", RowText("FullScreen"));
             Assert.Equal("?Quality 1 (en)?", RowText("Quality"));
+        }
+
+        /// <summary>
+        /// The subtitle's box in the activation menu: its label's text, or null while the box is hidden.
+        /// </summary>
+        private static string SubtitleText()
+        {
+            UISubtitle box = Object.FindObjectOfType<UISubtitle>();
+            return box.GetComponent<Transition>().IsShowing ? box.GetComponentInChildren<UILabel>().text : null;
+        }
+
+        [Theory]
+        [InlineData("en-GB", "en")]
+        [InlineData("fr-FR", "fr")]
+        public void TheVoiceLineAboutAGivenCardShowsItsSubtitleInTheSystemLanguage(string a_culture, string a_language)
+        {
+            // The subtitle.input run up to the blessing in the zoom, the line begun at its activation.
+            StartOnSystem(a_culture, 4000, "subtitle.input");
+            Assert.Equal(a_language, LanguageManager.Instance.CurrentLanguage);
+            Assert.Equal("Modifier_TestVoice", Card.LastActivatedCard.CardData.Id);
+            Assert.Same(Card.LastActivatedCard.ActivationVoiceClip, Voice.Instance.CurrentClip);
+
+            // The text is split into captions of at most two lines, each shown for its share of the six second clip,
+            // by its words: 11 of 15 (4.4 s), then 4 (1.6 s).
+            Assert.Equal("First test line of the voice (" + a_language + ").\nSecond test line (" + a_language + ").", SubtitleText());
+            Step(250);
+            Assert.Equal("Third test line (" + a_language + ").", SubtitleText());
+            Step(100);
+            Assert.Null(SubtitleText());
+            Assert.Null(Voice.Instance.CurrentClip);
         }
     }
 }
