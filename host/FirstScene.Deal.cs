@@ -34,10 +34,34 @@ public static partial class FirstScene
         // The camera's ease from the deal onto the map.
         Set(a_states.GetComponent<GameState_Map>(), "m_dealAnimationCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
 
+        // The dealer's animations that the deal waits on: the controller is content, the bundle "animators".
+        table.transform.Find("Dealer").GetComponent<Animator>().runtimeAnimatorController = SceneAnimatorController("DealerController");
+
         // The dealer's deck changes: the challenge's dealer cards are shown from their deck before they join the deal.
         DeckTamperer deckTamperer = cardTableManager.gameObject.AddComponent<DeckTamperer>();
         CardContainerLayout layoutPrefab = a_root.transform.Find("TablePrefabs/CardContainerLayout").GetComponent<CardContainerLayout>();
         Set(deckTamperer, "m_deckChangesDeck", TableContainer(deal, "DeckChangesDeck", layoutPrefab));
         Set(deckTamperer, "m_deckChangesContainer", TableContainer(deal, "DeckChangesContainer", layoutPrefab));
+    }
+
+    /// <summary>
+    /// An animator controller of the scene's: the bundle "animators" of the assets folder holds them. Null when it has none.
+    /// </summary>
+    private static RuntimeAnimatorController SceneAnimatorController(string a_name)
+    {
+        AssetBundle bundle = null;
+        foreach (AssetBundle loaded in AssetBundle.GetAllLoadedAssetBundles())
+        {
+            if (loaded.name == "animators")
+            {
+                bundle = loaded;
+            }
+        }
+        string path = System.IO.Path.Combine(Application.dataPath, "animators");
+        if (bundle == null && System.IO.File.Exists(path))
+        {
+            bundle = AssetBundle.LoadFromFile(path);
+        }
+        return bundle != null ? bundle.LoadAsset<RuntimeAnimatorController>(a_name) : null;
     }
 }

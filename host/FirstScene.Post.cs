@@ -61,10 +61,11 @@ public static partial class FirstScene
 
         Set(a_states.GetComponent<GameState_TokenUnlock>(), "m_menu", Child<Menu>(ui, "TokenUnlockMenu"));
 
-        // The prop the challenge map's unlock sequence animates when a result comes back to it.
+        // The prop the challenge map's unlock sequence animates when a result comes back to it. Its model, whose animator
+        // plays the sequence, is on the sequence's object: the animation's events call the sequence's methods.
         ChallengeMapUnlockSequence unlockSequence = table.GetComponentInChildren<ChallengeMapUnlockSequence>(true);
         AnimatedProp unlockProp = Child<AnimatedProp>(unlockSequence.gameObject, "UnlockProp");
-        Model unlockModel = Child<Model>(unlockProp.gameObject, "Model");
+        Model unlockModel = unlockSequence.gameObject.AddComponent<Model>();
         unlockModel.gameObject.AddComponent<Animator>();
         unlockModel.gameObject.AddComponent<AnimatorEvents>();
         Set(unlockProp, "m_model", unlockModel);

@@ -87,6 +87,7 @@ public static partial class FirstScene
         CreateInventory(root, states);
         CreateSubtitle(root, states);
         CreateDeal(root, states);
+        CreateUnlock(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

@@ -55,7 +55,33 @@ namespace Fentera.Tests
         }
 
         [Fact]
-        public void TheStartIsRefusedUntilEveryDeckIsReadyThenCountsTheAttemptAndGoesToTheMap()
+        public void AChallengeStartedFromTheDeckBuilderIsDealtFromTheChosenDecks()
+        {
+            SaveProfile();
+
+            List<string> states = null;
+            string log = Logged(() => states = StartGame(Campaign, 1700, InputPath));
+
+            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Map" }, states);
+            Assert.Single(log.Split('\n'), a_line => a_line.Contains("Challenge:Challenge_Second:Start"));
+            Assert.Contains("[Log] Beginning dungeon level 0", log);
+            ChallengeData saved = ProfileManager.Instance.Profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_Second");
+            Assert.Equal(1, saved.TimesAttempted);
+
+            // The map is dealt the encounter deck's two cards, not the platinum card left out; the equipment deck holds
+            // the sword; the loadout's blessing is on; the falcon is the companion, the hound stockpiled.
+            List<string> dealt = Map.Instance.MapLayout.Slots.SelectMany(a_slot => Ids(a_slot.Cards)).ToList();
+            Assert.Contains("Encounter_TestAlpha", dealt);
+            Assert.Contains("Encounter_TestBeta", dealt);
+            Assert.DoesNotContain("Encounter_TestGamma", dealt);
+            Assert.Equal(new[] { "Equipment_TestSword" }, Ids(DeckManager.Instance.EquipmentDeck.Cards));
+            Assert.Equal(new[] { "Modifier_TestBlessing" }, Player.Instance.ModifiersData.Blessings.Select(a_data => a_data.Card.CardData.Id));
+            Assert.Equal("Companion_TestFalcon", Player.Instance.CompanionCard.CardData.Id);
+            Assert.Equal(new[] { "Companion_TestHound" }, Ids(DeckManager.Instance.CompanionDeck.Cards));
+        }
+
+        [Fact]
+        public void TheStartIsRefusedUntilEveryDeckIsReady()
         {
             SaveProfile();
 
@@ -65,14 +91,6 @@ namespace Fentera.Tests
             Assert.False(DeckBuilder.Instance.AllDecksReady);
             Assert.IsType<DeckBuilderState_SelectMode>(DeckBuilder.Instance.GetComponent<DeckBuilderStateMachine>().ActiveState);
             Assert.Equal(0, Challenge.Instance.Data.TimesAttempted);
-
-            // Pressed with every deck ready: the challenge is attempted, saved with its decks, and the map deals it.
-            string log = Logged(() => states = StartGame(Campaign, 1210, InputPath));
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Map" }, states);
-            Assert.Single(log.Split('\n'), a_line => a_line.Contains("Challenge:Challenge_Second:Start"));
-            ChallengeData saved = ProfileManager.Instance.Profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_Second");
-            Assert.Equal(1, saved.TimesAttempted);
-            Assert.Equal(new[] { "Encounter_TestBeta", "Encounter_TestAlpha" }, saved.PlayerDeckData.EncounterCardData.Select(a_card => a_card.Id));
         }
 
         [Fact]
