@@ -28,10 +28,37 @@ namespace Fentera.Tests
             Assert.Equal(1, profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_First").TimesCompleted);
             Assert.True(profile.LastChallengeResult.SilverToken);
             Assert.Contains("Challenge_First", profile.TokenOwners);
-            // The run scored no points; its score is the challenge's first, so it is the best, set after the result is
-            // saved, in the profile the next save writes.
-            Assert.Equal("0", Score("Total"));
+            // The end card's score task added the card's points (5) to its category; the score is the challenge's
+            // first, so it is the best, set after the result is saved, in the profile the next save writes.
+            Assert.Equal("5", Score("Special"));
+            Assert.Equal("0", Score("CompletedTrialCards"));
+            Assert.Equal("5", Score("Total"));
             Assert.Equal("Challenge_First", ProfileManager.Instance.Profile.TopScores.Single().ChallengeCard);
+        }
+
+        [Fact]
+        public void AChallengeForfeitedFromThePauseScreenIsLost()
+        {
+            // The run saved in Data/inventory, standing on the map with the challenge's silver token bet on it.
+            CopyDirectory(Path.Combine(DataFolder, "inventory"), m_dataPath);
+            string input = Path.Combine(DataFolder, "end.lose.input");
+
+            // The forfeit prompt's second option only closes it: the run goes on.
+            Assert.Equal(new[] { "GameState_Start", "GameState_Map" }, StartGame(Campaign, 350, input));
+            Assert.NotNull(ProfileManager.Instance.Profile.SaveData);
+            Assert.Equal(PlayerDeathType.None, Player.Instance.DeathType);
+
+            string log = Logged(() => m_states = StartGame(Campaign, 1800, input));
+            Assert.Equal(new[] { "GameState_Start", "GameState_Map", "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, m_states);
+            Assert.Contains("[Log] TokenManager: PlayLoseBetAnimation for Challenge_First (ChallengeCard)", log);
+            Assert.DoesNotContain("ActivatePending", log);
+            Assert.Equal("0", Score("Total"));
+
+            ProfileData profile = SavedProfile();
+            Assert.Null(profile.SaveData);
+            Assert.Equal(0, profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_First").TimesCompleted);
+            Assert.Null(profile.LastChallengeResult);
+            Assert.DoesNotContain("Challenge_First", profile.TokenOwners);
         }
 
         [Fact]
@@ -148,6 +175,16 @@ namespace Fentera.Tests
         {
             UIScoreDisplay board = MenuManager.Instance.ScoreMenu.GetComponentInChildren<UIScoreDisplay>(true);
             return board.transform.Find(a_label).GetComponent<UILabel>().text;
+        }
+
+        private static void CopyDirectory(string a_from, string a_to)
+        {
+            foreach (string file in Directory.GetFiles(a_from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(a_to, Path.GetRelativePath(a_from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
         }
 
         private static ProfileData SavedProfile()
