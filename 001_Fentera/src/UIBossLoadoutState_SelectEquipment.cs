@@ -85,7 +85,7 @@ public class UIBossLoadoutState_SelectEquipment : UIBossLoadoutState
 		// Fallthrough selectables get no Inspect button or trait summary.
 		if (a_hovered && !a_selectable.IsFallthrough)
 		{
-			NavBarButton.Data a_buttonData = default(NavBarButton.Data);
+			NavBarButton.Data a_buttonData = new NavBarButton.Data();
 			a_buttonData.Action = Inspect;
 			a_buttonData.Text = m_inspectButtonText;
 			a_buttonData.AlternateInputButton = InputButton.Inspect;

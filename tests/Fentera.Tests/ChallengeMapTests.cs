@@ -80,7 +80,7 @@ namespace Fentera.Tests
             ChallengeSet challengeSet = ChallengeManager.Instance.ChallengeSet;
             List<ChallengeData> challengeData = ProfileManager.Instance.Profile.ChallengeData;
             Assert.Same(challengeSet.ChallengeTiers[1], challengeSet.GetHighestAvailableTier(challengeData));
-            Assert.Null(challengeSet.GetNextLockedTier(challengeData));
+            Assert.Same(challengeSet.ChallengeTiers[2], challengeSet.GetNextLockedTier(challengeData));
         }
 
         [Fact]

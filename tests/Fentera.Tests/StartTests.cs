@@ -40,7 +40,7 @@ namespace Fentera.Tests
             Assert.Equal(new[] { "GameState_Start", "GameState_Attract" }, states.GetRange(0, 2));
             Assert.Equal(1, ProfileManager.Instance.Profile.ChallengeData[0].TimesAttempted);
             AttractCardContainerController attractCards = Object.FindObjectOfType<AttractCardContainerController>();
-            Assert.Equal(new[] { "Challenge_First", "Challenge_Second" }, attractCards.Cards.Select(a_card => a_card.CardData.Id));
+            Assert.Equal(new[] { "Challenge_First", "Challenge_Second", "Challenge_TestBoss" }, attractCards.Cards.Select(a_card => a_card.CardData.Id));
         }
     }
 }
