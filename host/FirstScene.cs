@@ -86,6 +86,7 @@ public static partial class FirstScene
         CreateCombat(root, states);
         CreateInventory(root, states);
         CreateSubtitle(root, states);
+        CreateBoss(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
