@@ -89,6 +89,7 @@ public static partial class FirstScene
         CreateBoss(root, states);
         CreateDeal(root, states);
         CreateUnlock(root, states);
+        CreateFilters(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
@@ -104,6 +105,7 @@ public static partial class FirstScene
         {
             return false;
         }
+        SetContentReferences();
         Game.Instance.SetActiveGameState<GameState_Start>();
         return true;
     }
