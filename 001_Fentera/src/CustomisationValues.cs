@@ -31,10 +31,10 @@ public class CustomisationValues
 
         m_values[(int)CustomisationCard.CustomisationType.Gender] = (int)Player.Instance.Customisation.Gender;
         m_values[(int)CustomisationCard.CustomisationType.Origin] = (int)Player.Instance.Customisation.Ethnicity;
-        m_values[(int)CustomisationCard.CustomisationType.Hair] = Player.Instance.Customisation.Style;
-        m_values[(int)CustomisationCard.CustomisationType.Vibrancy] = Player.Instance.Customisation.Colour;
+        m_values[(int)CustomisationCard.CustomisationType.Style] = Player.Instance.Customisation.Style;
+        m_values[(int)CustomisationCard.CustomisationType.Colour] = Player.Instance.Customisation.Colour;
         m_values[(int)CustomisationCard.CustomisationType.HairColour] = Player.Instance.Customisation.HairColour;
-        m_values[(int)CustomisationCard.CustomisationType.Story] = Player.Instance.Customisation.Sigil;
+        m_values[(int)CustomisationCard.CustomisationType.Sigil] = Player.Instance.Customisation.Sigil;
 
     }
 
@@ -76,10 +76,10 @@ public class CustomisationValues
     /// </summary>
     public void MarkAsDirty()
     {
-        m_values[(int)CustomisationCard.CustomisationType.Hair] = -1;
-        m_values[(int)CustomisationCard.CustomisationType.Vibrancy] = -1;
+        m_values[(int)CustomisationCard.CustomisationType.Style] = -1;
+        m_values[(int)CustomisationCard.CustomisationType.Colour] = -1;
         m_values[(int)CustomisationCard.CustomisationType.HairColour] = -1;
-        m_values[(int)CustomisationCard.CustomisationType.Story] = -1;
+        m_values[(int)CustomisationCard.CustomisationType.Sigil] = -1;
     }
 
     /// <summary>
