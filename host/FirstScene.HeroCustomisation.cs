@@ -97,7 +97,7 @@ public static partial class FirstScene
 
     /// <summary>
     /// A model of the hero: the body, with its animator, the skin its style pieces are grouped in and the node its
-    /// armour goes on.
+    /// armour goes on; hidden until the display shows it.
     /// </summary>
     private static CustomisationModel CustomisationModel(GameObject a_parent, string a_name)
     {
@@ -109,6 +109,7 @@ public static partial class FirstScene
         Set(skin, "m_helm", new PlayerSkin.SkinGroup { Renderers = new Renderer[0] });
         Child<Transform>(body.gameObject, "body");
         Child<Transform>(body.gameObject, "head");
+        body.gameObject.SetActive(false);
         Set(model, "m_model", body);
         return model;
     }
@@ -207,7 +208,7 @@ public static partial class FirstScene
     }
 
     /// <summary>
-    /// The challenge map's customisation section, below the game's, with its tab; and the map's location of the first
+    /// The challenge map's customisation section, below the game's, with its tab; and the map's location of the second
     /// challenge, where customisation is entered from.
     /// </summary>
     private static void CreateCustomisationSection(GameObject a_root, GameObject a_table, GameObject a_prefabs)
@@ -232,15 +233,16 @@ public static partial class FirstScene
         Set(tab, "m_tabLabel", new StringLink());
         Set(section, "m_customisationNavTab", tab);
 
-        // The first challenge's pin on the map: the same card and challenge prefabs as the campaign's.
+        // The second challenge's pin on the map, shown once its tier is open: the same card and challenge prefabs as the
+        // campaign's.
         ChallengeMap challengeMap = a_table.GetComponentInChildren<ChallengeMap>(true);
         ChallengeMapLocations locations = challengeMap.gameObject.AddComponent<ChallengeMapLocations>();
         Set(locations, "m_locationsSelectableGroup", Child<UISelectableGroup>(challengeMap.gameObject, "Locations"));
-        ChallengeMapLocation location = Child<ChallengeMapLocation>(challengeMap.gameObject, "Location_First");
-        Challenge challengePrefab = Child<Challenge>(a_prefabs, "ChallengePrefab_First");
-        Set(challengePrefab, "m_data", new ChallengeData { Id = "Challenge_First", Story = true });
-        ChallengeCard cardPrefab = Child<ChallengeCard>(a_prefabs, "Challenge_First");
-        Set(cardPrefab, "m_cardData", new CardData { Id = "Challenge_First" });
+        ChallengeMapLocation location = Child<ChallengeMapLocation>(challengeMap.gameObject, "Location_Second");
+        Challenge challengePrefab = Child<Challenge>(a_prefabs, "ChallengePrefab_Second");
+        Set(challengePrefab, "m_data", new ChallengeData { Id = "Challenge_Second", Story = true });
+        ChallengeCard cardPrefab = Child<ChallengeCard>(a_prefabs, "Challenge_Second");
+        Set(cardPrefab, "m_cardData", new CardData { Id = "Challenge_Second" });
         Set(cardPrefab, "m_challengePrefab", challengePrefab);
         AnimatedProp pin = Child<AnimatedProp>(location.gameObject, "Pin");
         Model pinModel = pin.gameObject.AddComponent<Model>();
