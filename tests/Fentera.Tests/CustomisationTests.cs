@@ -10,8 +10,8 @@ namespace Fentera.Tests
     /// <summary>
     /// Hero customisation as a player reaches it from the challenge map: a profile that has completed both challenges
     /// (which opens the map's customisation section), a woman of the second origin in the third female style, switches
-    /// to the male set, whose two styles do not hold the third, picks the first male style and the second colour, and
-    /// saves the look. The presses are the input script Data/customisation.input.
+    /// to the male set, whose two styles do not hold the third, picks the first origin, the first male style and the
+    /// second colour, and saves the look. The presses are the input script Data/customisation.input.
     /// </summary>
     public class CustomisationTests : EngineTest
     {
@@ -47,7 +47,7 @@ namespace Fentera.Tests
         {
             SaveProfile();
 
-            List<string> states = StartGame(Campaign, 1700, InputPath);
+            List<string> states = StartGame(Campaign, 1900, InputPath);
 
             Assert.Equal(new[]
             {
@@ -57,30 +57,30 @@ namespace Fentera.Tests
             CustomisationData saved = ProfileUtils.LoadPlayerProfile(ProfileUtils.ReadProfileCollectionData(File.ReadAllBytes(ProfileUtils.GetPlayerProfilePath(Game.Platform.None))), 0)
                 .CustomisationData;
             Assert.Equal((int)PlayerGender.Male, saved.Gender);
-            Assert.Equal((int)PlayerEthnicity.Hispanic, saved.Ethnicity);
+            Assert.Equal((int)PlayerEthnicity.Caucasian, saved.Ethnicity);
             Assert.Equal(0, saved.Style);
             Assert.Equal(1, saved.Colour);
-            // Every option the screen offered is now the player's choice, the origin left as it was too.
+            // Every option the screen offered is now the player's choice, the sigil left as it was too.
             Assert.True(saved.EthnicitySet && saved.StyleSet && saved.ColourSet && saved.SigilSet);
 
             // The next run on the same folder builds the hero from the male set, in its first style and the second colour.
             StartGame(Campaign, 120);
             PlayerCustomisation customisation = Player.Instance.Customisation;
             Assert.Equal(PlayerGender.Male, customisation.Gender);
-            Assert.Equal(PlayerEthnicity.Hispanic, customisation.Ethnicity);
+            Assert.Equal(PlayerEthnicity.Caucasian, customisation.Ethnicity);
             Assert.Equal(0, customisation.Style);
             Assert.Equal(1, customisation.Colour);
             Assert.Equal("PlayerGender_TestMale", customisation.GenderSet.name);
             Assert.Equal("PlayerStyle_TestMale0", customisation.StyleSet.name);
-            Assert.Equal("PlayerOrigin_TestB", customisation.EthnicitySet.name);
+            Assert.Equal("PlayerOrigin_TestA", customisation.EthnicitySet.name);
         }
 
         [Fact]
         public void AStyleTheNewGenderSetDoesNotHoldIsReplacedAndOnlyThatSetsStylesAreOffered()
         {
             SaveProfile();
-            // Up to the style slot's carousel, after the switch to the male set.
-            StartGame(Campaign, 1240, InputPath);
+            // Up to the style slot's carousel, after the switch to the male set, done pressed there.
+            StartGame(Campaign, 1410, InputPath);
 
             UICustomisation screen = Object.FindObjectOfType<UICustomisation>();
             CustomisedModelDisplay display = CustomisationManager.Instance.CustomModelDisplay;
