@@ -47,6 +47,8 @@ namespace Fentera.Tests
         {
             SaveProfile();
 
+            // The screen shuffles its cards as it makes them.
+            Random.InitState(1);
             List<string> states = StartGame(Campaign, 1900, InputPath);
 
             Assert.Equal(new[]
@@ -79,6 +81,7 @@ namespace Fentera.Tests
         public void AStyleTheNewGenderSetDoesNotHoldIsReplacedAndOnlyThatSetsStylesAreOffered()
         {
             SaveProfile();
+            Random.InitState(1);
             // Up to the style slot's carousel, after the switch to the male set, done pressed there.
             StartGame(Campaign, 1410, InputPath);
 
