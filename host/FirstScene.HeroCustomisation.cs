@@ -76,8 +76,8 @@ public static partial class FirstScene
         Set(tab, "m_tabLabel", new StringLink());
         Set(section, "m_customisationNavTab", tab);
 
-        // The second challenge's pin on the map, shown once its tier is open: the same card and challenge prefabs as the
-        // campaign's.
+        // The second challenge's pin on the map, hidden until the map finds its tier open: the same card and challenge
+        // prefabs as the campaign's.
         ChallengeMap challengeMap = a_table.GetComponentInChildren<ChallengeMap>(true);
         ChallengeMapLocations locations = challengeMap.gameObject.AddComponent<ChallengeMapLocations>();
         Set(locations, "m_locationsSelectableGroup", Child<UISelectableGroup>(challengeMap.gameObject, "Locations"));
@@ -99,5 +99,6 @@ public static partial class FirstScene
         Set(location, "m_animatedProp", pin);
         Set(location, "m_light", Child<Light>(location.gameObject, "Light"));
         Set(location, "m_lightColours", new ChallengeMapLocation.LightBinding[0]);
+        pin.gameObject.SetActive(false);
     }
 }
