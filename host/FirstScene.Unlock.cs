@@ -1,6 +1,6 @@
 // The first scene's part of the challenge map's unlock sequence: the controller its prop plays, the map's prop that shows a
-// newly opened tier, and the map's locations, which hand each newly unlocked challenge on to its tab, with the references
-// the scene would set.
+// newly opened tier, and the map's locations, which hand each newly unlocked challenge on to its tab once its pin has
+// landed, with the references the scene would set.
 using UnityEngine;
 
 public static partial class FirstScene
@@ -16,12 +16,22 @@ public static partial class FirstScene
         challengeMap.GetComponent<Animator>().runtimeAnimatorController = SceneAnimatorController("ChallengeMapUnlockController");
         Set(challengeMap, "m_prop", unlockProp);
 
-        // The map's locations, in the map's group: the campaign's challenges have no pins on the map, so each one the
-        // sequence unlocks goes straight on to its tab. Made here unless another part of the scene has made them.
+        // The map's locations, in the map's group: a challenge the sequence unlocks without a pin on the map goes straight
+        // on to its tab. Made here unless another part of the scene has made them.
         if (challengeMap.GetComponent<ChallengeMapLocations>() == null)
         {
             ChallengeMapLocations locations = challengeMap.gameObject.AddComponent<ChallengeMapLocations>();
             Set(locations, "m_locationsSelectableGroup", challengeMap.SelectableGroup);
+        }
+
+        // A pin the sequence unlocks plays its "Unlock" state, whose landing event hands the challenge on to its tab.
+        foreach (ChallengeMapLocation location in challengeMap.GetComponentsInChildren<ChallengeMapLocation>(true))
+        {
+            Animator pinAnimator = location.GetComponentInChildren<Animator>(true);
+            if (pinAnimator != null && pinAnimator.runtimeAnimatorController == null)
+            {
+                pinAnimator.runtimeAnimatorController = SceneAnimatorController("ChallengeMapLocationController");
+            }
         }
     }
 }

@@ -87,6 +87,7 @@ public static partial class FirstScene
         CreateInventory(root, states);
         CreateSubtitle(root, states);
         CreateBoss(root, states);
+        CreateHeroCustomisation(root, states);
         CreateDeal(root, states);
         CreateUnlock(root, states);
         CreateFilters(root, states);
