@@ -85,6 +85,7 @@ public static partial class FirstScene
         CreatePost(root, states);
         CreateCombat(root, states);
         CreateInventory(root, states);
+        CreateLevel(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

@@ -60,14 +60,15 @@ public class CardTableLoader : MonoBehaviour
 
     /// <summary>
     /// Unloads the card table scene if it is loaded, then (when asked) the assets nothing uses any
-    /// more.
+    /// more. A card table in the scene that holds this loader (and the game) stays: it is the scene
+    /// the levels are loaded beside, not one of them.
     /// </summary>
     public IEnumerator UnLoad(bool unloadUnusedAssets = true)
     {
         if (m_cardTableScene != null)
         {
             UnityEngine.SceneManagement.Scene scene = SceneManager.GetSceneByName(m_cardTableScene.SceneName);
-            if (scene.IsValid() && scene.isLoaded)
+            if (scene.IsValid() && scene.isLoaded && scene != gameObject.scene)
             {
                 AsyncOperation unload = SceneManager.UnloadSceneAsync(scene);
                 while (unload != null && !unload.isDone)
