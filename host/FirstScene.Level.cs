@@ -68,6 +68,10 @@ public static partial class FirstScene
         playerCamera.gameObject.AddComponent<WorldDarken>();
         Set(player, "m_playerCameraPrefab", playerCamera);
         Set(player, "m_playerControllerPrefab", "players:Player_Test");
+        // The hero's look in the fight: the one gender set of the player bundle, for either gender.
+        PlayerCustomisation customisation = player.GetComponent<PlayerCustomisation>();
+        Set(customisation, "m_femaleGenderSet", "player:PlayerGender_Test");
+        Set(customisation, "m_maleGenderSet", "player:PlayerGender_Test");
 
         Child<EncounterMusicManager>(table, "EncounterMusicManager");
 

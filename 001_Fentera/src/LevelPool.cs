@@ -93,6 +93,17 @@ public class LevelPool : MonoBehaviour
                 continue;
             }
 
+            // The refs' AI prefabs are loaded before they are cached, as the spawners resolve them
+            spawnerPrefab.Preload();
+            for (int j = 0; j < templates.Length; ++j)
+            {
+                AIRef aiRef = templates[j] != null ? templates[j].Ref : null;
+                if (aiRef != null)
+                {
+                    yield return StartCoroutine(aiRef.WaitForPreload());
+                }
+            }
+
             for (int j = 0; j < templates.Length; ++j)
             {
                 AIRef aiRef = templates[j] != null ? templates[j].Ref : null;
