@@ -31,9 +31,19 @@ public static partial class FirstScene
         }
         Menu showcaseMenu = Child<Menu>(ui, "ShowcaseMenu");
         Set(levelIn, "m_showcaseMenu", showcaseMenu);
-        Set(levelIn, "m_uiShowcase", showcaseMenu.gameObject.AddComponent<UIShowcase>());
+        UIShowcase showcase = showcaseMenu.gameObject.AddComponent<UIShowcase>();
+        Set(showcase, "m_selectableGroup", showcaseMenu.gameObject.AddComponent<UISelectableGroup>());
+        Set(showcase, "m_hintText", Label(showcaseMenu.gameObject, "Hint"));
+        Set(showcase, "m_continue", Child<InputHintButton>(showcaseMenu.gameObject, "Continue"));
+        Set(levelIn, "m_uiShowcase", showcase);
         Set(levelIn, "m_worldDarkenFadeIntensity", new GameState_Level_In.WorldDarkenFadeIntensity());
         Set(a_states.GetComponent<GameState_Level_Play>(), "m_playMenu", playMenu);
+
+        // The level-out state: its menu, and the one a death in the fight or a forfeit shows over it.
+        GameState_Level_Out levelOut = a_states.GetComponent<GameState_Level_Out>();
+        Set(levelOut, "m_defaultMenu", Child<Menu>(ui, "LevelOutMenu"));
+        Set(levelOut, "m_deathWoundsMenu", Child<Menu>(ui, "LevelOutDeathWoundsMenu"));
+        Set(levelOut, "m_deathForfeitMenu", Child<Menu>(ui, "LevelOutDeathForfeitMenu"));
 
         // The card table's part: the cards gather in the combat intro container, the camera follows them into the
         // wormhole, the table's lights give way to the combat ones.
@@ -48,6 +58,7 @@ public static partial class FirstScene
         Set(interpolator, "m_splines", new[] { spline });
         Set(enterCombatCamera, "m_interpolator", interpolator);
         Set(cardCamera, "m_enterCombatCamera", enterCombatCamera);
+        Set(cardCamera, "m_exitCombatCamera", TableCamera(cardCamera.gameObject, "ExitCombatCamera"));
         UI3D ui3d = table.GetComponentInChildren<UI3D>(true);
         MeshWormhole wormhole = Child<MeshWormhole>(ui3d.gameObject, "MeshWormhole");
         wormhole.gameObject.SetActive(false);
@@ -74,6 +85,43 @@ public static partial class FirstScene
         Set(customisation, "m_maleGenderSet", "player:PlayerGender_Test");
 
         Child<EncounterMusicManager>(table, "EncounterMusicManager");
+
+        // The floating numbers a stat card's change and a hit show: a small pool of texts, a config a category.
+        FloatingText floatingTextPrefab = Child<FloatingText>(prefabs, "FloatingText");
+        Set(floatingTextPrefab, "m_uiPanel", floatingTextPrefab.gameObject.AddComponent<UIPanel>());
+        Set(floatingTextPrefab, "m_uiLabel", Child<UILabel>(floatingTextPrefab.gameObject, "Label"));
+        Set(floatingTextPrefab, "m_uiLabelShadow", Child<UILabel>(floatingTextPrefab.gameObject, "Shadow"));
+        var floatingTextConfig = new System.Collections.Generic.List<FloatingText.Configuration>();
+        foreach (FloatingText.Category category in System.Enum.GetValues(typeof(FloatingText.Category)))
+        {
+            floatingTextConfig.Add(new FloatingText.Configuration { Category = category, Color = Color.white });
+        }
+        FloatingTextManager floatingTextManager = Child<FloatingTextManager>(ui, "FloatingTextManager");
+        Set(floatingTextManager, "m_floatingTextConfig", floatingTextConfig.ToArray());
+        Set(floatingTextManager, "m_floatingTextPrefab", floatingTextPrefab);
+        Set(floatingTextManager, "m_poolSize", 4);
+        UI2D ui2d = table.GetComponentInChildren<UI2D>(true);
+        Set(ui2d, "m_uiCamera", Child<Camera>(ui2d.gameObject, "UICamera").gameObject.AddComponent<UICamera>());
+
+        // The fight's HUD on the 2D UI: its timer, and no health bars.
+        CombatHUD hud = Child<CombatHUD>(ui2d.gameObject, "CombatHUD");
+        Set(hud, "m_transition", hud.gameObject.AddComponent<Transition>());
+        UICombatTimer timer = Child<UICombatTimer>(hud.gameObject, "Timer");
+        foreach (string label in new[] { "m_label", "m_barTimerLabel", "m_labelHidden" })
+        {
+            Set(timer, label, Child<UILabel>(timer.gameObject, label.Substring(2)));
+        }
+        foreach (string sprite in new[] { "m_hourGlass", "m_fillBG", "m_fill", "m_blurredBG" })
+        {
+            Set(timer, sprite, Child<UISprite>(timer.gameObject, sprite.Substring(2)));
+        }
+        Set(timer, "m_transition", timer.gameObject.AddComponent<Transition>());
+        Set(hud, "m_timer", timer);
+        Set(hud, "m_bossHealthBars", new BossHealthBar[0]);
+        Set(hud, "m_friendlyHealthBars", new HealthBar[0]);
+        Set(hud, "m_enemyHealthBars", new EnemyHealthBar[0]);
+        Set(hud, "m_indicators", new CombatHUD.IndicatorData());
+        Set(ui2d, "m_combatHud", hud);
 
         // The stat hand's health card, which the level-in state flies into the wormhole with the player's cards: the
         // scene points at it by its id, the cards bundle holds the card.

@@ -59,16 +59,16 @@ public class CardTableLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Unloads the card table scene if it is loaded, then (when asked) the assets nothing uses any
-    /// more. A card table in the scene that holds this loader (and the game) stays: it is the scene
-    /// the levels are loaded beside, not one of them.
+    /// Unloads the card table scene if it was loaded from its bundle, then (when asked) the assets
+    /// nothing uses any more. A card table in a scene of the build (the first scene, with the
+    /// game's own objects) stays, and the levels are loaded beside it.
     /// </summary>
     public IEnumerator UnLoad(bool unloadUnusedAssets = true)
     {
         if (m_cardTableScene != null)
         {
             UnityEngine.SceneManagement.Scene scene = SceneManager.GetSceneByName(m_cardTableScene.SceneName);
-            if (scene.IsValid() && scene.isLoaded && scene != gameObject.scene)
+            if (scene.IsValid() && scene.isLoaded && scene.buildIndex < 0)
             {
                 AsyncOperation unload = SceneManager.UnloadSceneAsync(scene);
                 while (unload != null && !unload.isDone)

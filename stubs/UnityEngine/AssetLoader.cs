@@ -206,7 +206,7 @@ namespace UnityEngine
             FieldInfo f = SerializedFields.Find(type, a_name);
             if (f != null)
             {
-                f.SetValue(a_target, Convert(a_value, f.FieldType, a_ctx));
+                f.SetValue(a_target, Convert(a_value, f.FieldType, a_ctx, f.GetValue(a_target)));
                 return;
             }
             PropertyInfo p = type.GetProperty(a_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -218,7 +218,7 @@ namespace UnityEngine
             Debug.LogWarning("Asset field '" + a_name + "' not found on " + type.FullName);
         }
 
-        private static object Convert(JsonElement a_value, Type a_type, Context a_ctx)
+        private static object Convert(JsonElement a_value, Type a_type, Context a_ctx, object a_existing = null)
         {
             if (a_value.ValueKind == JsonValueKind.Null)
             {
@@ -276,7 +276,7 @@ namespace UnityEngine
                 }
                 return result;
             }
-            object inst = NewSerializable(a_type);
+            object inst = NewSerializable(a_type, a_existing);
             foreach (JsonProperty p in a_value.EnumerateObject())
             {
                 SetMember(inst, p.Name, p.Value, a_ctx);
@@ -336,16 +336,23 @@ namespace UnityEngine
 
         /// <summary>
         /// A serialized class or struct as the engine makes it: through its parameterless constructor, or without running
-        /// a constructor when it has none.
+        /// a constructor when it has none. Such a class keeps the values of its unserialized fields that the field's owner
+        /// gave a_existing, the instance its field initializer made (a modifiable value's multiplier of 1).
         /// </summary>
-        internal static object NewSerializable(Type a_type)
+        internal static object NewSerializable(Type a_type, object a_existing = null)
         {
             if (a_type.IsValueType || a_type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 return Activator.CreateInstance(a_type, true);
             }
+            if (a_existing != null && a_existing.GetType() == a_type)
+            {
+                return s_memberwiseClone.Invoke(a_existing, null);
+            }
             return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(a_type);
         }
+
+        private static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         // Serialized fields the engine never leaves null: strings, arrays, lists and data classes get empty values.
         internal static void Normalize(object a_obj, int a_depth)

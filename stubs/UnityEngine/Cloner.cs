@@ -122,11 +122,11 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields.Of(a_dst.GetType()))
             {
                 bool all = SerializedFields.KeepsAllFields(f.DeclaringType);
-                f.SetValue(a_dst, CopyValue(f.GetValue(a_src), f.FieldType, a_map, a_depth + 1, all));
+                f.SetValue(a_dst, CopyValue(f.GetValue(a_src), f.FieldType, a_map, a_depth + 1, all, f.GetValue(a_dst)));
             }
         }
 
-        private static object CopyValue(object a_value, Type a_type, Dictionary<Object, Object> a_map, int a_depth, bool a_all)
+        private static object CopyValue(object a_value, Type a_type, Dictionary<Object, Object> a_map, int a_depth, bool a_all, object a_existing = null)
         {
             if (a_type.IsPrimitive || a_type.IsEnum || a_type == typeof(decimal))
             {
@@ -177,7 +177,7 @@ namespace UnityEngine
                 return null;
             }
             Type concrete = a_all && a_value != null ? a_value.GetType() : a_type;
-            object copy = AssetLoader.NewSerializable(concrete);
+            object copy = AssetLoader.NewSerializable(concrete, a_existing);
             if (a_value != null)
             {
                 CopyFields(a_value, copy, a_map, a_depth);

@@ -36,7 +36,7 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex
         {
-            get { return -1; }
+            get { return SceneManager.Info(m_handle)?.m_buildIndex ?? -1; }
         }
 
         public bool isLoaded
@@ -96,6 +96,8 @@ namespace UnityEngine.SceneManagement
             internal string m_name;
             internal string m_path;
             internal bool m_loaded;
+            // The first scene is the build's scene 0; a scene loaded from a bundle has no index in the build.
+            internal int m_buildIndex = -1;
         }
 
         internal const int DontDestroyOnLoadHandle = -1;
@@ -117,7 +119,9 @@ namespace UnityEngine.SceneManagement
             {
                 if (s_scenes.Count == 0)
                 {
-                    s_active = NewScene("Main").m_handle;
+                    SceneInfo first = NewScene("Main");
+                    first.m_buildIndex = 0;
+                    s_active = first.m_handle;
                 }
                 return s_active;
             }
