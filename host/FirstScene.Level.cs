@@ -64,10 +64,16 @@ public static partial class FirstScene
         wormhole.gameObject.SetActive(false);
         Set(ui3d, "m_meshWormhole", wormhole);
         Set(ui3d, "m_cameraFade", Child<CameraFade>(ui3d.gameObject, "UICameraFade"));
-        Set(ui3d, "m_defaultLights", Child<LightGroup>(table, "DefaultLights"));
-        LightGroup actionLights = Child<LightGroup>(table, "ActionLights");
-        actionLights.gameObject.SetActive(false);
-        Set(ui3d, "m_actionLights", actionLights);
+        if (ui3d.DefaultLights == null)
+        {
+            Set(ui3d, "m_defaultLights", Child<LightGroup>(ui3d.gameObject, "DefaultLights"));
+        }
+        if (ui3d.ActionLights == null)
+        {
+            LightGroup actionLights = Child<LightGroup>(ui3d.gameObject, "ActionLights");
+            actionLights.gameObject.SetActive(false);
+            Set(ui3d, "m_actionLights", actionLights);
+        }
 
         // The camera the player's fight is seen through, made from its prefab as the level loads, and the bundle the
         // player controller comes from.

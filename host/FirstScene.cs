@@ -85,6 +85,8 @@ public static partial class FirstScene
         CreatePost(root, states);
         CreateCombat(root, states);
         CreateInventory(root, states);
+        CreateSubtitle(root, states);
+        CreateBoss(root, states);
         CreateLevel(root, states);
         root.AddComponent<Game>();
 
