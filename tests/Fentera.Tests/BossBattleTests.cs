@@ -138,7 +138,7 @@ namespace Fentera.Tests
                 Step(900);
             });
             Assert.Equal(new[] { "GameState_BossBattle_Out", "GameState_EndCredits" }, states.Take(2));
-            Assert.Contains("BossCombat:Unknown:Success", log);
+            Assert.Contains("BossCombat:Challenge_TestBoss:Success", log);
             Assert.Equal(1, ProfileManager.Instance.Profile.KeyData.GetInt("BossBattle_GoodEnding"));
             Assert.False(dealerInCredits);
 
@@ -162,7 +162,7 @@ namespace Fentera.Tests
                 Step(1140);
             });
             Assert.Equal(new[] { "GameState_BossBattle_Out", "GameState_ChallengeMap" }, states);
-            Assert.Contains("BossCombat:Unknown:Failure", log);
+            Assert.Contains("BossCombat:Challenge_TestBoss:Failure", log);
             Assert.True(woundsShown);
             Assert.False(MenuManager.Instance.StackContains(woundsMenu));
             Assert.Equal(0, ProfileManager.Instance.Profile.KeyData.GetInt("BossBattle_GoodEnding"));

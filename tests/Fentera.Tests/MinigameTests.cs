@@ -38,7 +38,7 @@ namespace Fentera.Tests
         [Fact]
         public void TheDiceThrownFromAnEncounterGiveItsOutcomeByTheTotalAgainstTheTarget()
         {
-            Random.InitState(2);
+            Random.InitState(1);
             StartGame(Campaign, 4250, Path.Combine(DataFolder, "minigame.dice.input"));
             DiceRollTask task = DiceRollTask.RunningTask;
             Assert.NotNull(task);
