@@ -1,6 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -82,6 +84,42 @@ namespace Fentera.Tests
             Assert.Contains("GameAnalytics design event: Combat:Minigame_TestEncounter:Failure", log);
             Assert.Equal(0f, Player.Instance.Health.Get());
             Assert.DoesNotContain("Exception", log);
+        }
+
+        [Fact]
+        public void TheCardTableIsUnloadedBesideALevelOnlyWhenItCameFromItsBundle()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, 60);
+            FieldInfo cardTableScene = typeof(CardTableLoader).GetField("m_cardTableScene", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            // The host's card table is in the first scene, with the game's own objects: it stays.
+            UnLoad();
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Main").isLoaded);
+            Assert.NotNull(DeckManager.Instance.EncounterContainer);
+
+            // A card table loaded from its bundle goes.
+            Scene table = ScriptableObject.CreateInstance<Scene>();
+            typeof(Scene).GetField("m_sceneReference", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, "levels:Combat_TestLevel.unity");
+            LevelManager.Instance.PreLoadLevelAsync(table, true, true);
+            Step(5);
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat_TestLevel").isLoaded);
+            cardTableScene.SetValue(CardTableLoader.Instance, table);
+            UnLoad();
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Combat_TestLevel").IsValid());
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Main").isLoaded);
+        }
+
+        /// <summary>
+        /// Runs the card table loader's unload to its end, a frame a step.
+        /// </summary>
+        private static void UnLoad()
+        {
+            IEnumerator unload = CardTableLoader.Instance.UnLoad(false);
+            while (unload.MoveNext())
+            {
+                Step(1);
+            }
         }
 
         /// <summary>
