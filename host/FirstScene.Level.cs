@@ -75,6 +75,19 @@ public static partial class FirstScene
             Set(ui3d, "m_actionLights", actionLights);
         }
 
+        // The card table's 3D UI camera gives way to combat's during the fight, where the boss battle's part made them.
+        Transform cardTableCamera = table.transform.Find("CardTable3DUICamera");
+        Transform combatCamera = table.transform.Find("Combat3DUICamera");
+        if (cardTableCamera != null && combatCamera != null)
+        {
+            foreach (GameState state in new GameState[] { levelIn, levelOut })
+            {
+                Set(state, "m_cardTableAudioListener", cardTableCamera.GetComponent<AudioListener>());
+                Set(state, "m_cardTable3DUICamera", cardTableCamera.GetComponent<Camera>());
+                Set(state, "m_combat3DUICamera", combatCamera.GetComponent<Camera>());
+            }
+        }
+
         // The camera the player's fight is seen through, made from its prefab as the level loads, and the bundle the
         // player controller comes from.
         Player player = a_root.GetComponentInChildren<Player>(true);
