@@ -91,6 +91,7 @@ public static partial class FirstScene
         CreateDeal(root, states);
         CreateUnlock(root, states);
         CreateFilters(root, states);
+        CreateLevel(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);

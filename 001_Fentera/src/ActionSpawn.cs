@@ -25,10 +25,23 @@ public class ActionSpawn : Fentera.Action
     }
 
     /// <summary>
-    /// Plays the spawn of the player with all of its equipment.
+    /// Plays the spawn of the player with all of its equipment: the worn equipment, the blessings
+    /// and curses and the utilities' modifiers are made on the player as it appears.
     /// </summary>
     public void SpawnAll()
     {
+        PlayerController player = ActorController as PlayerController;
+        if (player != null)
+        {
+            player.Inventory.CreateArmour();
+            player.Inventory.CreateHelm();
+            player.Inventory.CreateShield();
+            player.Inventory.CreateWeapon();
+            player.Inventory.CreateNonVisibleEquipment();
+            player.Modifiers.CreateBlessings();
+            player.Modifiers.CreateCurses();
+            player.Utilities.CreateUtilityModifiers();
+        }
         Trigger(k_spawnAll);
     }
 

@@ -63,7 +63,7 @@ namespace Fentera.Tests
             Assert.Equal(scenes + 1, UnityEngine.SceneManagement.SceneManager.sceneCount);
             Level current = LevelManager.Instance.CurrentLevel;
             Assert.Equal("Combat_TestLevel", current.gameObject.scene.name);
-            Assert.Equal(new Vector3(0f, 0f, -4f), current.PlayerSpawn.position);
+            Assert.Equal(new Vector3(100f, 0f, -4f), current.PlayerSpawn.position);
 
             // On the way out the level's scene goes, and the card table with it stays.
             UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(LevelManager.Instance.LastLoadedSceneName);

@@ -49,6 +49,8 @@ namespace Fentera.Tests
             Encounter.QueuedEncounterCards.Clear();
             Encounter.DungeonEncounterHistory.Clear();
             Encounter.LevelEncounterHistory.Clear();
+            // Combat effects process, as in a new process until a fight's way out stops them.
+            CombatEffect.CanProcess = true;
             // The input's device class, keyboard and mouse in a new process until a gamepad is used.
             typeof(Fentera.InputManager).GetField("s_activeDeviceClass", BindingFlags.Static | BindingFlags.NonPublic)
                 .SetValue(null, InControl.InputDeviceClass.KeyboardAndMouse);
