@@ -142,7 +142,8 @@ namespace UnityEngine
             if (m_state == null)
             {
                 m_behaviours = runtimeAnimatorController.behaviours.ConvertAll(b => (StateMachineBehaviour)Instantiate(b));
-                Enter(states[0]);
+                m_time = m_eventsFrom = 0f;
+                Enter(states[0], null);
             }
             foreach (AnimatorControllerState state in states)
             {
@@ -176,9 +177,12 @@ namespace UnityEngine
             }
         }
 
+        // The next state is current as the old one's exit is called, as at the end of a transition.
         private void ChangeTo(AnimatorControllerState a_state)
         {
             AnimatorControllerState old = m_state;
+            m_state = a_state;
+            m_time = m_eventsFrom = 0f;
             foreach (StateMachineBehaviour behaviour in m_behaviours)
             {
                 behaviour.OnStateExit(this, InfoOf(old), 0);
@@ -190,15 +194,13 @@ namespace UnityEngine
                     behaviour.OnStateMachineExit(this, StringToHash(k_baseLayer + "." + old.machine));
                 }
             }
-            Enter(a_state);
+            Enter(a_state, old.machine);
         }
 
-        private void Enter(AnimatorControllerState a_state)
+        private void Enter(AnimatorControllerState a_state, string a_oldMachine)
         {
-            string machine = m_state == null ? null : m_state.machine;
             m_state = a_state;
-            m_time = m_eventsFrom = 0f;
-            if (!string.IsNullOrEmpty(a_state.machine) && a_state.machine != machine)
+            if (!string.IsNullOrEmpty(a_state.machine) && a_state.machine != a_oldMachine)
             {
                 foreach (StateMachineBehaviour behaviour in m_behaviours)
                 {
