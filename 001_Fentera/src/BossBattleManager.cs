@@ -111,6 +111,20 @@ public class BossBattleManager : MonoBehaviour
 			}
 		}
 
+		// The battle's combatants are the level's own (its descriptor's spawners): cached now, placed at the level's
+		// spawn points once the transition allows spawning, unless the level-in's dev run has placed them already
+		CombatEncounter combatEncounter = CombatEncounter.Instance;
+		if (combatEncounter != null && combatEncounter.EnemySpawners.Count == 0 && combatEncounter.FriendlySpawners.Count == 0)
+		{
+			if (LevelPool.Instance == null)
+			{
+				new GameObject("Level Pool").AddComponent<LevelPool>();
+			}
+			yield return StartCoroutine(LevelPool.Instance.CacheAndBuild());
+
+			StartCoroutine(CreateSpawners(combatEncounter, Game.Instance.ActiveGameState as ISpawnDelay));
+		}
+
 		CombatEncounter.OnTransitionInComplete += OnCombatEncounterTransitionInComplete;
 
 		m_initialised = true;
@@ -147,6 +161,24 @@ public class BossBattleManager : MonoBehaviour
 	#endregion
 
 	#region Private Functions
+
+	private IEnumerator CreateSpawners(CombatEncounter a_combatEncounter, ISpawnDelay a_spawnDelay)
+	{
+		while (a_spawnDelay != null && !a_spawnDelay.StartSpawn)
+		{
+			yield return null;
+		}
+
+		CombatEncounter.Data data = a_combatEncounter.GetData();
+		for (int i = 0; i < data.EnemySpawners.Count; ++i)
+		{
+			a_combatEncounter.CreateSpawner(new SpawnerInfo() { Team = TeamType.Enemy, Index = i });
+		}
+		for (int i = 0; i < data.FriendlySpawners.Count; ++i)
+		{
+			a_combatEncounter.CreateSpawner(new SpawnerInfo() { Team = TeamType.Player, Index = i });
+		}
+	}
 
 	private void OnCombatEncounterTransitionInComplete(CombatEncounter a_combatEncounter)
 	{

@@ -88,6 +88,7 @@ public class CombatEncounter : MonoBehaviour
 	private bool m_started;
 	private bool m_finished;
 	private bool m_durationElapsed;
+	private bool m_endPending;
 
 	#endregion
 
@@ -197,6 +198,19 @@ public class CombatEncounter : MonoBehaviour
 
 	private void Update()
 	{
+		// The end is told the frame after the blow that decided it, once that blow has been dealt in full (its hit
+		// is still credited to the player's weapon, which a boss battle's way out clears)
+		if (m_endPending)
+		{
+			m_endPending = false;
+			CombatEncounterDelegate onEnd = m_encounterCompleteContext.Success ? OnComplete : OnFailed;
+			if (onEnd != null)
+			{
+				onEnd(this);
+			}
+			return;
+		}
+
 		if (!m_started || m_finished)
 		{
 			return;
@@ -407,11 +421,7 @@ public class CombatEncounter : MonoBehaviour
 
 		m_finished = true;
 		m_encounterCompleteContext = FillContext(a_context, true);
-
-		if (OnComplete != null)
-		{
-			OnComplete(this);
-		}
+		m_endPending = true;
 	}
 
 	private void Fail(CompleteContext a_context)
@@ -423,11 +433,7 @@ public class CombatEncounter : MonoBehaviour
 
 		m_finished = true;
 		m_encounterCompleteContext = FillContext(a_context, false);
-
-		if (OnFailed != null)
-		{
-			OnFailed(this);
-		}
+		m_endPending = true;
 	}
 
 	private CompleteContext FillContext(CompleteContext a_context, bool a_success)

@@ -189,7 +189,10 @@ namespace Fentera.Tests
                 Assert.Empty(won);
                 Assert.False(objective.SuccessVar.value);
 
+                // The end is told the frame after the deciding blow.
                 Beat(spawners[1]);
+                Assert.Empty(won);
+                Step(1);
                 Assert.Same(encounter, won.Single());
                 Assert.True(objective.SuccessVar.value);
                 Assert.True(encounter.EncounterCompleteContext.Success);
