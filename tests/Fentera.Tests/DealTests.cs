@@ -15,38 +15,9 @@ namespace Fentera.Tests
     /// </summary>
     public class DealTests : EngineTest
     {
-        private static readonly string[] s_ownedCards =
-        {
-            "Encounter_TestAlpha", "Encounter_TestBeta", "Encounter_TestGamma", "Equipment_TestSword", "Equipment_TestHelm",
-            "Companion_TestHound", "Companion_TestFalcon",
-        };
-
-        private static readonly string[] s_ownedLoadoutCards = { "Modifier_TestBlessing", "Modifier_TestWard" };
-
         private string InputPath
         {
             get { return Path.Combine(DataFolder, "deal.input"); }
-        }
-
-        /// <summary>
-        /// The profile in slot 0 that Data/deckbuilder.input plays on.
-        /// </summary>
-        private void SaveProfile()
-        {
-            StartGame(Campaign, 60);
-            ProfileData profile = ProfileManager.Instance.Profile;
-            profile.ChallengeData.Add(new ChallengeData { Id = "Challenge_First", TimesAttempted = 1, TimesCompleted = 1 });
-            profile.DeckCardSetData = new CardSetData();
-            foreach (string id in s_ownedCards)
-            {
-                profile.DeckCardSetData.CardData.Add(new CardData { Id = id, InstanceId = id + "-owned" });
-            }
-            profile.LoadoutCardSetData = new CardSetData();
-            foreach (string id in s_ownedLoadoutCards)
-            {
-                profile.LoadoutCardSetData.CardData.Add(new CardData { Id = id, InstanceId = id + "-owned" });
-            }
-            ProfileManager.Instance.SaveAsync();
         }
 
         private static IEnumerable<string> Ids(IEnumerable<Card> a_cards)
@@ -57,7 +28,7 @@ namespace Fentera.Tests
         [Fact]
         public void AChallengeStartedFromTheDeckBuilderIsDealtFromTheChosenDecks()
         {
-            SaveProfile();
+            SaveDeckBuilderProfile();
 
             List<string> states = null;
             string log = Logged(() => states = StartGame(Campaign, 1700, InputPath));
@@ -83,7 +54,7 @@ namespace Fentera.Tests
         [Fact]
         public void TheStartIsRefusedUntilEveryDeckIsReady()
         {
-            SaveProfile();
+            SaveDeckBuilderProfile();
 
             // The start pressed on the decks before any is built: the builder stays on them, nothing is attempted.
             List<string> states = StartGame(Campaign, 590, InputPath);
@@ -96,7 +67,7 @@ namespace Fentera.Tests
         [Fact]
         public void TheDealTakesTheChallengeCardThenEachDeckInTheBuildersOrderAndStockpilesTheCompanionNotChosen()
         {
-            SaveProfile();
+            SaveDeckBuilderProfile();
             // The deal's ring, once every card has been dealt into it.
             StartGame(Campaign, 1300, InputPath);
 

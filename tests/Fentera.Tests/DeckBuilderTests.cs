@@ -15,40 +15,9 @@ namespace Fentera.Tests
     /// </summary>
     public class DeckBuilderTests : EngineTest
     {
-        private static readonly string[] s_ownedCards =
-        {
-            "Encounter_TestAlpha", "Encounter_TestBeta", "Encounter_TestGamma", "Equipment_TestSword", "Equipment_TestHelm",
-            "Companion_TestHound", "Companion_TestFalcon",
-        };
-
-        private static readonly string[] s_ownedLoadoutCards = { "Modifier_TestBlessing", "Modifier_TestWard" };
-
         private string InputPath
         {
             get { return Path.Combine(DataFolder, "deckbuilder.input"); }
-        }
-
-        /// <summary>
-        /// The profile in slot 0: the first challenge completed, the owned cards in the deck and loadout card sets, and
-        /// a_seenCards already seen.
-        /// </summary>
-        private void SaveProfile(params string[] a_seenCards)
-        {
-            StartGame(Campaign, 60);
-            ProfileData profile = ProfileManager.Instance.Profile;
-            profile.ChallengeData.Add(new ChallengeData { Id = "Challenge_First", TimesAttempted = 1, TimesCompleted = 1 });
-            profile.DeckCardSetData = new CardSetData();
-            foreach (string id in s_ownedCards)
-            {
-                profile.DeckCardSetData.CardData.Add(new CardData { Id = id, InstanceId = id + "-owned" });
-            }
-            profile.LoadoutCardSetData = new CardSetData();
-            foreach (string id in s_ownedLoadoutCards)
-            {
-                profile.LoadoutCardSetData.CardData.Add(new CardData { Id = id, InstanceId = id + "-owned" });
-            }
-            profile.SeenCards.AddRange(a_seenCards);
-            ProfileManager.Instance.SaveAsync();
         }
 
         private static CardContainer Browser(string a_mode, string a_browser)
@@ -69,7 +38,7 @@ namespace Fentera.Tests
         [Fact]
         public void TheDecksAreBuiltWithinTheirLimitsAndSavedWithTheChallenge()
         {
-            SaveProfile();
+            SaveDeckBuilderProfile();
 
             List<string> states = StartGame(Campaign, 1300, InputPath);
 
@@ -90,7 +59,7 @@ namespace Fentera.Tests
         [Fact]
         public void ADeckTakesCardsUpToItsLimitAndItsRarityRules()
         {
-            SaveProfile();
+            SaveDeckBuilderProfile();
             // Up to the encounter deck's build, its collection in the browser.
             StartGame(Campaign, 630, InputPath);
 
@@ -130,7 +99,7 @@ namespace Fentera.Tests
         [Fact]
         public void TheCollectionIsSortedNewFirstThenPlatinumAndTheNewFilterShowsOnlyUnseenCards()
         {
-            SaveProfile("Encounter_TestBeta");
+            SaveDeckBuilderProfile("Encounter_TestBeta");
             StartGame(Campaign, 630, InputPath);
 
             DeckBuilderMode encounters = DeckBuilder.Instance.ActiveMode;

@@ -36,6 +36,38 @@ namespace Fentera.Tests
             get { return Path.Combine(DataFolder, "campaign"); }
         }
 
+        private static readonly string[] s_deckBuilderOwnedCards =
+        {
+            "Encounter_TestAlpha", "Encounter_TestBeta", "Encounter_TestGamma", "Equipment_TestSword", "Equipment_TestHelm",
+            "Companion_TestHound", "Companion_TestFalcon",
+        };
+
+        private static readonly string[] s_deckBuilderOwnedLoadoutCards = { "Modifier_TestBlessing", "Modifier_TestWard" };
+
+        /// <summary>
+        /// The profile in slot 0 the deck builder's runs play on: the first challenge completed, the owned cards (three
+        /// encounter, two equipment, two companions) in the deck card set and two loadout cards in the loadout card set,
+        /// and a_seenCards already seen.
+        /// </summary>
+        protected void SaveDeckBuilderProfile(params string[] a_seenCards)
+        {
+            StartGame(Campaign, 60);
+            Fentera.Data.ProfileData profile = ProfileManager.Instance.Profile;
+            profile.ChallengeData.Add(new Fentera.Data.ChallengeData { Id = "Challenge_First", TimesAttempted = 1, TimesCompleted = 1 });
+            profile.DeckCardSetData = new Fentera.Data.CardSetData();
+            foreach (string id in s_deckBuilderOwnedCards)
+            {
+                profile.DeckCardSetData.CardData.Add(new Fentera.Data.CardData { Id = id, InstanceId = id + "-owned" });
+            }
+            profile.LoadoutCardSetData = new Fentera.Data.CardSetData();
+            foreach (string id in s_deckBuilderOwnedLoadoutCards)
+            {
+                profile.LoadoutCardSetData.CardData.Add(new Fentera.Data.CardData { Id = id, InstanceId = id + "-owned" });
+            }
+            profile.SeenCards.AddRange(a_seenCards);
+            ProfileManager.Instance.SaveAsync();
+        }
+
         /// <summary>
         /// A start as the host makes it, on this test's data folder: the first scene, then a_frames frames with the
         /// presses of the input script (none when a_inputPath is null). Returns the game states entered.
