@@ -1,5 +1,6 @@
 // The first scene's part of a fight: the menus and objects the level-in, play and level-out states reach, the card
-// table's wormhole and combat lights, the player's camera prefab and the link to the player controller's bundle.
+// table's wormhole (its lights are made by FirstScene.Boss), the player's camera prefab and the link to the player
+// controller's bundle.
 using Fentera.Cameras;
 using Fentera.PostProcess;
 using UnityEngine;
@@ -46,7 +47,7 @@ public static partial class FirstScene
         Set(levelOut, "m_deathForfeitMenu", Child<Menu>(ui, "LevelOutDeathForfeitMenu"));
 
         // The card table's part: the cards gather in the combat intro container, the camera follows them into the
-        // wormhole, the table's lights give way to the combat ones.
+        // wormhole, the table's lights (FirstScene.Boss) give way to the combat ones.
         DeckManager deckManager = a_root.GetComponent<DeckManager>();
         Set(deckManager, "m_combatIntroContainer", TableContainer(table, "CombatIntroContainer", layoutPrefab));
         CardCamera cardCamera = table.GetComponentInChildren<CardCamera>(true);
@@ -64,16 +65,6 @@ public static partial class FirstScene
         wormhole.gameObject.SetActive(false);
         Set(ui3d, "m_meshWormhole", wormhole);
         Set(ui3d, "m_cameraFade", Child<CameraFade>(ui3d.gameObject, "UICameraFade"));
-        if (ui3d.DefaultLights == null)
-        {
-            Set(ui3d, "m_defaultLights", Child<LightGroup>(ui3d.gameObject, "DefaultLights"));
-        }
-        if (ui3d.ActionLights == null)
-        {
-            LightGroup actionLights = Child<LightGroup>(ui3d.gameObject, "ActionLights");
-            actionLights.gameObject.SetActive(false);
-            Set(ui3d, "m_actionLights", actionLights);
-        }
 
         // The card table's 3D UI camera gives way to combat's during the fight, where the boss battle's part made them.
         Transform cardTableCamera = table.transform.Find("CardTable3DUICamera");
