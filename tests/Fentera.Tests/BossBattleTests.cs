@@ -48,31 +48,6 @@ namespace Fentera.Tests
             return states;
         }
 
-        /// <summary>
-        /// The hits taken while a_run runs: by whom (the boss by its ref), on which frame, how much, and whether it
-        /// killed.
-        /// </summary>
-        private static List<(string Name, int Frame, float Amount, bool Kill)> Hits(System.Action a_run)
-        {
-            var hits = new List<(string, int, float, bool)>();
-            Destroyable.DamageEventDelegate onDamaged = (a_destroyable, a_damage, a_kill) =>
-            {
-                AI ai = a_destroyable.GetComponent<AI>();
-                string name = ai != null && ai.Ref != null && ai.Ref.Boss ? "Boss" : a_destroyable.name.Replace("(Clone)", string.Empty);
-                hits.Add((name, Time.frameCount, a_damage.Amount, a_kill));
-            };
-            Destroyable.OnDestroyableDamaged += onDamaged;
-            try
-            {
-                a_run();
-            }
-            finally
-            {
-                Destroyable.OnDestroyableDamaged -= onDamaged;
-            }
-            return hits;
-        }
-
         private static EquipmentCard Make(string a_id)
         {
             return Card.Create(CardManager.Instance.GetCardById(a_id), DeckManager.Instance.OffscreenContainer, true) as EquipmentCard;

@@ -69,6 +69,31 @@ namespace Fentera.Tests
         }
 
         /// <summary>
+        /// The hits taken while a_run runs: by whom (the boss by its ref), on which frame, how much, and whether it
+        /// killed.
+        /// </summary>
+        protected static List<(string Name, int Frame, float Amount, bool Kill)> Hits(System.Action a_run)
+        {
+            var hits = new List<(string, int, float, bool)>();
+            Destroyable.DamageEventDelegate onDamaged = (a_destroyable, a_damage, a_kill) =>
+            {
+                AI ai = a_destroyable.GetComponent<AI>();
+                string name = ai != null && ai.Ref != null && ai.Ref.Boss ? "Boss" : a_destroyable.name.Replace("(Clone)", string.Empty);
+                hits.Add((name, Time.frameCount, a_damage.Amount, a_kill));
+            };
+            Destroyable.OnDestroyableDamaged += onDamaged;
+            try
+            {
+                a_run();
+            }
+            finally
+            {
+                Destroyable.OnDestroyableDamaged -= onDamaged;
+            }
+            return hits;
+        }
+
+        /// <summary>
         /// A start as the host makes it, on this test's data folder: the first scene, then a_frames frames with the
         /// presses of the input script (none when a_inputPath is null). Returns the game states entered.
         /// </summary>

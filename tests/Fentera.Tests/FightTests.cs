@@ -17,19 +17,11 @@ namespace Fentera.Tests
         /// <summary>
         /// A hit taken in the fight: by whom, on which frame, how much, and whether it killed.
         /// </summary>
-        private sealed class Hit
-        {
-            public string Name;
-            public int Frame;
-            public float Amount;
-            public bool Kill;
-        }
-
         [Fact]
         public void TheFightIsWonWithTheAttackButtonAndItsRewardReachesTheCardGame()
         {
             Random.InitState(2);
-            List<Hit> hits = null;
+            List<(string Name, int Frame, float Amount, bool Kill)> hits = null;
             List<string> states = null;
             string log = Logged(() => hits = Hits(() => states = StartGame(Campaign, 5700, Path.Combine(DataFolder, "combat.input"))));
 
@@ -41,13 +33,13 @@ namespace Fentera.Tests
 
             // Three attacks strike the enemy for a point each, the third kills it; the one pressed while paused is not
             // made, and while paused the trap does not strike either.
-            List<Hit> enemyHits = hits.Where(a_hit => a_hit.Name == "AI_TestEnemy").ToList();
+            List<(string Name, int Frame, float Amount, bool Kill)> enemyHits = hits.Where(a_hit => a_hit.Name == "AI_TestEnemy").ToList();
             Assert.Equal(new[] { 1f, 1f, 1f }, enemyHits.Select(a_hit => a_hit.Amount));
             Assert.Equal(new[] { false, false, true }, enemyHits.Select(a_hit => a_hit.Kill));
             Assert.DoesNotContain(hits, a_hit => a_hit.Frame > 4841 && a_hit.Frame < 4961);
 
             // The trap struck the hero; what is left of their health is the card game's again.
-            List<Hit> heroHits = hits.Where(a_hit => a_hit.Name == "Player_Test").ToList();
+            List<(string Name, int Frame, float Amount, bool Kill)> heroHits = hits.Where(a_hit => a_hit.Name == "Player_Test").ToList();
             Assert.NotEmpty(heroHits);
             Assert.All(heroHits, a_hit => Assert.Equal(20f, a_hit.Amount));
             Assert.Equal(100f - 20f * heroHits.Count, Player.Instance.Health.Get());
@@ -68,7 +60,7 @@ namespace Fentera.Tests
         public void TheHeroWhoDoesNothingIsKilledByTheTrapAndTheRunEnds()
         {
             Random.InitState(2);
-            List<Hit> hits = null;
+            List<(string Name, int Frame, float Amount, bool Kill)> hits = null;
             List<string> states = null;
             string log = Logged(() => hits = Hits(() => states = StartGame(Campaign, 5700, Path.Combine(DataFolder, "combat.death.input"))));
 
@@ -120,26 +112,6 @@ namespace Fentera.Tests
             {
                 Step(1);
             }
-        }
-
-        /// <summary>
-        /// The hits taken while a_run runs.
-        /// </summary>
-        private static List<Hit> Hits(System.Action a_run)
-        {
-            var hits = new List<Hit>();
-            Destroyable.DamageEventDelegate onDamaged = (a_destroyable, a_damage, a_kill) =>
-                hits.Add(new Hit { Name = a_destroyable.name.Replace("(Clone)", string.Empty), Frame = Time.frameCount, Amount = a_damage.Amount, Kill = a_kill });
-            Destroyable.OnDestroyableDamaged += onDamaged;
-            try
-            {
-                a_run();
-            }
-            finally
-            {
-                Destroyable.OnDestroyableDamaged -= onDamaged;
-            }
-            return hits;
         }
     }
 }
