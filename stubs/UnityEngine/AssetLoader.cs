@@ -347,12 +347,10 @@ namespace UnityEngine
             }
             if (a_existing != null && a_existing.GetType() == a_type)
             {
-                return s_memberwiseClone.Invoke(a_existing, null);
+                return Cloner.s_memberwiseClone.Invoke(a_existing, null);
             }
             return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(a_type);
         }
-
-        private static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         // Serialized fields the engine never leaves null: strings, arrays, lists and data classes get empty values.
         internal static void Normalize(object a_obj, int a_depth)

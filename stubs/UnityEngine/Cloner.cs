@@ -9,7 +9,7 @@ namespace UnityEngine
     internal static class Cloner
     {
         private const int k_maxDepth = 10;
-        private static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+        internal static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         internal static Object Instantiate(Object a_original, Transform a_parent, bool a_worldStays, Vector3? a_position, Quaternion? a_rotation)
         {
