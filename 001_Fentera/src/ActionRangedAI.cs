@@ -1,14 +1,12 @@
-using System.Linq;
 using Fentera;
 using UnityEngine;
-using UnityEngine.AI;
 
 /// <summary>
 /// An AI's ranged attack: when its target stands between MinRange and Range and the attack has
 /// cooled down, the AI stops, turns to the target, plays the attack and, on the animation's "fire"
 /// event (or after the fire delay), looses a projectile that carries this action's effects.
 /// </summary>
-public class ActionRangedAI : Action, IActionCondition, IActionTarget, ICombatEffectContainer
+public class ActionRangedAI : ActionAttackAI, IActionCondition
 {
     #region Inspector Variables
 
@@ -29,21 +27,11 @@ public class ActionRangedAI : Action, IActionCondition, IActionTarget, ICombatEf
     [SerializeField]
     private float m_duration = 1.2f;
     [SerializeField]
-    private Transform m_effects;
-    [SerializeField]
     private CombatCategory m_category = CombatCategory.Ranged;
-    [SerializeField]
-    private bool m_isBlockable = true;
 
     #endregion
 
     #region Member Variables
-
-    private AIController m_controller;
-    private Targetable m_targetable;
-    private NavMeshAgent m_navMeshAgent;
-    private Targetable m_target;
-    private CombatEffect[] m_cachedCombatEffects;
 
     private float m_nextAvailableTime;
     private float m_fireTime;
@@ -52,11 +40,6 @@ public class ActionRangedAI : Action, IActionCondition, IActionTarget, ICombatEf
     #endregion
 
     #region Properties
-
-    private AnimatorProxy Animator
-    {
-        get { return m_controller != null ? m_controller.Animator : null; }
-    }
 
     private bool IsCoolingDown
     {
@@ -71,15 +54,6 @@ public class ActionRangedAI : Action, IActionCondition, IActionTarget, ICombatEf
     #endregion
 
     #region Action
-
-    protected override void Start()
-    {
-        base.Start();
-
-        m_controller = Actor.GetComponent<AIController>();
-        m_targetable = Actor.GetComponent<Targetable>();
-        m_navMeshAgent = Actor.GetComponent<NavMeshAgent>();
-    }
 
     public override bool Begin()
     {
@@ -182,78 +156,17 @@ public class ActionRangedAI : Action, IActionCondition, IActionTarget, ICombatEf
             return false;
         }
 
-        float distance = m_targetable.Distance(target);
-        return distance >= m_minRange && distance <= m_range && m_targetable.LOS(target);
-    }
-
-    #endregion
-
-    #region IActionTarget
-
-    public Targetable Target
-    {
-        get { return m_target; }
+        float distance = ActorTargetable.Distance(target);
+        return distance >= m_minRange && distance <= m_range && ActorTargetable.LOS(target);
     }
 
     #endregion
 
     #region ICombatEffectContainer
 
-    public Targetable Source
-    {
-        get { return m_targetable; }
-    }
-
-    public Model Model
-    {
-        get { return m_controller.Model; }
-    }
-
-    public EffectSet EffectSet
-    {
-        get { return m_controller.EffectSet; }
-    }
-
-    public CombatEffect[] CombatEffects
-    {
-        get
-        {
-            if (m_cachedCombatEffects == null)
-            {
-                m_cachedCombatEffects = ObjectUtils.GetChildren<CombatEffect>(m_effects != null ? m_effects : transform).ToArray();
-            }
-            return m_cachedCombatEffects;
-        }
-    }
-
-    public CombatSourceInfo CombatSourceInfo
-    {
-        get { return null; }
-    }
-
-    public CombatCategory Category
+    public override CombatCategory Category
     {
         get { return m_category; }
-    }
-
-    public CombatStage Stage
-    {
-        get { return CombatStage.Damage; }
-    }
-
-    public bool IsBlockable
-    {
-        get { return m_isBlockable; }
-    }
-
-    public bool IsInterceptable
-    {
-        get { return true; }
-    }
-
-    public bool IgnoreBlock
-    {
-        get { return false; }
     }
 
     #endregion
@@ -285,7 +198,7 @@ public class ActionRangedAI : Action, IActionCondition, IActionTarget, ICombatEf
 
         Model model = m_controller.Model;
         Transform node = model != null ? model.FindAttachNode(m_fireNode) : null;
-        Vector3 position = node != null ? node.position : m_targetable.AimTransform.position;
+        Vector3 position = node != null ? node.position : ActorTargetable.AimTransform.position;
 
         Vector3 direction = m_target != null ? m_target.AimTransform.position - position : ActorTransform.forward;
         if (direction.sqrMagnitude < 0.0001f)

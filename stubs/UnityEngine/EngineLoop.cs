@@ -48,6 +48,7 @@ namespace UnityEngine
             Invokes.Run();
             Coroutines.Run(Coroutines.Wait.NextFrame);
             Animator.UpdateAll(Time.deltaTime);
+            AI.NavMeshAgent.UpdateAll(Time.deltaTime);
             Broadcast("LateUpdate");
             ProcessDestroyQueue();
             if (GUIInput.HasClick)
@@ -108,6 +109,7 @@ namespace UnityEngine
             Coroutines.Clear();
             Invokes.Clear();
             Animator.ResetAll();
+            AI.NavMeshAgent.ResetAll();
             Time.Reset();
             GUIInput.Reset();
             PlayerPrefs.ClearCache();

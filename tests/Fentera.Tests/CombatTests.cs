@@ -9,7 +9,7 @@ namespace Fentera.Tests
 {
     /// <summary>
     /// The rules a fight rests on: hits against the player's and an enemy's defences, timed buffs that stack and run
-    /// out, and a death that ends the run in the post state.
+    /// out, a death that ends the run in the post state, and the AI's choice of target.
     /// </summary>
     public class CombatTests : EngineTest
     {
@@ -228,12 +228,62 @@ namespace Fentera.Tests
             Assert.Same(aside, TargetUtils.FindTarget(hero, Vector3.forward, 5f, 90f, false));
         }
 
-        private static Targetable Fighter(string a_name, TeamType a_team, Vector3 a_position)
+        [Fact]
+        public void TheAIChasesTheNearestEnemyInSightAndKeepsItUntilItIsOutOfSightByMoreThanTheHysteresis()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, 60);
+            new GameObject("CombatManager").AddComponent<CombatManager>();
+            new GameObject("LOSManager").AddComponent<LOSManager>();
+            var managerObject = new GameObject("AIManager");
+            managerObject.SetActive(false);
+            AIManager manager = managerObject.AddComponent<AIManager>();
+            typeof(AIManager).GetField("m_normalAIData", k_instance).SetValue(manager, new AIManager.AIManagerData());
+            typeof(AIManager).GetField("m_factionAIData", k_instance).SetValue(manager, new AIManager.FactionRadius[0]);
+            typeof(AIManager).GetField("m_timers", k_instance).SetValue(manager, new AITimer[0]);
+            managerObject.SetActive(true);
+            Targetable near = Fighter("Near", TeamType.Player, new Vector3(0f, 0f, 10f), typeof(AITarget));
+            Targetable far = Fighter("Far", TeamType.Player, new Vector3(0f, 0f, 12f), typeof(AITarget));
+            Fighter("Ally", TeamType.Enemy, new Vector3(0f, 0f, 1f), typeof(AITarget));
+            AIController ai = Fighter("AI", TeamType.Enemy, Vector3.zero, typeof(AIController), typeof(Actor), typeof(UnityEngine.AI.NavMeshAgent)).GetComponent<AIController>();
+            var tree = new GameObject("ActionTree");
+            tree.AddComponent<ActionTree>();
+            tree.transform.SetParent(ai.transform, false);
+            var chase = new GameObject("Chase");
+            chase.AddComponent<ActionChaseAI>();
+            chase.transform.SetParent(tree.transform, false);
+
+            // The nearest enemy in sight is taken, the ally never, and the AI walks towards it.
+            Step(2);
+            Assert.Same(near, ai.Target);
+            Assert.Contains(ai, near.AITarget.AI);
+            Assert.True(ai.transform.position.z > 0f);
+
+            // Out of sight, but not by more than the hysteresis: it is kept although the other is nearer now.
+            near.transform.position = new Vector3(0f, 0f, 19f);
+            Step(1);
+            Assert.Same(near, ai.Target);
+
+            // Farther: the other one in sight is taken instead.
+            near.transform.position = new Vector3(0f, 0f, 25f);
+            Step(1);
+            Assert.Same(far, ai.Target);
+            Assert.DoesNotContain(ai, near.AITarget.AI);
+        }
+
+        private static Targetable Fighter(string a_name, TeamType a_team, Vector3 a_position, params System.Type[] a_components)
         {
             var fighter = new GameObject(a_name);
             fighter.SetActive(false);
             fighter.transform.position = a_position;
-            fighter.AddComponent<Controller>();
+            if (!a_components.Any(a_type => typeof(Controller).IsAssignableFrom(a_type)))
+            {
+                fighter.AddComponent<Controller>();
+            }
+            foreach (System.Type component in a_components)
+            {
+                fighter.AddComponent(component);
+            }
             fighter.AddComponent<Destroyable>();
             Targetable targetable = fighter.AddComponent<Targetable>();
             typeof(Targetable).GetField("m_team", k_instance).SetValue(targetable, a_team);

@@ -79,6 +79,29 @@ namespace Fentera.Tests
         }
 
         [Fact]
+        public void TheBruteClosesInAndAttacksItsAttacksAreDodgedAndCounteredAndItIsBeaten()
+        {
+            Random.InitState(2);
+            List<(string Name, int Frame, float Amount, bool Kill)> hits = null;
+            List<string> states = null;
+            string log = Logged(() => hits = Hits(() => states = StartGame(Campaign, 5700, Path.Combine(DataFolder, "combat.ai.input"))));
+
+            // The brute walks to the hero and its first attack lands for ten; the second is dodged and the third
+            // countered, so no other lands, while the trap strikes for its twenty.
+            List<(string Name, int Frame, float Amount, bool Kill)> heroHits = hits.Where(a_hit => a_hit.Name == "Player_Test").ToList();
+            Assert.Equal(10f, heroHits.First().Amount);
+            Assert.Single(heroHits, a_hit => a_hit.Amount == 10f);
+            Assert.All(heroHits.Skip(1), a_hit => Assert.Equal(20f, a_hit.Amount));
+
+            // The counter attack strikes the brute for two, the next attack kills it, and the fight is won.
+            Assert.Equal(new[] { (2f, false), (1f, true) }, hits.Where(a_hit => a_hit.Name == "AI_TestBrute").Select(a_hit => (a_hit.Amount, a_hit.Kill)));
+            Assert.Equal(new[] { "GameState_Level_In", "GameState_Level_Play", "GameState_Level_Out", "GameState_Map" },
+                states.SkipWhile(a_state => a_state != "GameState_Level_In"));
+            Assert.Contains("Completed Encounter Minigame_TestEncounter", log);
+            Assert.Equal(100f - heroHits.Sum(a_hit => a_hit.Amount), Player.Instance.Health.Get());
+        }
+
+        [Fact]
         public void TheCardTableIsUnloadedBesideALevelOnlyWhenItCameFromItsBundle()
         {
             Random.InitState(9);

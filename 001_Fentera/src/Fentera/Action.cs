@@ -456,7 +456,8 @@ namespace Fentera
 		{
 			bool enter = (ReferenceEquals(m_entryCondition, null) || m_entryCondition.Check());
 
-			return enter;
+			IActionCondition condition = this as IActionCondition;
+			return enter && (condition == null || condition.Check());
 		}
 
 		private void OnAnimationEvent(AnimatorEvents a_animatorEvents, AnimationEvent a_animationEvent)

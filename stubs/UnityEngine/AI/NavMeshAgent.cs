@@ -1,4 +1,6 @@
-// Stand-in for the engine's UnityEngine.AI.NavMeshAgent: destination, path and settings kept as state; Move shifts the transform.
+// Stand-in for the engine's UnityEngine.AI.NavMeshAgent: destination, path and settings kept as state; Move shifts the transform;
+// after Update an agent that has a path and is not stopped walks straight to its destination at its speed.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace UnityEngine.AI
@@ -14,16 +16,23 @@ namespace UnityEngine.AI
 
     public class NavMeshAgent : Behaviour
     {
+        private static readonly List<NavMeshAgent> s_agents = new List<NavMeshAgent>();
         private Vector3 m_destination;
         private NavMeshPath m_path = new NavMeshPath();
 
         public bool isStopped { get; set; }
+        public float speed { get; set; } = 3.5f;
         public int avoidancePriority { get; set; } = 50;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public float baseOffset { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public int areaMask { get; set; } = NavMesh.AllAreas;
+
+        public NavMeshAgent()
+        {
+            s_agents.Add(this);
+        }
 
         public Vector3 destination
         {
@@ -57,6 +66,25 @@ namespace UnityEngine.AI
         public void Move(Vector3 a_offset)
         {
             transform.position += a_offset;
+        }
+
+        internal static void UpdateAll(float a_deltaTime)
+        {
+            s_agents.RemoveAll(a => a.m_destroyed);
+            foreach (NavMeshAgent agent in s_agents.ToArray())
+            {
+                if (agent.isActiveAndEnabled && agent.gameObject.IsLive && !agent.isStopped && agent.m_path.status == NavMeshPathStatus.PathComplete)
+                {
+                    Vector3 l_offset = agent.m_destination - NavMesh.OnPlane(agent.transform.position);
+                    float l_step = agent.speed * a_deltaTime;
+                    agent.transform.position += l_offset.magnitude <= l_step ? l_offset : l_offset.normalized * l_step;
+                }
+            }
+        }
+
+        internal static void ResetAll()
+        {
+            s_agents.Clear();
         }
     }
 }
