@@ -10,7 +10,8 @@ namespace Fentera.Tests
 {
     /// <summary>
     /// A fight met on the map: the minigames' page offers one, its level is loaded beside the card table, the hero
-    /// attacks and the enemy dies, or the hero does nothing and the level's trap kills them.
+    /// attacks and the enemy dies, or the hero does nothing and the level's trap kills them; another offers a fight with
+    /// an enemy that closes in and attacks, whose attacks the hero dodges and counters.
     /// </summary>
     public class FightTests : EngineTest
     {
