@@ -72,8 +72,8 @@ public static partial class FirstScene
         CreateAttract(root, states);
         CreatePause(root, states);
         CreateCustomisation(root, states);
-        CreateControls(root, states);
         CreateSettings(root, states);
+        CreateControls(root, states);
         CreateQuality(root, states);
         CreateDeckBuilder(root, states);
         CreateEncounter(root, states);
@@ -92,14 +92,15 @@ public static partial class FirstScene
         CreateUnlock(root, states);
         CreateFilters(root, states);
         CreateLevel(root, states);
+        CreateStartScreen(root, states);
         root.AddComponent<Game>();
 
         root.SetActive(true);
     }
 
     /// <summary>
-    /// Once the content is loaded, as the loading scene would wait for it, enters GameState_Start through Game.
-    /// Returns true when it has.
+    /// Once the content is loaded, as the loading scene would wait for it, loads the start scene and enters
+    /// GameState_StartScreen through Game. Returns true when it has.
     /// </summary>
     public static bool TryStart()
     {
@@ -108,7 +109,9 @@ public static partial class FirstScene
             return false;
         }
         SetContentReferences();
-        Game.Instance.SetActiveGameState<GameState_Start>();
+        LoadStartScene();
+        Game.Instance.OnGameStateEntered += ShowStartScreen;
+        Game.Instance.SetActiveGameState<GameState_StartScreen>();
         return true;
     }
 

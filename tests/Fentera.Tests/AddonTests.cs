@@ -30,7 +30,7 @@ namespace Fentera.Tests
         {
             List<string> states = StartGame(Campaign, 60);
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro" }, states);
             Assert.False(Set("AddonSet_Paid").IsUnlocked);
             Assert.False(Set("AddonSet_Free").IsUnlocked);
             Assert.True(Set("AddonSet_Auto").IsUnlocked);
@@ -51,7 +51,7 @@ namespace Fentera.Tests
                 Assert.True(Set("AddonSet_Paid").IsUnlocked);
                 Assert.NotNull(Added(ProfileManager.Instance.Profile));
                 // The added challenge makes the new profile one that has played.
-                Assert.Equal(new[] { "GameState_Start", "GameState_Attract" }, states.Take(2));
+                Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract" }, states.Take(4));
                 Assert.False(AddonManager.Instance.ApplyNewAddons());
                 Assert.Single(ProfileManager.Instance.Profile.ChallengeData);
             }

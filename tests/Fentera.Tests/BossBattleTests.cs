@@ -64,14 +64,14 @@ namespace Fentera.Tests
             CopyProfile();
 
             // The visor taken for the helm slot; back from the slot a second time without choosing, it stays.
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, StartGame(Campaign, 860, InputPath));
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, StartGame(Campaign, 860, InputPath));
             Assert.IsType<UIBossLoadoutState_Category>(UIBossLoadout.Instance.ActiveState);
             Assert.Equal(new[] { "Equipment_TestGreatsword", "Equipment_ArmorDisguise", "Equipment_TestVisor", "Equipment_TestTrinket" }, Ids(BossBattleHelper.Instance.Cards));
 
             // Started: the loadout is saved with the challenge and the attempt counted; the battle's level is loaded
             // beside the card table and made the active scene.
             CopyProfile();
-            string log = Logged(() => Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_BossBattle_In" }, StartGame(Campaign, 1100, InputPath)));
+            string log = Logged(() => Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_BossBattle_In" }, StartGame(Campaign, 1100, InputPath)));
             Assert.Contains("[Log] [CHALLENGEMAP] Activate Challenge Challenge_TestBoss", log);
             byte[] saved = File.ReadAllBytes(ProfileUtils.GetPlayerProfilePath(Game.Platform.None));
             ChallengeData challenge = ProfileUtils.LoadPlayerProfile(ProfileUtils.ReadProfileCollectionData(saved), 0).ChallengeData.Single(a_data => a_data.Id == "Challenge_TestBoss");
@@ -134,7 +134,7 @@ namespace Fentera.Tests
             Assert.Equal(new[] { "Boss", "Boss", "Boss" }, hits.Select(a_hit => a_hit.Name));
             Assert.Equal(new[] { 1f, 1f, 1f }, hits.Select(a_hit => a_hit.Amount));
             Assert.Equal(new[] { false, false, true }, hits.Select(a_hit => a_hit.Kill));
-            Assert.DoesNotContain(hits, a_hit => a_hit.Frame < 1300);
+            Assert.DoesNotContain(hits, a_hit => a_hit.Frame < k_startScreenFrames + 1300);
 
             // Won: the analytics name the challenge, the hero keeps their health, the battle's level is gone, and
             // with no good ending saved the dealer stays at the table.
@@ -167,7 +167,7 @@ namespace Fentera.Tests
             Step(1);
             InControl.InputManager.SetControl(InControl.InputControlType.Action3, 0f);
             Step(400);
-            Assert.Equal(new[] { "GameState_BossBattle_Out", "GameState_EndCredits" }, states.Take(2));
+            Assert.Equal(new[] { "GameState_BossBattle_Out", "GameState_EndCredits", "GameState_ChallengeMap" }, states.Take(4));
             Assert.Equal(1, ProfileManager.Instance.Profile.KeyData.GetInt("BossBattle_GoodEnding"));
             Assert.False(dealerInCredits);
 

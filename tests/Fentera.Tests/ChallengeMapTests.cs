@@ -46,7 +46,7 @@ namespace Fentera.Tests
 
             List<string> states = StartGame(Campaign, 800, Path.Combine(DataFolder, "challengemap.input"));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
             Assert.Equal(new[] { "Challenge_First", "Challenge_Second" }, Tabs().Select(a_tab => a_tab.ChallengeCardPrefab.CardData.Id).OrderBy(a_id => a_id));
             Assert.False(Tab("Challenge_First").Locked);
             Assert.IsType<TierChallengeRequirement>(Tab("Challenge_Second").FailedRequirement);

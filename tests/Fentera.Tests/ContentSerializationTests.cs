@@ -73,7 +73,7 @@ namespace Fentera.Tests
 
             List<string> states = StartGame(Campaign, 120);
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Map" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Map" }, states);
             CardData added = DeckManager.Instance.EncounterDeck.Cards.Single().CardData;
             Assert.Equal("Encounter_TestAdded", added.Id);
             Assert.Equal(addedInstance, added.InstanceId);

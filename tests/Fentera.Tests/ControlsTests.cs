@@ -24,7 +24,7 @@ namespace Fentera.Tests
         {
             List<string> states = StartGame(Campaign, 1000, Path.Combine(DataFolder, "controls.input"));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
             Assert.False(MenuManager.Instance.Paused);
 
             // The stun keeps its key; the attack lost the mouse button and took the free key.

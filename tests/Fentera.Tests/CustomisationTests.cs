@@ -53,7 +53,7 @@ namespace Fentera.Tests
 
             Assert.Equal(new[]
             {
-                "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Customisation_In",
+                "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Customisation_In",
                 "GameState_Customisation", "GameState_Customisation_Out", "GameState_ChallengeMap",
             }, states);
             CustomisationData saved = ProfileUtils.LoadPlayerProfile(ProfileUtils.ReadProfileCollectionData(File.ReadAllBytes(ProfileUtils.GetPlayerProfilePath(Game.Platform.None))), 0)

@@ -33,7 +33,7 @@ namespace Fentera.Tests
             List<string> states = null;
             string log = Logged(() => states = StartGame(Campaign, 1700, InputPath));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Map" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Map" }, states);
             Assert.Single(log.Split('\n'), a_line => a_line.Contains("Challenge:Challenge_Second:Start"));
             Assert.Contains("[Log] Beginning dungeon level 0", log);
             ChallengeData saved = ProfileManager.Instance.Profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_Second");
@@ -58,7 +58,7 @@ namespace Fentera.Tests
 
             // The start pressed on the decks before any is built: the builder stays on them, nothing is attempted.
             List<string> states = StartGame(Campaign, 590, InputPath);
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
             Assert.False(DeckBuilder.Instance.AllDecksReady);
             Assert.IsType<DeckBuilderState_SelectMode>(DeckBuilder.Instance.GetComponent<DeckBuilderStateMachine>().ActiveState);
             Assert.Equal(0, Challenge.Instance.Data.TimesAttempted);

@@ -42,7 +42,7 @@ namespace Fentera.Tests
 
             List<string> states = StartGame(Campaign, 1300, InputPath);
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
             Assert.IsType<DeckBuilderState_Back>(DeckBuilder.Instance.GetComponent<DeckBuilderStateMachine>().ActiveState);
             // The second platinum card was refused by the rarity limit, the last encounter, equipment and loadout cards
             // by the decks' limits.

@@ -28,7 +28,7 @@ namespace Fentera.Tests
             Random.InitState(9);
             List<string> states = StartGame(Campaign, 6300, DungeonInput);
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post" }, states);
             Assert.Equal(Challenge.StatusType.Success, Challenge.Instance.Status);
             Assert.Equal(1, Challenge.Instance.Dungeon.LevelIndex);
             Assert.Equal(new Vector2(2f, 0f), Map.Instance.PlayerCounter.CurrentSlot.GridPosition);

@@ -17,7 +17,7 @@ namespace Fentera.Tests
             Random.InitState(9);
             List<string> states = StartGame(Campaign, 3400, Path.Combine(DataFolder, "encounter.input"));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
             Assert.Null(Encounter.Instance);
             MapLayoutSlot slot = Map.Instance.MapLayout.GetSlot(1f, 0f);
             Assert.Same(slot, Map.Instance.PlayerCounter.CurrentSlot);

@@ -19,7 +19,7 @@ namespace Fentera.Tests
             Random.InitState(9);
             string log = Logged(() => m_states = StartGame(Campaign, 7600, Path.Combine(DataFolder, "end.win.input")));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, m_states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, m_states);
             Assert.Contains("[Log] TokenManager: ActivatePending for Token (Challenge_First)", log);
             Assert.DoesNotContain("PlayLoseBetAnimation", log);
 
@@ -44,12 +44,12 @@ namespace Fentera.Tests
             string input = Path.Combine(DataFolder, "end.lose.input");
 
             // The forfeit prompt's second option only closes it: the run goes on.
-            Assert.Equal(new[] { "GameState_Start", "GameState_Map" }, StartGame(Campaign, 350, input));
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Map" }, StartGame(Campaign, 350, input));
             Assert.NotNull(ProfileManager.Instance.Profile.SaveData);
             Assert.Equal(PlayerDeathType.None, Player.Instance.DeathType);
 
             string log = Logged(() => m_states = StartGame(Campaign, 1800, input));
-            Assert.Equal(new[] { "GameState_Start", "GameState_Map", "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, m_states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Map", "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, m_states);
             Assert.Contains("[Log] TokenManager: PlayLoseBetAnimation for Challenge_First (ChallengeCard)", log);
             Assert.DoesNotContain("ActivatePending", log);
             Assert.Equal("0", Score("Total"));

@@ -94,8 +94,15 @@ namespace Fentera.Tests
         }
 
         /// <summary>
-        /// A start as the host makes it, on this test's data folder: the first scene, then a_frames frames with the
-        /// presses of the input script (none when a_inputPath is null). Returns the game states entered.
+        /// The frames a start spends on the start screen before GameState_Start: its first button is pressed once the
+        /// menu shows. Every input script's frames are moved on by this count.
+        /// </summary>
+        protected const int k_startScreenFrames = 119;
+
+        /// <summary>
+        /// A start as the host makes it, on this test's data folder: the first scene, then the start screen and a_frames
+        /// frames with the presses of the input script (when a_inputPath is null, New Game on a new profile and Continue
+        /// on a played one). Returns the game states entered.
         /// </summary>
         protected List<string> StartGame(string a_assetsPath, int a_frames, string a_inputPath = null)
         {
@@ -114,7 +121,11 @@ namespace Fentera.Tests
             FirstScene.Create();
             var states = new List<string>();
             Game.Instance.OnGameStateEntered += a_state => states.Add(a_state.GetType().Name);
-            Program.Run(a_frames, a_inputPath);
+            if (a_inputPath == null)
+            {
+                a_inputPath = Path.Combine(DataFolder, ProfileUtils.IsNewGame(ProfileManager.Instance.ProfileCollection) ? "newgame.input" : "continue.input");
+            }
+            Program.Run(k_startScreenFrames + a_frames, a_inputPath);
             return states;
         }
 

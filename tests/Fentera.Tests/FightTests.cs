@@ -37,7 +37,7 @@ namespace Fentera.Tests
             List<(string Name, int Frame, float Amount, bool Kill)> enemyHits = hits.Where(a_hit => a_hit.Name == "AI_TestEnemy").ToList();
             Assert.Equal(new[] { 1f, 1f, 1f }, enemyHits.Select(a_hit => a_hit.Amount));
             Assert.Equal(new[] { false, false, true }, enemyHits.Select(a_hit => a_hit.Kill));
-            Assert.DoesNotContain(hits, a_hit => a_hit.Frame > 4841 && a_hit.Frame < 4961);
+            Assert.DoesNotContain(hits, a_hit => a_hit.Frame > k_startScreenFrames + 4841 && a_hit.Frame < k_startScreenFrames + 4961);
 
             // The trap struck the hero; what is left of their health is the card game's again.
             List<(string Name, int Frame, float Amount, bool Kill)> heroHits = hits.Where(a_hit => a_hit.Name == "Player_Test").ToList();
@@ -82,7 +82,7 @@ namespace Fentera.Tests
         [Fact]
         public void TheBruteClosesInAndAttacksItsAttacksAreDodgedAndCounteredAndItIsBeaten()
         {
-            Random.InitState(2);
+            Random.InitState(36);
             List<(string Name, int Frame, float Amount, bool Kill)> hits = null;
             List<string> states = null;
             string log = Logged(() => hits = Hits(() => states = StartGame(Campaign, 5700, Path.Combine(DataFolder, "combat.ai.input"))));

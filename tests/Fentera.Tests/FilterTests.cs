@@ -48,7 +48,7 @@ namespace Fentera.Tests
 
             List<string> states = StartGame(Campaign, 800, InputPath);
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap" }, states);
             ChallengeData saved = ProfileManager.Instance.Profile.ChallengeData.Single(a_data => a_data.Id == "Challenge_Second");
             Assert.Equal(new[] { "Equipment_TestSword" }, saved.PlayerDeckData.EquipmentCardData.Select(a_card => a_card.Id));
         }

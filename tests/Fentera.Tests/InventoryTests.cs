@@ -73,7 +73,7 @@ namespace Fentera.Tests
             // Up to the visor equipped: the crown was refused, the helm went to the reserve, the visor's equip event
             // added its defence.
             List<string> states = StartGame(Campaign, 600, input);
-            Assert.Equal(new[] { "GameState_Start", "GameState_Map" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Map" }, states);
             Assert.IsType<UIInventoryState_Category>(UIInventory.Instance.ActiveState);
             Assert.Equal("Equipment_TestVisor", Equipped(Equipment.EquipmentType.Helm).CardData.Id);
             Assert.Equal(new[] { "Equipment_TestCrown", "Equipment_TestHelm" }, Reserve());
@@ -84,7 +84,7 @@ namespace Fentera.Tests
             // inventory closed; the encounter on the next slot gave the stamina blessing and took it back (banished, its
             // health taken off again) and gave the falcon in the hound's place; the pause screen's forfeit ends the run.
             states = StartGame(Campaign, 1800, input);
-            Assert.Equal(new[] { "GameState_Start", "GameState_Map", "GameState_Post" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Map", "GameState_Post" }, states);
             Assert.IsType<UIInventoryState_Closed>(UIInventory.Instance.ActiveState);
             Assert.Equal("Equipment_TestHelm", Equipped(Equipment.EquipmentType.Helm).CardData.Id);
             Assert.Equal(0f, (float)Player.Instance.DefenceHelm.Get());

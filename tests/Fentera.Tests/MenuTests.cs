@@ -36,7 +36,7 @@ namespace Fentera.Tests
             List<string> states;
             try
             {
-                states = StartGame(Campaign, 1000, Path.Combine(DataFolder, "pause.input"));
+                states = StartGame(Campaign, 1150, Path.Combine(DataFolder, "pause.input"));
             }
             finally
             {
@@ -53,8 +53,9 @@ namespace Fentera.Tests
                 k_paused, k_paused, k_paused, k_paused, k_paused, k_paused,
             }, presses.ConvertAll(a_press => a_press.m_button + " " + a_press.m_state + " " + a_press.m_paused + " " + a_press.m_timeScale));
 
-            // Exit restarts the game into the start state, which picks the challenge map for a played profile.
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Start", "GameState_ChallengeMap" }, states);
+            // Exit restarts the game into the start screen; its Continue goes on to the start state, which picks the challenge
+            // map for a played profile.
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_ChallengeMap" }, states);
             Assert.False(MenuManager.Instance.Paused);
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Dialogue));
@@ -182,7 +183,7 @@ namespace Fentera.Tests
 
             // Once the auto scroll has started after its delay and reached the end, the game goes on.
             Step(60);
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_EndCredits", "GameState_ChallengeMap" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_EndCredits", "GameState_ChallengeMap" }, states);
             Assert.False(MenuManager.Instance.StackContains(credits));
 
             // Cancelled, they end at once.
@@ -193,7 +194,7 @@ namespace Fentera.Tests
             InControl.InputManager.SetControl(InControl.InputControlType.Action2, 0f);
             Step(1);
             Assert.Equal("GameState_ChallengeMap", states[states.Count - 1]);
-            Assert.Equal(7, states.Count);
+            Assert.Equal(9, states.Count);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Fentera.Tests
         public void TheChanceCardPickedWithTheControllerGivesTheEncounterItsOutcome()
         {
             // The shuffle puts a failure card right of the card dealt first on one seed, the success card on another.
-            foreach ((int seed, ChanceType outcome) in new[] { (3, ChanceType.Success), (1, ChanceType.Failure) })
+            foreach ((int seed, ChanceType outcome) in new[] { (2, ChanceType.Success), (1, ChanceType.Failure) })
             {
                 NewRun(seed);
                 string log = Logged(() => StartGame(Campaign, 4600, Path.Combine(DataFolder, "minigame.chance.input")));
@@ -38,7 +38,7 @@ namespace Fentera.Tests
         [Fact]
         public void TheDiceThrownFromAnEncounterGiveItsOutcomeByTheTotalAgainstTheTarget()
         {
-            Random.InitState(1);
+            Random.InitState(12);
             StartGame(Campaign, 4250, Path.Combine(DataFolder, "minigame.dice.input"));
             DiceRollTask task = DiceRollTask.RunningTask;
             Assert.NotNull(task);
@@ -81,7 +81,7 @@ namespace Fentera.Tests
         public void TheWheelBrakedAndNudgedGivesTheCardItStopsOn()
         {
             // One card of four is a success: the braking time drawn from the seed stops the wheel on it or not.
-            foreach ((int seed, ChanceType outcome) in new[] { (6, ChanceType.Success), (1, ChanceType.Failure) })
+            foreach ((int seed, ChanceType outcome) in new[] { (12, ChanceType.Success), (1, ChanceType.Failure) })
             {
                 NewRun(seed);
                 string log = Logged(() => StartGame(Campaign, 4800, Path.Combine(DataFolder, "minigame.wheel.input")));

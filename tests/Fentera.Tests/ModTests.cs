@@ -33,11 +33,11 @@ namespace Fentera.Tests
         {
             CopyFolder(Campaign, Assets);
             CopyFolder(Path.Combine(DataFolder, "workshop"), Path.Combine(m_dataPath, "Steam", "workshop"));
-            StartGame(Assets, 800);
+            StartGame(Assets, 800, Path.Combine(DataFolder, "newgame.nomods.input"));
 
             List<string> states = StartGame(Assets, 1300, Path.Combine(DataFolder, "mods.input"));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Profile", "GameState_Start", "GameState_Attract" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Profile", "GameState_Start", "GameState_Attract" }, states);
             Assert.True(Directory.Exists(Path.Combine(Assets, "mod", "placeholdermod")));
             Assert.Equal(new[] { "oldmod", "placeholdermod" }, ModManager.Instance.Mods.Select(a_mod => a_mod.ModName).OrderBy(a_name => a_name));
             // The slot was saved as one that uses mods; the mods switched on are in it, for its next save.

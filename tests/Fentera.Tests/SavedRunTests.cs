@@ -40,7 +40,7 @@ namespace Fentera.Tests
             {
                 List<string> states = StartGame(Campaign, 60);
 
-                Assert.Equal(new[] { "GameState_Start", "GameState_Map" }, states);
+                Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Map" }, states);
                 Assert.Equal(40, Player.Instance.Gold.Get());
                 Assert.Equal(55f, Player.Instance.Health.Get());
                 Assert.Equal(12, Player.Instance.Food.Get());

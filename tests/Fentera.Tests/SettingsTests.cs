@@ -27,7 +27,7 @@ namespace Fentera.Tests
         {
             List<string> states = StartGame(Campaign, 1000, Path.Combine(DataFolder, "settings.input"));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
             Assert.False(MenuManager.Instance.Paused);
 
             // The mixer holds decibels: the music at 80%, the effects and the voices beside them at 90%, the

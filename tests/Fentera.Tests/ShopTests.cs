@@ -18,7 +18,7 @@ namespace Fentera.Tests
             Random.InitState(9);
             List<string> states = StartGame(Campaign, 8800, Path.Combine(DataFolder, "shop.input"));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post" }, states);
             // Thirteen gold on reaching level 1 (DungeonMapTests), three paid for the cheap card, one back for it sold at
             // half price; the dear card's twenty stay out of reach.
             Assert.Equal(11, Player.Instance.Gold.Get());

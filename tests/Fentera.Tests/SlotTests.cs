@@ -36,7 +36,7 @@ namespace Fentera.Tests
 
             Assert.Equal(new[]
             {
-                "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Profile",
+                "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract", "GameState_ChallengeMap", "GameState_Profile",
                 "GameState_Start", "GameState_Intro", "GameState_Map",
             }, states);
             Assert.Equal(1, ProfileManager.Instance.SaveSlot);
@@ -53,7 +53,7 @@ namespace Fentera.Tests
 
             states = StartGame(Campaign, 60);
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract" }, states.GetRange(0, 2));
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract" }, states.GetRange(0, 4));
             ProfileCollectionData loaded = ProfileManager.Instance.ProfileCollection;
             Assert.Equal(1, ProfileManager.Instance.SaveSlot);
             Assert.Equal(ProfileUtils.MaxSlots, loaded.Slots.Count);

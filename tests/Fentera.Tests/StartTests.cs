@@ -18,7 +18,7 @@ namespace Fentera.Tests
             // Long enough for the intro's camera shot, after which the first challenge is dealt.
             List<string> states = StartGame(Campaign, 720);
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map" }, states);
             string saved = ProfileUtils.GetPlayerProfilePath(Game.Platform.None);
             Assert.True(File.Exists(saved));
             ProfileCollectionData collection = ProfileUtils.ReadProfileCollectionData(File.ReadAllBytes(saved));
@@ -37,7 +37,7 @@ namespace Fentera.Tests
 
             List<string> states = StartGame(Campaign, 60);
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Attract" }, states.GetRange(0, 2));
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract" }, states.GetRange(0, 4));
             Assert.Equal(1, ProfileManager.Instance.Profile.ChallengeData[0].TimesAttempted);
             AttractCardContainerController attractCards = Object.FindObjectOfType<AttractCardContainerController>();
             Assert.Equal(new[] { "Challenge_First", "Challenge_Second", "Challenge_TestBoss" }, attractCards.Cards.Select(a_card => a_card.CardData.Id));

@@ -31,7 +31,7 @@ namespace Fentera.Tests
             List<string> states = null;
             string log = Logged(() => states = StartGame(Campaign, 7400, InputPath));
 
-            Assert.Equal(new[] { "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, states);
+            Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_Post", "GameState_Start", "GameState_ChallengeMap" }, states);
             // The sequence has played: the result is cleared, the second challenge open, and picking it (the press during
             // the sequence moved nothing) opens the deck builder on it.
             Assert.Null(ProfileManager.Instance.Profile.LastChallengeResult);
