@@ -23,7 +23,7 @@ namespace Fentera.Tests
         {
             // The hero choice under the menu, which takes the same keys, starts on a random hero.
             UnityEngine.Random.InitState(13);
-            string firstRun = Logged(() => StartGame(Campaign, 1100, Path.Combine(DataFolder, "debug.input")));
+            string firstRun = Logged(() => StartGame(Campaign, 1300, Path.Combine(DataFolder, "debug.input")));
 
             Assert.Contains("*Achievements*  Addons  Cards  Challenges  Cheats  Combat  Customisation  Environment  Experiments  Graphics  Options", firstRun);
             Assert.Contains("[Log] Equipping Equipment_Weapon", firstRun);
@@ -35,6 +35,8 @@ namespace Fentera.Tests
             // A new process starts from the values as they are declared.
             ClearDebugValues();
             string secondRun = Logged(() => StartGame(Campaign, 700, Path.Combine(DataFolder, "debug.reopen.input")));
+            // The run the first saved with the weapon is continued.
+            Assert.Contains("[Log] Equipping Equipment_Weapon", secondRun);
 
             string cheats = Screens(secondRun).Last(a_screen => a_screen.Contains("*Cheats*"));
             Assert.Contains("(x) Free Roam", cheats);
