@@ -32,8 +32,8 @@ namespace Fentera.Tests
             Assert.Equal(new[] { "GameState_Level_In", "GameState_Level_Play", "GameState_Level_Pause", "GameState_Level_Play", "GameState_Level_Out", "GameState_Map" },
                 states.SkipWhile(a_state => a_state != "GameState_Level_In"));
 
-            // Three attacks strike the enemy for a point each, the third kills it; the one pressed while paused is not
-            // made, and while paused the trap does not strike either.
+            // Three attacks strike the enemy for a point each, the third kills it: the one pressed while paused strikes
+            // only once play goes on, and while paused the trap does not strike either.
             List<(string Name, int Frame, float Amount, bool Kill)> enemyHits = hits.Where(a_hit => a_hit.Name == "AI_TestEnemy").ToList();
             Assert.Equal(new[] { 1f, 1f, 1f }, enemyHits.Select(a_hit => a_hit.Amount));
             Assert.Equal(new[] { false, false, true }, enemyHits.Select(a_hit => a_hit.Kill));
