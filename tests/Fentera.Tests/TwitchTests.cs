@@ -12,7 +12,7 @@ namespace Fentera.Tests
     /// </summary>
     public class TwitchTests : EngineTest
     {
-        private const int k_seed = 2;
+        private const int k_seed = 3;
 
         private void Configure()
         {
@@ -40,6 +40,8 @@ namespace Fentera.Tests
             // with the counter empty.
             UITwitchMessage message = Object.FindObjectOfType<UITwitchMessage>();
             Assert.StartsWith("Chat sent a gift: A ", message.transform.Find("Label").GetComponent<UILabel>().text);
+            // The draw put the gold first: its card's task gave the hero its ten gold.
+            Assert.Equal(10, Player.Instance.Gold.Get());
             Assert.Equal(0, twitch.GiftHandler.GiftCounter);
             Assert.NotNull(twitch.GiftVote);
             Assert.Equal(new[] { "A", "B" }, Shown("Name"));
