@@ -16,8 +16,10 @@ public static partial class FirstScene
 
         GameObject prefabs = PrefabHolder(a_root, "ShopPrefabs");
         AltCardBrowserLayout stripLayoutPrefab = Child<AltCardBrowserLayout>(prefabs, "CardChoiceLayout");
+        Set(stripLayoutPrefab, "m_cardSpacing", new Vector3(1.2f, 0.0f, 0.0f));
 
-        // The strip a choice of cards is dealt into, browsed a page at a time.
+        // The strip a choice of cards is dealt into, browsed a page at a time, its cards side by side, so that the
+        // controller moves along them.
         UI3D ui3d = table.GetComponentInChildren<UI3D>(true);
         CardChoice cardChoice = Child<CardChoice>(ui3d.gameObject, "CardChoice");
         AltCardBrowser browser = Child<AltCardBrowser>(cardChoice.gameObject, "Browser");
