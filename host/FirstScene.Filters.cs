@@ -49,11 +49,13 @@ public static partial class FirstScene
     }
 
     /// <summary>
-    /// The scene's references into the content, set once it has loaded: the trait categories of the equipment deck's
-    /// filters, the same assets the traits' categories name.
+    /// The scene's references into the content, set once it has loaded: the challenge card of the map's location, and
+    /// the trait categories of the equipment deck's filters, the same assets the traits' categories name.
     /// </summary>
     private static void SetContentReferences()
     {
+        ChallengeMapLocation location = ChallengeMap.Instance.transform.Find("Location_Second").GetComponent<ChallengeMapLocation>();
+        Set(location, "m_challengeCardPrefab", CardManager.Instance.GetCardById("Challenge_Second"));
         TraitCategory weapons = AssetManager.Instance.TraitCategories.GetById("TraitCategory_TestWeapons");
         if (weapons == null)
         {

@@ -1,6 +1,5 @@
 // The first scene's hero customisation from the challenge map: the map's customisation section and its tab, the map's
 // location the camera flies to, and the customisation scene the helper loads, with the references the scene would set.
-using Fentera.Data;
 using UnityEngine;
 
 public static partial class FirstScene
@@ -9,7 +8,6 @@ public static partial class FirstScene
     {
         GameObject table = a_root.transform.Find("CardTable").gameObject;
         GameObject ui = a_root.transform.Find("UI").gameObject;
-        GameObject prefabs = PrefabHolder(a_root, "HeroCustomisationPrefabs");
 
         // The hero's look comes from the campaign's gender sets.
         PlayerCustomisation playerCustomisation = a_root.GetComponentInChildren<Player>(true).Customisation;
@@ -47,14 +45,14 @@ public static partial class FirstScene
         Set(flightCamera, "m_interpolator", interpolator);
         Set(cardCamera, "m_enterCustomisationMapCamera", flightCamera);
 
-        CreateCustomisationSection(a_root, table, prefabs);
+        CreateCustomisationSection(a_root, table);
     }
 
     /// <summary>
     /// The challenge map's customisation section, below the game's, with its tab; and the map's location of the second
     /// challenge, where customisation is entered from.
     /// </summary>
-    private static void CreateCustomisationSection(GameObject a_root, GameObject a_table, GameObject a_prefabs)
+    private static void CreateCustomisationSection(GameObject a_root, GameObject a_table)
     {
         UIChallengeMapMenu menu = a_root.GetComponentInChildren<UIChallengeMapMenu>(true);
         Transform sectionLocation = menu.transform.Find("SectionLocation");
@@ -76,17 +74,12 @@ public static partial class FirstScene
         Set(tab, "m_tabLabel", new StringLink());
         Set(section, "m_customisationNavTab", tab);
 
-        // The second challenge's pin on the map, hidden until the map finds its tier open: the same card and challenge
-        // prefabs as the campaign's.
+        // The second challenge's pin on the map, hidden until the map finds its tier open; its card is the campaign's,
+        // set once the content has loaded.
         ChallengeMap challengeMap = a_table.GetComponentInChildren<ChallengeMap>(true);
         ChallengeMapLocations locations = challengeMap.gameObject.AddComponent<ChallengeMapLocations>();
         Set(locations, "m_locationsSelectableGroup", Child<UISelectableGroup>(challengeMap.gameObject, "Locations"));
         ChallengeMapLocation location = Child<ChallengeMapLocation>(challengeMap.gameObject, "Location_Second");
-        Challenge challengePrefab = Child<Challenge>(a_prefabs, "ChallengePrefab_Second");
-        Set(challengePrefab, "m_data", new ChallengeData { Id = "Challenge_Second", Story = true });
-        ChallengeCard cardPrefab = Child<ChallengeCard>(a_prefabs, "Challenge_Second");
-        Set(cardPrefab, "m_cardData", new CardData { Id = "Challenge_Second" });
-        Set(cardPrefab, "m_challengePrefab", challengePrefab);
         AnimatedProp pin = Child<AnimatedProp>(location.gameObject, "Pin");
         Model pinModel = pin.gameObject.AddComponent<Model>();
         pin.gameObject.AddComponent<Animator>();
@@ -94,7 +87,6 @@ public static partial class FirstScene
         ChallengeMapLocationModelSwitcher switcher = pinModel.gameObject.AddComponent<ChallengeMapLocationModelSwitcher>();
         Set(switcher, "m_renderer", pin.gameObject.AddComponent<MeshRenderer>());
         Set(switcher, "m_bindings", new ChallengeMapLocationModelSwitcher.Binding[0]);
-        Set(location, "m_challengeCardPrefab", cardPrefab);
         Set(location, "m_selectable", Child<UISelectable>(location.gameObject, "Selectable"));
         Set(location, "m_animatedProp", pin);
         Set(location, "m_light", Child<Light>(location.gameObject, "Light"));
