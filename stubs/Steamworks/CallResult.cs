@@ -87,17 +87,6 @@ namespace Steamworks
             }
         }
 
-        public bool IsActive()
-        {
-            return m_call != SteamAPICall_t.Invalid;
-        }
-
-        public void Cancel()
-        {
-            m_call = SteamAPICall_t.Invalid;
-            Unregister(this);
-        }
-
         internal override void Dispatch(object a_result)
         {
             m_call = SteamAPICall_t.Invalid;

@@ -18,12 +18,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool GetAchievement(string a_pchName, out bool a_pbAchieved)
-        {
-            a_pbAchieved = a_pchName != null && LocalSteamStore.Stats.Achievements.ContainsKey(a_pchName);
-            return a_pchName != null;
-        }
-
         public static bool StoreStats()
         {
             LocalSteamStore.Save();

@@ -1,4 +1,4 @@
-// Stand-in for the Twitch chat server that TwitchManager talks to: a loopback IRC-style server that takes the PASS/NICK login, JOIN and PART, relays PRIVMSG within a channel, answers PING, and lets a test or the host speak as a viewer (Say) or ping the game (Ping).
+// Stand-in for the Twitch chat server that TwitchManager talks to: a loopback IRC-style server that takes the PASS/NICK login, JOIN and PART, relays PRIVMSG within a channel, answers PING, and lets a test or the host speak as a viewer (Say).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +19,6 @@ namespace TwitchChat
 
         private readonly TcpListener m_listener;
         private readonly List<Client> m_clients = new List<Client>();
-        private readonly List<string> m_received = new List<string>();
         private readonly object m_lock = new object();
         private readonly CancellationTokenSource m_stop = new CancellationTokenSource();
 
@@ -32,23 +31,6 @@ namespace TwitchChat
         public int Port
         {
             get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; }
-        }
-
-        /// <summary>
-        /// When set, only this token (with or without "oauth:") logs in; otherwise any non-empty "oauth:" token does.
-        /// </summary>
-        public string RequiredToken { get; set; }
-
-        /// <summary>Every line the clients sent, in order; the PASS token is masked.</summary>
-        public IReadOnlyList<string> Received
-        {
-            get
-            {
-                lock (m_lock)
-                {
-                    return m_received.ToArray();
-                }
-            }
         }
 
         /// <summary>The channels some logged-in client has joined.</summary>
@@ -87,18 +69,6 @@ namespace TwitchChat
                 foreach (string channel in client.Channels)
                 {
                     client.Send(":" + nick + "!" + nick + "@" + nick + "." + ServerName + " PRIVMSG " + channel + " :" + a_text);
-                }
-            }
-        }
-
-        /// <summary>Sends PING to every logged-in client, as the chat server does now and then.</summary>
-        public void Ping()
-        {
-            foreach (Client client in Snapshot())
-            {
-                if (client.Registered)
-                {
-                    client.Send("PING :" + ServerName);
                 }
             }
         }
@@ -202,11 +172,6 @@ namespace TwitchChat
             string trailing;
             Parse(a_line, out command, out target, out trailing);
 
-            lock (m_lock)
-            {
-                m_received.Add(command == "PASS" ? "PASS ***" : a_line);
-            }
-
             switch (command)
             {
                 case "PASS":
@@ -281,22 +246,14 @@ namespace TwitchChat
             }
         }
 
+        /// <summary>Any non-empty "oauth:" token logs in.</summary>
         private bool IsAccepted(string a_pass)
         {
             if (string.IsNullOrEmpty(a_pass) || !a_pass.StartsWith(k_oauthPrefix, StringComparison.OrdinalIgnoreCase) || a_pass.Length == k_oauthPrefix.Length)
             {
                 return false;
             }
-            string token = RequiredToken;
-            if (string.IsNullOrEmpty(token))
-            {
-                return true;
-            }
-            if (!token.StartsWith(k_oauthPrefix, StringComparison.OrdinalIgnoreCase))
-            {
-                token = k_oauthPrefix + token;
-            }
-            return string.Equals(a_pass.Substring(k_oauthPrefix.Length), token.Substring(k_oauthPrefix.Length), StringComparison.Ordinal);
+            return true;
         }
 
         private static IEnumerable<string> SplitChannels(string a_target)

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using Steamworks;
 using Xunit;
 
 namespace Fentera.Tests
@@ -18,11 +17,20 @@ namespace Fentera.Tests
             return AchievementManager.Instance.Achievements.Single(a_achievement => a_achievement.Id == a_id);
         }
 
-        private static bool OnPlatform(string a_steamId)
+        /// <summary>
+        /// Whether the platform's store file holds the achievement unlocked.
+        /// </summary>
+        private bool OnPlatform(string a_steamId)
         {
-            bool achieved;
-            SteamUserStats.GetAchievement(a_steamId, out achieved);
-            return achieved;
+            string path = Path.Combine(m_dataPath, "Steam", "userstats.json");
+            if (!File.Exists(path))
+            {
+                return false;
+            }
+            using (JsonDocument stats = JsonDocument.Parse(File.ReadAllText(path)))
+            {
+                return stats.RootElement.GetProperty("Achievements").TryGetProperty(a_steamId, out _);
+            }
         }
 
         private int BoardScore(string a_name)
