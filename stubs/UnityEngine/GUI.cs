@@ -5,11 +5,28 @@ namespace UnityEngine
     {
         private static GUISkin s_skin;
         private static GUISkin s_defaultSkin;
+        private static Color s_backgroundColor = Color.white;
 
         public delegate void WindowFunction(int a_id);
 
         public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
+
+        /// <summary>
+        /// The code highlights a row by the background colour it gives the row's styled vertical group: a colour set
+        /// within the window, and opaque, marks the row; one left as it was marks none.
+        /// </summary>
+        public static Color backgroundColor
+        {
+            get { return s_backgroundColor; }
+            set
+            {
+                s_backgroundColor = value;
+                backgroundColorSet = true;
+            }
+        }
+
+        internal static bool backgroundColorSet { get; set; }
+
         public static bool enabled { get; set; } = true;
 
         public static GUISkin skin
@@ -98,7 +115,7 @@ namespace UnityEngine
 
         public static void BeginVertical(GUIStyle a_style, params GUILayoutOption[] a_options)
         {
-            GUIScreen.BeginRow(GUI.backgroundColor.a > 0f);
+            GUIScreen.BeginRow(GUI.backgroundColorSet && GUI.backgroundColor.a > 0f);
         }
 
         public static void EndVertical()
@@ -192,6 +209,7 @@ namespace UnityEngine
         public static Rect Window(int a_id, Rect a_screenRect, GUI.WindowFunction a_func, string a_text, params GUILayoutOption[] a_options)
         {
             GUIScreen.BeginWindow(a_id, a_text);
+            GUI.backgroundColorSet = false;
             a_func(a_id);
             GUIScreen.EndWindow(a_id);
             return a_screenRect;
