@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.Screen, Resolution, ScreenOrientation and ScreenCapture: display mode kept as state (default 1920x1080 at 60 Hz, full screen).
+// Stand-in for the engine's UnityEngine.Screen, Resolution, ScreenOrientation and ScreenCapture: display mode kept as state (default 1920x1080 at 60 Hz, full screen); the display lists three modes at 60 Hz.
 using System.IO;
 
 namespace UnityEngine
@@ -29,7 +29,10 @@ namespace UnityEngine
     public static class Screen
     {
         private static Resolution s_current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
-        private static Resolution[] s_resolutions = new Resolution[] { s_current };
+        private static Resolution[] s_resolutions = new Resolution[]
+        {
+            new Resolution { width = 1280, height = 1024, refreshRate = 60 }, s_current, new Resolution { width = 2048, height = 1536, refreshRate = 60 },
+        };
 
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
