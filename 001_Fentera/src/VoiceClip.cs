@@ -179,7 +179,7 @@ public class VoiceClip : MonoBehaviour, IVoiceClip
         audio.Play();
 
         Subtitle subtitle = UI2D.Instance != null ? UI2D.Instance.Subtitle : null;
-        if (subtitle != null && clip.Subtitle != null && clip.Subtitle.HasKey)
+        if (subtitle != null && clip.Subtitle != null && clip.Subtitle.HasKey && UIManager.Instance.ShowSubs)
         {
             subtitle.Show(clip.Subtitle, StringLibrary, audio);
         }
