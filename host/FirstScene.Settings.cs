@@ -1,5 +1,6 @@
 // The first scene's settings: the sound manager with its mixer and channels, and the settings screen that the pause
-// screen's settings item opens (sound volumes, full screen and quality), with the references the scene would set.
+// screen's settings item opens (sound volumes, full screen, quality, resolution and subtitles), with the references the
+// scene would set.
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -70,7 +71,20 @@ public static partial class FirstScene
         Set(toggle, "m_offString", new StringLink { m_key = "ui_off" });
         Child<ProfileKeyDataDependency>(grid.gameObject, "ProfileSwitchDependent");
 
-        var items = new System.Collections.Generic.List<UISelectable> { music, effects, fullScreen, quality, profileSwitch };
+        // The screen resolution, stepped through the display's modes, and the subtitles' switch.
+        UISelectable resolution = Child<UISelectable>(grid.gameObject, "Resolution");
+        UIGraphicsSettingsResolution resolutionRow = resolution.gameObject.AddComponent<UIGraphicsSettingsResolution>();
+        Set(resolutionRow, "m_resolutionLabel", Child<UILabel>(resolution.gameObject, "Value"));
+        Set(resolutionRow, "m_rotateLeft", Child<UIButton>(resolution.gameObject, "Left"));
+        Set(resolutionRow, "m_rotateRight", Child<UIButton>(resolution.gameObject, "Right"));
+
+        UISelectable subtitles = Child<UISelectable>(grid.gameObject, "Subtitles");
+        SubtitleToggle subtitleToggle = subtitles.gameObject.AddComponent<SubtitleToggle>();
+        Set(subtitleToggle, "m_label", Label(subtitles.gameObject, "Value"));
+        Set(subtitleToggle, "m_onString", new StringLink { m_key = "ui_on" });
+        Set(subtitleToggle, "m_offString", new StringLink { m_key = "ui_off" });
+
+        var items = new System.Collections.Generic.List<UISelectable> { music, effects, fullScreen, quality, profileSwitch, resolution, subtitles };
         Set(group, "m_selectables", items);
         Set(group, "m_defaultSelectable", music);
 
