@@ -11,7 +11,8 @@ namespace Fentera.Tests
     /// <summary>
     /// The settings screen as a player reaches it: the input script Data/settings.input opens it from the pause screen
     /// on the dungeon map, turns the music and the effects down, full screen off, the quality up and a switch kept in the
-    /// profile off, and goes back to play.
+    /// profile off, and goes back to play; Data/settings.subtitles.input steps the resolution and switches the subtitles
+    /// off for the voice's line and on again.
     /// </summary>
     public class SettingsTests : EngineTest
     {
@@ -55,6 +56,33 @@ namespace Fentera.Tests
             Step(2);
             Assert.Equal("Off (en)", SettingsItem("ProfileSwitch/Value").GetComponent<UILabel>().text);
             Assert.False(SettingsItem("ProfileSwitchDependent").activeSelf);
+        }
+
+        [Fact]
+        public void TheResolutionRowStepsTheDisplaysModesAndTheVoiceLineShowsNoSubtitleWhileTheyAreOff()
+        {
+            // The input script Data/settings.subtitles.input, up to the blessing in the zoom after the voice's line.
+            StartGame(Campaign, 4440, Path.Combine(DataFolder, "settings.subtitles.input"));
+
+            // One step right from 1920 x 1080 to the display's last mode; the step past it changed nothing.
+            Assert.Equal(2048, Screen.width);
+            Assert.Equal(1536, Screen.height);
+            Assert.Equal("2048 x 1536", SettingsItem("Resolution/Value").GetComponent<UILabel>().text);
+            Assert.Equal(2048, PlayerPrefs.GetInt("Screenmanager Resolution Width"));
+            Assert.Equal(1536, PlayerPrefs.GetInt("Screenmanager Resolution Height"));
+
+            // The line played with the subtitles off: the box never took a caption. They are on again.
+            Assert.Equal(1, ProfileManager.Instance.Profile.KeyData.GetInt("voice_ActivationVoice"));
+            UISubtitle box = UnityEngine.Object.FindObjectOfType<UISubtitle>();
+            Assert.False(box.GetComponent<Transition>().IsShowing);
+            Assert.Equal("", box.GetComponentInChildren<UILabel>().text);
+            Assert.True(UIManager.Instance.ShowSubs);
+            Assert.Equal("On (en)", SettingsItem("Subtitles/Value").GetComponent<UILabel>().text);
+
+            // The line again, as the blessing's activation posts it: now its subtitle shows.
+            Voice.Instance.PostTrigger(Voice.Trigger.ActivateCard);
+            Step(1);
+            Assert.Equal("First test line of the voice (en).\nSecond test line (en).", box.GetComponentInChildren<UILabel>().text);
         }
 
         [Fact]
