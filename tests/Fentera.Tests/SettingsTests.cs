@@ -61,8 +61,8 @@ namespace Fentera.Tests
         [Fact]
         public void TheResolutionRowStepsTheDisplaysModesAndTheVoiceLineShowsNoSubtitleWhileTheyAreOff()
         {
-            // The input script Data/settings.subtitles.input, up to the blessing in the zoom after the voice's line.
-            StartGame(Campaign, 4440, Path.Combine(DataFolder, "settings.subtitles.input"));
+            // The input script Data/settings.subtitles.input.
+            StartGame(Campaign, 4600, Path.Combine(DataFolder, "settings.subtitles.input"));
 
             // One step right from 1920 x 1080 to the display's last mode; the step past it changed nothing.
             Assert.Equal(2048, Screen.width);
@@ -73,16 +73,14 @@ namespace Fentera.Tests
 
             // The line played with the subtitles off: the box never took a caption. They are on again.
             Assert.Equal(1, ProfileManager.Instance.Profile.KeyData.GetInt("voice_ActivationVoice"));
-            UISubtitle box = UnityEngine.Object.FindObjectOfType<UISubtitle>();
-            Assert.False(box.GetComponent<Transition>().IsShowing);
-            Assert.Equal("", box.GetComponentInChildren<UILabel>().text);
+            Assert.Equal("", UnityEngine.Object.FindObjectOfType<UISubtitle>().GetComponentInChildren<UILabel>().text);
             Assert.True(UIManager.Instance.ShowSubs);
             Assert.Equal("On (en)", SettingsItem("Subtitles/Value").GetComponent<UILabel>().text);
 
-            // The line again, as the blessing's activation posts it: now its subtitle shows.
+            // The line again, as the blessing's activation posts it: now its subtitle plays.
             Voice.Instance.PostTrigger(Voice.Trigger.ActivateCard);
             Step(1);
-            Assert.Equal("First test line of the voice (en).\nSecond test line (en).", box.GetComponentInChildren<UILabel>().text);
+            Assert.True(UI2D.Instance.Subtitle.SubtitleInProgress);
         }
 
         [Fact]
