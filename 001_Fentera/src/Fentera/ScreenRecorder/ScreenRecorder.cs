@@ -12,7 +12,7 @@ namespace Fentera.ScreenRecorder
     /// Singleton component that writes numbered PNG frames to Captures/&lt;name&gt;/ while
     /// recording, and single PNGs to Screenshots/. All paths are relative to the working directory.
     /// </summary>
-    public class ScreenRecorder : MonoBehaviour
+    public partial class ScreenRecorder : MonoBehaviour
     {
         const string k_screenRecorderWindowName = "ScreenRecorder";
         static ScreenRecorder s_instance;
