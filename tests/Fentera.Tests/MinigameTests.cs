@@ -96,6 +96,49 @@ namespace Fentera.Tests
         }
 
         [Fact]
+        public void TheBlessingsOfTheSecondPageChangeTheirMinigamesAsTheyArePlayed()
+        {
+            // The chance cards' blessing adds a huge success card, which is picked, and raises the shuffle to Hard.
+            NewRun(5);
+            string log = Logged(() => StartGame(Campaign, 4800, Path.Combine(DataFolder, "minigame.chance.blessing.input")));
+            Assert.Contains("Activating Card Minigame_TestChanceBlessing (ModifierCard)", log);
+            Assert.Contains("GameAnalytics design event: Chance:Medium:Minigame_TestChanceHugeSuccess = 2", log);
+            Assert.Equal("Minigame_TestShuffleHard", Challenge.Instance.Dungeon.GetChanceShuffle(ChanceDifficulty.Medium).Id);
+            AssertOutcome(ChanceType.HugeSuccess);
+
+            // The dice's blessing locks the die that shows a 3 of the first throw (2, 3, 1): the second throws the others.
+            NewRun(1);
+            StartGame(Campaign, 4760, Path.Combine(DataFolder, "minigame.dice.blessing.input"));
+            List<Die> dice = new List<Die>(DiceRollTask.RunningTask.Roller.ActiveDice);
+            Assert.Equal(new[] { false, true, false }, dice.Select(a_die => a_die.MarkLocked));
+            Step(100);
+            Assert.Equal(new[] { 5, 3, 4 }, dice.Select(a_die => a_die.GetSideValue(Vector3.up)));
+            AssertOutcome(ChanceType.Success);
+
+            // The pendulum's blessing offers a replay after the stop on a success, at the harder swing; after the
+            // replay's stop on the huge success it asks again, and with no replay left that stop is taken.
+            NewRun(1);
+            StartGame(Campaign, 4800, Path.Combine(DataFolder, "minigame.pendulum.blessing.input"));
+            Pendulum pendulum = Object.FindObjectOfType<Pendulum>();
+            Assert.Equal(ChanceType.HugeSuccess, PendulumTask.RunningTask.Result);
+            Assert.True(pendulum.Replay.HasValue && !pendulum.CanPromptReplay);
+            Step(200);
+            Assert.Null(PendulumTask.RunningTask);
+            AssertOutcome(ChanceType.HugeSuccess);
+
+            // The wheel's blessing gives it a second nudge and the hard spin: one nudge is left after the first.
+            NewRun(7);
+            StartGame(Campaign, 4750, Path.Combine(DataFolder, "minigame.wheel.blessing.input"));
+            WheelOfFortune wheel = DeckManager.Instance.WheelSpinContainer.GetComponent<WheelOfFortune>();
+            Assert.Equal((1, 1), (wheel.NudgesLeft, wheel.DifficultyOffset));
+            Step(50);
+            Press(InControl.InputControlType.LeftStickRight);
+            Step(150);
+            Assert.Null(WheelSpinTask.RunningTask);
+            AssertOutcome(ChanceType.Success);
+        }
+
+        [Fact]
         public void TheChanceShuffleIsTheDifficultyRaisedByTheDungeonWithinTheDifficultiesThereAre()
         {
             StartGame(Campaign, k_framesToMap);
