@@ -3,11 +3,13 @@ using UnityEngine;
 /// <summary>
 /// Base of the settings screens. Listens to the transitions of the menu it sits under: showing
 /// gives the screen's group the selection and makes cancel leave the settings, hiding clears the
-/// selection.
+/// selection and hands it back to the group that had it.
 /// </summary>
 public class SettingsScreen : MonoBehaviour
 {
     private Menu m_menu;
+
+    private UISelectableGroup m_returnGroup;
 
     /// <summary>
     /// The group on this object that holds the screen's items.
@@ -46,6 +48,7 @@ public class SettingsScreen : MonoBehaviour
         {
             selectableGroup.CancelAction = (UISelectable s) => { OnControlCancel(); };
 
+            m_returnGroup = UISelectionManager.GetSelection(selectableGroup.SelectionCategory).SelectedGroup;
             UISelection.UnlockGroup(selectableGroup);
             UISelection.TrySetGroup(selectableGroup);
         }
@@ -54,6 +57,10 @@ public class SettingsScreen : MonoBehaviour
             UISelection.UnlockGroup(selectableGroup);
             UISelection.TryClearHover(selectableGroup);
             UISelection.TryClearGroup(selectableGroup);
+            if (m_returnGroup != null)
+            {
+                UISelection.TrySetGroup(m_returnGroup);
+            }
         }
     }
 
