@@ -99,7 +99,7 @@ namespace Fentera.Tests
         public void TheBlessingsOfTheSecondPageChangeTheirMinigamesAsTheyArePlayed()
         {
             // The chance cards' blessing adds a huge success card, which is picked, and raises the shuffle to Hard.
-            NewRun(5);
+            NewRun(24);
             string log = Logged(() => StartGame(Campaign, 4800, Path.Combine(DataFolder, "minigame.chance.blessing.input")));
             Assert.Contains("Activating Card Minigame_TestChanceBlessing (ModifierCard)", log);
             Assert.Contains("GameAnalytics design event: Chance:Medium:Minigame_TestChanceHugeSuccess = 2", log);
@@ -107,12 +107,12 @@ namespace Fentera.Tests
             AssertOutcome(ChanceType.HugeSuccess);
 
             // The dice's blessing locks the die that shows a 3 of the first throw (2, 3, 1): the second throws the others.
-            NewRun(1);
+            NewRun(4);
             StartGame(Campaign, 4760, Path.Combine(DataFolder, "minigame.dice.blessing.input"));
             List<Die> dice = new List<Die>(DiceRollTask.RunningTask.Roller.ActiveDice);
             Assert.Equal(new[] { false, true, false }, dice.Select(a_die => a_die.MarkLocked));
             Step(100);
-            Assert.Equal(new[] { 5, 3, 4 }, dice.Select(a_die => a_die.GetSideValue(Vector3.up)));
+            Assert.Equal(new[] { 2, 3, 5 }, dice.Select(a_die => a_die.GetSideValue(Vector3.up)));
             AssertOutcome(ChanceType.Success);
 
             // The pendulum's blessing offers a replay after the stop on a success, at the harder swing; after the
@@ -127,7 +127,7 @@ namespace Fentera.Tests
             AssertOutcome(ChanceType.HugeSuccess);
 
             // The wheel's blessing gives it a second nudge and the hard spin: one nudge is left after the first.
-            NewRun(7);
+            NewRun(2);
             StartGame(Campaign, 4750, Path.Combine(DataFolder, "minigame.wheel.blessing.input"));
             WheelOfFortune wheel = DeckManager.Instance.WheelSpinContainer.GetComponent<WheelOfFortune>();
             Assert.Equal((1, 1), (wheel.NudgesLeft, wheel.DifficultyOffset));

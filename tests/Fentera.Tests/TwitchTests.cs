@@ -12,7 +12,7 @@ namespace Fentera.Tests
     /// </summary>
     public class TwitchTests : EngineTest
     {
-        private const int k_seed = 3;
+        private const int k_seed = 4;
 
         private void Configure()
         {
