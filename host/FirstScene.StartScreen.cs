@@ -131,8 +131,8 @@ public static partial class FirstScene
         Set(controller, "m_logoStartPosition", Child<Transform>(startScreen, "LogoStart"));
         Set(controller, "m_logoTransform", logo);
         Set(controller, "m_logoLights", new[] { Child<Light>(logo.gameObject, "LogoLight") });
-        Set(controller, "m_defaultLogo", Logo(controller, logo.gameObject, "DefaultLogo"));
-        Set(controller, "m_chineseLogo", Logo(controller, logo.gameObject, "ChineseLogo"));
+        Set(controller, "m_defaultLogo", Logo(logo.gameObject, "DefaultLogo"));
+        Set(controller, "m_chineseLogo", Logo(logo.gameObject, "ChineseLogo"));
         Set(controller, "m_femaleGenderSet", "player:PlayerGender_TestFemale");
         Set(controller, "m_maleGenderSet", "player:PlayerGender_TestMale");
         var audio = new GameObject("Audio");
@@ -206,7 +206,7 @@ public static partial class FirstScene
     /// <summary>
     /// A logo of the controller's: its container, with the two shader tweens and the colour tween on its renderer.
     /// </summary>
-    private static object Logo(StartScreenController a_controller, GameObject a_parent, string a_name)
+    private static object Logo(GameObject a_parent, string a_name)
     {
         Transform container = Child<Transform>(a_parent, a_name);
         MeshRenderer renderer = container.gameObject.AddComponent<MeshRenderer>();
