@@ -1,6 +1,6 @@
-// The first scene's start screen, as the start scene holds it: the state's idle, ready and out menus, the controller with
-// its sequence prop, logo, camera and hero display, the menu's buttons and news feed, and the add-on store the Store
-// button opens, with the references the scene would set.
+// The first scene's start screen: the state's idle and out menus; and the start scene, made afresh at each load: the
+// ready menu with its buttons and news feed, the add-on store the Store button opens, the controller with its sequence
+// prop, logo, camera and hero display, with the references the scene would set.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,17 +14,46 @@ public static partial class FirstScene
     private const string k_startSceneName = "start_scene";
 
     /// <summary>
-    /// The start screen's menus and the state's references; the start scene itself is loaded once the content has.
+    /// The start screen's lasting menus and the state's references; the start scene itself is loaded once the content has.
     /// </summary>
     private static void CreateStartScreen(GameObject a_root, GameObject a_states)
     {
         GameObject ui = a_root.transform.Find("UI").gameObject;
-        GameObject prefabs = PrefabHolder(a_root, "StartScreenPrefabs");
 
-        // The menus: idle while the sequence loads, ready with the buttons, out as the screen is left.
+        // The menus: idle while the sequence loads, out as the screen is left; the ready menu is the start scene's.
         Menu idleMenu = Child<Menu>(ui, "StartScreenIdleMenu");
-        Menu readyMenu = Child<Menu>(ui, "StartScreenMenu");
         Menu outMenu = Child<Menu>(ui, "StartScreenOutMenu");
+
+        GameState_StartScreen state = a_states.GetComponent<GameState_StartScreen>();
+        Set(state, "m_idleMenu", idleMenu);
+        Set(state, "m_outMenu", outMenu);
+        Set(state, "m_blackBarTransitions", new Transition[0]);
+
+        // GameState_Profile unloads the start scene; a restart comes back to the start screen, so a reset loads it again.
+        Game.OnStaticReset -= LoadStartScene;
+        Game.OnStaticReset += LoadStartScene;
+    }
+
+    /// <summary>
+    /// The start scene, unless it is loaded: the start screen's UI, the controller with its sequence prop, logo, camera,
+    /// environment, music and the hero a played profile shows; the state's references into it are set again.
+    /// </summary>
+    private static void LoadStartScene()
+    {
+        if (SceneManager.GetSceneByName(k_startSceneName).isLoaded)
+        {
+            return;
+        }
+        UnityEngine.SceneManagement.Scene firstScene = SceneManager.GetActiveScene();
+        SceneManager.SetActiveScene(SceneManager.CreateScene(k_startSceneName));
+        var startScreen = new GameObject("StartScreen");
+        startScreen.SetActive(false);
+        SceneManager.SetActiveScene(firstScene);
+
+        // The start screen's UI: the ready menu with the buttons and news feed, the helper and the store.
+        GameObject ui = Child<Transform>(startScreen, "UI").gameObject;
+        GameObject prefabs = PrefabHolder(startScreen, "StartScreenPrefabs");
+        Menu readyMenu = Child<Menu>(ui, "StartScreenMenu");
         StartScreenUI startScreenUI = Child<StartScreenUI>(readyMenu.gameObject, "StartScreenUI");
         UISelectableGroup group = startScreenUI.gameObject.AddComponent<UISelectableGroup>();
         UIGrid buttonGrid = Child<UIGrid>(startScreenUI.gameObject, "Buttons");
@@ -68,40 +97,16 @@ public static partial class FirstScene
         Set(helper, "m_startScreenUI", startScreenUI);
         Set(helper, "m_addonContentUI", CreateAddonContent(ui, prefabs));
 
-        GameState_StartScreen state = a_states.GetComponent<GameState_StartScreen>();
-        Set(state, "m_idleMenu", idleMenu);
+        GameState_StartScreen state = Game.Instance.GetComponentInChildren<GameState_StartScreen>(true);
         Set(state, "m_readyMenu", readyMenu);
-        Set(state, "m_outMenu", outMenu);
         Set(state, "m_selectableGroup", group);
-        Set(state, "m_blackBarTransitions", new Transition[0]);
-
-        // GameState_Profile unloads the start scene; a restart comes back to the start screen, so a reset loads it again.
-        Game.OnStaticReset -= LoadStartScene;
-        Game.OnStaticReset += LoadStartScene;
-    }
-
-    /// <summary>
-    /// The start scene, unless it is loaded: the controller with its sequence prop, logo, camera, environment, music and
-    /// the hero a played profile shows.
-    /// </summary>
-    private static void LoadStartScene()
-    {
-        if (SceneManager.GetSceneByName(k_startSceneName).isLoaded)
-        {
-            return;
-        }
-        UnityEngine.SceneManagement.Scene firstScene = SceneManager.GetActiveScene();
-        SceneManager.SetActiveScene(SceneManager.CreateScene(k_startSceneName));
-        var startScreen = new GameObject("StartScreen");
-        startScreen.SetActive(false);
-        SceneManager.SetActiveScene(firstScene);
 
         // The sequence's prop plays the states of the controller in the bundle "animators", one a StartSequence member.
         AnimatedProp sequence = Child<AnimatedProp>(startScreen, "Sequence");
         sequence.gameObject.AddComponent<Model>();
         sequence.gameObject.AddComponent<Animator>().runtimeAnimatorController = SceneAnimatorController("StartScreenSequenceController");
         sequence.gameObject.AddComponent<AnimatorEvents>();
-        Set(Game.Instance.GetComponentInChildren<GameState_StartScreen>(true), "m_startSequence", sequence);
+        Set(state, "m_startSequence", sequence);
 
         // The hero a played profile shows, from the customisation's gender sets.
         CustomisedModelDisplay modelDisplay = Child<CustomisedModelDisplay>(startScreen, "ModelDisplay");

@@ -53,9 +53,11 @@ namespace Fentera.Tests
                 k_paused, k_paused, k_paused, k_paused, k_paused, k_paused,
             }, presses.ConvertAll(a_press => a_press.m_button + " " + a_press.m_state + " " + a_press.m_paused + " " + a_press.m_timeScale));
 
-            // Exit restarts the game into the start screen; its Continue goes on to the start state, which picks the challenge
-            // map for a played profile.
+            // Exit restarts the game into the start screen, made afresh with a played profile's buttons; its Continue keeps
+            // the slot in play, makes no profile, and goes on to the start state, which picks the challenge map for it.
             Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Intro", "GameState_Map", "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_ChallengeMap" }, states);
+            Assert.Equal(0, ProfileManager.Instance.SaveSlot);
+            Assert.Equal(ProfileUtils.MaxSlots - 1, ProfileUtils.GetNumFreeSlots(ProfileManager.Instance.ProfileCollection));
             Assert.False(MenuManager.Instance.Paused);
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(MenuManager.Instance.CurrentMenu(MenuManager.StackPriority.Dialogue));

@@ -29,20 +29,43 @@ namespace Fentera.Tests
             ProfileCollectionData collection = ProfileUtils.ReadProfileCollectionData(File.ReadAllBytes(ProfileUtils.GetPlayerProfilePath(Game.Platform.None)));
             Assert.Equal("Challenge_First", ProfileUtils.LoadPlayerProfile(collection, 0).ChallengeData.Single().Id);
             Assert.Contains("[Error] Could not get the news feed", log);
-            Assert.False(NewsTitle.enabled);
+            // The start screen's UI went with the start scene.
+            Assert.Null(StartScreenHelper.Instance);
 
             // The same folder with a feed: the store lists the paid set, not owned, and the free one, claimed; the news
             // shows its second entry after the first while the menu waits; Continue goes on to the attract screen.
             File.Copy(Path.Combine(DataFolder, "newsfeed.json"), Path.Combine(m_dataPath, "newsfeed.json"));
-            log = Logged(() => states = StartGame(Campaign, 700 - k_startScreenFrames, Path.Combine(DataFolder, "startscreen.store.input")));
+            // What the start screen shows at each press, the last one Continue, before the start scene goes.
+            ContentFeedData.ContentState[] items = null;
+            bool unseen = false, newContentShown = true;
+            string newsTitle = null;
+            UIInputManager.InputButtonDelegate record = a_button =>
+            {
+                if (StartScreenHelper.Instance != null)
+                {
+                    AddonContentUI store = StartScreenHelper.Instance.AddonContent;
+                    items = store.GetComponentsInChildren<AddonContentUIItem>(true).Select(a_item => a_item.State).ToArray();
+                    unseen = store.HasUnseenAddons();
+                    newContentShown = StartScreenHelper.Instance.StartScreen.transform.Find("Buttons/Store/NewContent").gameObject.activeSelf;
+                    newsTitle = NewsTitle.text;
+                }
+            };
+            UIInputManager.OnInputButton += record;
+            try
+            {
+                log = Logged(() => states = StartGame(Campaign, 700 - k_startScreenFrames, Path.Combine(DataFolder, "startscreen.store.input")));
+            }
+            finally
+            {
+                UIInputManager.OnInputButton -= record;
+            }
 
             Assert.Equal(new[] { "GameState_StartScreen", "GameState_Profile", "GameState_Start", "GameState_Attract" }, states);
             Assert.Contains("[ADDON] Activating Free Addon AddonSet_Free", log);
-            Assert.Equal(new[] { ContentFeedData.ContentState.Available, ContentFeedData.ContentState.Claimed },
-                StartScreenHelper.Instance.AddonContent.GetComponentsInChildren<AddonContentUIItem>(true).Select(a_item => a_item.State));
+            Assert.Equal(new[] { ContentFeedData.ContentState.Available, ContentFeedData.ContentState.Claimed }, items);
             Assert.Contains("AddonSet_Free", ProfileManager.Instance.ProfileCollection.ActivatedFreeAddons);
-            Assert.Equal(StartScreenHelper.Instance.AddonContent.HasUnseenAddons(), StartScreenHelper.Instance.StartScreen.transform.Find("Buttons/Store/NewContent").gameObject.activeSelf);
-            Assert.Equal("News title 2", NewsTitle.text);
+            Assert.Equal(unseen, newContentShown);
+            Assert.Equal("News title 2", newsTitle);
         }
 
         [Fact]
