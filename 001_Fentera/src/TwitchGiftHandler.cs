@@ -103,7 +103,19 @@ public class TwitchGiftHandler : MonoBehaviour
         Card card = Card.Create(a_option.Card, DeckManager.Instance.DisplayContainer);
         // Marks the card as a gift: common gift cards confirm themselves sooner.
         card.CardData.KeyData.SetInt(k_giftKey, 1);
-        Card.Activate(card, CardManager.Instance, null);
+        // The gift's zoom takes the selection and the card leaves it blocked: as the map's reveal does, the group
+        // selected before the gift is given back, and locked again if it was, once the card has gone.
+        UISelection selection = card.Selectable.Selection;
+        UISelectableGroup group = selection.SelectedGroup;
+        bool locked = selection.LockedGroup != null;
+        Card.Activate(card, CardManager.Instance, (c) =>
+        {
+            UISelection.UnlockGroup(group);
+            if (UISelection.TrySetGroup(group) && locked)
+            {
+                UISelection.LockGroup(group);
+            }
+        });
     }
 
     private void RaiseGiftCounterChanged()

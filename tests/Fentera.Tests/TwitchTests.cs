@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Fentera.Data;
 using UnityEngine;
 using Xunit;
 
@@ -32,7 +33,7 @@ namespace Fentera.Tests
         {
             Configure();
 
-            StartGame(Campaign, 1000, Path.Combine(DataFolder, "twitch.input"));
+            StartGame(Campaign, 1900, Path.Combine(DataFolder, "twitch.input"));
 
             TwitchManager twitch = TwitchManager.Instance;
             Assert.True(twitch.IsConnected);
@@ -40,8 +41,11 @@ namespace Fentera.Tests
             // with the counter empty.
             UITwitchMessage message = Object.FindObjectOfType<UITwitchMessage>();
             Assert.StartsWith("Chat sent a gift: A ", message.transform.Find("Label").GetComponent<UILabel>().text);
-            // The draw put the gold first: its card's task gave the hero its ten gold.
-            Assert.Equal(10, Player.Instance.Gold.Get());
+            // The draw put the gold first: its card's task gave the hero its ten gold. Once the gift has gone, the hero
+            // choice under it takes the presses: the dungeon begins (the challenge card's listeners double the gold and
+            // add one), and the map's focus saves it.
+            ProfileCollectionData collection = ProfileUtils.ReadProfileCollectionData(File.ReadAllBytes(ProfileUtils.GetPlayerProfilePath(Game.Platform.None)));
+            Assert.Equal(21, ProfileUtils.LoadPlayerProfile(collection, 0).SaveData.PlayerData.Gold);
             Assert.Equal(0, twitch.GiftHandler.GiftCounter);
             Assert.NotNull(twitch.GiftVote);
             Assert.Equal(new[] { "A", "B" }, Shown("Name"));
