@@ -103,17 +103,26 @@ public class TwitchGiftHandler : MonoBehaviour
         Card card = Card.Create(a_option.Card, DeckManager.Instance.DisplayContainer);
         // Marks the card as a gift: common gift cards confirm themselves sooner.
         card.CardData.KeyData.SetInt(k_giftKey, 1);
-        // The gift's zoom takes the selection and the card leaves it blocked: as the map's reveal does, the group
-        // selected before the gift is given back, and locked again if it was, once the card has gone.
+        // The gift's zoom takes the selection and the card leaves it blocked. Once the card has gone, the map, while it
+        // is in play, is focused as after every card it runs; otherwise the group selected before the gift (the hero
+        // choice) is given back, and locked again if it was, as the map's reveal does.
         UISelection selection = card.Selectable.Selection;
         UISelectableGroup group = selection.SelectedGroup;
         bool locked = selection.LockedGroup != null;
         Card.Activate(card, CardManager.Instance, (c) =>
         {
-            UISelection.UnlockGroup(group);
-            if (UISelection.TrySetGroup(group) && locked)
+            MenuManager menuManager = MenuManager.Instance;
+            if (menuManager.CurrentMenu(menuManager.MapMenu.Priority) == menuManager.MapMenu)
             {
-                UISelection.LockGroup(group);
+                Map.Instance.Focus();
+            }
+            else
+            {
+                UISelection.UnlockGroup(group);
+                if (UISelection.TrySetGroup(group) && locked)
+                {
+                    UISelection.LockGroup(group);
+                }
             }
         });
     }

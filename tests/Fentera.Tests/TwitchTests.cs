@@ -53,6 +53,18 @@ namespace Fentera.Tests
         }
 
         [Fact]
+        public void AGiftDuringAnEncountersPageGivesTheControllerBackToTheMapOnceItHasGone()
+        {
+            Configure();
+
+            // The gift's card runs after the page, whose map focus has been and gone: the gift's own end focuses the
+            // map again, so the second move is taken.
+            string log = Logged(() => StartGame(Campaign, 3381, Path.Combine(DataFolder, "twitch.gift.page.input")));
+            Assert.Contains("Activating Card Fortune_GiftGold (FortuneCard)", log);
+            Assert.Contains("Activating Card Encounter_TestDeck (EncounterCard)", log);
+        }
+
+        [Fact]
         public void EachViewerHoldsOneVoteAndAMessageThatNamesNoGiftIsNoVote()
         {
             Configure();
