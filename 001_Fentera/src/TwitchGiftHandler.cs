@@ -104,15 +104,17 @@ public class TwitchGiftHandler : MonoBehaviour
         // Marks the card as a gift: common gift cards confirm themselves sooner.
         card.CardData.KeyData.SetInt(k_giftKey, 1);
         // The gift's zoom takes the selection and the card leaves it blocked. Once the card has gone, the map, while it
-        // is in play, is focused as after every card it runs; otherwise the group selected before the gift (the hero
-        // choice) is given back, and locked again if it was, as the map's reveal does.
+        // is in play (no other menu over it: from the second level on the level's exit has popped the map menu), is
+        // focused as after every card it runs; otherwise the group selected before the gift (the hero choice) is given
+        // back, and locked again if it was, as the map's reveal does.
         UISelection selection = card.Selectable.Selection;
         UISelectableGroup group = selection.SelectedGroup;
         bool locked = selection.LockedGroup != null;
         Card.Activate(card, CardManager.Instance, (c) =>
         {
             MenuManager menuManager = MenuManager.Instance;
-            if (menuManager.CurrentMenu(menuManager.MapMenu.Priority) == menuManager.MapMenu)
+            Menu current = menuManager.CurrentMenu(menuManager.MapMenu.Priority);
+            if (current == null || current == menuManager.MapMenu)
             {
                 Map.Instance.Focus();
             }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Fentera.Data;
@@ -62,6 +63,21 @@ namespace Fentera.Tests
             string log = Logged(() => StartGame(Campaign, 3381, Path.Combine(DataFolder, "twitch.gift.page.input")));
             Assert.Contains("Activating Card Fortune_GiftGold (FortuneCard)", log);
             Assert.Contains("Activating Card Encounter_TestDeck (EncounterCard)", log);
+        }
+
+        [Fact]
+        public void AGiftDuringAShopOnTheSecondLevelGivesTheControllerBackToTheMapOnceItHasGone()
+        {
+            Configure();
+
+            // From the second level on, the level's exit has taken the map menu off the stack: once the shop and the
+            // gift's card have gone, the map has the controller all the same, and the dungeon's end card is taken.
+            List<string> states = null;
+            string log = Logged(() => states = StartGame(Campaign, 8800, Path.Combine(DataFolder, "twitch.gift.shop.input")));
+            Assert.Contains("Activating Card Encounter_TestEnd (EncounterCard)", log);
+            Assert.Equal("GameState_Post", states.Last());
+            // The shop run's eleven gold and the gift's ten.
+            Assert.Equal(21, Player.Instance.Gold.Get());
         }
 
         [Fact]
