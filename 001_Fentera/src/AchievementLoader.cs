@@ -83,7 +83,7 @@ public class AchievementLoader : MonoBehaviour
 	public Achievement GetAchievementFromBaseId( string baseId )
 	{
 		// Gives null when no id matches. With duplicate ids, the first by position wins.
-		return m_instancedAchievements.FirstOrDefault (ach => ach.Id == baseId);
+		return m_instancedAchievements.FirstOrDefault (ach => ach != null && ach.Id == baseId);
 	}
 
 	// ------------------------------------------------------------------------
@@ -112,6 +112,8 @@ public class AchievementLoader : MonoBehaviour
 	{
 			foreach(Achievement ach in m_instancedAchievements)
 			{
+					if (ach == null)
+						continue;
 					ach.IsUnlocked = false;
 					ach.Load();
 			}
@@ -123,7 +125,8 @@ public class AchievementLoader : MonoBehaviour
 	{
 		foreach(Achievement ach in m_instancedAchievements)
 		{
-			ach.Unload();
+			if (ach != null)
+				ach.Unload();
 		}
 		
 	}
@@ -134,7 +137,7 @@ public class AchievementLoader : MonoBehaviour
 		foreach(Achievement ach in m_instancedAchievements)
 		{
 			// Locked achievements stay loaded. Only unlocked ones are unloaded.
-			if (ach.IsUnlocked == false)
+			if (ach == null || ach.IsUnlocked == false)
 				continue;
 			
 			ach.Unload();
@@ -146,7 +149,8 @@ public class AchievementLoader : MonoBehaviour
 	{
 		foreach(Achievement ach in m_instancedAchievements)
 		{
-			ach.InitialCheckCompletion();
+			if (ach != null)
+				ach.InitialCheckCompletion();
 		}
 	}
 }
