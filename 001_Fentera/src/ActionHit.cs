@@ -133,6 +133,15 @@ public class ActionHit : Fentera.Action, IActionMove, IActionTransition, ICombat
 
 	public override bool Begin()
 	{
+		// A missing stimulus is logged and the action does not start, since the direction and
+		// angle code further down reads it.
+		StimulusHit stimulus = Actor.ActiveStimulus as StimulusHit;
+		if (stimulus == null)
+		{
+			Debug.LogError("ActionHit->Begin() - stimulus is null on (" + DebugUtils.GetGameObjectPathAndName(gameObject) + ") @" + GetInstanceID());
+			return false;
+		}
+
 		if (!base.Begin ())
 		{
 			return false;
@@ -149,14 +158,6 @@ public class ActionHit : Fentera.Action, IActionMove, IActionTransition, ICombat
 		else
 		{
 			m_animationTimeOut = null;
-		}
-
-		// A missing stimulus is only logged; the direction and angle code further down still reads
-		// it.
-		StimulusHit stimulus = Actor.ActiveStimulus as StimulusHit;
-		if (stimulus == null)
-		{
-			Debug.LogError("ActionHit->Begin() - stimulus is null on (" + DebugUtils.GetGameObjectPathAndName(gameObject) + ") @" + GetInstanceID());
 		}
 
 		PlayerController playerController = m_controller as PlayerController;
@@ -253,7 +254,10 @@ public class ActionHit : Fentera.Action, IActionMove, IActionTransition, ICombat
 
 			// Runs after m_direction is set, because the facing choice and the sideways turn of
 			// m_moveDirection both read it.
-			angle = ClampAngleToFacing (angle, stimulus.Effect.Direction);
+			if (stimulus.Effect != null)
+			{
+				angle = ClampAngleToFacing (angle, stimulus.Effect.Direction);
+			}
 				// if the hit is directional, verify that it is hitting from the direction it should be
 
 			animator.SetFloat (UnityEngine.Animator.StringToHash ("HitDirection"), angle);
