@@ -216,6 +216,10 @@ public class ActionHitByCount : Fentera.Action, IActionCondition
 					// count 0.1 below the threshold, so the next hit retries.
 					if (m_persistentlyAttempt || protectionActive)
 					{
+						if (m_ignoreHitsOnConditionTrue && !a_force)
+						{
+							m_aiController.IgnoreHits--;
+						}
 						m_ready = false;
 						m_blockedStartFrame = -1;
 						// setting this to be one less than the number of hits, as opposed to 0 - this means
@@ -404,6 +408,10 @@ public class ActionHitByCount : Fentera.Action, IActionCondition
 				// if you're always starting an attack, then the target is rarely getting hit. This means
 				// the AI will get a very high chance to attack - practically guaranteed.
 				m_nextBecomeAttackerChance = 1.0f;
+				if (m_ignoreHitsOnConditionTrue)
+				{
+					m_aiController.IgnoreHits--;
+				}
 				
 				m_ready = false;
 			}
