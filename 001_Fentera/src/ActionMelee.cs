@@ -351,7 +351,7 @@ public class ActionMelee : Fentera.Action, IActionMove, IActionTransition, IActi
 				}
 				else
 				{
-					m_direction = ActorTransform.forward;
+					direction = ActorTransform.forward;
 				}
 			}
 			// Turns the aim direction toward the stick at about 6.3 radians per second, roughly
@@ -359,9 +359,11 @@ public class ActionMelee : Fentera.Action, IActionMove, IActionTransition, IActi
 			m_direction = Vector3.RotateTowards(m_direction, direction, 6.3157897f * Time.deltaTime, 1000.0f);
 			// Now see if we have a new target, but keep the old one until we find a new one
 			Targetable oldTarget = m_target;
-			// A failed search sets m_target to null for this frame, but the slide reset below runs
+			// A failed search keeps the current target, and the slide reset below runs
 			// only when a new, non-null target is found.
-			m_target = GetSpecialTarget( m_attack, m_direction, m_attack.SpecialInputTargetRange, m_attack.SpecialInputTargetAngle );
+			Targetable newTarget = GetSpecialTarget( m_attack, m_direction, m_attack.SpecialInputTargetRange, m_attack.SpecialInputTargetAngle );
+			if (newTarget != null)
+				m_target = newTarget;
 			// if we found a new target then reset the default distance to move (which is only done on ability attack start)
 			if (oldTarget != m_target && m_target != null)
 			{
