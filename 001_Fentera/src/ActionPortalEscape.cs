@@ -36,9 +36,9 @@ public class ActionPortalEscape : Action, IActionCondition, IActionLevelOut
 			return false;
 		}
 
-		// Cast throws if any objective is not a CombatObjectiveExitTrigger; Check uses "as" and
+		// OfType skips any objective that is not a CombatObjectiveExitTrigger; Check uses "as" and
 		// only counts matching objectives.
-		CombatObjectiveExitTrigger validExitTrigger = CombatEncounter.Instance.GetData().Objectives.Cast<CombatObjectiveExitTrigger>().FirstOrDefault(o => o.CompletionTrigger != null);
+		CombatObjectiveExitTrigger validExitTrigger = CombatEncounter.Instance.GetData().Objectives.OfType<CombatObjectiveExitTrigger>().FirstOrDefault(o => o.CompletionTrigger != null);
 		if (validExitTrigger != null)
 		{
 			AnimatorProxy animatorProxy = m_controller.Animator;
