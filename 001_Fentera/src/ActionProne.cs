@@ -27,6 +27,8 @@ public class ActionProne : ActionDisabled, IActionProne
 		get { return IsCompleting; }
 	}
 
+	private Disabled? m_scaledProne;
+
 	public override bool Process()
 	{
 		if (!base.Process())
@@ -40,18 +42,20 @@ public class ActionProne : ActionDisabled, IActionProne
 
 			// Determine escalating prone amounts
 			Disabled disabled = controller.Prone.Value;
-			// The modifier scales the duration based on the prone Time value; when it returns 1
-			// the state is left unchanged. Example: a modifier of 1.5 turns a 2 second prone into
-			// 3 seconds.
+			// The modifier scales the duration based on the prone Time value, once per prone value:
+			// the scaled value is remembered so it is not scaled again. When it returns 1 the state
+			// is left unchanged. Example: a modifier of 1.5 turns a 2 second prone into 3 seconds.
 			float timeMod = CombatManager.Instance.GetProneModifier(disabled.Time);
-			if (timeMod != 1.0f)
+			if (timeMod != 1.0f && !disabled.Equals(m_scaledProne))
 			{
-				controller.Prone = new Disabled
+				Disabled scaled = new Disabled
 				{
 					Time = disabled.Time,
 					Duration = disabled.Duration * timeMod,
 					Locked = disabled.Locked
 				};
+				controller.Prone = scaled;
+				m_scaledProne = scaled;
 			}
 		}
 
