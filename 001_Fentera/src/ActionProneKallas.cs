@@ -25,6 +25,8 @@ public class ActionProneKallas : ActionDisabled, IActionProne
 		get { return IsCompleting; }
 	}
 
+	private Disabled? m_scaledProne;
+
 	public override bool Process()
 	{
 		if (!base.Process())
@@ -38,17 +40,18 @@ public class ActionProneKallas : ActionDisabled, IActionProne
 
 			// Determine escalating prone amounts
 			Disabled disabled = controller.Prone.Value;
-			// Applied on every Process while not completing, so a modifier other than 1 multiplies
-			// the duration again each frame.
+			// Applied once per prone value; the scaled value is remembered so it is not scaled again.
 			float timeMod = CombatManager.Instance.GetProneModifier(disabled.Time);
-			if (timeMod != 1.0f)
+			if (timeMod != 1.0f && !disabled.Equals(m_scaledProne))
 			{
-				controller.Prone = new Disabled
+				Disabled scaled = new Disabled
 				{
 					Time = disabled.Time,
 					Duration = disabled.Duration * timeMod,
 					Locked = disabled.Locked
 				};
+				controller.Prone = scaled;
+				m_scaledProne = scaled;
 			}
 		}
 
