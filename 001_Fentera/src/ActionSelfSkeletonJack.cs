@@ -24,6 +24,7 @@ public class ActionSelfSkeletonJack : Action, IActionCondition
     private float? m_reanimateTime;
     private float m_nextAvailableTime;
     private int m_hitCount;
+    private bool m_forceBlockReleased;
     private List<ActionDead> m_targetActions = new List<ActionDead>();
     private List<ActionDead> m_targetActionsQuery = new List<ActionDead>();
 
@@ -89,8 +90,7 @@ public class ActionSelfSkeletonJack : Action, IActionCondition
 
         var controller = Controller;
         // One ForceBlock level is held for the whole action. OnHitBy may release it early, and
-        // Complete always releases one more, so the counter is only balanced if neither path is
-        // skipped.
+        // Complete releases it only if no hit has, so the counter stays balanced.
         ++controller.ForceBlock;
         controller.OnHitBy += OnHitBy;
 
@@ -148,7 +148,9 @@ public class ActionSelfSkeletonJack : Action, IActionCondition
         }
 
         var controller = Controller;
-        --controller.ForceBlock;
+        if (!m_forceBlockReleased)
+            --controller.ForceBlock;
+        m_forceBlockReleased = false;
         controller.OnHitBy -= OnHitBy;
 
         var effectSet = controller.EffectSet;
@@ -187,11 +189,13 @@ public class ActionSelfSkeletonJack : Action, IActionCondition
         {
             var controller = Controller;
 
-            // With m_hits = 3, the second hit releases the ForceBlock taken in Begin. The third
-            // hit decrements it again, and so does Complete, so the counter can go below its
-            // starting value.
-            if (++m_hitCount >= m_hits - 1)
+            // With m_hits = 3, the second hit releases the ForceBlock taken in Begin. Later hits
+            // and Complete leave it alone.
+            if (++m_hitCount >= m_hits - 1 && !m_forceBlockReleased)
+            {
                 --controller.ForceBlock;
+                m_forceBlockReleased = true;
+            }
 
             // Each counted hit sets the revive back by m_reanimateHitOffset seconds. For example,
             // 0.5 s on a 5 s duration takes off 10% of progress.
