@@ -448,6 +448,6 @@ public class ActionSnared : ActionDisabled
     {
         // The action stays disabled until the struggle meter reaches m_minDuration, unless the
         // controller stops reporting a snare first.
-        return m_struggleTime < m_minDuration || !Controller.IsSnared();
+        return m_struggleTime < m_minDuration && Controller.IsSnared();
     }
 }
