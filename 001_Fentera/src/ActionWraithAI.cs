@@ -123,6 +123,8 @@ public class ActionWraithAI : Action, IActionCondition, ICombatEffectContainer
             // set reappear timer
             if (newAIStage.reappearTime > 0f)
                 m_reappearTime = Time.time + newAIStage.reappearTime;
+            else
+                m_reappearTime = float.PositiveInfinity;
 
             // start spawning life drain minions
             Vector3 basePos = Vector3.zero;
