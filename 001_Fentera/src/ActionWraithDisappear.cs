@@ -127,7 +127,11 @@ public class ActionWraithDisappear : Action
 
     public override void Complete()
     {
+        bool sunk = m_disappeared || IsInvoking("ResetBaseOffset");
         CancelInvoke();
+        if (sunk)
+            ResetBaseOffset();
+        m_disappeared = false;
         ClearInvulnerable();
 
         m_controller.SetIndicatorsVisible(true);
