@@ -250,6 +250,8 @@ public class Adventure : MonoBehaviour, IMapLayoutDataSource
 			m_mapLayoutSets.Add( link );
 		}
 
+		LastChosenCards.Clear();
+
 		for( int i = 0; i < a_data.LastChosenCards.Count; ++i )
 		{
 			string id = a_data.LastChosenCards[ i ];
@@ -260,6 +262,8 @@ public class Adventure : MonoBehaviour, IMapLayoutDataSource
 			if( card != null )
 				LastChosenCards.Add( card );
 		}
+
+		CardsToRecirculate.Clear();
 
 		for( int i = 0; i < a_data.CardsToRecirculate.Count; ++i )
 		{
