@@ -46,6 +46,7 @@ public class AnimatedProp : MonoBehaviour, IModelOwner
             if (a_stateInfo.IsName(m_anim))
             {
                 m_completed = true;
+                m_animatorEvents.OnStateExit -= OnStateExit;
 
                 if (m_onAnimationEvent != null)
                 {
