@@ -57,7 +57,7 @@ public class AssetBundleLinkContainer
             // Load the prefab then grab the matching component from it.
             var prefab = AssetBundleManager.Instance.LoadAsset<GameObject>(AssetBundleLink);
             // Returns null when the prefab has no component of type T.
-            return prefab.GetComponent<T>();
+            return prefab == null ? null : prefab.GetComponent<T>();
         }
 
         return AssetBundleManager.Instance.LoadAsset<T>(AssetBundleLink);
