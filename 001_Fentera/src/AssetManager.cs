@@ -251,7 +251,10 @@ public partial class AssetManager : MonoBehaviour, IGlobalSingleton
                         // GetComponent returns null when a prefab lacks T, and Add would then
                         // throw on reading AssetId.
                         var component = asset.GetComponent<T>();
-                        Add(component, a_context);
+                        if (component != null)
+                        {
+                            Add(component, a_context);
+                        }
                     }
                 }
             }
