@@ -164,8 +164,8 @@ public abstract class BrowserDeckBuilderMode<T> : DeckBuilderMode<T> where T : C
 			else
 			{
 				Dialogue dialogue = Dialogue.Show(PinnedDialoguePrefab);
-				// The tip text is set only when its Key is null or empty.
-				if (a_card.PinnedTip != null && string.IsNullOrEmpty(a_card.PinnedTip.Key))
+				// The tip text is set only when its Key is not null or empty.
+				if (a_card.PinnedTip != null && !string.IsNullOrEmpty(a_card.PinnedTip.Key))
 				{
 					dialogue.SetText(a_card.PinnedTip);
 				}
