@@ -43,7 +43,7 @@ public class CameraAnchor : MonoBehaviour
             float offset = UIAnchor.GlobalScreenSafeOffset * m_camera.pixelRect.width;
             float offsetY = UIAnchor.GlobalScreenSafeOffset * m_camera.pixelRect.height;
             rect.x += offset * 0.5f;
-            rect.y -= offsetY * 0.5f;
+            rect.y += offsetY * 0.5f;
             rect.width -= offset;
             rect.height -= offsetY;
         }
