@@ -488,10 +488,10 @@ public abstract class Card : MonoBehaviour, IStringLibraryOwner, IStatModSource,
         // The template is skipped only when the card is being added and the layout model says a
         // container of the current size hides its cards; for example a hidden deck never builds
         // templates for new cards.
-        if (a_targetContainer.Layout.LayoutModel == null || !a_addToContainer || !a_targetContainer.Layout.LayoutModel.ShouldHide(a_targetContainer.Cards.Count))
+        if (a_targetContainer == null || a_targetContainer.Layout.LayoutModel == null || !a_addToContainer || !a_targetContainer.Layout.LayoutModel.ShouldHide(a_targetContainer.Cards.Count))
             card.BuildCardTemplate();
 
-        if (a_addToContainer)
+        if (a_addToContainer && a_targetContainer != null)
         {
             var dealData = new DealData()
             {
