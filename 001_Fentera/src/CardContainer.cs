@@ -613,13 +613,16 @@ public class CardContainer : MonoBehaviour
 						// Filter cards to reposition
 						bool shouldRepositionCard = false;
 						// Subsequent moves only the cards above the insertion point and Previous
-						// only those below it. All matches neither branch, so it repositions
-						// nothing here.
+						// only those below it. All moves every card except the new one.
 						if ( i > a_data.Index && m_repositionOnAdd == RepositionOnAddType.Subsequent )
 						{
 							shouldRepositionCard = true;
 						}
 						else if ( i < a_data.Index && m_repositionOnAdd == RepositionOnAddType.Previous )
+						{
+							shouldRepositionCard = true;
+						}
+						else if ( i != a_data.Index && m_repositionOnAdd == RepositionOnAddType.All )
 						{
 							shouldRepositionCard = true;
 						}
