@@ -30,8 +30,12 @@ public class CardInfoEquipmentTokenDescription : CardInfoComponent
 			{
 				return;
 			}
-			// Assumes an equipment card here; another card type would fail on the cast result.
+			// Only an equipment card has a token unlock goal; other card types stay hidden.
 			EquipmentCard equipmentCard = a_card as EquipmentCard;
+			if (equipmentCard == null)
+			{
+				return;
+			}
 			UIUtils.SetLabelText(m_descriptionLabel, equipmentCard.TokenUnlockGoal.UnlockDescription, equipmentCard.StringLibrary);
 			int goalProgress = EquipmentStats.GetGoalProgress(equipmentCard, EquipmentStats.Instance.GetDataForCard(equipmentCard));
 			// A None goal type shows the description with no progress line.
