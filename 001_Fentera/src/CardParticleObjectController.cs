@@ -52,6 +52,7 @@ public class CardParticleObjectController : MonoBehaviour {
 
 		// Make sure to transfer the velocity so objects keep moving correctly.
 		toParticle.Velocity = fromParticle.Velocity;
+		a_to.CardParticleWorld.Particles[a_to.Objects.Count - 1] = toParticle;
 	}
 
 	public CardParticle AddObject(GameObject a_object) {
@@ -81,7 +82,12 @@ public class CardParticleObjectController : MonoBehaviour {
 	public CardParticle RemoveObject(GameObject a_object) {
 
 		// Remove a card object from the list of objects we are controlling along with a particle.
-		CardParticle particle = m_cardParticleWorld.RemoveParticle();
+		int index = m_objects.IndexOf(a_object);
+		CardParticle particle = m_cardParticleWorld.Particles[index];
+		for (int i = index; i < m_objects.Count - 1; ++i) {
+			m_cardParticleWorld.Particles[i] = m_cardParticleWorld.Particles[i + 1];
+		}
+		m_cardParticleWorld.RemoveParticle();
 		m_objects.RemoveRef(a_object);
 		return particle;
 	}
