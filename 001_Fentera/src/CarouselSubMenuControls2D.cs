@@ -59,12 +59,12 @@ public class CarouselSubMenuControls2D : MonoBehaviour
 
 	public void Detatch()
 	{
-		// Detatch leaves m_carouselBrowser set, so the buttons still drive the old carousel until
-		// the next Attach.
+		// Detatch clears m_carouselBrowser, so the buttons no longer drive the old carousel.
 		if (!(m_carouselBrowser == null))
 		{
 			m_carouselBrowser.OnSubCardsDisplayed -= HandleOnSubCardsDisplayed;
 			m_carouselBrowser.SelectableGroup.Groups.Remove(SelectableGroup);
+			m_carouselBrowser = null;
 			Show(false);
 		}
 	}
