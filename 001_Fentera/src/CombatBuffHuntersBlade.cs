@@ -39,7 +39,10 @@ public class CombatBuffHuntersBlade : CombatBuff
 		this.SetShaderKeyword(true);
 		// Pushes the current health ratio at activation so the shader is correct before any damage
 		// or heal happens.
-		this.OnHealthChanged(this.TargetController.GetComponent<Destroyable>());
+		if (destroyable != null)
+		{
+			this.OnHealthChanged(destroyable);
+		}
 	}
 
 	protected override void OnDeactivate()
