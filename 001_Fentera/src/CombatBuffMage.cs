@@ -46,6 +46,10 @@ public class CombatBuffMage : CombatBuff
 
 		if (!canApply || afterHitDelay)
 		{
+			if (!canApply)
+			{
+				this.m_applyTime = null;
+			}
 			if (this.m_applied)
 			{
 				this.m_applied = false;
