@@ -155,6 +155,8 @@ public class CombatHUDCombo : MonoBehaviour
 
             m_label1.text = string.Empty;
             m_label2.text = string.Empty;
+
+            m_combo = 0;
         }
     }
 }
