@@ -25,6 +25,7 @@ public class CombatObjectivePlayerDamageTaken : CombatObjective
 
     protected override void OnInit(Action a_callback)
     {
+        m_damageTaken = 0f;
         Destroyable destroyable = PlayerController.Instance.GetComponent<Destroyable>();
         destroyable.OnDamaged += OnPlayerDamaged;
 
