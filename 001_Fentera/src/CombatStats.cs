@@ -543,7 +543,7 @@ public class CombatStats : MonoBehaviour
 	private void OnTargetAdded(Targetable a_target)
 	{
 		AI component = a_target.GetComponent<AI>();
-		if (component != null)
+		if (component != null && this.m_attachedAI.Add(component))
 		{
 			bool flag = true;
 			AISpawner spawner = component.Spawner;
@@ -689,6 +689,9 @@ public class CombatStats : MonoBehaviour
 
 	
 	private CombatStatsData m_data;
+
+	
+	private readonly HashSet<AI> m_attachedAI = new HashSet<AI>();
 
 	
 	public delegate void StatIncreaseEvent(EquipmentCard.ActionType a_actionType, string a_equipmentId, int a_creatureId);
