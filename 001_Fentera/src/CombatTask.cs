@@ -678,11 +678,11 @@ public class CombatTask : ObservableTask, IKeywordOwner, ICardHolderProxy
 		{
 			yield return StartCoroutine(WatchFinalObjectDestruction(a_transition, encounterCompleteContext));
 		}
-		else if (Player.Instance.Health.Get() <= 0f)
+		else if (encounterCompleteContext != null && playerController && Player.Instance.Health.Get() <= 0f)
 		{
 			// Reached when the encounter did not end in a shown success but the player is dead;
-			// the player's own object becomes the camera target. The context is assumed non-null
-			// here.
+			// the player's own object becomes the camera target. Needs both the context and the
+			// player controller.
 			encounterCompleteContext.FinalObject = playerController.gameObject;
 			yield return StartCoroutine(WatchFinalObjectDestruction(a_transition, encounterCompleteContext));
 		}
