@@ -226,6 +226,7 @@ public class CompanionDeckBuilderMode : DeckBuilderMode<CompanionCard>
     protected override void DetachSelectionEvents()
     {
         m_deckContainer.SelectableGroup.OnChildHoveredEvent -= OnContainerChildHovered;
+        m_deckContainer.OnCardHoveredEvent -= OnBuildCardHovered;
         // The handler is removed from the slot group here, although AttachSelectionEvents never
         // adds it there.
         m_slotSelectableGroup.OnChildHoveredEvent -= OnContainerChildHovered;
