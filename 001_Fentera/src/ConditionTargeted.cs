@@ -30,7 +30,7 @@ public class ConditionTargeted : Condition
             return false;
         }
 
-        // Passes only when that action is aimed at something other than the first context.
-        return !ReferenceEquals(l_action.Target, l_contextTargetable);
+        // Passes only when that action is aimed at the first context.
+        return ReferenceEquals(l_action.Target, l_contextTargetable);
     }
 }
