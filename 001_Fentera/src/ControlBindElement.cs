@@ -144,8 +144,11 @@ public class ControlBindElement : MonoBehaviour
     private IEnumerator WaitForBinding( BindingField a_bindingField, PlayerAction a_playerAction )
     {
         // Removes the existing binding of the field's type first, so the new input replaces it
-        // rather than adding to it. The field must already hold a binding.
-        a_playerAction.RemoveFirstBindingOfType( a_bindingField.BindingSource.BindingSourceType );
+        // rather than adding to it. An empty field has nothing to remove.
+        if ( a_bindingField.BindingSource != null )
+        {
+            a_playerAction.RemoveFirstBindingOfType( a_bindingField.BindingSource.BindingSourceType );
+        }
         a_bindingField.BindingSource = a_bindingField.BindingSource;
         a_playerAction.ListenForBinding();
 
@@ -158,7 +161,7 @@ public class ControlBindElement : MonoBehaviour
             yield return null;
         }
 
-        a_bindingField.BindingSource = a_bindingField.BindingSource;
+        PlayerAction = a_playerAction;
 
         if ( m_onBind != null )
         {
