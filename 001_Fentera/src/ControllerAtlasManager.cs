@@ -37,6 +37,7 @@ public class ControllerAtlasManager : MonoBehaviour
 
     private void OnEnable()
     {
+        InputManager.OnActiveDeviceChanged -= InputManagerOnOnActiveDeviceChanged;
         InputManager.OnActiveDeviceChanged += InputManagerOnOnActiveDeviceChanged;
     }
 
