@@ -139,12 +139,15 @@ public class CustomisationManager : MonoBehaviour
   public void LoadCurrentCompanion(List<CompanionCard> a_currentCompanion)
   {
     // A lone companion goes to its solo spot and plays the lounge animation. LoadCompanion can
-    // return null, so the call below assumes the card resolves to a controller.
+    // return null, so the animation is only played when the card resolves to a controller.
     if ( a_currentCompanion.Count == 1 )
     {
       AnimatedProp currentProp = LoadCompanion(a_currentCompanion[0],
                                       GetSoloSpawnLocation(a_currentCompanion[0]));
-      currentProp.PlayAnimation(Anim_CustomizationLounge);
+      if ( currentProp != null )
+      {
+        currentProp.PlayAnimation(Anim_CustomizationLounge);
+      }
     }
     else
     {
@@ -192,7 +195,10 @@ public class CustomisationManager : MonoBehaviour
     {
       AnimatedProp currentProp = LoadCompanion(a_companionCards[0],
                                       GetSoloSpawnLocation(a_companionCards[0]));
-      currentProp.PlayAnimation(Anim_CustomizationLounge);
+      if ( currentProp != null )
+      {
+        currentProp.PlayAnimation(Anim_CustomizationLounge);
+      }
     }
     else
     {
