@@ -294,12 +294,12 @@ public class CustomisationModel : AnimatedProp
         headModel.gameObject.SetActive(true);
       }
 
-      // This can be null when the set has no head prefab and none is cached; the next line assumes
-      // it is set.
+      // This can be null when the set has no head prefab and none is cached; the next line allows
+      // for that.
       m_originHeadModel = headModel;
 
       //check to see if the head model has a skin replacement script
-      PlayerSkinReplacement replacement = m_originHeadModel.GetComponentInChildren<PlayerSkinReplacement>();
+      PlayerSkinReplacement replacement = m_originHeadModel != null ? m_originHeadModel.GetComponentInChildren<PlayerSkinReplacement>() : null;
       if ( replacement != null )
       {
         replacement.ApplySkinReplacement();
