@@ -232,7 +232,8 @@ public abstract class DeckBuilderMode : MonoBehaviour
                 Duration = 0f,
                 Callback = (CardBatchDeal.Data data) =>
                 {
-                    a_callback(this);
+                    if (a_callback != null)
+                        a_callback(this);
                 }
             };
 
