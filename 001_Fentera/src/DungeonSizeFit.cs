@@ -219,7 +219,7 @@ public class DungeonSizeFit : DungeonSize
 				int lastSize = combo.MapSizes[combo.MapSizes.Count - 1];
 				// Only sizes at least as large as the last are added, so 2+3 and 3+2 are not both
 				// produced; with sizes 2 and 3 and a limit of 7, the only combo is 2,2,3.
-				if (comboSize >= lastSize && sum + comboSize <= a_cardLimit)
+				if (comboSize >= lastSize && sum + comboSize <= a_cardLimit && (comboSize > 0 || m_numLevels > 0))
 				{
 					combo.MapSizes.Add(comboSize);
 					GetComboRecursive(a_mapLayoutSizes, a_cardLimit, combo, a_finishedCombos);
