@@ -36,9 +36,8 @@ public class DungeonSizeTryFit : DungeonSize
 		List<MapLayoutData> possibleMapLayoutData = new List<MapLayoutData>();
 		while (mapSlotRunningTotal < maxPossibleNumCards)
 		{
-			// Strict less-than leaves at least one card spare after each pick, so the plan never
-			// exactly fills the card count.
-			IEnumerable<MapLayoutData> filteredMapLayoutData = allPossibleMapLayoutData.Where(l => l.UnreservedSlotDataCount < maxPossibleNumCards - mapSlotRunningTotal);
+			// Less-or-equal lets a pick exactly fill the remaining card count.
+			IEnumerable<MapLayoutData> filteredMapLayoutData = allPossibleMapLayoutData.Where(l => l.UnreservedSlotDataCount <= maxPossibleNumCards - mapSlotRunningTotal);
 			if (filteredMapLayoutData.Any())
 			{
 				List<MapLayoutData> filteredMapLayoutDataList = filteredMapLayoutData.ToList();
@@ -77,7 +76,7 @@ public class DungeonSizeTryFit : DungeonSize
 		{
 			foreach (MapLayoutSet.Entry entry in mapLayoutSet.Entries)
 			{
-				// Uses less-or-equal, unlike the plan built in GetMapLayoutData, so a map that
+				// Uses less-or-equal, like the plan built in GetMapLayoutData, so a map that
 				// exactly fills the remainder still counts as fitting.
 				if (entry.Definition.Data.UnreservedSlotDataCount <= maxPossibleNumCards - a_mapSlotRunningTotal)
 				{
