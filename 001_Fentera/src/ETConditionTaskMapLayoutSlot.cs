@@ -222,7 +222,7 @@ public class ConditionTaskMapLayoutSlotSpice : ConditionTaskMapLayoutSlot, ITask
 		if (agentObject != null)
 		{
 			Spice spicePrefab = m_spicePrefab.Resolve();
-			for (int i = 0; i < agentObject.Spices.Count; i++)
+			for (int i = 0; spicePrefab != null && i < agentObject.Spices.Count; i++)
 			{
 				Spice spice = agentObject.Spices[i];
 				if (spice.Id == spicePrefab.Id)
