@@ -123,6 +123,7 @@ public class EncounterMusicManager : MonoBehaviour, IGlobalSingleton
       if (m_selectedSoundSet.IsCombatMusic)
       {
         // An escalation routine already running is not stopped here, so two may run together.
+        m_lastCombatTier = 0;
         m_musicEscalation = StartCoroutine(UpdateMusicTier());
       }
     }
@@ -199,6 +200,11 @@ public class EncounterMusicManager : MonoBehaviour, IGlobalSingleton
     {
       StopCoroutine(m_musicEscalation);
       m_musicEscalation = null;
+    }
+    if (m_switchTier != null)
+    {
+      StopCoroutine(m_switchTier);
+      m_switchTier = null;
     }
   }
 }
