@@ -264,11 +264,11 @@ public class EncounterPanel : MonoBehaviour
 
   /// <summary>
   /// Rebuilds options only when a refresh leaves some option of the current page failing its
-  /// evaluation. The hovered option is kept across the rebuild.
+  /// evaluation or some shown button is disabled. The hovered option is kept across the rebuild.
   /// </summary>
   private void OnEncounterRefreshed(Encounter a_encounter)
   {
-    if (this.m_currentPage == null || !this.m_currentPage.Options.Any<Page.Option>((Func<Page.Option, bool>) (o => !o.Evaluate(a_encounter.behaviour.agent, a_encounter.behaviour.blackboard, a_encounter.behaviour.nestedBlackboards))))
+    if (this.m_currentPage == null || !this.m_currentPage.Options.Any<Page.Option>((Func<Page.Option, bool>) (o => !o.Evaluate(a_encounter.behaviour.agent, a_encounter.behaviour.blackboard, a_encounter.behaviour.nestedBlackboards))) && !this.m_pageOptionButtons.Any<PageOptionButton>((Func<PageOptionButton, bool>) (b => b.State == PageOptionButton.StateType.Disabled)))
       return;
     int a_selectedOptionIndex = -1;
     PageOptionButton pageOptionButton = this.m_pageOptionButtons.FirstOrDefault<PageOptionButton>((Func<PageOptionButton, bool>) (b => (UnityEngine.Object) b.Selectable == (UnityEngine.Object) b.Selectable.Selection.HoveredObject));
