@@ -93,8 +93,8 @@ public class EnterCombatCameraInterpolator : MonoBehaviour
     public void Play( MapLayout a_layout, MapLayoutSlot a_slot )
     {
         // Maps the slot's grid x to a spline index. Example: with 3 splines, x=0.4 gives
-        // InverseLerp 0.2, which rounds up to index 1. Values are clamped to 0..Length-1.
-        int l_index = Mathf.CeilToInt( Mathf.InverseLerp( 0, m_splines.Length - 1, a_slot.GridPosition.x ) );
+        // InverseLerp 0.2, which scales back to 0.4 and rounds up to index 1. Values are clamped to 0..Length-1.
+        int l_index = Mathf.CeilToInt( Mathf.InverseLerp( 0, m_splines.Length - 1, a_slot.GridPosition.x ) * ( m_splines.Length - 1 ) );
 
         Play( a_slot.transform, m_splines[l_index] );
 
