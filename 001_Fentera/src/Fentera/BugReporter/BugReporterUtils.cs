@@ -205,7 +205,7 @@ namespace Fentera.BugReporter
             System.Reflection.FieldInfo[] fields = a_object.GetType().GetFields();
             foreach (var fieldInfo in fields)
             {
-                dictionary.Add(a_object.GetType().Name + "." + fieldInfo.Name, fieldInfo.GetValue(a_object).ToString());
+                dictionary.Add(a_object.GetType().Name + "." + fieldInfo.Name, Convert.ToString(fieldInfo.GetValue(a_object)));
             }
 
             return dictionary;
