@@ -30,6 +30,12 @@ namespace Fentera.BugReporter
         /// </summary>
         private int m_currentUploadCount = 0;
 
+        /// <summary>
+        /// Set when any upload of the current report answers with an error. Cleared once every
+        /// pending upload has answered.
+        /// </summary>
+        private bool m_anyUploadFailed = false;
+
         #region AWS API Values
         private AWSCredentials m_credentials;
         private IAmazonS3 m_client;
@@ -224,7 +230,7 @@ namespace Fentera.BugReporter
 
         /// <summary>
         /// Each file that exists raises the pending count before posting. Its callback lowers the
-        /// count, and OnReportSucceeded fires when the count reaches zero.
+        /// count, and OnReportSucceeded or OnReportFailed fires when the count reaches zero.
         /// </summary>
         private void UploadFileIfExists(string a_path, string a_reportName, string a_fileName, bool a_userSubmited = true)
         {
@@ -270,9 +276,22 @@ namespace Fentera.BugReporter
             // every post has answered.
             Client.PostObjectAsync(request, (responseObj) => {
                 --m_currentUploadCount;
-                if (m_currentUploadCount == 0 && OnReportSucceeded != null)
+                if (responseObj.Exception != null)
+                    m_anyUploadFailed = true;
+
+                if (m_currentUploadCount == 0)
                 {
-                    OnReportSucceeded();
+                    bool failed = m_anyUploadFailed;
+                    m_anyUploadFailed = false;
+                    if (failed)
+                    {
+                        if (OnReportFailed != null)
+                            OnReportFailed();
+                    }
+                    else if (OnReportSucceeded != null)
+                    {
+                        OnReportSucceeded();
+                    }
                 }
 
                 if (responseObj.Exception == null)
