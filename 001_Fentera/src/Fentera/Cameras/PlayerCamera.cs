@@ -17,7 +17,7 @@ namespace Fentera.Cameras
         [SerializeField] private bool m_enableCollisionRestriction;
         [SerializeField] private LayerMask m_collisionRestrictionLayer;
 
-        [SerializeField, Range(-0.5f, -0.5f)] private float m_screenSpaceBoundsSafespace = 0.05f;
+        [SerializeField, Range(0f, 0.5f)] private float m_screenSpaceBoundsSafespace = 0.05f;
         [SerializeField, Range(0, 50)] private float m_minDistance = 5f;
         [SerializeField, Range(0, 50)] private float m_maxDistance = 15f;
 
