@@ -68,8 +68,9 @@ namespace Fentera.Decals
 
                 if (!m_sharedMaterial)
                 {
-                    m_materialInstance = new Material(m_material);
-                    m_materialInstance.name += " (Instanced)";
+                    m_materialInstance = m_material == null ? null : new Material(m_material);
+                    if (m_materialInstance != null)
+                        m_materialInstance.name += " (Instanced)";
                 }
 
                 // Buffer flags follow the new material, but registration with the manager is not
