@@ -361,7 +361,10 @@ namespace Fentera.Decals
         // temporary GameObject is then destroyed.
         GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
         m_cubeMesh = cube.GetComponent<MeshFilter>().sharedMesh;
-        Destroy(cube);
+        if (Application.isPlaying)
+          Destroy(cube);
+        else
+          DestroyImmediate(cube);
 
         m_isInitialized = true;
         m_applicationIsQuitting = false;
