@@ -152,6 +152,10 @@ namespace Fentera.Environment
 					// Only a successful spawn advances the slot; rejected rolls retry at the same
 					// position.
 					current += prop.Width;
+					if ( prop.Width <= 0f )
+					{
+						iterationBail++;
+					}
 				}
 				else
 				{
