@@ -18,6 +18,10 @@ namespace Fentera.Environment
 
 		private LightningSource m_currentSource;
 
+		private Coroutine m_strikeRoutine;
+		private float m_baseLightIntensity;
+		private bool m_strikeActive;
+
 		private void OnEnable()
 		{
 			m_light = GetComponent<Light>();
@@ -32,10 +36,20 @@ namespace Fentera.Environment
 
 		public void StartStrikeLighting( LightningSource a_source )
 		{
+			if ( m_strikeRoutine != null )
+			{
+				StopCoroutine( m_strikeRoutine );
+				m_strikeRoutine = null;
+			}
+			if ( m_strikeActive && m_light != null )
+			{
+				m_light.intensity = m_baseLightIntensity;
+			}
+			m_strikeActive = false;
 			m_currentSource = a_source;
-			// Each strike starts a new coroutine; overlapping strikes will both write the
-			// intensity.
-			StartCoroutine( ProcessStrikeLighting() );
+			// Each strike starts a new coroutine; a strike still running is stopped and its
+			// base intensity restored first.
+			m_strikeRoutine = StartCoroutine( ProcessStrikeLighting() );
 		}
 
 		private System.Collections.IEnumerator ProcessStrikeLighting()
@@ -47,6 +61,8 @@ namespace Fentera.Environment
 
 			// Captures the base intensity at strike start and restores it at the end.
 			float originalLightIntensity = m_light.intensity;
+			m_baseLightIntensity = originalLightIntensity;
+			m_strikeActive = true;
 			float maxLightIntensity = m_light.intensity + StrikeLightIntensity;
 			float strikeTime = m_currentSource != null ? m_currentSource.StrikeTime : 5f;
 			float elapsedTime = 0f;
@@ -75,6 +91,7 @@ namespace Fentera.Environment
 			{
 				m_light.intensity = originalLightIntensity;
 			}
+			m_strikeActive = false;
 		}
 	}
 }
