@@ -198,12 +198,16 @@ namespace Fentera.EnvironmentalStates
                 return;
             }
 
-            // Every enum member whose bits all lie inside a_state qualifies, combined members
-            // included; a zero-valued member would always qualify.
+            // Every nonzero enum member whose bits all lie inside a_state qualifies, combined
+            // members included.
             EnvironmentStateCaravanType[] appliedStates = Enum.GetValues(typeof(EnvironmentStateCaravanType))
                 .Cast<EnvironmentStateCaravanType>()
-                .Where(c => ((a_state & c) == c))
+                .Where(c => c != EnvironmentStateCaravanType.None && ((a_state & c) == c))
                 .ToArray<EnvironmentStateCaravanType>();
+            if (appliedStates.Length == 0)
+            {
+                return;
+            }
             // The integer range excludes its upper bound, so each qualifying member is equally
             // likely.
             EnvironmentStateCaravanType pendingEnvironmentState = appliedStates[UnityEngine.Random.Range(0, appliedStates.Length)];
@@ -231,9 +235,12 @@ namespace Fentera.EnvironmentalStates
             {
                 EnvironmentStateCaravanType[] appliedStates = Enum.GetValues(typeof(EnvironmentStateCaravanType))
                 .Cast<EnvironmentStateCaravanType>()
-                .Where(c => ((a_environmentState & c) == c))
+                .Where(c => c != EnvironmentStateCaravanType.None && ((a_environmentState & c) == c))
                 .ToArray<EnvironmentStateCaravanType>();
-                return appliedStates[UnityEngine.Random.Range(0, appliedStates.Length)];
+                if (appliedStates.Length > 0)
+                {
+                    return appliedStates[UnityEngine.Random.Range(0, appliedStates.Length)];
+                }
             }
 
             return m_lastEnvironmentState;
