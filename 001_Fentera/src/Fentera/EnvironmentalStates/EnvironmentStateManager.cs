@@ -46,6 +46,8 @@ namespace Fentera.EnvironmentalStates
         private ReflectionProbe m_reflectionProbe;
 
         private EnvironmentStateScene m_currentStateScene;
+        private EnvironmentStateScene m_pendingStateScene;
+        private AssetBundleLoadOperation m_pendingLoad;
 
         private List<EnvironmentStateWindAffectedProp> m_windAffectedProps = new List<EnvironmentStateWindAffectedProp>(10);
 
@@ -212,6 +214,17 @@ namespace Fentera.EnvironmentalStates
 
         IEnumerator ChangeStateSceneAsync(EnvironmentStateScene a_environmentStateScene)
         {
+            while (m_pendingLoad != null)
+            {
+                AssetBundleLoadOperation pending = m_pendingLoad;
+                yield return pending;
+                if (m_pendingLoad == pending)
+                {
+                    m_currentStateScene = m_pendingStateScene;
+                    m_pendingLoad = null;
+                }
+            }
+
             // Asking for the scene that is already current does nothing, so the scene is not
             // unloaded and reloaded.
             if (m_currentStateScene == a_environmentStateScene)
@@ -238,10 +251,16 @@ namespace Fentera.EnvironmentalStates
             }
 
             AssetBundleLoadOperation load = AssetBundleManager.Instance.LoadLevelAsync(a_environmentStateScene.AdditiveScene, true, true);
+            m_pendingStateScene = a_environmentStateScene;
+            m_pendingLoad = load;
             yield return load;
-            // The current scene is assigned only after loading finishes, so a second request
-            // during the load still compares against the old scene.
-            m_currentStateScene = a_environmentStateScene;
+            // The current scene is assigned only after loading finishes; a request made during
+            // the load waits for it above.
+            if (m_pendingLoad == load)
+            {
+                m_currentStateScene = a_environmentStateScene;
+                m_pendingLoad = null;
+            }
         }
 
 
@@ -807,16 +826,19 @@ namespace Fentera.EnvironmentalStates
         {
             if (a_state.SunLight != null)
             {
-                if (m_sunLightGO != null)
-                {
-                    DestroyImmediate(m_sunLightGO);
-                }
-
-                // Outside play mode no new light is created after the old one is destroyed, so
-                // m_sunLightGO may be destroyed or null when the lines below read it.
+                // Outside play mode the existing light is kept and no new one is created, so
+                // m_sunLightGO may be null when the lines below read it.
                 if (Application.isPlaying)
                 {
+                    if (m_sunLightGO != null)
+                    {
+                        DestroyImmediate(m_sunLightGO);
+                    }
                     m_sunLightGO = Instantiate(a_state.SunLight) as GameObject;
+                }
+                if (m_sunLightGO == null)
+                {
+                    return;
                 }
 
                 Transform sunLightTransform = m_sunLightGO.GetComponent<Transform>();
