@@ -88,6 +88,7 @@ namespace Fentera.ScreenRecorder
         Camera m_imageEffectCamera = null;
         bool   m_originalTAAState = false;
         bool   m_originalChromaticAberrationState = false;
+        int    m_imageEffectsDisableCount = 0;
 
 		public int		FrameCount { get; private set; }
 		public string	CurrentRecordingName { get; private set; }
@@ -101,6 +102,8 @@ namespace Fentera.ScreenRecorder
                 Destroy(this);
                 return;
             }
+
+            s_instance = this;
 
             // DontDestroyOnLoad is valid only in play mode.
             if (Application.isPlaying)
@@ -246,6 +249,12 @@ namespace Fentera.ScreenRecorder
         /// </summary>
         private void DisableImageEffects()
         {
+            // Overlapping calls keep the states saved by the first one.
+            if (m_imageEffectsDisableCount++ > 0)
+            {
+                return;
+            }
+
             m_originalTAAState = false;
             m_originalChromaticAberrationState = false;
 
@@ -275,6 +284,12 @@ namespace Fentera.ScreenRecorder
 
         private void EnableImageEffects()
         {
+            // Only the last matching call restores the saved states.
+            if (--m_imageEffectsDisableCount > 0)
+            {
+                return;
+            }
+
             // No camera was found when disabling, so there is nothing to restore.
             if (!m_imageEffectCamera)
             {
