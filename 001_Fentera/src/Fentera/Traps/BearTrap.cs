@@ -180,6 +180,11 @@ namespace Fentera.Traps
 			{
 				EffectSet.Trigger(m_onActivateEffect, this.Model);
 			}
+			if (m_playableGraph.IsValid())
+			{
+				m_playableGraph.Stop();
+				m_playableGraph.Destroy();
+			}
 			AnimationPlayableUtilities.PlayClip(m_animator, m_closeAnimationClip, out m_playableGraph);
 			m_openCollider.enabled = false;
 			m_closedCollider.enabled = true;
