@@ -189,7 +189,11 @@ namespace Fentera.UI
 
         private void ClampCurrentlySelectedControl()
         {
-            CurrentlySelectedControlIndex = Mathf.Clamp(m_currentlySelectedControlIndex, 0, TotalControlCount - 1);
+            int clampedIndex = Mathf.Clamp(m_currentlySelectedControlIndex, 0, TotalControlCount - 1);
+            if (clampedIndex != m_currentlySelectedControlIndex)
+            {
+                CurrentlySelectedControlIndex = clampedIndex;
+            }
         }
 
         public virtual void OnSelected()
