@@ -37,8 +37,8 @@ namespace Fentera.UI
 
         protected override void HandleInputInternal(DebugGUIInputAction a_inputAction)
         {
-            // Activate is not blocked by the null check the button uses. It calls Action directly.
-            if (a_inputAction == DebugGUIInputAction.Activate)
+            // Activate uses the same null check as the button before it calls Action.
+            if (a_inputAction == DebugGUIInputAction.Activate && m_method.Action != null)
             {
                 Invoke();
             }
