@@ -145,7 +145,7 @@ public class FortuneCard : Card, IPurchasable
         {   
             // With no fortune task the base parameters are used instead of the two-part task and
             // type description.
-            IFortuneTask task = m_fortune.GetIFortuneTask();
+            IFortuneTask task = m_fortune != null ? m_fortune.GetIFortuneTask() : null;
             if (task != null)
             {
                 return new object[]
@@ -472,6 +472,12 @@ public class FortuneCard : Card, IPurchasable
 
     void ActivateFortune(FortuneCard a_card, Action<Card> a_callback)
     {
+        if (m_fortune == null)
+        {
+            OnActivateComplete(a_card, a_callback);
+            return;
+        }
+
         m_fortune.Execute(() =>
         {
             OnActivateComplete(a_card, a_callback);
