@@ -293,8 +293,8 @@ public class GameState_Post : GameState, IUISelectionObject
         var highScore = ScoreUtils.GetHighScore(ProfileManager.Instance.Profile, runScores);
 
         var scoreUI = MenuManager.Instance.ScoreMenu.GetComponentInChildren<UIScoreDisplay>(true);
-        // The handler is added on every call and never removed, so repeated runs stack up handlers
-        // on the same score display.
+        // Any earlier subscription is removed first, so only one handler stays on the score display.
+        scoreUI.OnCloseEvent -= HandleOnScoresClosed;
         scoreUI.OnCloseEvent += HandleOnScoresClosed;
         scoreUI.DisplayScores(runScores, highScore, true, true);
 
