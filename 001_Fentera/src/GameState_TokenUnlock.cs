@@ -77,7 +77,7 @@ public class GameState_TokenUnlock : GameState
         Debug.Log("[TOKENUNLOCK] Return Token");
         if (tokenManager.HasUnclaimedChallengeTokens)
         {
-            yield return StartCoroutine(tokenManager.PlayLoseBetAnimation(challenge.Card, null));
+            yield return StartCoroutine(tokenManager.PlayLoseBetAnimation(challenge != null ? challenge.Card : null, null));
         }
 
         tokenManager.OnChallengeComplete();
