@@ -180,7 +180,7 @@ public class GetCardsByPrefabTask : GetCardsTask, ICardHolder, IKeywordOwner {
 	public override string Validate() {
 		var validate = base.Validate();
 		// An error is reported only when both the single prefab and the list are empty.
-		if (m_cardPrefab == null || m_cardPrefab.value.IsNull) {
+		if (m_cardPrefab == null || m_cardPrefab.value == null || m_cardPrefab.value.IsNull) {
 			if (m_cardPrefabList.value == null || m_cardPrefabList.value.Count == 0) {
 				return (node == null ? string.Empty : "Node " + node.ID) + ": '" + name + "' -> no card prefab/s specified'";
 			}
