@@ -71,6 +71,7 @@ public class LightIntensityTweenEffect : TweenEffect
 			val = m_curve.Evaluate(1f) * (m_value.y - m_value.x) + m_value.x;
 			a_light.intensity = val;
 		}
+		yield return null;
 		m_process = null;
 	}
 }
