@@ -70,6 +70,10 @@ public class LoadoutDeckBuilderMode : BrowserDeckBuilderMode<Card>
                     {
                         return i;
                     }
+                    if (equipmentType > 0)
+                    {
+                        continue;
+                    }
                 }
 
                 // Compare title
