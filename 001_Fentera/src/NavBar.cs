@@ -129,12 +129,12 @@ public abstract class NavBar : MonoBehaviour
     }
 
     /// <summary>
-    /// False if the given control is itself active; otherwise true only when no other control is
+    /// False if the given control is itself inactive; otherwise true only when no other control is
     /// active.
     /// </summary>
     protected bool IsOnlyVisibleControl(NavBarControl a_control)
     {
-        if (a_control.gameObject.activeSelf == true)
+        if (a_control.gameObject.activeSelf == false)
         {
             return false;
         }
