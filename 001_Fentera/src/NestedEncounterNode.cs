@@ -26,7 +26,7 @@ public class NestedEncounterNode : ConditionNode, ITaskHolderProxy, ICardHolder,
 
     Encounter               m_loadedEncounterPrefab     = null;
     /// <summary>
-    /// Set through SetEncounterInstance; OnEnter and OnNestedComplete dereference it without
+    /// Set through SetEncounterInstance; OnEnter dereferences it without
     /// checking for null.
     /// </summary>
     Encounter               m_encounter                 = null;              //our instanced copy of the encounter to allow for reentrancy
@@ -112,9 +112,12 @@ public class NestedEncounterNode : ConditionNode, ITaskHolderProxy, ICardHolder,
     {
         status = Status.Success;
 
-        Encounter.UnsubscribeToChoices( a_agent.Component as Encounter, Encounter.graph );
+        if( Encounter != null )
+        {
+            Encounter.UnsubscribeToChoices( a_agent.Component as Encounter, Encounter.graph );
+        }
 
-        EncounterTree encounter = Encounter.graph as EncounterTree;
+        EncounterTree encounter = Encounter != null ? Encounter.graph as EncounterTree : null;
         if( encounter != null )
         {
             // Announcements raised inside the nested tree are forwarded to the parent tree, then
