@@ -257,21 +257,23 @@ namespace NodeCanvas.Framework
 
         /// <summary>
         /// a_object must not be null. Because this is an iterator, nothing is gathered until the
-        /// first MoveNext. Results pass through one shared static buffer, which is cleared once the
+        /// first MoveNext. Each enumeration gathers into its own buffer, which is cleared once the
         /// last item has been yielded.
         /// </summary>
         public static System.Collections.Generic.IEnumerable<BBParameter> Enumerate(object a_object)
         {
             var enumerator = Get(a_object.GetType());
 
-            enumerator.Enumerate(a_object, m_results);
+            var results = new BetterList<BBParameter>();
 
-            for (int i = 0; i < m_results.size; ++i)
+            enumerator.Enumerate(a_object, results);
+
+            for (int i = 0; i < results.size; ++i)
             {
-                yield return m_results[i];
+                yield return results[i];
             }
 
-            m_results.Clear();
+            results.Clear();
         }
 
         private static BBParameterEnumerator Get(Type a_type)
@@ -352,6 +354,18 @@ namespace NodeCanvas.Framework
             }
         }
 
+        private static Type GetListElementType(Type a_type)
+        {
+            for (var type = a_type; type != null; type = type.BaseType)
+            {
+                var arguments = ReflectionTools.RTGetGenericArguments(type);
+
+                if (arguments.Length > 0) { return arguments[0]; }
+            }
+
+            return null;
+        }
+
         private void Build()
         {
             var fields = new List<Field>();
@@ -384,9 +398,11 @@ namespace NodeCanvas.Framework
                 }
                 else if (ReflectionTools.RTIsAssignableFrom(listType, fieldType) && !ReflectionTools.RTIsArray(fieldType))
                 {
-                    // The element type is taken from the first generic argument, for example
-                    // BBParameter<int> for a List<BBParameter<int>>.
-                    var listElementType = ReflectionTools.RTGetGenericArguments(fieldType)[0];
+                    // The element type is taken from the first generic argument of the type or its
+                    // nearest generic base, for example BBParameter<int> for a List<BBParameter<int>>.
+                    var listElementType = GetListElementType(fieldType);
+
+                    if (listElementType == null) { continue; }
 
                     if (ReflectionTools.RTIsAssignableFrom(parameterType, listElementType))
                     {
