@@ -41,9 +41,9 @@ public class ParticleEffectController : EffectController
 				for (int i = m_activeParticleSystems.Count - 1; i >= 0; i--)
 				{
 					ParticleSystem particleSystem = m_activeParticleSystems[i];
-					// ReferenceEquals checks the managed reference only. A destroyed system is
-					// caught by isStopped throwing or by the activeInHierarchy test.
-					bool isAlive = !object.ReferenceEquals(particleSystem, null) && !particleSystem.isStopped && (particleSystem.particleCount > 0 || particleSystem.emission.enabled);
+					// The Unity null check also treats a destroyed system as null, so it is
+					// reported as not alive and pruned below.
+					bool isAlive = particleSystem != null && !particleSystem.isStopped && (particleSystem.particleCount > 0 || particleSystem.emission.enabled);
 					// Dead or inactive systems are pruned in place while iterating backwards, so
 					// reading IsDone changes the list.
 					if (!isAlive || !particleSystem.gameObject.activeInHierarchy)
