@@ -84,7 +84,10 @@ public class PeekTask : ActionTask, IKeywordOwner
         m_cardChoice = UI3D.Instance.CardChoice;
 
         if (m_cards.value != null && m_cards.value.Count > 0)
+        {
+            m_cardsPeeked.value.Clear();
             PeekNext();
+        }
         else
         {
             m_cardsPeeked.value.Clear();
