@@ -62,7 +62,7 @@ public class Pendulum : AnimatedProp {
         }
         set {
             if (m_replay.HasValue) {
-                SetDifficulty(-m_replay.Value.DifficultyOffset, -m_replay.Value.TimeOffset);
+                SetDifficulty(0, 0);
             }
 
             m_replay = value;
@@ -340,8 +340,8 @@ public class Pendulum : AnimatedProp {
 
     /// <summary>
     /// The offsets are added to the dungeon only while the swing time is read, then taken off
-    /// again, so the dungeon totals are left as before. Replay passes the negated offsets first to
-    /// undo its earlier change.
+    /// again, so the dungeon totals are left as before. Replay passes zero offsets first to
+    /// restore the base swing time.
     /// </summary>
     private void SetDifficulty(int a_difficultyOffset, float a_timeOffset) {
         Dungeon dungeon = Challenge.Instance.Dungeon;
