@@ -177,8 +177,9 @@ public class PlayerArtifactUI : PlayerRadialStatUI
                     if (m_card.Ability != null)
                     {
                         m_card.Ability.OnBegin += OnAbilityBegin;
-                        // OnFail is unsubscribed in OnDisable but never subscribed here.
+                        // OnFail shares the completion handler and is unsubscribed in OnDisable.
                         m_card.Ability.OnComplete += OnAbilityComplete;
+                        m_card.Ability.OnFail += OnAbilityComplete;
                     }
                 }
             }
