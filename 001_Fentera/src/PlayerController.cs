@@ -452,6 +452,14 @@ public class PlayerController : Controller
 			// Check time to avoid
 			else if (soonest <= m_projectileAvoidTime)
 			{
+				if (m_projectileToReflect != null || m_projectileOwnerToReflect != null)
+				{
+					// Reflect no longer applies, stop reflect warning
+					RemoveWarningIndicator(m_reflectWarning);
+					m_projectileToReflect = null;
+					m_projectileOwnerToReflect = null;
+				}
+
 				if (m_projectileToAvoid == null && m_projectileOwnerToAvoid == null)
 				{
 					// Incoming, unreflectable projectile, start unavoidable warning
