@@ -165,9 +165,11 @@ public class PlayerCounter : MonoBehaviour
             if (alpha >= 1.0f)
             {
                 transform.position = m_moveTo;
-                // m_effectSet is called here without a null check, though Start treats it as
-                // optional.
-                m_effectSet.Trigger("MoveFinish", m_model, null);
+                // m_effectSet is optional, as in Start.
+                if (m_effectSet != null)
+                {
+                    m_effectSet.Trigger("MoveFinish", m_model, null);
+                }
                 m_moveTime = null;
             }
         }
@@ -249,7 +251,7 @@ public class PlayerCounter : MonoBehaviour
             default: m_currentModel = m_swordShieldModel; break;
         }
 
-        if (m_model.isActiveAndEnabled)
+        if (m_model.isActiveAndEnabled && m_effectSet != null)
         {
             m_effectSet.Trigger("spice_spawn", m_model);
         }
@@ -384,7 +386,7 @@ public class PlayerCounter : MonoBehaviour
         var challenge = Challenge.Instance;
 
         // Food is used only on every EatRate-th step; e.g. with EatRate 3, on steps 3, 6 and 9. On
-        // other steps a_callback never runs. A zero EatRate throws.
+        // other steps the chain completes without eating. A zero EatRate throws.
         if (m_levelMoveCounter % challenge.EatRate == 0)
         {
             var fuel = EventManager.GetAgent<FloatAgent>();
@@ -395,6 +397,10 @@ public class PlayerCounter : MonoBehaviour
             {
                 ConsumeFuel(fuel.Get(), false, player, a_callback);
             });
+        }
+        else
+        {
+            OnConsumeFuelComplete(player, true, a_callback);
         }
     }
 
