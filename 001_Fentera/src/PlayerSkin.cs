@@ -65,13 +65,18 @@ public class PlayerSkin : MonoBehaviour
 
 	public void SetBodyReplacement( PlayerSkinReplacement a_replacement )
 	{
+		if( m_bodyReplacement != null )
+		{
+			ClearReplacement( m_body, m_bodyReplacement );
+		}
+
 		SetReplacement( m_body, a_replacement );
 		m_bodyReplacement = a_replacement;
 	}
 
 	/// <summary>
-	/// Only the head slot restores its default renderers before a new replacement is set. The other
-	/// setters overwrite the stored reference directly.
+	/// Every slot restores its default renderers before a new replacement is set. The stored
+	/// reference is then overwritten.
 	/// </summary>
 	public void SetHeadReplacement( PlayerSkinReplacement a_replacement )
 	{
@@ -86,12 +91,22 @@ public class PlayerSkin : MonoBehaviour
 
 	public void SetHelmReplacement( PlayerSkinReplacement a_replacement )
 	{
+		if( m_helmReplacement != null )
+		{
+			ClearReplacement( m_helm, m_helmReplacement );
+		}
+
 		SetReplacement( m_helm, a_replacement );
 		m_helmReplacement = a_replacement;
 	}
 
 	public void SetHoodReplacement( PlayerSkinReplacement a_replacement )
 	{
+		if( m_hoodReplacement != null )
+		{
+			ClearReplacement( m_hood, m_hoodReplacement );
+		}
+
 		SetReplacement( m_hood, a_replacement );
 		m_hoodReplacement = a_replacement;
 	}
