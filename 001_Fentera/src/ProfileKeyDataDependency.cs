@@ -5,6 +5,8 @@ public class ProfileKeyDataDependency : MonoBehaviour
 	[SerializeField] string m_valueKey = "SETTING_ENABLED";
 	[SerializeField] bool m_defaultToEnabled = true;
 
+	private System.Action m_onLoadCompletedHandler;
+
 	/// <summary>
 	/// Re-evaluated after every profile save. If the profile is not loaded yet, a one-shot handler
 	/// waits for the load and then unsubscribes itself.
@@ -25,6 +27,7 @@ public class ProfileKeyDataDependency : MonoBehaviour
 				AssessDependency();
 			};
 			ProfileManager.Instance.OnLoadComplete += onLoadCompletedHander;
+			m_onLoadCompletedHandler = onLoadCompletedHander;
 		}
 	}
 
@@ -34,6 +37,10 @@ public class ProfileKeyDataDependency : MonoBehaviour
 		if( ProfileManager.Instance )
 		{
 			ProfileManager.Instance.OnSaveComplete -= AssessDependency;
+			if( m_onLoadCompletedHandler != null )
+			{
+				ProfileManager.Instance.OnLoadComplete -= m_onLoadCompletedHandler;
+			}
 		}
 	}
 
