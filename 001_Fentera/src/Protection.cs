@@ -150,6 +150,7 @@ public class Protection : MonoBehaviour, IArmored
 		{
 			m_removeArmor = false;
 			m_hitsTaken = InitialHealth;
+			BreakArmor();
 		}
 
 		// Regen only runs while damaged but not broken; broken armour comes back only through
