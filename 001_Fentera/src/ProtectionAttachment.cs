@@ -169,6 +169,11 @@ public class ProtectionAttachment : MonoBehaviour
 			{
 				// Falls back to this transform when no broken parent is set.
 				Transform parent = ( m_brokenParent != null ) ? m_brokenParent : this.transform;
+				if( m_brokenInstance != null )
+				{
+					CancelInvoke( "CleanupBrokenInstance" );
+					CleanupBrokenInstance();
+				}
 				m_brokenInstance = ObjectUtils.Instantiate( m_brokenPrefab, parent, true ).gameObject;
 
 				// Obj.pool does not support a parent.
