@@ -46,8 +46,9 @@ public class QueueTextAnnouncementTask : QueueAnnouncementTask
 			if (graph != null)
 			{
 				// StringLibrary is null when the owner system is not an IStringLibraryOwner;
-				// AddKey is then called on null.
+				// no key is created then.
 				StringLibrary stringLibrary = this.StringLibrary;
+				if (stringLibrary == null) return;
 				// The key name is the node ID prefixed with ANN_, so each announcement node gets
 				// its own entry.
 				StringLibraryEntry key = stringLibrary.AddKey("ANN_" + this.node.ID, null);
