@@ -48,6 +48,7 @@ public class RemoveMonsterCardTask : ActionTask
 			// If we're using the Blackboard Variable, check if we want to prompt the player for a choice 
 			if (m_choice.value)
 			{
+				m_counter = Mathf.Min(m_counter, validCards.Count);
 				// player choice -> create a choice panel and don't do anything else yet
 				CardChoice.ChoiceData data = new CardChoice.ChoiceData()
 				{
