@@ -211,7 +211,7 @@ public class RevealMapLayoutSlots : MonoBehaviour
                 lockGroup = false;
             }
         }
-        else if ((UISelectionManager.GetSelection(m_cachedSelectedGroup.SelectionCategory).SelectedGroup != m_cachedSelectedGroup) && 
+        else if (m_cachedSelectedGroup != null && (UISelectionManager.GetSelection(m_cachedSelectedGroup.SelectionCategory).SelectedGroup != m_cachedSelectedGroup) && 
             !UISelection.TrySetGroup(m_cachedSelectedGroup, false))
         {
             lockGroup = false;
