@@ -130,15 +130,15 @@ public class ShardManager : MonoBehaviour
   }
 
   /// <summary>
-  /// Reward index is progress divided by ShardsPerToken, e.g. 7 shards at 3 per token gives index
-  /// 2. Progress beyond the last reward logs an error and returns null.
+  /// Reward index is progress minus one, divided by ShardsPerToken, e.g. 7 shards at 3 per token
+  /// gives index 2. Progress beyond the last reward logs an error and returns null.
   /// </summary>
   public static TokenOwner CurrentReward(string a_shardType, Fentera.Data.ProfileData a_profileData)
   {
     var progress = CurrentProgress(a_shardType, a_profileData);
     var shardType = Instance.GetShardType(a_shardType);
     // Integer division; a ShardsPerToken of zero throws here.
-    var reward = progress / shardType.ShardsPerToken;
+    var reward = (progress - 1) / shardType.ShardsPerToken;
     if (reward < shardType.Rewards.Length)
     {
       return shardType.Rewards[reward];
