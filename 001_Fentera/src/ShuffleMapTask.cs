@@ -49,6 +49,8 @@ public class ShuffleMapTask : ObservableTask, IKeywordOwner
                     EncounterCard card = slot.Cards[j] as EncounterCard;
                     if (card.IsTransitionCard)
                     {
+                        if (encounter != slot.Cards[0])
+                            Card.Discard(encounter);
                         encounter = card;
                     }
 
