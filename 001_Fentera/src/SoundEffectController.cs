@@ -35,6 +35,7 @@ public class SoundEffectController : EffectController
         set
         {
             CancelInvoke( );
+            m_hasPlayed = true;
 
             // The fade-in is stopped first so it cannot raise the volume while the fade-out lowers
             // it.
@@ -197,7 +198,7 @@ public class SoundEffectController : EffectController
     {
         base.PreSimulate(a_time, a_dt, a_playing, a_jump);
 
-        if ( m_audioSource != null && m_audioSource.enabled )
+        if ( m_audioSource != null && m_audioSource.enabled && m_audioSource.clip != null )
         {
             float newTime = a_time + a_dt;
 
