@@ -75,13 +75,17 @@ public class SoundInstance : MonoBehaviour
 		}
 		set
 		{
+			bool alreadyPaused = m_paused;
 			m_paused = value;
 			AudioSource audioSource = AudioSource;
 			if (value)
 			{
 				// Remembers whether the source was playing, so unpausing doesn't start one that
 				// was stopped.
-				m_wasPlaying = audioSource.isPlaying;
+				if (!alreadyPaused)
+				{
+					m_wasPlaying = audioSource.isPlaying;
+				}
 				audioSource.Pause();
 			}
 			else if (m_wasPlaying)
