@@ -118,7 +118,7 @@ public class SoundManager : MonoBehaviour, IGlobalSingleton
 	public void Remove(SoundMixerSnapshotEffect a_mixerSnapshot)
 	{
 		// Only removing the topmost effect falls back to the next one or to the default snapshot.
-		bool wasActive = m_mixerSnapshotEffects.LastOrDefault() == a_mixerSnapshot;
+		bool wasActive = a_mixerSnapshot != null && m_mixerSnapshotEffects.LastOrDefault() == a_mixerSnapshot;
 		m_mixerSnapshotEffects.Remove(a_mixerSnapshot);
 		if (wasActive)
 		{
