@@ -269,8 +269,8 @@ public class Spice : MonoBehaviour, ITaskSystem, ICardProcessorOwner, ISerializa
         m_slot.AddSpice(this);
         m_moveTarget = a_target;
 
-        // Compares the previous turn's endpoints, not the current rotation against the new facing.
-        if (m_faceFrom != m_faceTo)
+        // Compares the current rotation against the new facing.
+        if (this.transform.localRotation != a_faceDirection)
         {
             m_faceTime = Game.RealTime;
             m_faceFrom = this.transform.localRotation;
