@@ -15,6 +15,14 @@ public class StateChangeTrigger : MonoBehaviour
         Game.Instance.OnGameStateEntered += OnGameStateEntered;
     }
 
+    private void OnDestroy()
+    {
+        if (Game.Instance != null)
+        {
+            Game.Instance.OnGameStateEntered -= OnGameStateEntered;
+        }
+    }
+
     public void OnGameStateEntered(GameState a_gameState)
     {
         // Strips "(Clone)" so an instantiated state matches the prefab listed in m_watchStates.
