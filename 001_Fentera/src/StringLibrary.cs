@@ -239,14 +239,14 @@ public abstract class StringLibrary : MonoBehaviour
 
     public void RemoveKey(string a_key, bool a_silent = false)
     {
-        // This lookup also searches nested libraries, but IndexOf runs on this library's own
-        // entries only, so the key must be local.
+        // This lookup also searches nested libraries; a key found only in a nested library is
+        // left alone, as only this library's own entries are removed.
         var entryInfo = GetEntryInfoByKey(a_key, this);
         if (entryInfo != null)
         {
             bool shouldRemoveKey = true;
 
-            if (shouldRemoveKey)
+            if (shouldRemoveKey && m_entries.Contains(entryInfo.Entry))
             {
                 // The entry and its value at the same index are removed in every locale to keep
                 // them aligned.
