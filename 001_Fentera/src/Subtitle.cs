@@ -265,7 +265,7 @@ public class Subtitle : MonoBehaviour
 						text3 = text2.Substring(num2);
 						num2 = text2.Length;
 					}
-					AddLine(text3, 45, 68, ref line, ref num, list, ref lines, forceAdd: addSpace, addSpace: false);
+					AddLine(text3, 45, 68, ref line, ref num, list, ref lines, forceAdd: true, addSpace: false);
 				}
 			}
 		}
