@@ -121,38 +121,40 @@ public class Torus : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds to the offset present at start, so overlapping pulses stack; the final value is the
-    /// curve at 1, which is 0 for the default curve.
+    /// Adds its own contribution to the current offset, so overlapping pulses stack; the final
+    /// contribution is the curve at 1, which is 0 for the default curve.
     /// </summary>
     IEnumerator DoPulseSpeed()
     {
-        var offset = m_speedOffset;
+        var offset = 0.0f;
         var time = Time.time;
         while (Time.time - time < m_pulseSpeedDuration)
         {
             float t = (Time.time - time) / m_pulseSpeedDuration;
             t = m_pulseSpeedCurve.Evaluate(t);
-            m_speedOffset = offset + m_pulseSpeed * t;
+            m_speedOffset += m_pulseSpeed * t - offset;
+            offset = m_pulseSpeed * t;
             yield return null;
         }
 
-        m_speedOffset = offset + m_pulseSpeed * m_pulseSpeedCurve.Evaluate(1.0f);
+        m_speedOffset += m_pulseSpeed * m_pulseSpeedCurve.Evaluate(1.0f) - offset;
     }
 
 
     IEnumerator DoPulseSize()
     {
-        var offset = m_scaleOffset;
+        var offset = 0.0f;
         var time = Time.time;
         while (Time.time - time < m_pulseScaleDuration)
         {
             float t = (Time.time - time) / m_pulseScaleDuration;
             t = m_pulseScaleCurve.Evaluate(t);
-            m_scaleOffset = offset + m_pulseScale * t;
+            m_scaleOffset += m_pulseScale * t - offset;
+            offset = m_pulseScale * t;
             yield return null;
         }
 
-        m_scaleOffset = offset + m_pulseScale * m_pulseScaleCurve.Evaluate(1.0f);
+        m_scaleOffset += m_pulseScale * m_pulseScaleCurve.Evaluate(1.0f) - offset;
     }
 
     void OnDrawGizmosSelected()
