@@ -82,6 +82,11 @@ public class TrailWorldSpace : MonoBehaviour
         m_mesh.MarkDynamic();
     }
 
+    private void OnDestroy()
+    {
+        Destroy(m_mesh);
+    }
+
     /// <summary>
     /// Resetting the sample time to zero lets the first LateUpdate after re-enabling take a sample
     /// at once.
