@@ -214,11 +214,16 @@ public class Transition : MonoBehaviour
 
     public float SetAutoShow(float a_delay, bool a_snap = false)
     {
-        // Acts only when auto show was off and a show had been requested. Otherwise m_autoShow is
-        // left unchanged and zero is returned; the snap path also returns zero.
-        if (!m_autoShow && m_menuShow)
+        // Acts only when auto show was off: it is turned back on, and the screen is shown only if a
+        // show had been requested. Otherwise zero is returned; the snap path also returns zero.
+        if (!m_autoShow)
         {
             m_autoShow = true;
+
+            if (!m_menuShow)
+            {
+                return 0.0f;
+            }
 
             if (a_snap)
             {
