@@ -28,8 +28,17 @@ public class UIAdventureDeckBuilderChoice : MonoBehaviour
 	{
 		m_deckBuilder.OnModeSet -= OnModeSet;
 		
+		if ( m_currentMode != null )
+		{
+			m_currentMode.OnCurrentChoiceSet -= OnChoiceSet;
+		}
+		if ( m_currentChoice != null )
+		{
+			m_currentChoice.OnChoiceUpdated -= OnChoiceUpdated;
+		}
+		
 		// Cleared on disable so re-enabling subscribes afresh; choice handlers added earlier are
-		// not removed here.
+		// removed above.
 		m_currentMode = null;
 		m_currentChoice = null;
 	}
