@@ -407,7 +407,7 @@ public class UIBossLoadoutState_Category : UIBossLoadoutState
         UISelection.UnlockHoveredObject(selectableGroup);
         UISelection.UnlockGroup(selectableGroup);
         UISelection.TrySetGroup(selectableGroup);
-        UISelection.LockGroup(selectableGroup, selectableGroup);
+        UISelection.LockGroup(selectableGroup, Loadout.SelectableGroup);
 
         // Inspect cleared F3, so the start button is set again here.
         NavBarButton.Data data = new NavBarButton.Data()
