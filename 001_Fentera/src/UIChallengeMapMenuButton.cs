@@ -81,7 +81,10 @@ public class UIChallengeMapMenuButton : MonoBehaviour
         // switches sections immediately.
         if( InputManager.ActiveDeviceClass == InputDeviceClass.Controller )
         {
-            OnButtonSelect( a_selectable );
+            if( a_isOver )
+            {
+                OnButtonSelect( a_selectable );
+            }
         }
         else
         {
