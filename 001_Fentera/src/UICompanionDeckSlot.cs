@@ -35,6 +35,8 @@ public class UICompanionDeckSlot : MonoBehaviour
         UICompanionDeckSlot ret = PoolManager.Instance[a_prefab].Get(a_transform) as UICompanionDeckSlot;
 
         ret.m_companionCardPrefab = a_companionCardPrefab;
+        ret.m_label.text = string.Empty;
+        UIUtils.SetLabelText(ret.m_titleLabel, a_companionCardPrefab.Title, a_companionCardPrefab.StringLibrary);
 
         ChallengeCard challengeCard = a_companionCardPrefab.GetNextSource() as ChallengeCard;
         // A null result from CheckRequirements is taken to mean unmet, so the label names the
@@ -62,10 +64,6 @@ public class UICompanionDeckSlot : MonoBehaviour
 
                     UIUtils.SetLabelText(ret.m_label, ret.m_requirementString, UIManager.StringLibrary, parameters);
                 }
-
-                // The title is only set on the add-on path; pooled slots on other paths keep
-                // whatever title they already had.
-                UIUtils.SetLabelText(ret.m_titleLabel, a_companionCardPrefab.Title, a_companionCardPrefab.StringLibrary);
             }
         }
 
