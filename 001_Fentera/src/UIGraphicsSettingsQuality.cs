@@ -47,11 +47,12 @@ public class UIGraphicsSettingsQuality : MonoBehaviour
     }
 
     /// <summary>
-    /// m_level is never read from QualitySettings, so the display always starts from level 0 rather
-    /// than the active quality.
+    /// m_level is read from the saved preference, else from QualitySettings, so the display starts
+    /// from the quality the next start uses.
     /// </summary>
     void OnEnable()
     {
+        m_level = PlayerPrefs.GetInt("UnityGraphicsQuality", QualitySettings.GetQualityLevel());
         UpdateValueText();
     }
 

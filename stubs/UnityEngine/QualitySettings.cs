@@ -10,6 +10,13 @@ namespace UnityEngine
             get { return (string[])s_names.Clone(); }
         }
 
+        private static int s_level;
+
+        public static int GetQualityLevel()
+        {
+            return s_level;
+        }
+
         public static int vSyncCount { get; set; } = 1;
         public static float shadowDistance { get; set; } = 150f;
     }
