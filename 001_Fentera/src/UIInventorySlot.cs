@@ -107,12 +107,12 @@ public class UIInventorySlot : MonoBehaviour
         // Add new Summaries
         if (startDiff < 0)
         {
-            // Each insert at the front pushes the previous one back, so this relies on the list
-            // order coming out in index order.
+            // Each insert goes at position i ahead of the old summaries, so the list order comes
+            // out in index order.
             for (int i = 0; i < Mathf.Abs(startDiff); ++i)
             {
                 InventoryCardSummary summary = AddSummary(startIndex + i);
-                m_cardSummaries.Insert(0, summary);
+                m_cardSummaries.Insert(i, summary);
             }
         }
         else if (endDiff > 0)
