@@ -159,6 +159,7 @@ public class UIInventoryState_Category : UIInventoryState
 
             // Removed in Close rather than TransitionOut, so leaving this state for an inspect
             // state keeps enemy hover active.
+            UIInventory.EnemyContainer.SelectableGroup.OnChildHoveredEvent -= OnEnemyCardHovered;
             UIInventory.EnemyContainer.SelectableGroup.OnChildHoveredEvent += OnEnemyCardHovered;
         }
 
