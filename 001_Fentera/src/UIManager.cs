@@ -276,7 +276,7 @@ public class UIManager : MonoBehaviour
 
    /// <summary>
    /// Picks controller or keyboard/mouse prompts by the active device class. The non-controller
-   /// branch only considers mouse bindings.
+   /// branch prefers mouse bindings and falls back to keyboard bindings.
    /// </summary>
    public UIInputBinding.BindingData GetInputBinding(InputButton a_inputButton)
    {
@@ -319,7 +319,7 @@ public class UIManager : MonoBehaviour
          InControl.MouseBindingSource bindingSource = GetBindingSource<InControl.MouseBindingSource>(actionToLookFor);
          if (bindingSource == null)
          {
-            return new UIInputBinding.BindingData(KeySpriteName, string.Empty);
+            return GetKMBinding(actionToLookFor);
          }
 
          if (MouseButtonIndex(bindingSource) == -1)
