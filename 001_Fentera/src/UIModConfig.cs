@@ -438,7 +438,7 @@ public class UIModConfig : MonoBehaviour
 
     private IEnumerator LoadAssets()
     {
-        yield return StartCoroutine(AssetManager.Instance.LoadModAssets());
+        yield return AssetManager.Instance.LoadModAssets();
 
         m_loadingAssetsCoroutine = null;
     }
