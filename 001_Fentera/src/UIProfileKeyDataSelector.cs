@@ -99,7 +99,7 @@ public class UIProfileKeyDataSelector : MonoBehaviour
             {
                 Debug.LogError("Key saved in player data not found in current UI options. Using default key instead.");
                 m_currentIndex = m_defaultIndex;
-                if (m_currentIndex > 0 && m_currentIndex < m_options.Length)
+                if (m_currentIndex >= 0 && m_currentIndex < m_options.Length)
                 {
                     ProfileManager.Instance.Profile.KeyData.SetString(m_valueKey, m_options[m_currentIndex].Value);
                     ProfileManager.Instance.SaveAsync();
