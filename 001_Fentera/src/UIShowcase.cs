@@ -171,10 +171,11 @@ public class UIShowcase : MonoBehaviour
     {
         if ( m_callback != null )
         {
-            m_callback();
-            // Cleared after the call, so further selections do nothing until ShowInput is called
+            Action callback = m_callback;
+            // Cleared before the call, so further selections do nothing until ShowInput is called
             // again.
             m_callback = null;
+            callback();
         }
     }
 
