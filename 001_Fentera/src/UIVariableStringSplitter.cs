@@ -56,8 +56,8 @@ public class UIVariableStringSplitter : MonoBehaviour
 		{
 			Substring substring = substrings[i];
 
-			// New labels are only added, never removed, so a later call with fewer substrings
-			// leaves extra labels holding old text.
+			// New labels are added here; surplus labels from an earlier call with more substrings
+			// are removed after this loop.
 			if (i >= m_splitLabels.Count)
 			{
 				// The prefab is chosen once at creation; a reused label keeps its kind even if the
@@ -71,6 +71,12 @@ public class UIVariableStringSplitter : MonoBehaviour
 
 			SplitLabel splitLabel = m_splitLabels[i];
 			splitLabel.Label.text = substring.String;
+		}
+
+		for (int i = m_splitLabels.Count - 1; i >= substrings.Count; --i)
+		{
+			DestroyImmediate(m_splitLabels[i].Label.gameObject);
+			m_splitLabels.RemoveAt(i);
 		}
 
 		m_table.Reposition();
