@@ -72,7 +72,7 @@ public class VariableString : IStringLibraryReader
             // Target locale doesn't exist, this is an advanced dup scenario
             
             // Create target locale with the proper entry spacing
-            targetLocale = new Locale(sourceLocale.Id, new List<string>(sourceLocale.Values.Count));
+            targetLocale = new Locale(sourceLocale.Id, Enumerable.Repeat(string.Empty, a_targetStringLibrary.Entries.Count).ToList());
             
             // Insert target locale in place of the source locale
             a_targetStringLibrary.Locales.Insert(i, targetLocale);
@@ -346,7 +346,7 @@ public class VariableString : IStringLibraryReader
          object cachedValue;
          if (m_cachedPairValues.TryGetValue(pairContainer, out cachedValue))
          {
-            if (!blackboardValue.Equals(cachedValue))
+            if (!object.Equals(blackboardValue, cachedValue))
             {
                changes.Add(new Change(pairContainer, cachedValue, blackboardValue));
 
@@ -380,7 +380,7 @@ public class VariableString : IStringLibraryReader
             object cachedValue;
             if (a_old.m_cachedPairValues.TryGetValue(oldPairContainer, out cachedValue))
             {
-               if (!blackboardValue.Equals(cachedValue))
+               if (!object.Equals(blackboardValue, cachedValue))
                {
                   changes.Add(new Change(pc, cachedValue, blackboardValue));
                }
