@@ -43,6 +43,7 @@ public class VideoCamera : MonoBehaviour {
 	}
 
 	private void OnRenderImage( RenderTexture src, RenderTexture dest ) {
+		Graphics.Blit( src, dest );
 		if ( m_recording ) {
 			// One PNG per rendered frame, numbered with four digits (0000.png, 0001.png); beyond
 			// 9999 the names simply grow longer.
