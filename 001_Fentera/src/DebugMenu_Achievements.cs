@@ -41,6 +41,10 @@ public class DebugMenu_Achievements : MonoBehaviour
         for (int i = 0; i < achievements.Length; i++)
         {
             Achievement achievement = achievements[i];
+            if (achievement == null)
+            {
+                continue;
+            }
             // Label and description reflect the state at build time and go stale after toggling
             // until the list is rebuilt.
             bool isUnlocked = achievement.IsUnlocked;
