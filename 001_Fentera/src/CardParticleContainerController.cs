@@ -82,6 +82,11 @@ public class CardParticleContainerController : MonoBehaviour
         m_cards.RemoveAt(index);
         if (m_particleCount > 0)
         {
+            // Later particles move down one place with their cards, so no card jumps.
+            for (int i = index; i < m_particleCount - 1; i++)
+            {
+                m_cardParticleWorld.Particles[i] = m_cardParticleWorld.Particles[i + 1];
+            }
             m_cardParticleWorld.RemoveParticle();
             m_particleCount--;
         }
