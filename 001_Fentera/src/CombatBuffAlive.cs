@@ -30,8 +30,8 @@ public class CombatBuffAlive : CombatBuff
 
 	protected override void OnUpdate()
 	{
-		// Assumes the target has a Destroyable; the constructor does not check for one.
-		if (m_destroyable.IsDead)
+		// A target without a Destroyable cannot die, so the effect stays on.
+		if (m_destroyable != null && m_destroyable.IsDead)
 		{
 			Deactivate();
 		}
