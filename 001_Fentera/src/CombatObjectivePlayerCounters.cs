@@ -39,7 +39,8 @@ public class CombatObjectivePlayerCounters : CombatObjective
     protected override void OnInit(Action a_callback)
     {
         PlayerController ctrl = PlayerController.Instance;
-
+        m_countersUsed = 0;
+        m_reflectsUsed = 0;
 
         // Only the events that m_mode counts are subscribed, so usage of the other kind never
         // reaches Evaluate.
