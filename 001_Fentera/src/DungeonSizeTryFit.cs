@@ -36,8 +36,9 @@ public class DungeonSizeTryFit : DungeonSize
 		List<MapLayoutData> possibleMapLayoutData = new List<MapLayoutData>();
 		while (mapSlotRunningTotal < maxPossibleNumCards)
 		{
-			// Less-or-equal lets a pick exactly fill the remaining card count.
-			IEnumerable<MapLayoutData> filteredMapLayoutData = allPossibleMapLayoutData.Where(l => l.UnreservedSlotDataCount <= maxPossibleNumCards - mapSlotRunningTotal);
+			// Less-or-equal lets a pick exactly fill the remaining card count; a layout with no
+			// unreserved slot fills nothing, so it is never picked.
+			IEnumerable<MapLayoutData> filteredMapLayoutData = allPossibleMapLayoutData.Where(l => l.UnreservedSlotDataCount > 0 && l.UnreservedSlotDataCount <= maxPossibleNumCards - mapSlotRunningTotal);
 			if (filteredMapLayoutData.Any())
 			{
 				List<MapLayoutData> filteredMapLayoutDataList = filteredMapLayoutData.ToList();
@@ -78,7 +79,7 @@ public class DungeonSizeTryFit : DungeonSize
 			{
 				// Uses less-or-equal, like the plan built in GetMapLayoutData, so a map that
 				// exactly fills the remainder still counts as fitting.
-				if (entry.Definition.Data.UnreservedSlotDataCount <= maxPossibleNumCards - a_mapSlotRunningTotal)
+				if (entry.Definition.Data.UnreservedSlotDataCount > 0 && entry.Definition.Data.UnreservedSlotDataCount <= maxPossibleNumCards - a_mapSlotRunningTotal)
 				{
 					possibleMapLayoutData.Add(entry.Definition.Data);
 				}
