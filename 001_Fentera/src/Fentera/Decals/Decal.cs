@@ -92,8 +92,9 @@ namespace Fentera.Decals
                 {
                     // Each switch to unshared makes a fresh copy of the asset, dropping changes
                     // made to an earlier copy.
-                    m_materialInstance = new Material(m_material);
-                    m_materialInstance.name += " (Instanced)";
+                    m_materialInstance = m_material == null ? null : new Material(m_material);
+                    if (m_materialInstance != null)
+                        m_materialInstance.name += " (Instanced)";
                 }
             }
         }
