@@ -163,6 +163,11 @@ namespace Fentera.Traps
 			{
 				EffectSet.Trigger(m_onTriggerEffect, this.Model);
 			}
+			if (m_playableGraph.IsValid())
+			{
+				m_playableGraph.Stop();
+				m_playableGraph.Destroy();
+			}
 			AnimationPlayableUtilities.PlayClip(m_animator, m_triggerAnimationClip, out m_playableGraph);
 
 			StartCoroutine(WaitForactivation());
