@@ -83,7 +83,7 @@ public class EncounterTree : Graph, IStringLibraryOwner
 		for (int nodeIndex = 0; nodeIndex < allNodes.Count; nodeIndex++)
 		{
 			var node = allNodes[nodeIndex] as NestedEncounterNode;
-			if (node != null)
+			if (node != null && node.EncounterPrefab != null)
 			{
 				var encounterPrefab = node.EncounterPrefab;
 				var encounterInstance = GetNestedEncounterInstance(encounterPrefab, a_transform);
