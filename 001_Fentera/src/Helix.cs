@@ -37,6 +37,7 @@ public class Helix : MonoBehaviour
 
   private float m_scaleOffset;
   private float m_speedOffset;
+  private float m_pulseSpeedOffset;
 
   public float Speed { get { return m_speed; } }
   public float SpeedOffset { get { return m_speedOffset; } }
@@ -119,20 +120,22 @@ public class Helix : MonoBehaviour
 
   private IEnumerator DoPulseSpeed()
   {
-    // Each pulse adds to the offset it starts from, so repeated pulses build up instead of
-    // resetting.
-    float offset = m_speedOffset;
+    // Each pulse adds to the offset it starts from, less the part of a pulse it interrupted, so
+    // repeated pulses do not drift.
+    float offset = m_speedOffset - m_pulseSpeedOffset;
     float time = Time.time;
     while ((Time.time - time) < m_pulseSpeedDuration)
     {
       float t = (Time.time - time) / m_pulseSpeedDuration;
       t = m_pulseSpeedCurve.Evaluate(t);
 
-      m_speedOffset = offset + m_pulseSpeed * t;
+      m_pulseSpeedOffset = m_pulseSpeed * t;
+      m_speedOffset = offset + m_pulseSpeedOffset;
       yield return null;
     }
 
     // Sets the exact end value, because the loop stops before t reaches 1.
+    m_pulseSpeedOffset = 0;
     m_speedOffset = offset + m_pulseSpeed * m_pulseSpeedCurve.Evaluate(1);
   }
 }
