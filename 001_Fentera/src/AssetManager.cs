@@ -512,7 +512,7 @@ public partial class AssetManager : MonoBehaviour, IGlobalSingleton
                     mod.Error = mod.Conflict = false;
                     // Mods load in save-slot order; with replacement on, a later mod wins a key
                     // conflict.
-                    yield return StartCoroutine(LoadAssets(mod));
+                    yield return LoadAssets(mod);
                 }
             }
         }
