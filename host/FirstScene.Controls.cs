@@ -45,7 +45,7 @@ public static partial class FirstScene
     }
 
     /// <summary>
-    /// A row: the action's name, then its keyboard-and-mouse field and its controller field.
+    /// A row: the action's name, then its keyboard-and-mouse field and its controller field, linked left and right.
     /// </summary>
     private static ControlBindElement CreateBindElementPrefab(GameObject a_prefabs)
     {
@@ -64,6 +64,8 @@ public static partial class FirstScene
             fields[i] = new ControlBindElement.BindingField { Selectable = selectable, Button = button };
             Set(fields[i], "m_label", Label(selectable.gameObject, "Label"));
         }
+        fields[0].Selectable.selectOnRight = fields[1].Selectable;
+        fields[1].Selectable.selectOnLeft = fields[0].Selectable;
         Set(element, "m_bindingFields", fields);
         return element;
     }

@@ -50,5 +50,19 @@ namespace Fentera.Tests
             Assert.Equal("Action 3, G", Bindings(Fentera.InputManager.Instance.CombatActionSet.Attack));
             Assert.Equal("Middle Button, E, Action 2", Bindings(Fentera.InputManager.Instance.CombatActionSet.Stun));
         }
+
+        [Fact]
+        public void RunsEmptyControllerFieldTakesAFreeButton()
+        {
+            // Data/controls.run.input: down to Run's row, right to its controller field, which has no binding, and the
+            // left stick's button pressed.
+            StartGame(Campaign, 1200, Path.Combine(DataFolder, "controls.run.input"));
+
+            Fentera.InputManager inputManager = Fentera.InputManager.Instance;
+            Assert.Equal("Left Control, Left Stick Button", Bindings(inputManager.CombatActionSet.Run));
+            ControlBindElement row = Object.FindObjectsOfType<ControlBindElement>().Single(a_row => a_row.PlayerAction == inputManager.CombatActionSet.Run);
+            Assert.Equal("Left Stick Button", row.BindingFields[1].BindingSource.Name);
+            Assert.False(MenuManager.Instance.Paused);
+        }
     }
 }
