@@ -56,6 +56,8 @@ namespace Fentera.Tests
             Step(2);
             Assert.Equal("Off (en)", SettingsItem("ProfileSwitch/Value").GetComponent<UILabel>().text);
             Assert.False(SettingsItem("ProfileSwitchDependent").activeSelf);
+            // The quality row starts from the level it saved, not from the lowest.
+            Assert.Equal(1, SettingsItem("Quality").GetComponent<UIGraphicsSettingsQuality>().Level);
         }
 
         [Fact]
