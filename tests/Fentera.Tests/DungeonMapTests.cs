@@ -121,5 +121,24 @@ namespace Fentera.Tests
             Assert.Equal(0, Player.Instance.Food.Get());
             Assert.Equal(health + Challenge.Instance.HealthFromStarving, Player.Instance.Health.Get());
         }
+
+        [Fact]
+        public void AStepBetweenMealsEatsNothingAndStillEndsTheMove()
+        {
+            Random.InitState(9);
+            StartGame(Campaign, k_framesToMap, DungeonInput);
+            // The hero eats every second step, so the first eats nothing.
+            typeof(Challenge).GetField("m_eatRate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Challenge.Instance, new NodeCanvas.Framework.BBParameter<int>(2));
+
+            MapLayoutSlot nextSlot = Map.Instance.MapLayout.GetSlot(1f, 0f);
+            UISelection.TryHover(nextSlot.Selectable);
+            UISelection.TrySelect(nextSlot.Selectable);
+            Step(120);
+
+            Assert.Same(nextSlot, Map.Instance.PlayerCounter.CurrentSlot);
+            Assert.Equal(3, Player.Instance.Food.Get());
+            Assert.Equal("Encounter_TestPage", Encounter.Instance.Card.CardData.Id);
+        }
     }
 }
