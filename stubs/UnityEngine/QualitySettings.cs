@@ -10,11 +10,10 @@ namespace UnityEngine
             get { return (string[])s_names.Clone(); }
         }
 
-        private static int s_level;
-
+        // Nothing here changes the active level: it stays the first.
         public static int GetQualityLevel()
         {
-            return s_level;
+            return 0;
         }
 
         public static int vSyncCount { get; set; } = 1;
