@@ -64,11 +64,9 @@ public class PlayerEquipment
                         {
                             Equip_OnUnreserveLastShield(c as EquipmentCard, a_shieldEquipContainer, a_card, a_targetContainer, a_callback, a_duration);
                         });
+
+                        return true;
                     }
-                    
-                    // Returns true even when the last shield is not reserved; then no chain is
-                    // started and the weapon is never dealt, so the callback does not run.
-                    return true;
                 }
             }
         }

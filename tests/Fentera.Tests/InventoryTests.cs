@@ -156,5 +156,25 @@ namespace Fentera.Tests
             // A category the inventory has no slot for.
             Assert.Throws<System.ArgumentOutOfRangeException>(() => UIInventory.Instance.GetEquipmentSlot(Equipment.EquipmentType.Gloves));
         }
+
+        [Fact]
+        public void AOneHandedWeaponIsDealtWhenTheLastShieldWasDiscarded()
+        {
+            SaveRun();
+            StartGame(Campaign, 60);
+            var buckler = Make<EquipmentCard>("Equipment_TestBuckler");
+            PlayerEquipment.Equip(buckler, null, 0f);
+            Step(60);
+            PlayerEquipment.Unequip(buckler, DeckManager.Instance.GetDiscardDeck(buckler), false, null, 0f);
+            Step(60);
+
+            // The shield slot is empty and the last shield is in no reserve: the dagger goes on at once.
+            var dagger = Make<EquipmentCard>("Equipment_TestDagger");
+            CardContainer dealt = null;
+            PlayerEquipment.Equip(dagger, (a_card, a_container) => dealt = a_container, 0f);
+            Step(60);
+            Assert.Same(DeckManager.Instance.InventoryContainer, dealt);
+            Assert.Same(dagger, Equipped(Equipment.EquipmentType.Weapon));
+        }
     }
 }
