@@ -114,11 +114,9 @@ public class UIBossLoadoutState_SelectEquipment : UIBossLoadoutState
 
 	private void Inspect(UISelectable a_selectable)
 	{
-		MenuManager.Instance.Push(Loadout.InspectMenu);
-		UI2D.Instance.PrimaryNavBar.ClearF2Button();
 		Card card = a_selectable.GetComponent<Card>();
 		// The selectable may be a container rather than a card; its first card is then inspected,
-		// and an empty container does nothing more.
+		// and an empty container does nothing.
 		if (card == null)
 		{
 			CardContainer component = a_selectable.GetComponent<CardContainer>();
@@ -128,6 +126,8 @@ public class UIBossLoadoutState_SelectEquipment : UIBossLoadoutState
 			}
 			card = component.Cards[0];
 		}
+		MenuManager.Instance.Push(Loadout.InspectMenu);
+		UI2D.Instance.PrimaryNavBar.ClearF2Button();
 		CardZoom.ZoomData a_data = default(CardZoom.ZoomData);
 		a_data.Card = card;
 		a_data.CancelAction = OnInspectCancel;
