@@ -447,8 +447,8 @@ public class ActionHitByCount : Fentera.Action, IActionCondition
 			}
 		}
 
-		// With no reset condition set, the count is reset on every Process.
-		return ReferenceEquals(m_resetCondition, null) || m_resetCondition.Check();
+		// With no reset condition set, the count is never reset.
+		return !ReferenceEquals(m_resetCondition, null) && m_resetCondition.Check();
 	}
 
 	public Hit? LastHitBy
