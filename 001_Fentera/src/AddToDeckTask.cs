@@ -17,7 +17,7 @@ public class AddToDeckTask : NodeCanvas.Framework.ActionTask, ICardHolder
 
     /// <summary>
     /// The same list is used to skip repeats in random mode and as the running index in fixed mode;
-    /// it is never cleared, so a later run continues from where the previous one stopped.
+    /// it is cleared at the start of each run.
     /// </summary>
     private List<Card> m_usedCards = new List<Card>();
 
@@ -25,6 +25,7 @@ public class AddToDeckTask : NodeCanvas.Framework.ActionTask, ICardHolder
     {
         base.OnExecute();
 
+        m_usedCards.Clear();
         CreateNextCard();
     }
 
