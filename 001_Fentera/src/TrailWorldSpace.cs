@@ -107,13 +107,15 @@ public class TrailWorldSpace : MonoBehaviour
         if (parentTransform != null 
             && Time.fixedTime - m_lastSampleTime >= m_sampleInterval)
         {
-            // Samples keep being added past the limit; only the first m_maxSamples are meshed
-            // because tail is clamped.
+            // At the limit the oldest sample is dropped, so the newest m_maxSamples are meshed.
             if (m_trailTime.Count == m_maxSamples)
             {
                 Debug.LogWarning(
                     "TrailWorldSpace has sampled more points than geometry allows",
                     this);
+                m_trailTime.RemoveAt(0);
+                m_splineA.Build(m_splineA.ControlPoints.GetRange(1, m_maxSamples - 1));
+                m_splineB.Build(m_splineB.ControlPoints.GetRange(1, m_maxSamples - 1));
             }
 
             m_lastSampleTime = Time.fixedTime;
