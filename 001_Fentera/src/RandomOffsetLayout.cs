@@ -62,11 +62,11 @@ public class RandomOffsetLayout : CardContainerLayout
 		float randomZ = Random.Range(-m_randomPositionOffset.z, m_randomPositionOffset.z);
 
 		// clamp the offsets
-		float clampedX = ClampOffset ((position.x + randomX), m_maxPositionOffset.x);
-		float clampedY = ClampOffset ((position.y + randomY), m_maxPositionOffset.y);
-		float clampedZ = ClampOffset ((position.z + randomZ), m_maxPositionOffset.z);
+		float clampedX = origPos.x + ClampOffset ((position.x + randomX - origPos.x), m_maxPositionOffset.x);
+		float clampedY = origPos.y + ClampOffset ((position.y + randomY - origPos.y), m_maxPositionOffset.y);
+		float clampedZ = origPos.z + ClampOffset ((position.z + randomZ - origPos.z), m_maxPositionOffset.z);
 
-		// The clamp bounds the absolute position, not the offset.
+		// The clamp bounds the offset from the base position.
 		position = new Vector3 (clampedX, clampedY, clampedZ);
 		// Stored relative to the base position so that the next card can chain from it.
 		m_positionOffsets [index] = (position - origPos);
