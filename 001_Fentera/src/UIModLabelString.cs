@@ -31,7 +31,8 @@ public class UIModLabelString : MonoBehaviour
 
     void SetLabelString()
     {
-        var library = m_stringWithModSupport;
+        // Mods are installed only through the Steam platform.
+        var library = Game.GetPlatform() == Game.Platform.Steam ? m_stringWithModSupport : m_stringWithoutModSupport;
         UIUtils.SetLabelText(Label, library);
     }
 }
