@@ -83,7 +83,7 @@ public class RandomOffsetLayout : CardContainerLayout
 		// The index comes from the list rather than from a_index.
 		int index = a_cards.IndexOfRef (a_card);
 		if (index > 0) {
-			Quaternion fromRot = base.CalculateRotation (a_cards [index - 1], a_cards, a_index);
+			Quaternion fromRot = base.CalculateRotation (a_cards [index - 1], a_cards, index - 1);
             Quaternion rotationOffset = m_rotationOffsets[index - 1];
 
 			// Euler angles are added per axis, so sums can leave 0–360 before clamping.
